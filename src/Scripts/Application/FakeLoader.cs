@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FakeLoader : MonoBehaviour
+{
+	private void Awake()
+	{
+		Application.LoadLevel("Home");
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LanguageData : ScriptableObject
+{
+	public LanguageInformation[] availableLanguages;
+
+	public string defaultLangIdentifier = "french";
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class ObjectiveData
+{
+	public float value;
+
+	public ObjectiveDataAsset assetRef;
+}

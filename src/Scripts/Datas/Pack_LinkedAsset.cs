@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class Pack_LinkedAsset
+{
+	public ShopSkillData skill;
+
+	public int factor = 1;
+}

@@ -1,0 +1,6 @@
+public class RewardItemData : ShopItemData
+{
+	public float value;
+
+	public float weight;
+}

@@ -1,0 +1,6 @@
+public class ShopBallsPackData : ShopItemData
+{
+	public float value;
+
+	public int maxPerDay;
+}

@@ -1,0 +1,6 @@
+public class ShopInventoryItemData : ShopItemData
+{
+	public float price;
+
+	public bool isSuperStart;
+}
