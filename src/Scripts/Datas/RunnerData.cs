@@ -2,27 +2,27 @@ using UnityEngine;
 
 public class RunnerData : ScriptableObject
 {
-    public double Speed = 20.0;
+    public float Speed = 20.0f;
 
-    public double FastForwardSpeed = 20.0;
+    public float FastForwardSpeed = 20.0f;
 
-    public double SwitchLaneSpeed = 15.0;
+    public float SwitchLaneSpeed = 15.0f;
 
-    public double FastForwardSwitchLaneSpeed = 15.0;
+    public float FastForwardSwitchLaneSpeed = 15.0f;
 
-    public double SwitchLaneSpeedInAir = 15.0;
+    public float SwitchLaneSpeedInAir = 15.0f;
 
-    public double FastForwardSwitchLaneSpeedInAir = 15.0;
+    public float FastForwardSwitchLaneSpeedInAir = 15.0f;
 
-    public double Gravity = 12.0;
+    public float Gravity = 12.0f;
 
-    public double JumpTime = 0.30000001192092896;
+    public float JumpTime = 0.30000001192092896f;
 
-    public double JumpForce = 20.0;
+    public float JumpForce = 20.0f;
 
-    public double FallTime = 0.15000000596046448;
+    public float FallTime = 0.15000000596046448f;
 
-    public double SlideMinimumDuration = 0.5;
+    public float SlideMinimumDuration = 0.5f;
 
     public int InitialRetryPrice = 5;
 

@@ -339,7 +339,7 @@ public class AvatarController : MonoBehaviour
 						cameraRun.MCamera.backgroundColor = currentZone.ambiance.camSkyboxColor;
 				}
 
-                if (currentZone.ambiance.globalFXType != GlobalFxType.NONE)
+                if (currentZone.ambiance.globalFXType != GlobalParticulesFXType.NONE)
                 {
                     cameraRun.SendMessage("ActivateGlobalFX", currentZone.ambiance.globalFXType, SendMessageOptions.DontRequireReceiver);
                 }

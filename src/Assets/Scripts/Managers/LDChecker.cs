@@ -480,7 +480,7 @@ public class LDChecker : MonoBehaviour {
 		
 		currentIndex ++;
 
-		oldSplineLDData = currentSplineLDData;
+		oldSplineLDData = this.currentSplineLDData;
 
 		SplineLDData currentSplineLDData = null;
 
@@ -537,9 +537,9 @@ public class LDChecker : MonoBehaviour {
 		}
 		
 		currentIndex++;
-		endOfLDPart = GetEndOfLDPart(currentSplineLDData);
+		endOfLDPart = GetEndOfLDPart(this.currentSplineLDData);
 
-		oldSplineLDData = currentSplineLDData;
+		oldSplineLDData = this.currentSplineLDData;
 
 		SplineLDData currentSplineLDData = null;
 

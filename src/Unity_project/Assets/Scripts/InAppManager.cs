@@ -188,7 +188,7 @@ public class InAppManager : MonoBehaviour {
 			}
 
 			if(shopMenu!=null){
-				shopMenu.OnProductBought (boughtItem);
+				shopMenu.OnProductBought (boughtItem, false);
 			}else{
 				playerDataManager.BuyLocalProduct(boughtItem);
 

@@ -1,0 +1,741 @@
+// Scene "Home" as the Unity scene holds it: the persistent DataManager object (it destroys itself when one survives from an
+// earlier load) and the main menu: MainMenuManager with its HUD, options, shops, popups, the Défi de Blanche panel,
+// the endless mode board and its quick character selection, the back-key router and the in-app purchase manager.
+// Game references are wired here; engine-typed fields left empty are filled by the engine, as a scene's widgets.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class HomeScene
+{
+	static readonly Color BlackBgColor = new Color(0f, 0f, 0f, 0.75f);
+	static readonly Color TransparentColor = new Color(0f, 0f, 0f, 0f);
+
+	static List<LocaleTextGUI> menuLocaleTexts;
+
+	public static void Build()
+	{
+		menuLocaleTexts = new List<LocaleTextGUI>();
+
+		BuildDataManager();
+
+		CharacterCollectionManager collection = new GameObject("CharacterCollection").AddComponent<CharacterCollectionManager>();
+		collection.characterGlobalCollection = new List<CharacterData>(GameContent.Characters);
+		collection.allExistingCharacters = new List<CharacterData>(GameContent.Characters);
+		collection.cooldownTimeBonuses = GameContent.CooldownSkills;
+
+		AchievementManager achievementManager = new GameObject("AchievementManager").AddComponent<AchievementManager>();
+
+		MainMenuAndroid android = new GameObject("MainMenuAndroid").AddComponent<MainMenuAndroid>();
+		InAppManager inApp = new GameObject("InAppManager").AddComponent<InAppManager>();
+
+		GameObject menuRoot = UI("MainMenu", null);
+		MainMenuManager menu = menuRoot.AddComponent<MainMenuManager>();
+
+		// back key router
+		android.mainMenuManager = menu;
+		android.plainColorForBlackBg = BlackBgColor;
+		android.transparentColorForBlackBg = TransparentColor;
+		Image quitBg = BlackBg("QuitAppBlackBg", android.transform);
+		android.confirmBoxBlackBGImage = quitBg;
+		android.confirmBoxBlackBGRect = quitBg.rectTransform;
+		android.confirmBoxGameObject = Popup("QuitAppBox", android.transform);
+		Localized("Text", android.confirmBoxGameObject.transform, "[QUIT-APP-CONFIRM]");
+
+		// in-app purchases
+		inApp.shopMenu = menu;
+		inApp.productsItemData = GameContent.RealMoneyItems;
+		inApp.waitingForBuyingToBeComplete = UI("WaitingForPurchase", inApp.transform);
+
+		menu.androidMenuListener = android;
+		menu.inAppManager = inApp;
+		menu.achievementManager = achievementManager;
+		menu.selectedTabColor = Color.white;
+		menu.unSelectedTabColor = Color.grey;
+		menu.Option_GreenColor = Color.green;
+		menu.Option_RedColor = Color.red;
+		menu.plainColorForRewardPanel = BlackBgColor;
+		menu.transparentColorForRewardPanel = TransparentColor;
+		menu.plainColorForBlackBg = BlackBgColor;
+		menu.transparentColorForBlackBg = TransparentColor;
+		menu.textFromColor = new Color(1f, 1f, 1f, 0f);
+		menu.textToColor = Color.white;
+		menu.normalColor = ColorBlock.defaultColorBlock;
+		ColorBlock highlight = ColorBlock.defaultColorBlock;
+		highlight.normalColor = Color.yellow;
+		menu.highlightColor = highlight;
+
+		menu.shopItemsData = GameContent.InventoryItems;
+		menu.shopSkillsData = GameContent.Skills;
+		menu.shopItemSkillsData = GameContent.ItemSkills;
+		menu.shopPacksData = GameContent.BallPacks;
+		menu.shopPacksData_divers = GameContent.Packs;
+
+		menu.ShopBalls_Boyards_Xiti = Xiti("Xiti_ShopBoyards", menuRoot.transform, "boutique_boyards");
+		menu.ShopBalls_Packs_Xiti = Xiti("Xiti_ShopPacks", menuRoot.transform, "boutique_packs");
+		menu.ShopSkills_Skills_Xiti = Xiti("Xiti_ShopSkills", menuRoot.transform, "boutique_competences");
+		menu.ShopSkills_Items_Xiti = Xiti("Xiti_ShopItems", menuRoot.transform, "boutique_objets");
+
+		BuildHud(menu, menuRoot.transform);
+		BuildOptions(menu, menuRoot.transform);
+		BuildShop(menu, menuRoot.transform);
+		BuildShopPacks(menu, menuRoot.transform);
+		BuildPopups(menu, menuRoot.transform);
+		BuildCode(menu, menuRoot.transform);
+		BuildDailyReward(menu, menuRoot.transform, android);
+		QuickPlayersSelectionManager quickSelect = BuildQuickSelect(menu, menuRoot.transform, android, inApp, achievementManager);
+		BuildEndless(menu, menuRoot.transform, quickSelect);
+		android.quickSelectManager = quickSelect;
+
+		menu.particles_OnBoyardBought = UI("BoyardParticles", menuRoot.transform).AddComponent<ParticleSystem>();
+		menu.guiAudioSource = UI("GuiAudio", menuRoot.transform).AddComponent<AudioSource>();
+
+		menu.localeTexts = menuLocaleTexts.ToArray();
+	}
+
+	// The DataManager object: the game's data and the persistent managers, its two music players and the loading screen prefab.
+	static void BuildDataManager()
+	{
+		GameObject go = new GameObject("DataManager");
+		DataManager dataManager = go.AddComponent<DataManager>();
+		go.AddComponent<TimeManager>();
+		PlayerDataManager playerDataManager = go.AddComponent<PlayerDataManager>();
+		go.AddComponent<SocialManager>();
+		GameCenterLocalManager gameCenter = go.AddComponent<GameCenterLocalManager>();
+		go.AddComponent<LocalizationManager>();
+		go.AddComponent<UrbanAirshipBehaviour>();
+
+		dataManager.ambianceController = Music("AmbianceController", go.transform);
+		dataManager.musicController = Music("MusicController", go.transform);
+		dataManager.splashScreenPrefab = LoadingScreenPrefab();
+
+		dataManager.runnerData = RunnerContent.Runner;
+		dataManager.districts = GameContent.Districts;
+		dataManager.powerUps = GameContent.PowerUps;
+		dataManager.shopItems = GameContent.ShopItems;
+		dataManager.rewardItems = GameContent.RewardItems;
+		dataManager.rewardItems_StrongValue = GameContent.RewardItemsStrong;
+		dataManager.codeRewards = GameContent.CodeRewards;
+		dataManager.runBonuses = GameContent.RunBonuses;
+		dataManager.achievements = GameContent.Achievements;
+		dataManager.genericBonusData = GameContent.GenericBonus;
+		dataManager.LadderModeData = GameContent.Ladder;
+
+		// test flags: only the shop's local-currency purchases are on (MainMenuManager.OnConfirmDialogBox needs it)
+		dataManager.ShopForTest = true;
+		dataManager.LadderMode = false;
+		dataManager.LadderModeTest = false;
+		dataManager.AccessUnlockedForTest = false;
+		dataManager.GodModeOn = false;
+		dataManager.testParticularPlayer = false;
+
+		playerDataManager.premiumPackData = GameContent.PremiumPack;
+		playerDataManager.allStarsPackData = GameContent.AllStarsPack;
+
+		gameCenter.LeaderboardsGlobalIdentifiers = new string[GameContent.Districts.Length];
+		for (int i = 0; i < GameContent.Districts.Length; i++)
+			gameCenter.LeaderboardsGlobalIdentifiers[i] = "leaderboard_district_" + (i + 1);
+		gameCenter.AllWorld_LeaderboardIdentifier = "leaderboard_all_districts";
+	}
+
+	static MusicController Music(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		go.AddComponent<AudioSource>();
+		return go.AddComponent<MusicController>();
+	}
+
+	// DataManager.splashScreenPrefab: the loading screen (LevelLoader) with its camera (off until a load) and its canvas.
+	static GameObject LoadingScreenPrefab()
+	{
+		GameObject prefab = Engine.NewPrefab("LoadingScreen");
+		LevelLoader loader = prefab.AddComponent<LevelLoader>();
+
+		GameObject cameraObject = new GameObject("LoadingCamera");
+		cameraObject.transform.SetParent(prefab.transform, false);
+		loader.mCamera = cameraObject.AddComponent<Camera>();
+		cameraObject.SetActive(false);
+
+		GameObject canvas = UI("LoadingCanvas", prefab.transform);
+		loader.mCanvasRect = canvas.GetComponent<RectTransform>();
+		loader.whiteBackground = Picture("WhiteBackground", canvas.transform);
+		loader.logo = Picture("Logo", canvas.transform);
+		loader.rotateLogo = Picture("RotateLogo", canvas.transform);
+		loader.text = Label("LoadingTip", canvas.transform, string.Empty);
+		loader.supText = Label("SupText", canvas.transform, string.Empty);
+		loader.whiteBackground.color = new Color(1f, 1f, 1f, 0f);
+		loader.logo.color = new Color(1f, 1f, 1f, 0f);
+		loader.rotateLogo.color = new Color(1f, 1f, 1f, 0f);
+		loader.text.color = new Color(0f, 0f, 0f, 0f);
+		loader.TrucsDeMerdeAFade = new Image[0];
+		loader.randomTexts = new string[] { "[LOADING-TIP-1]", "[LOADING-TIP-2]", "[LOADING-TIP-3]" };
+		return prefab;
+	}
+
+	// The main menu HUD (MainMenuHud): counters, play / shops / défi / options buttons.
+	static void BuildHud(MainMenuManager menu, Transform parent)
+	{
+		GameObject hud = UI("Hud", parent);
+		menu.MainMenuHud = hud;
+		menu.MainMenuObjectsToDisable_OnEndless = new GameObject[] { hud };
+
+		menu.ballsText = Label("BallsText", hud.transform, string.Empty);
+		menu.moneyText = Label("MoneyText", hud.transform, string.Empty);
+		menu.starsText = Label("StarsText", hud.transform, string.Empty);
+
+		Button play = MakeButton("PlayButton", hud.transform);
+		Localized("Label", play.transform, "[MENU-PLAY]");
+
+		Button shop = MakeButton("ShopButton", hud.transform);
+		menu.shopButton = shop.GetComponent<Image>();
+		Localized("Label", shop.transform, "[MENU-SHOP]");
+		menu.capsuleShopButton = Picture("CapsuleShopButton", shop.transform);
+		menu.nbShopItemsToBuy = Label("NbShopItemsToBuy", menu.capsuleShopButton.transform, string.Empty);
+
+		Button shopPacks = MakeButton("ShopPacksButton", hud.transform);
+		menu.shopButton_Packs = shopPacks.GetComponent<Image>();
+		Localized("Label", shopPacks.transform, "[MENU-SHOP-GOLD-BUTTON]");
+
+		Button options = MakeButton("OptionsButton", hud.transform);
+		Localized("Label", options.transform, "[MENU-OPTIONS]");
+
+		menu.DailyRewardButton = MakeButton("DailyRewardButton", hud.transform);
+		menu.DailyRewardButton_Text = Label("DailyRewardButtonText", menu.DailyRewardButton.transform, string.Empty);
+		menu.DailyRewardButton_Icon = Picture("DailyRewardButtonIcon", menu.DailyRewardButton.transform);
+		menu.dailyRewardText = menu.DailyRewardButton_Text.GetComponent<RectTransform>();
+
+		menu.freeBallsVideoButton = new Button[2];
+		menu.freeBallsVideoButton[0] = MakeButton("FreeBallsVideoButton", hud.transform);
+
+		menu.SocialShit_Button = MakeButton("GameServicesButton", hud.transform);
+		menu.panelSocialShit = UI("GameServicesPanel", hud.transform);
+		menu.panelSocialShit.SetActive(false);
+		menu.shareButton = MakeButton("ShareButton", hud.transform);
+	}
+
+	static void BuildOptions(MainMenuManager menu, Transform parent)
+	{
+		Image bg = BlackBg("OptionsBlackBg", parent);
+		menu.blackBg_image = bg;
+		menu.blackBg_options = bg.rectTransform;
+
+		GameObject panel = Popup("OptionsPanel", parent);
+		menu.optionsPanel = panel;
+		Localized("Title", panel.transform, "[MENU-OPTIONS]");
+
+		Button sound = MakeButton("SoundButton", panel.transform);
+		Localized("Label", sound.transform, "[OPT-MUSIC]");
+		menu.soundButton_Image = sound.GetComponent<Image>();
+		menu.soundButton_Text = Label("State", sound.transform, string.Empty);
+
+		Button soundFX = MakeButton("SoundFXButton", panel.transform);
+		Localized("Label", soundFX.transform, "[OPT-SOUND-FX]");
+		menu.soundFX_Button_Image = soundFX.GetComponent<Image>();
+		menu.soundFX_Button_Text = Label("State", soundFX.transform, string.Empty);
+
+		Button notif = MakeButton("NotificationsButton", panel.transform);
+		Localized("Label", notif.transform, "[OPT-NOTIFICATIONS]");
+		menu.notifButton_Image = notif.GetComponent<Image>();
+		menu.notifButton_Text = Label("State", notif.transform, string.Empty);
+
+		Button flag = MakeButton("LanguageButton", panel.transform);
+		Localized("Label", flag.transform, "[OPT-LANGUAGE]");
+		menu.flagImage = Picture("Flag", flag.transform);
+
+		Localized("Label", MakeButton("CodeButton", panel.transform).transform, "[OPT-CODE]");
+		Localized("Label", MakeButton("CreditsButton", panel.transform).transform, "[OPT-CREDITS]");
+		Localized("Label", MakeButton("NewsButton", panel.transform).transform, "[OPT-NEWS]");
+		Localized("Label", MakeButton("EraseButton", panel.transform).transform, "[OPT-ERASE]");
+
+		menu.creditsGameObject = UI("CreditsPanel", panel.transform);
+		menu.creditsGameObject.SetActive(false);
+		menu.nouveautesGameObject = UI("NewsPanel", panel.transform);
+		menu.nouveautesGameObject.SetActive(false);
+	}
+
+	// The upgrade shop: tab 0 power-up skills, tab 1 items (super start, item skills), tab 2 bundles bought with gold.
+	static void BuildShop(MainMenuManager menu, Transform parent)
+	{
+		Image bg = BlackBg("ShopBlackBg", parent);
+		menu.blackBg_shop_image = bg;
+		menu.blackBg_shop_rect = bg.rectTransform;
+
+		GameObject panel = Popup("ShopPanel", parent);
+		menu.shopPanel = panel;
+
+		string[] tabKeys = { "[MENU-SHOP-SKILLS]", "[MENU-SHOP-ITEMS]", "[MENU-SHOP-LOCAL-PACKS]" };
+		string[] panelNames = { "SkillsPanel", "ItemsPanel", "LocalPacksPanel" };
+		menu.tabs_texts = new Button[3];
+		menu.tabs_images = new Image[3];
+		menu.tabs_panels = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			menu.tabs_texts[i] = MakeButton("Tab_" + (i + 1), panel.transform);
+			menu.tabs_images[i] = menu.tabs_texts[i].GetComponent<Image>();
+			Localized("Label", menu.tabs_texts[i].transform, tabKeys[i]);
+			menu.tabs_panels[i] = UI(panelNames[i], panel.transform);
+		}
+
+		menu.capsuleSkillsItems = Picture("CapsuleSkills", menu.tabs_texts[0].transform);
+		menu.nbSkillsToBuy = Label("NbSkillsToBuy", menu.capsuleSkillsItems.transform, string.Empty);
+		menu.capsuleShopItems = Picture("CapsuleItems", menu.tabs_texts[1].transform);
+		menu.nbItemsToBuy = Label("NbItemsToBuy", menu.capsuleShopItems.transform, string.Empty);
+
+		for (int i = 0; i < GameContent.Skills.Length; i++)
+			ShopEntry("Skill_" + (i + 1), menu.tabs_panels[0].transform, GameContent.Skills[i]);
+
+		for (int i = 0; i < GameContent.InventoryItems.Length; i++)
+			ShopEntry("Item_" + (i + 1), menu.tabs_panels[1].transform, GameContent.InventoryItems[i]);
+		for (int i = 0; i < GameContent.ItemSkills.Length; i++)
+			ShopEntry("ItemSkill_" + (i + 1), menu.tabs_panels[1].transform, GameContent.ItemSkills[i]);
+
+		// bundles bought with gold: shopPacksData_divers[0] and [1] (OnBuyPack_Divers_Pressed 0 / 1)
+		ShopEntry("Pack_1", menu.tabs_panels[2].transform, GameContent.Packs[0]);
+		ShopEntry("Pack_2", menu.tabs_panels[2].transform, GameContent.Packs[1]);
+
+		menu.tabs_panels[1].SetActive(false);
+		menu.tabs_panels[2].SetActive(false);
+	}
+
+	// The gold shop: tab 0 premium and all-stars packs (shopPacksData_divers[2], [3]), tab 1 gold packs (shopPacksData), real money.
+	static void BuildShopPacks(MainMenuManager menu, Transform parent)
+	{
+		Image bg = BlackBg("ShopPacksBlackBg", parent);
+		menu.blackBg_shop_image_packs = bg;
+		menu.blackBg_shop_rect_packs = bg.rectTransform;
+
+		GameObject panel = Popup("ShopPacksPanel", parent);
+		menu.shopPanel_packs = panel;
+
+		string[] tabKeys = { "[MENU-SHOP-PACKS]", "[MENU-SHOP-GOLD]" };
+		string[] panelNames = { "PacksPanel", "GoldPanel" };
+		menu.tabs_texts_packs = new Button[2];
+		menu.tabs_images_packs = new Image[2];
+		menu.tabs_panels_packs = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			menu.tabs_texts_packs[i] = MakeButton("Tab_" + (i + 1), panel.transform);
+			menu.tabs_images_packs[i] = menu.tabs_texts_packs[i].GetComponent<Image>();
+			Localized("Label", menu.tabs_texts_packs[i].transform, tabKeys[i]);
+			menu.tabs_panels_packs[i] = UI(panelNames[i], panel.transform);
+		}
+
+		ShopItemGUI premium = ShopEntry("Premium", menu.tabs_panels_packs[0].transform, GameContent.Packs[2]);
+		menu.buyPremiumPack_Button = premium.buyButton;
+		menu.restorePremiumPack_Button = premium.restoreButton;
+		ShopItemGUI allStars = ShopEntry("AllStars", menu.tabs_panels_packs[0].transform, GameContent.Packs[3]);
+		menu.buyAllStarsPack_Button = allStars.buyButton;
+		menu.restoreAllStarsPack_Button = allStars.restoreButton;
+
+		menu.BallPacks_Rect = new RectTransform[GameContent.BallPacks.Length];
+		for (int i = 0; i < GameContent.BallPacks.Length; i++)
+			menu.BallPacks_Rect[i] = ShopEntry("GoldPack_" + (i + 1), menu.tabs_panels_packs[1].transform, GameContent.BallPacks[i]).GetComponent<RectTransform>();
+
+		menu.freeBallsVideoButton[1] = MakeButton("FreeBallsVideoButton", menu.tabs_panels_packs[1].transform);
+
+		menu.tabs_panels_packs[0].SetActive(false);
+	}
+
+	// One shop entry (ShopItemGUI) wired to its item. localeTexts: [0] name, [1] description, [2] a skill's current value ("%X%");
+	// a gold pack's [0] is the "free" label.
+	static ShopItemGUI ShopEntry(string name, Transform parent, ShopItemData data)
+	{
+		GameObject go = UI(name, parent);
+		ShopItemGUI entry = go.AddComponent<ShopItemGUI>();
+		entry.itemData = data;
+		entry.levelOnSPrite_Color = Color.white;
+		entry.levelOffSPrite_Color = Color.grey;
+
+		string descriptionKey = data.name.Substring(0, data.name.Length - 1) + "-DESCRIPTION]";
+		entry.itemName = Label("Name", go.transform, string.Empty);
+		entry.itemDescription = Label("Description", go.transform, string.Empty);
+		entry.icon = Picture("Icon", go.transform);
+		entry.priceText = Label("Price", go.transform, string.Empty);
+		entry.qty_text = Label("Quantity", go.transform, string.Empty);
+		entry.buyButton = MakeButton("BuyButton", go.transform);
+		entry.restoreButton = MakeButton("RestoreButton", go.transform);
+
+		ShopSkillData skill = data as ShopSkillData;
+		if (skill != null)
+		{
+			entry.hasLevels = true;
+			Text value = Label("Value", go.transform, string.Empty);
+			entry.localeTexts = new LocaleTextGUI[] {
+				Locale(entry.itemName, data.name),
+				Locale(entry.itemDescription, descriptionKey),
+				Locale(value, "[SHOP-SKILLS-VALUE]")
+			};
+			entry.timeToUpgradeText = Label("UpgradeDuration", go.transform, string.Empty);
+			entry.completeButton = MakeButton("CompleteButton", go.transform);
+			entry.priceText_ToRemain = Label("PriceToComplete", entry.completeButton.transform, string.Empty);
+			entry.completeUpgradeText = Label("Label", entry.completeButton.transform, string.Empty);
+			entry.timeLeft = Label("TimeLeft", entry.completeButton.transform, string.Empty);
+			entry.completeButton.gameObject.SetActive(false);
+			GameObject levels = UI("Levels", go.transform);
+			entry.levels = new Image[skill.prices.Length];
+			for (int i = 0; i < entry.levels.Length; i++)
+				entry.levels[i] = Picture("Level_" + (i + 1), levels.transform);
+		}
+		else if (data is ShopBallsPackData)
+		{
+			entry.hasLevels = false;
+			entry.levels = new Image[0];
+			Text free = Label("FreeLabel", go.transform, string.Empty);
+			entry.localeTexts = new LocaleTextGUI[] { Locale(free, "[SHOP-PACK-FREE]"), Locale(entry.itemName, data.name) };
+			entry.timeToUpgradeText = Label("RealPrice", go.transform, string.Empty);
+		}
+		else
+		{
+			entry.hasLevels = false;
+			entry.levels = new Image[0];
+			entry.localeTexts = new LocaleTextGUI[] { Locale(entry.itemName, data.name), Locale(entry.itemDescription, descriptionKey) };
+			if (data is ShopPackData)
+				entry.timeToUpgradeText = Label("RealPrice", go.transform, string.Empty);
+		}
+		return entry;
+	}
+
+	// The menu's popups (opened by scaling them from zero) and their black backgrounds.
+	static void BuildPopups(MainMenuManager menu, Transform parent)
+	{
+		Image bg;
+
+		bg = BlackBg("SingleConfirmBlackBg", parent);
+		menu.singleConfirmBoxBlackBGImage = bg;
+		menu.singleConfirmBoxBlackBGRect = bg.rectTransform;
+		menu.singleConfirmBoxGameObject = Popup("SingleConfirmBox", parent);
+		Localized("Title", menu.singleConfirmBoxGameObject.transform, "[CONFIRM-SINGLE-TITLE]");
+		menu.singleConfirmBoxText = Label("Text", menu.singleConfirmBoxGameObject.transform, string.Empty);
+
+		bg = BlackBg("ConfirmBlackBg", parent);
+		menu.confirmBoxBlackBGImage = bg;
+		menu.confirmBoxBlackBGRect = bg.rectTransform;
+		menu.confirmBoxGameObject = Popup("ConfirmBox", parent);
+		menu.confirmBoxText = Label("Text", menu.confirmBoxGameObject.transform, string.Empty);
+
+		bg = BlackBg("PatchNoteBlackBg", parent);
+		menu.singleConfirmBoxBlackBGImage_patchNote = bg;
+		menu.singleConfirmBoxBlackBGRect_patchNote = bg.rectTransform;
+		GameObject patchNote = Popup("PatchNoteBox", parent);
+		menu.singleConfirmBoxGameObject_patchNote = patchNote;
+		menu.singleConfirmBoxText_patchNote = Label("Text", patchNote.transform, string.Empty);
+		menu.version_text = Label("Version", patchNote.transform, string.Empty);
+		menu.logoRefund = Picture("LogoRefund", patchNote.transform);
+		menu.logoRefund.gameObject.SetActive(false);
+		menu.patchNote_yesButton = MakeButton("YesButton", patchNote.transform).gameObject;
+		menu.patchNote_noButton = MakeButton("NoButton", patchNote.transform).gameObject;
+		menu.patchNote_nextButton = MakeButton("NextButton", patchNote.transform).gameObject;
+		menu.nextButton_text = Label("Label", menu.patchNote_nextButton.transform, string.Empty);
+
+		bg = BlackBg("PotentialItemBlackBg", parent);
+		menu.singleConfirmBoxBlackBGImage_potentialItem = bg;
+		menu.singleConfirmBoxBlackBGRect_potentialItem = bg.rectTransform;
+		GameObject potential = Popup("PotentialItemBox", parent);
+		menu.singleConfirmBoxGameObject_potentialItem = potential;
+		menu.potentialItemIcon = Picture("Icon", potential.transform);
+		menu.singleConfirmBoxText_potentialItem = Label("Text", potential.transform, string.Empty);
+		menu.singleConfirmBoxText_potentialItem2 = Label("Confirmation", potential.transform, string.Empty);
+
+		bg = BlackBg("ModeChoiceBlackBg", parent);
+		menu.singleConfirmBoxBlackBGImage_modeChoice = bg;
+		menu.singleConfirmBoxBlackBGRect_modeChoice = bg.rectTransform;
+		GameObject modeChoice = Popup("ModeChoiceBox", parent);
+		menu.singleConfirmBoxGameObject_modeChoice = modeChoice;
+		menu.singleConfirmBoxText_modeChoice = Localized("Text", modeChoice.transform, "[MENU-MODE-CHOICE]");
+		Button adventure = MakeButton("AdventureButton", modeChoice.transform);
+		Localized("Label", adventure.transform, "[MENU-MODE-ADVENTURE]");
+		menu.AdventureMode_GlowImage = Picture("Glow", adventure.transform);
+		menu.AdventureMode_GlowImage.enabled = false;
+		Button endless = MakeButton("EndlessButton", modeChoice.transform);
+		Localized("Label", endless.transform, "[MENU-MODE-ENDLESS]");
+		menu.EndlessMode_GlowImage = Picture("Glow", endless.transform);
+		menu.EndlessMode_GlowImage.enabled = false;
+
+		bg = BlackBg("NoConnectionBlackBg", parent);
+		menu.ConnectionStatus_SingleConfirmBoxBlackBGImage = bg;
+		menu.ConnectionStatus_SingleConfirmBoxBlackBGRect = bg.rectTransform;
+		menu.ConnectionStatus_SingleConfirmBoxGameObject = Popup("NoConnectionBox", parent);
+		Localized("Text", menu.ConnectionStatus_SingleConfirmBoxGameObject.transform, "[MENU-NO-CONNECTION]");
+
+		bg = BlackBg("CloudBlackBg", parent);
+		menu.ConfirmBox_CloudOverwrite_BlackBGImage = bg;
+		menu.ConfirmBox_CloudOverwrite_RectTransform = bg.rectTransform;
+		menu.ConfirmBox_CloudOverwrite_GameObject = Popup("CloudBox", parent);
+		Localized("Text", menu.ConfirmBox_CloudOverwrite_GameObject.transform, "[CLOUD-CONFIRM]");
+	}
+
+	// The gift code board (opened from the options) and the reward panel it shows.
+	static void BuildCode(MainMenuManager menu, Transform parent)
+	{
+		menu.blackBg_Transform = BlackBg("CodeBlackBg", parent);
+
+		GameObject board = Popup("CodeBoard", parent);
+		menu.codeBoard = board.GetComponent<RectTransform>();
+		Localized("Title", board.transform, "[CODE-TITLE]");
+		menu.codeInput = UI("CodeInput", board.transform).AddComponent<InputField>();
+		menu.codeBoard_ResultText = Label("ResultText", board.transform, string.Empty);
+		Button validate = MakeButton("ValidateButton", board.transform);
+		Localized("Label", validate.transform, "[YES]");
+		board.SetActive(false);
+
+		GameObject reward = UI("RewardCodePanel", parent);
+		menu.RewardCode_Panel = reward;
+		menu.rewardBlackBG_Code = Picture("BlackBg", reward.transform);
+		menu.rewardQtyTtextTitle_Code = Localized("Title", reward.transform, "[CODE-VALIDATION-CORRECT]");
+		menu.rewardCode_SingleIcon = Picture("Icon", reward.transform);
+		menu.rewardQtyTtext_Code = Label("Quantity", reward.transform, string.Empty);
+		menu.rewardCode_DualIcon_1 = Picture("Icon_1", reward.transform);
+		menu.rewardQtyTtext_Code_Dual_1 = Label("Quantity_1", reward.transform, string.Empty);
+		menu.rewardCode_DualIcon_2 = Picture("Icon_2", reward.transform);
+		menu.rewardQtyTtext_Code_Dual_2 = Label("Quantity_2", reward.transform, string.Empty);
+		reward.SetActive(false);
+	}
+
+	// The Défi de Blanche panel (shown by MainMenuManager under the wind transition) with the DefiDeBlanche roulette on it.
+	static void BuildDailyReward(MainMenuManager menu, Transform parent, MainMenuAndroid android)
+	{
+		GameObject panel = UI("DailyRewardPanel", parent);
+		menu.dailyRewardPanel = panel;
+		menu.dailyRewardCanvasGroup = panel.AddComponent<CanvasGroup>();
+
+		DefiDeBlanche defi = panel.AddComponent<DefiDeBlanche>();
+		menu.DefiDeBlanche = defi;
+		android.DefiDeBlanche = defi;
+		defi.MainMenuManager = menu;
+		defi.chance_Skills = GameContent.ChanceSkills;
+		defi.plainColorForBlackBg = BlackBgColor;
+		defi.transparentColorForBlackBg = TransparentColor;
+
+		GameObject wheel = UI("Wheel", panel.transform);
+		defi.WheelAnimator = wheel.AddComponent<Animator>();
+		defi.WheelMeshRenderer = wheel.AddComponent<MeshRenderer>();
+		defi.BallMeshRenderer = UI("Ball", wheel.transform).AddComponent<MeshRenderer>();
+		defi.mAudio = wheel.AddComponent<AudioSource>();
+
+		Image choiceBg = BlackBg("ColorChoiceBlackBg", panel.transform);
+		defi.confirmBoxDisplayed_defi_BlackBGImage = choiceBg;
+		defi.confirmBoxDisplayed_defi_BlackBGRect = choiceBg.rectTransform;
+		defi.confirmBoxDisplayed_defi_GameObject = Popup("ColorChoiceBox", panel.transform);
+		Localized("Text", defi.confirmBoxDisplayed_defi_GameObject.transform, "[DEFI-CHOOSE-COLOR]");
+
+		Image tutoBg = BlackBg("DefiTutoBlackBg", panel.transform);
+		defi.singleConfirmBoxBlackBGImage = tutoBg;
+		defi.singleConfirmBoxBlackBGRect = tutoBg.rectTransform;
+		defi.singleConfirmBoxGameObject = Popup("DefiTutoBox", panel.transform);
+		Localized("Text", defi.singleConfirmBoxGameObject.transform, "[DEFI-TUTO]");
+
+		menu.rewardBlackBG = Picture("RewardBlackBg", panel.transform);
+		menu.rewardQtyTtextTitle = Localized("RewardTitle", panel.transform, "[DEFI-REWARD-TITLE]");
+		menu.rewardIcon = Picture("RewardIcon", panel.transform);
+		menu.rewardQtyTtext = Label("RewardQuantity", panel.transform, string.Empty);
+		menu.rewardQtyTtext.gameObject.SetActive(false);
+
+		panel.SetActive(false);
+	}
+
+	// The quick character selection of the endless mode: QuickPlayersSelectionManager and the PlayerSelectionManager (quick select,
+	// endless) it drives, with one tile per character of a type.
+	static QuickPlayersSelectionManager BuildQuickSelect(MainMenuManager menu, Transform parent, MainMenuAndroid android,
+		InAppManager inApp, AchievementManager achievementManager)
+	{
+		GameObject root = UI("QuickSelect", parent);
+		QuickPlayersSelectionManager quick = root.AddComponent<QuickPlayersSelectionManager>();
+		quick.androidMenuListener = android;
+		quick.mainMenu = menu;
+		quick.AppearsOnLadderScene = false;
+		quick.IsFromMainMenu = true;
+		quick.plainColorForBlackBg = BlackBgColor;
+		quick.transparentColorForBlackBg = TransparentColor;
+
+		Image bg = BlackBg("QuickSelectBlackBg", root.transform);
+		quick.quickSelect_BlackBGImage = bg;
+		quick.quickSelect_BlackBGRect = bg.rectTransform;
+		GameObject box = Popup("QuickSelectBox", root.transform);
+		quick.quickSelect_GameObject = box;
+		quick.localeTexts = new LocaleTextGUI[] { Locale(Label("Title", box.transform, string.Empty), "[QUICK-SELECT-TITLE]") };
+
+		GameObject selectionObject = UI("PlayerSelection", box.transform);
+		PlayerSelectionManager selection = selectionObject.AddComponent<PlayerSelectionManager>();
+		quick.selectionManager = selection;
+		selection.QuickSelect = true;
+		selection.EndlessMode = true;
+		selection.CheckAtStart = true;
+		selection.androidMenuListener = android;
+		selection.inAppManager = inApp;
+		selection.achievementManager = achievementManager;
+		selection.plainColorForBlackBg = BlackBgColor;
+		selection.transparentColorForBlackBg = TransparentColor;
+		selection.characterSelectedColor = Color.white;
+		selection.noCharacterSelectedColor = Color.grey;
+		selection.playerBoardPanel = box;
+		selection.playerTypes = new PlayerType[] { PlayerType.STRENGTH, PlayerType.PERCEPTION, PlayerType.RESISTANCE, PlayerType.ATTRACTION };
+		selection.shopPacksData = GameContent.BallPacks;
+		selection.currentTabText = Label("PlayerType", box.transform, string.Empty);
+		selection.prevButton = MakeButton("PrevButton", box.transform);
+		selection.nextButton = MakeButton("NextButton", box.transform);
+		selection.playButton = MakeButton("PlayButton", box.transform);
+		Localized("Label", selection.playButton.transform, "[MENU-PLAY]");
+
+		// as many tiles as the longest list of one type
+		int[] counts = new int[4];
+		for (int i = 0; i < GameContent.Characters.Length; i++)
+			counts[(int)GameContent.Characters[i].playerType]++;
+		int nbTiles = Mathf.Max(Mathf.Max(counts[0], counts[1]), Mathf.Max(counts[2], counts[3]));
+		GameObject players = UI("Players", box.transform);
+		PlayerSelectChoiceGUI[] tiles = new PlayerSelectChoiceGUI[nbTiles];
+		for (int i = 0; i < nbTiles; i++)
+		{
+			GameObject tile = UI("Player_" + (i + 1), players.transform);
+			tiles[i] = tile.AddComponent<PlayerSelectChoiceGUI>();
+			tiles[i].selectionManager = selection;
+			tiles[i].selectedColor = Color.white;
+			tiles[i].normalColor = Color.grey;
+			tile.AddComponent<Image>();
+			tiles[i].button = tile.AddComponent<Button>();
+			tiles[i].playerIcon = Picture("Icon", tile.transform);
+			tiles[i].statusIcon = Picture("Status", tile.transform);
+			tiles[i].clockValues = Label("Clock", tile.transform, string.Empty);
+			tiles[i].playerName = Label("Name", tile.transform, string.Empty);
+		}
+		selection.playersGUI = tiles;
+		quick.playersGUI = tiles;
+
+		bg = BlackBg("FreeRunBlackBg", root.transform);
+		quick.confirmBoxBlackBGImage_freeRun = bg;
+		quick.confirmBoxBlackBGRect__freeRun = bg.rectTransform;
+		quick.confirmBoxGameObject_freeRun = Popup("FreeRunBox", root.transform);
+		quick.confirmBoxText_freeRun = Label("Text", quick.confirmBoxGameObject_freeRun.transform, string.Empty);
+
+		bg = BlackBg("SingleConfirmBlackBg", root.transform);
+		quick.singleConfirmBoxBlackBGImage = bg;
+		quick.singleConfirmBoxBlackBGRect = bg.rectTransform;
+		quick.singleConfirmBoxGameObject = Popup("SingleConfirmBox", root.transform);
+		quick.singleConfirmBox_TitleText = Label("Title", quick.singleConfirmBoxGameObject.transform, string.Empty);
+		quick.singleConfirmBoxText = Label("Text", quick.singleConfirmBoxGameObject.transform, string.Empty);
+
+		return quick;
+	}
+
+	// The endless mode: EndlessModeGUIManager (always there, MainMenuManager calls its Init before showing the panel)
+	// and the panel it drives (districts to choose, the new-run slot, the day's tries).
+	static void BuildEndless(MainMenuManager menu, Transform parent, QuickPlayersSelectionManager quickSelect)
+	{
+		EndlessModeGUIManager endless = UI("EndlessMode", parent).AddComponent<EndlessModeGUIManager>();
+		menu.endlessModeManager = endless;
+		endless.quickSelectManager = quickSelect;
+
+		GameObject panel = UI("EndlessModePanel", parent);
+		menu.EndlessModePanel = panel;
+
+		GameObject districts = UI("Districts", panel.transform);
+		endless.endlessDistricts = new EndlessModeDistrictGUIElement[GameContent.Districts.Length];
+		for (int i = 0; i < GameContent.Districts.Length; i++)
+		{
+			GameObject d = UI("District_" + (i + 1), districts.transform);
+			EndlessModeDistrictGUIElement element = d.AddComponent<EndlessModeDistrictGUIElement>();
+			element.data = GameContent.Districts[i];
+			d.AddComponent<Image>();
+			element.mButton = d.AddComponent<Button>();
+			Localized("Name", d.transform, GameContent.Districts[i].districtName);
+			element.lockedBloc = UI("Locked", d.transform);
+			element.selectedBloc = UI("Selected", d.transform);
+			element.selectedBloc.SetActive(false);
+			endless.endlessDistricts[i] = element;
+		}
+		endless.astuceChooseDistrictText = Localized("ChooseDistrictTip", panel.transform, "[ENDLESS-CHOOSE-DISTRICT]");
+
+		GameObject runStatus = UI("RunStatus", panel.transform);
+		endless.runStatusCanvasGroup = runStatus.AddComponent<CanvasGroup>();
+		endless.remainingPlayersText = Label("RemainingTries", runStatus.transform, string.Empty);
+		endless.timeLeftText = Label("TimeLeft", runStatus.transform, string.Empty);
+
+		GameObject slot = UI("NewRunSlot", runStatus.transform);
+		EndlessModeGUIRunElement runElement = slot.AddComponent<EndlessModeGUIRunElement>();
+		slot.AddComponent<Image>();
+		runElement.mButton = slot.AddComponent<Button>();
+		runElement.lastSlotBloc = UI("LastSlot", slot.transform);
+		runElement.lastSlotBloc.SetActive(false);
+		endless.Button_NewRun = runElement;
+
+		endless.Button_NewRun_2 = MakeButton("NewRunButton", runStatus.transform);
+		Localized("Label", endless.Button_NewRun_2.transform, "[MENU-PLAY]");
+		endless.Button_NewRun_2.gameObject.SetActive(false);
+
+		endless.boardBloc = UI("Board", panel.transform);
+		endless.boardBloc.SetActive(false);
+
+		panel.SetActive(false);
+	}
+
+	// ---- widgets
+
+	static GameObject UI(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<RectTransform>();
+		if (parent != null)
+			go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	// a popup box: scaled from zero when the menu opens it
+	static GameObject Popup(string name, Transform parent)
+	{
+		GameObject go = UI(name, parent);
+		go.transform.localScale = Vector3.zero;
+		return go;
+	}
+
+	static Text Label(string name, Transform parent, string text)
+	{
+		Text t = UI(name, parent).AddComponent<Text>();
+		t.text = text;
+		return t;
+	}
+
+	// a label whose text MainMenuManager.RefreshTexts puts from its key
+	static Text Localized(string name, Transform parent, string key)
+	{
+		Text t = Label(name, parent, string.Empty);
+		menuLocaleTexts.Add(Locale(t, key));
+		return t;
+	}
+
+	static LocaleTextGUI Locale(Text text, string key)
+	{
+		LocaleTextGUI locale = text.gameObject.AddComponent<LocaleTextGUI>();
+		locale.text = text;
+		locale.locale_key = key;
+		return locale;
+	}
+
+	static Image Picture(string name, Transform parent)
+	{
+		return UI(name, parent).AddComponent<Image>();
+	}
+
+	// the black background of a popup: its image is enabled while the popup is shown
+	static Image BlackBg(string name, Transform parent)
+	{
+		Image image = Picture(name, parent);
+		image.color = TransparentColor;
+		image.enabled = false;
+		return image;
+	}
+
+	static Button MakeButton(string name, Transform parent)
+	{
+		GameObject go = UI(name, parent);
+		go.AddComponent<Image>();
+		return go.AddComponent<Button>();
+	}
+
+	static TestCallXiti Xiti(string name, Transform parent, string screenName)
+	{
+		TestCallXiti xiti = UI(name, parent).AddComponent<TestCallXiti>();
+		xiti.screenName = screenName;
+		xiti.chapter1 = "boutique";
+		return xiti;
+	}
+}

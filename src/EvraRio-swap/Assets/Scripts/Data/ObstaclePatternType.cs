@@ -1,0 +1,5 @@
+// The game's own enum (missing from the sources), written from its callers (ZoneData).
+public enum ObstaclePatternType
+{
+	NONE
+}
