@@ -34,7 +34,7 @@ public static class Game
 	}
 
 	public const string Help =
-		"commands: frames N | wait SECONDS | click PATH.Method [ARG] | tap PATH | touch PATH | swipe up|down|left|right\n" +
+		"commands: frames N | wait SECONDS | click PATH.Method [ARG] (or PATH.onClick) | tap PATH | touch PATH | swipe up|down|left|right\n" +
 		"          key KEYCODE | type PATH TEXT | show | quit";
 
 	// Runs one typed line; what it prints goes through Engine.Log.
@@ -71,7 +71,13 @@ public static class Game
 			Engine.Frame();
 			break;
 		case "swipe":
-			EasyTouch.SimulateSwipe((EasyTouch.SwipeType)Enum.Parse(typeof(EasyTouch.SwipeType), rest, true));
+			EasyTouch.SwipeType swipe = (EasyTouch.SwipeType)Enum.Parse(typeof(EasyTouch.SwipeType), rest, true);
+			Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			Vector2 move = swipe == EasyTouch.SwipeType.Left ? new Vector2(-1f, 0f) : swipe == EasyTouch.SwipeType.Right ? new Vector2(1f, 0f)
+				: swipe == EasyTouch.SwipeType.Up ? new Vector2(0f, 1f) : new Vector2(0f, -1f);
+			Input.Swipe(centre, centre + move * (Screen.width * 0.4f));
+			EasyTouch.SimulateSwipe(swipe);
+			Engine.Frame();
 			break;
 		case "key":
 			Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
@@ -116,6 +122,12 @@ public static class Game
 		string method = target.Substring(dot + 1);
 		foreach (Component component in go.GetComponents<Component>())
 		{
+			UnityEngine.Events.UnityEvent unityEvent = component.GetType().GetProperty(method)?.GetValue(component) as UnityEngine.Events.UnityEvent;
+			if (unityEvent != null && arg == null)
+			{
+				unityEvent.Invoke();
+				return;
+			}
 			foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 			{
 				ParameterInfo[] ps = m.GetParameters();
@@ -150,7 +162,7 @@ public static class Game
 
 	static void Describe(Transform t, StringBuilder sb)
 	{
-		if (!t.gameObject.activeSelf)
+		if (!t.gameObject.activeSelf || t.localScale == Vector3.zero)
 			return;
 		string name = t.gameObject.name.ToLowerInvariant();
 		if (name.Contains("panel") || name.Contains("popup") || name.Contains("box") || name.Contains("board"))

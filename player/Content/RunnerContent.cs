@@ -370,7 +370,10 @@ public static class RunnerContent
 		BallRow(s, 0, -4f, 5, 2.5f);
 		BallRow(s, -1, -18f, 4, 2.5f);
 		BallRow(s, 1, -18f, 4, 2.5f);
-		Bonus(s, P(0, -22f, 1f));
+		// AvatarBonusManager shows at most one of a section's three slots
+		Bonus(s, P(0, -20f, 1f));
+		Bonus(s, P(-1, -29f, 1f));
+		Bonus(s, P(1, -29f, 1f));
 		Ball(s, "GoldBall", P(0, -34f, 0.8f), true);
 		return s;
 	}
@@ -419,7 +422,8 @@ public static class RunnerContent
 
 		for (int lane = -1; lane <= 1; lane++)
 			BallRow(s, lane, -27f, 3, 3f);
-		Bonus(s, P(-1, -37f, 1f));
+		for (int lane = -1; lane <= 1; lane++)
+			Bonus(s, P(lane, -37f, 1f));
 		return s;
 	}
 
@@ -537,7 +541,7 @@ public static class RunnerContent
 	// a power-up slot (AvatarBonusManager decides for each section whether it holds one)
 	static void Bonus(GameObject section, Vector3 position)
 	{
-		GameObject slot = Part(section, "Bonus", position);
+		GameObject slot = Part(section, "Bonus" + section.transform.childCount, position);
 		SphereCollider sphere = slot.AddComponent<SphereCollider>();
 		sphere.radius = 0.6f;
 		sphere.isTrigger = true;

@@ -1,9 +1,11 @@
 // Scene "Home" as the Unity scene holds it: the persistent DataManager object (it destroys itself when one survives from an
 // earlier load) and the main menu: MainMenuManager with its HUD, options, shops, popups, the Défi de Blanche panel,
 // the endless mode board and its quick character selection, the back-key router and the in-app purchase manager.
-// Game references are wired here; engine-typed fields left empty are filled by the engine, as a scene's widgets.
+// Game references are wired here, and the buttons' OnClick as the inspector sets them; engine-typed fields left empty are
+// filled by the engine, as a scene's widgets.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class HomeScene
@@ -41,6 +43,8 @@ public static class HomeScene
 		android.confirmBoxBlackBGRect = quitBg.rectTransform;
 		android.confirmBoxGameObject = Popup("QuitAppBox", android.transform);
 		Localized("Text", android.confirmBoxGameObject.transform, "[QUIT-APP-CONFIRM]");
+		Localized("Label", MakeButton("YesButton", android.confirmBoxGameObject.transform, android.OnExitGame).transform, "[YES]");
+		Localized("Label", MakeButton("NoButton", android.confirmBoxGameObject.transform, android.OnCloseConfirmBox).transform, "[NO]");
 
 		// in-app purchases
 		inApp.shopMenu = menu;
@@ -108,6 +112,7 @@ public static class HomeScene
 		dataManager.ambianceController = Music("AmbianceController", go.transform);
 		dataManager.musicController = Music("MusicController", go.transform);
 		dataManager.splashScreenPrefab = LoadingScreenPrefab();
+		dataManager.loadingDataPrefab = Engine.NewPrefab("LoadingData");
 
 		dataManager.runnerData = RunnerContent.Runner;
 		dataManager.districts = GameContent.Districts;
@@ -146,7 +151,8 @@ public static class HomeScene
 		return go.AddComponent<MusicController>();
 	}
 
-	// DataManager.splashScreenPrefab: the loading screen (LevelLoader) with its camera (off until a load) and its canvas.
+	// DataManager.splashScreenPrefab: the loading screen (LevelLoader) with its camera (off until a load) and the canvas that
+	// camera renders.
 	static GameObject LoadingScreenPrefab()
 	{
 		GameObject prefab = Engine.NewPrefab("LoadingScreen");
@@ -157,7 +163,7 @@ public static class HomeScene
 		loader.mCamera = cameraObject.AddComponent<Camera>();
 		cameraObject.SetActive(false);
 
-		GameObject canvas = UI("LoadingCanvas", prefab.transform);
+		GameObject canvas = UI("LoadingCanvas", cameraObject.transform);
 		loader.mCanvasRect = canvas.GetComponent<RectTransform>();
 		loader.whiteBackground = Picture("WhiteBackground", canvas.transform);
 		loader.logo = Picture("Logo", canvas.transform);
@@ -184,34 +190,38 @@ public static class HomeScene
 		menu.moneyText = Label("MoneyText", hud.transform, string.Empty);
 		menu.starsText = Label("StarsText", hud.transform, string.Empty);
 
-		Button play = MakeButton("PlayButton", hud.transform);
+		Button play = MakeButton("PlayButton", hud.transform, menu.OnPlayButtonPressed);
 		Localized("Label", play.transform, "[MENU-PLAY]");
 
-		Button shop = MakeButton("ShopButton", hud.transform);
+		Button shop = MakeButton("ShopButton", hud.transform, menu.OnShopButtonPressed);
 		menu.shopButton = shop.GetComponent<Image>();
 		Localized("Label", shop.transform, "[MENU-SHOP]");
 		menu.capsuleShopButton = Picture("CapsuleShopButton", shop.transform);
 		menu.nbShopItemsToBuy = Label("NbShopItemsToBuy", menu.capsuleShopButton.transform, string.Empty);
 
-		Button shopPacks = MakeButton("ShopPacksButton", hud.transform);
+		Button shopPacks = MakeButton("ShopPacksButton", hud.transform, menu.OnShop_Packs_ButtonPressed);
 		menu.shopButton_Packs = shopPacks.GetComponent<Image>();
 		Localized("Label", shopPacks.transform, "[MENU-SHOP-GOLD-BUTTON]");
 
-		Button options = MakeButton("OptionsButton", hud.transform);
+		Button options = MakeButton("OptionsButton", hud.transform, menu.OnSettingsButtonPressed);
 		Localized("Label", options.transform, "[MENU-OPTIONS]");
 
-		menu.DailyRewardButton = MakeButton("DailyRewardButton", hud.transform);
+		menu.DailyRewardButton = MakeButton("DailyRewardButton", hud.transform, menu.OnPlayDailyReward);
 		menu.DailyRewardButton_Text = Label("DailyRewardButtonText", menu.DailyRewardButton.transform, string.Empty);
 		menu.DailyRewardButton_Icon = Picture("DailyRewardButtonIcon", menu.DailyRewardButton.transform);
 		menu.dailyRewardText = menu.DailyRewardButton_Text.GetComponent<RectTransform>();
 
 		menu.freeBallsVideoButton = new Button[2];
-		menu.freeBallsVideoButton[0] = MakeButton("FreeBallsVideoButton", hud.transform);
+		menu.freeBallsVideoButton[0] = MakeButton("FreeBallsVideoButton", hud.transform, menu.OnGetFreeBall);
 
-		menu.SocialShit_Button = MakeButton("GameServicesButton", hud.transform);
+		menu.SocialShit_Button = MakeButton("GameServicesButton", hud.transform, menu.OnConnectToGameCenterButton_Pressed);
 		menu.panelSocialShit = UI("GameServicesPanel", hud.transform);
+		MakeButton("LeaderboardsButton", menu.panelSocialShit.transform, menu.OnLeaderboardsButtonPressed);
+		MakeButton("AchievementsButton", menu.panelSocialShit.transform, menu.OnAchievementsButtonPressed);
 		menu.panelSocialShit.SetActive(false);
-		menu.shareButton = MakeButton("ShareButton", hud.transform);
+		menu.shareButton = MakeButton("ShareButton", hud.transform, menu.OnShareButtonPressed);
+		MakeButton("MoreGamesButton", hud.transform, menu.OnMoreGamesPressed);
+		MakeButton("TeamButton", hud.transform, menu.OnTeamButtonPressed);
 	}
 
 	static void BuildOptions(MainMenuManager menu, Transform parent)
@@ -224,33 +234,38 @@ public static class HomeScene
 		menu.optionsPanel = panel;
 		Localized("Title", panel.transform, "[MENU-OPTIONS]");
 
-		Button sound = MakeButton("SoundButton", panel.transform);
+		Button sound = MakeButton("SoundButton", panel.transform, menu.OnToggleSound);
 		Localized("Label", sound.transform, "[OPT-MUSIC]");
 		menu.soundButton_Image = sound.GetComponent<Image>();
 		menu.soundButton_Text = Label("State", sound.transform, string.Empty);
 
-		Button soundFX = MakeButton("SoundFXButton", panel.transform);
+		Button soundFX = MakeButton("SoundFXButton", panel.transform, menu.OnToggleSound_FX);
 		Localized("Label", soundFX.transform, "[OPT-SOUND-FX]");
 		menu.soundFX_Button_Image = soundFX.GetComponent<Image>();
 		menu.soundFX_Button_Text = Label("State", soundFX.transform, string.Empty);
 
-		Button notif = MakeButton("NotificationsButton", panel.transform);
+		Button notif = MakeButton("NotificationsButton", panel.transform, menu.OnToggleNotifications);
 		Localized("Label", notif.transform, "[OPT-NOTIFICATIONS]");
 		menu.notifButton_Image = notif.GetComponent<Image>();
 		menu.notifButton_Text = Label("State", notif.transform, string.Empty);
 
-		Button flag = MakeButton("LanguageButton", panel.transform);
+		Button flag = MakeButton("LanguageButton", panel.transform, menu.OnChangeFlag);
 		Localized("Label", flag.transform, "[OPT-LANGUAGE]");
 		menu.flagImage = Picture("Flag", flag.transform);
 
-		Localized("Label", MakeButton("CodeButton", panel.transform).transform, "[OPT-CODE]");
-		Localized("Label", MakeButton("CreditsButton", panel.transform).transform, "[OPT-CREDITS]");
-		Localized("Label", MakeButton("NewsButton", panel.transform).transform, "[OPT-NEWS]");
-		Localized("Label", MakeButton("EraseButton", panel.transform).transform, "[OPT-ERASE]");
+		Localized("Label", MakeButton("CodeButton", panel.transform, menu.OnCodePressed).transform, "[OPT-CODE]");
+		Localized("Label", MakeButton("CreditsButton", panel.transform, menu.OnPressOnCredits).transform, "[OPT-CREDITS]");
+		Localized("Label", MakeButton("NewsButton", panel.transform, menu.OnPressOnNouveautes).transform, "[OPT-NEWS]");
+		Localized("Label", MakeButton("EraseButton", panel.transform, menu.OnPressOnEraseProgression).transform, "[OPT-ERASE]");
+		MakeButton("CloudButton", panel.transform, menu.OnTryToLoadSavesFromCloud_ButtonPressed);
+		MakeButton("SupportButton", panel.transform, menu.DisplaySupport);
+		MakeButton("CloseButton", panel.transform, menu.OnCloseOptions);
 
 		menu.creditsGameObject = UI("CreditsPanel", panel.transform);
+		MakeButton("CloseButton", menu.creditsGameObject.transform, menu.OnCloseCredits);
 		menu.creditsGameObject.SetActive(false);
 		menu.nouveautesGameObject = UI("NewsPanel", panel.transform);
+		MakeButton("CloseButton", menu.nouveautesGameObject.transform, menu.OnCloseNouveautes);
 		menu.nouveautesGameObject.SetActive(false);
 	}
 
@@ -264,14 +279,16 @@ public static class HomeScene
 		GameObject panel = Popup("ShopPanel", parent);
 		menu.shopPanel = panel;
 
+		MakeButton("CloseButton", panel.transform, menu.OnCloseShop);
 		string[] tabKeys = { "[MENU-SHOP-SKILLS]", "[MENU-SHOP-ITEMS]", "[MENU-SHOP-LOCAL-PACKS]" };
+		UnityAction[] tabActions = { menu.OnPressTab_1, menu.OnPressTab_2, menu.OnPressTab_3 };
 		string[] panelNames = { "SkillsPanel", "ItemsPanel", "LocalPacksPanel" };
 		menu.tabs_texts = new Button[3];
 		menu.tabs_images = new Image[3];
 		menu.tabs_panels = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			menu.tabs_texts[i] = MakeButton("Tab_" + (i + 1), panel.transform);
+			menu.tabs_texts[i] = MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
 			menu.tabs_images[i] = menu.tabs_texts[i].GetComponent<Image>();
 			Localized("Label", menu.tabs_texts[i].transform, tabKeys[i]);
 			menu.tabs_panels[i] = UI(panelNames[i], panel.transform);
@@ -282,17 +299,26 @@ public static class HomeScene
 		menu.capsuleShopItems = Picture("CapsuleItems", menu.tabs_texts[1].transform);
 		menu.nbItemsToBuy = Label("NbItemsToBuy", menu.capsuleShopItems.transform, string.Empty);
 
+		// shopSkillsData[i]: OnUpgradeSkill_(i+1)_Pressed, finish now OnCompleteSkillUpgrade(i)
+		UnityAction[] skillActions = { menu.OnUpgradeSkill_1_Pressed, menu.OnUpgradeSkill_2_Pressed, menu.OnUpgradeSkill_3_Pressed, menu.OnUpgradeSkill_4_Pressed };
 		for (int i = 0; i < GameContent.Skills.Length; i++)
-			ShopEntry("Skill_" + (i + 1), menu.tabs_panels[0].transform, GameContent.Skills[i]);
+		{
+			int index = i;
+			ShopEntry("Skill_" + (i + 1), menu.tabs_panels[0].transform, GameContent.Skills[i], skillActions[i], () => menu.OnCompleteSkillUpgrade(index));
+		}
 
-		for (int i = 0; i < GameContent.InventoryItems.Length; i++)
-			ShopEntry("Item_" + (i + 1), menu.tabs_panels[1].transform, GameContent.InventoryItems[i]);
+		// shopItemsData[0]: OnBuyItem_1_Pressed; shopItemSkillsData[i]: OnUpgradeItemSkill_(i+1)_Pressed, OnCompleteItemSkillUpgrade(i)
+		ShopEntry("Item_1", menu.tabs_panels[1].transform, GameContent.InventoryItems[0], menu.OnBuyItem_1_Pressed, null);
+		UnityAction[] itemSkillActions = { menu.OnUpgradeItemSkill_1_Pressed, menu.OnUpgradeItemSkill_2_Pressed, menu.OnUpgradeItemSkill_3_Pressed };
 		for (int i = 0; i < GameContent.ItemSkills.Length; i++)
-			ShopEntry("ItemSkill_" + (i + 1), menu.tabs_panels[1].transform, GameContent.ItemSkills[i]);
+		{
+			int index = i;
+			ShopEntry("ItemSkill_" + (i + 1), menu.tabs_panels[1].transform, GameContent.ItemSkills[i], itemSkillActions[i], () => menu.OnCompleteItemSkillUpgrade(index));
+		}
 
 		// bundles bought with gold: shopPacksData_divers[0] and [1] (OnBuyPack_Divers_Pressed 0 / 1)
-		ShopEntry("Pack_1", menu.tabs_panels[2].transform, GameContent.Packs[0]);
-		ShopEntry("Pack_2", menu.tabs_panels[2].transform, GameContent.Packs[1]);
+		ShopEntry("Pack_1", menu.tabs_panels[2].transform, GameContent.Packs[0], () => menu.OnBuyPack_Divers_Pressed(0), null);
+		ShopEntry("Pack_2", menu.tabs_panels[2].transform, GameContent.Packs[1], () => menu.OnBuyPack_Divers_Pressed(1), null);
 
 		menu.tabs_panels[1].SetActive(false);
 		menu.tabs_panels[2].SetActive(false);
@@ -308,38 +334,47 @@ public static class HomeScene
 		GameObject panel = Popup("ShopPacksPanel", parent);
 		menu.shopPanel_packs = panel;
 
+		MakeButton("CloseButton", panel.transform, menu.OnCloseShop_Packs);
 		string[] tabKeys = { "[MENU-SHOP-PACKS]", "[MENU-SHOP-GOLD]" };
+		UnityAction[] tabActions = { menu.OnPressTab_4, menu.OnPressTab_5 };
 		string[] panelNames = { "PacksPanel", "GoldPanel" };
 		menu.tabs_texts_packs = new Button[2];
 		menu.tabs_images_packs = new Image[2];
 		menu.tabs_panels_packs = new GameObject[2];
 		for (int i = 0; i < 2; i++)
 		{
-			menu.tabs_texts_packs[i] = MakeButton("Tab_" + (i + 1), panel.transform);
+			menu.tabs_texts_packs[i] = MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
 			menu.tabs_images_packs[i] = menu.tabs_texts_packs[i].GetComponent<Image>();
 			Localized("Label", menu.tabs_texts_packs[i].transform, tabKeys[i]);
 			menu.tabs_panels_packs[i] = UI(panelNames[i], panel.transform);
 		}
 
-		ShopItemGUI premium = ShopEntry("Premium", menu.tabs_panels_packs[0].transform, GameContent.Packs[2]);
+		// shopPacksData_divers[2] and [3], real money (OnBuyPack_Divers_Pressed 2 / 3, restore OnRestorePremiumPack_Pressed)
+		ShopItemGUI premium = ShopEntry("Premium", menu.tabs_panels_packs[0].transform, GameContent.Packs[2], () => menu.OnBuyPack_Divers_Pressed(2), null);
+		premium.restoreButton.onClick.AddListener(() => menu.OnRestorePremiumPack_Pressed(0));
 		menu.buyPremiumPack_Button = premium.buyButton;
 		menu.restorePremiumPack_Button = premium.restoreButton;
-		ShopItemGUI allStars = ShopEntry("AllStars", menu.tabs_panels_packs[0].transform, GameContent.Packs[3]);
+		ShopItemGUI allStars = ShopEntry("AllStars", menu.tabs_panels_packs[0].transform, GameContent.Packs[3], () => menu.OnBuyPack_Divers_Pressed(3), null);
+		allStars.restoreButton.onClick.AddListener(() => menu.OnRestorePremiumPack_Pressed(1));
 		menu.buyAllStarsPack_Button = allStars.buyButton;
 		menu.restoreAllStarsPack_Button = allStars.restoreButton;
 
+		// shopPacksData[i]: OnBuyBallPack_Pressed(i), real money
 		menu.BallPacks_Rect = new RectTransform[GameContent.BallPacks.Length];
 		for (int i = 0; i < GameContent.BallPacks.Length; i++)
-			menu.BallPacks_Rect[i] = ShopEntry("GoldPack_" + (i + 1), menu.tabs_panels_packs[1].transform, GameContent.BallPacks[i]).GetComponent<RectTransform>();
+		{
+			int index = i;
+			menu.BallPacks_Rect[i] = ShopEntry("GoldPack_" + (i + 1), menu.tabs_panels_packs[1].transform, GameContent.BallPacks[i], () => menu.OnBuyBallPack_Pressed(index), null).GetComponent<RectTransform>();
+		}
 
-		menu.freeBallsVideoButton[1] = MakeButton("FreeBallsVideoButton", menu.tabs_panels_packs[1].transform);
+		menu.freeBallsVideoButton[1] = MakeButton("FreeBallsVideoButton", menu.tabs_panels_packs[1].transform, menu.OnGetFreeBall);
 
 		menu.tabs_panels_packs[0].SetActive(false);
 	}
 
 	// One shop entry (ShopItemGUI) wired to its item. localeTexts: [0] name, [1] description, [2] a skill's current value ("%X%");
 	// a gold pack's [0] is the "free" label.
-	static ShopItemGUI ShopEntry(string name, Transform parent, ShopItemData data)
+	static ShopItemGUI ShopEntry(string name, Transform parent, ShopItemData data, UnityAction onBuy, UnityAction onComplete)
 	{
 		GameObject go = UI(name, parent);
 		ShopItemGUI entry = go.AddComponent<ShopItemGUI>();
@@ -353,8 +388,8 @@ public static class HomeScene
 		entry.icon = Picture("Icon", go.transform);
 		entry.priceText = Label("Price", go.transform, string.Empty);
 		entry.qty_text = Label("Quantity", go.transform, string.Empty);
-		entry.buyButton = MakeButton("BuyButton", go.transform);
-		entry.restoreButton = MakeButton("RestoreButton", go.transform);
+		entry.buyButton = MakeButton("BuyButton", go.transform, onBuy);
+		entry.restoreButton = MakeButton("RestoreButton", go.transform, null);
 
 		ShopSkillData skill = data as ShopSkillData;
 		if (skill != null)
@@ -367,7 +402,7 @@ public static class HomeScene
 				Locale(value, "[SHOP-SKILLS-VALUE]")
 			};
 			entry.timeToUpgradeText = Label("UpgradeDuration", go.transform, string.Empty);
-			entry.completeButton = MakeButton("CompleteButton", go.transform);
+			entry.completeButton = MakeButton("CompleteButton", go.transform, onComplete);
 			entry.priceText_ToRemain = Label("PriceToComplete", entry.completeButton.transform, string.Empty);
 			entry.completeUpgradeText = Label("Label", entry.completeButton.transform, string.Empty);
 			entry.timeLeft = Label("TimeLeft", entry.completeButton.transform, string.Empty);
@@ -390,8 +425,12 @@ public static class HomeScene
 			entry.hasLevels = false;
 			entry.levels = new Image[0];
 			entry.localeTexts = new LocaleTextGUI[] { Locale(entry.itemName, data.name), Locale(entry.itemDescription, descriptionKey) };
-			if (data is ShopPackData)
+			if (data.moneyType == MoneyType.REAL_MONEY)
+			{
+				// the store's price; the local price label is not shown
 				entry.timeToUpgradeText = Label("RealPrice", go.transform, string.Empty);
+				entry.priceText.gameObject.SetActive(false);
+			}
 		}
 		return entry;
 	}
@@ -407,12 +446,15 @@ public static class HomeScene
 		menu.singleConfirmBoxGameObject = Popup("SingleConfirmBox", parent);
 		Localized("Title", menu.singleConfirmBoxGameObject.transform, "[CONFIRM-SINGLE-TITLE]");
 		menu.singleConfirmBoxText = Label("Text", menu.singleConfirmBoxGameObject.transform, string.Empty);
+		MakeButton("OkButton", menu.singleConfirmBoxGameObject.transform, menu.OnCloseSingleConfirmBox);
 
 		bg = BlackBg("ConfirmBlackBg", parent);
 		menu.confirmBoxBlackBGImage = bg;
 		menu.confirmBoxBlackBGRect = bg.rectTransform;
 		menu.confirmBoxGameObject = Popup("ConfirmBox", parent);
 		menu.confirmBoxText = Label("Text", menu.confirmBoxGameObject.transform, string.Empty);
+		Localized("Label", MakeButton("YesButton", menu.confirmBoxGameObject.transform, menu.OnConfirmDialogBox).transform, "[YES]");
+		Localized("Label", MakeButton("NoButton", menu.confirmBoxGameObject.transform, menu.OnCloseConfirmBox).transform, "[NO]");
 
 		bg = BlackBg("PatchNoteBlackBg", parent);
 		menu.singleConfirmBoxBlackBGImage_patchNote = bg;
@@ -423,9 +465,9 @@ public static class HomeScene
 		menu.version_text = Label("Version", patchNote.transform, string.Empty);
 		menu.logoRefund = Picture("LogoRefund", patchNote.transform);
 		menu.logoRefund.gameObject.SetActive(false);
-		menu.patchNote_yesButton = MakeButton("YesButton", patchNote.transform).gameObject;
-		menu.patchNote_noButton = MakeButton("NoButton", patchNote.transform).gameObject;
-		menu.patchNote_nextButton = MakeButton("NextButton", patchNote.transform).gameObject;
+		menu.patchNote_yesButton = MakeButton("YesButton", patchNote.transform, menu.OnConfirmDialogBox_patchNote).gameObject;
+		menu.patchNote_noButton = MakeButton("NoButton", patchNote.transform, menu.OnCloseSingleConfirmBox_patchNote).gameObject;
+		menu.patchNote_nextButton = MakeButton("NextButton", patchNote.transform, menu.OnNextPatchNote_Pressed).gameObject;
 		menu.nextButton_text = Label("Label", menu.patchNote_nextButton.transform, string.Empty);
 
 		bg = BlackBg("PotentialItemBlackBg", parent);
@@ -436,6 +478,8 @@ public static class HomeScene
 		menu.potentialItemIcon = Picture("Icon", potential.transform);
 		menu.singleConfirmBoxText_potentialItem = Label("Text", potential.transform, string.Empty);
 		menu.singleConfirmBoxText_potentialItem2 = Label("Confirmation", potential.transform, string.Empty);
+		Localized("Label", MakeButton("YesButton", potential.transform, menu.OnConfirmDialogBox_potentialItem).transform, "[YES]");
+		Localized("Label", MakeButton("NoButton", potential.transform, menu.OnCloseSingleConfirmBox_potentialItem).transform, "[NO]");
 
 		bg = BlackBg("ModeChoiceBlackBg", parent);
 		menu.singleConfirmBoxBlackBGImage_modeChoice = bg;
@@ -443,26 +487,30 @@ public static class HomeScene
 		GameObject modeChoice = Popup("ModeChoiceBox", parent);
 		menu.singleConfirmBoxGameObject_modeChoice = modeChoice;
 		menu.singleConfirmBoxText_modeChoice = Localized("Text", modeChoice.transform, "[MENU-MODE-CHOICE]");
-		Button adventure = MakeButton("AdventureButton", modeChoice.transform);
+		Button adventure = MakeButton("AdventureButton", modeChoice.transform, menu.OnConfirmDialogBox_modeChoice_Story);
 		Localized("Label", adventure.transform, "[MENU-MODE-ADVENTURE]");
 		menu.AdventureMode_GlowImage = Picture("Glow", adventure.transform);
 		menu.AdventureMode_GlowImage.enabled = false;
-		Button endless = MakeButton("EndlessButton", modeChoice.transform);
+		Button endless = MakeButton("EndlessButton", modeChoice.transform, menu.OnConfirmDialogBox_modeChoice_Endless);
 		Localized("Label", endless.transform, "[MENU-MODE-ENDLESS]");
 		menu.EndlessMode_GlowImage = Picture("Glow", endless.transform);
 		menu.EndlessMode_GlowImage.enabled = false;
+		MakeButton("CloseButton", modeChoice.transform, menu.OnCloseSingleConfirmBox_modeChoice);
 
 		bg = BlackBg("NoConnectionBlackBg", parent);
 		menu.ConnectionStatus_SingleConfirmBoxBlackBGImage = bg;
 		menu.ConnectionStatus_SingleConfirmBoxBlackBGRect = bg.rectTransform;
 		menu.ConnectionStatus_SingleConfirmBoxGameObject = Popup("NoConnectionBox", parent);
 		Localized("Text", menu.ConnectionStatus_SingleConfirmBoxGameObject.transform, "[MENU-NO-CONNECTION]");
+		MakeButton("OkButton", menu.ConnectionStatus_SingleConfirmBoxGameObject.transform, menu.OnCloseSingleConfirmBox_ConnectionStatus);
 
 		bg = BlackBg("CloudBlackBg", parent);
 		menu.ConfirmBox_CloudOverwrite_BlackBGImage = bg;
 		menu.ConfirmBox_CloudOverwrite_RectTransform = bg.rectTransform;
 		menu.ConfirmBox_CloudOverwrite_GameObject = Popup("CloudBox", parent);
 		Localized("Text", menu.ConfirmBox_CloudOverwrite_GameObject.transform, "[CLOUD-CONFIRM]");
+		Localized("Label", MakeButton("YesButton", menu.ConfirmBox_CloudOverwrite_GameObject.transform, menu.OnConfirmConfirmBox_Cloud).transform, "[YES]");
+		Localized("Label", MakeButton("NoButton", menu.ConfirmBox_CloudOverwrite_GameObject.transform, menu.OnCloseConfirmBox_Cloud).transform, "[NO]");
 	}
 
 	// The gift code board (opened from the options) and the reward panel it shows.
@@ -475,8 +523,9 @@ public static class HomeScene
 		Localized("Title", board.transform, "[CODE-TITLE]");
 		menu.codeInput = UI("CodeInput", board.transform).AddComponent<InputField>();
 		menu.codeBoard_ResultText = Label("ResultText", board.transform, string.Empty);
-		Button validate = MakeButton("ValidateButton", board.transform);
+		Button validate = MakeButton("ValidateButton", board.transform, menu.OnCodeValidate);
 		Localized("Label", validate.transform, "[YES]");
+		MakeButton("CloseButton", board.transform, menu.OnCloseRiddleBoard_AnswerResult);
 		board.SetActive(false);
 
 		GameObject reward = UI("RewardCodePanel", parent);
@@ -518,12 +567,16 @@ public static class HomeScene
 		defi.confirmBoxDisplayed_defi_BlackBGRect = choiceBg.rectTransform;
 		defi.confirmBoxDisplayed_defi_GameObject = Popup("ColorChoiceBox", panel.transform);
 		Localized("Text", defi.confirmBoxDisplayed_defi_GameObject.transform, "[DEFI-CHOOSE-COLOR]");
+		MakeButton("BlueButton", defi.confirmBoxDisplayed_defi_GameObject.transform, () => defi.OnChoose_Color(0));
+		MakeButton("WhiteButton", defi.confirmBoxDisplayed_defi_GameObject.transform, () => defi.OnChoose_Color(1));
+		MakeButton("CloseButton", defi.confirmBoxDisplayed_defi_GameObject.transform, defi.OnCloseDefiDeBlanche);
 
 		Image tutoBg = BlackBg("DefiTutoBlackBg", panel.transform);
 		defi.singleConfirmBoxBlackBGImage = tutoBg;
 		defi.singleConfirmBoxBlackBGRect = tutoBg.rectTransform;
 		defi.singleConfirmBoxGameObject = Popup("DefiTutoBox", panel.transform);
 		Localized("Text", defi.singleConfirmBoxGameObject.transform, "[DEFI-TUTO]");
+		MakeButton("OkButton", defi.singleConfirmBoxGameObject.transform, defi.OnCloseDefiTuto);
 
 		menu.rewardBlackBG = Picture("RewardBlackBg", panel.transform);
 		menu.rewardQtyTtextTitle = Localized("RewardTitle", panel.transform, "[DEFI-REWARD-TITLE]");
@@ -554,6 +607,7 @@ public static class HomeScene
 		GameObject box = Popup("QuickSelectBox", root.transform);
 		quick.quickSelect_GameObject = box;
 		quick.localeTexts = new LocaleTextGUI[] { Locale(Label("Title", box.transform, string.Empty), "[QUICK-SELECT-TITLE]") };
+		MakeButton("CloseButton", box.transform, quick.OnClose_QuickSelect);
 
 		GameObject selectionObject = UI("PlayerSelection", box.transform);
 		PlayerSelectionManager selection = selectionObject.AddComponent<PlayerSelectionManager>();
@@ -572,9 +626,10 @@ public static class HomeScene
 		selection.playerTypes = new PlayerType[] { PlayerType.STRENGTH, PlayerType.PERCEPTION, PlayerType.RESISTANCE, PlayerType.ATTRACTION };
 		selection.shopPacksData = GameContent.BallPacks;
 		selection.currentTabText = Label("PlayerType", box.transform, string.Empty);
-		selection.prevButton = MakeButton("PrevButton", box.transform);
-		selection.nextButton = MakeButton("NextButton", box.transform);
-		selection.playButton = MakeButton("PlayButton", box.transform);
+		selection.prevButton = MakeButton("PrevButton", box.transform, selection.OnPrevPressed);
+		selection.nextButton = MakeButton("NextButton", box.transform, selection.OnNextPressed);
+		selection.playButton = MakeButton("PlayButton", box.transform, quick.OnChoosePLayerComplete_QuickSelect);
+		HideMapBoard(selection);
 		Localized("Label", selection.playButton.transform, "[MENU-PLAY]");
 
 		// as many tiles as the longest list of one type
@@ -593,6 +648,7 @@ public static class HomeScene
 			tiles[i].normalColor = Color.grey;
 			tile.AddComponent<Image>();
 			tiles[i].button = tile.AddComponent<Button>();
+			tiles[i].button.onClick.AddListener(tiles[i].OnPressOnPlayer);
 			tiles[i].playerIcon = Picture("Icon", tile.transform);
 			tiles[i].statusIcon = Picture("Status", tile.transform);
 			tiles[i].clockValues = Label("Clock", tile.transform, string.Empty);
@@ -606,6 +662,8 @@ public static class HomeScene
 		quick.confirmBoxBlackBGRect__freeRun = bg.rectTransform;
 		quick.confirmBoxGameObject_freeRun = Popup("FreeRunBox", root.transform);
 		quick.confirmBoxText_freeRun = Label("Text", quick.confirmBoxGameObject_freeRun.transform, string.Empty);
+		Localized("Label", MakeButton("YesButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnConfirmDialogBox_freeRun).transform, "[YES]");
+		Localized("Label", MakeButton("NoButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnCloseConfirmBox_freeRun).transform, "[NO]");
 
 		bg = BlackBg("SingleConfirmBlackBg", root.transform);
 		quick.singleConfirmBoxBlackBGImage = bg;
@@ -613,6 +671,7 @@ public static class HomeScene
 		quick.singleConfirmBoxGameObject = Popup("SingleConfirmBox", root.transform);
 		quick.singleConfirmBox_TitleText = Label("Title", quick.singleConfirmBoxGameObject.transform, string.Empty);
 		quick.singleConfirmBoxText = Label("Text", quick.singleConfirmBoxGameObject.transform, string.Empty);
+		MakeButton("OkButton", quick.singleConfirmBoxGameObject.transform, quick.OnCloseSingleConfirmBox);
 
 		return quick;
 	}
@@ -627,6 +686,10 @@ public static class HomeScene
 
 		GameObject panel = UI("EndlessModePanel", parent);
 		menu.EndlessModePanel = panel;
+		menu.mainMenuPanel = menu.MainMenuHud.GetComponent<RectTransform>();
+		menu.endlessMenuPanel = panel.GetComponent<RectTransform>();
+		MakeButton("BackButton", panel.transform, () => menu.OnCancelEndlessMode(false));
+		MakeButton("BuyGoldenBallsButton", panel.transform, menu.OnBuyGoldenBallsPressed);
 
 		GameObject districts = UI("Districts", panel.transform);
 		endless.endlessDistricts = new EndlessModeDistrictGUIElement[GameContent.Districts.Length];
@@ -637,6 +700,7 @@ public static class HomeScene
 			element.data = GameContent.Districts[i];
 			d.AddComponent<Image>();
 			element.mButton = d.AddComponent<Button>();
+			element.mButton.onClick.AddListener(() => endless.ChooseDistrict(element));
 			Localized("Name", d.transform, GameContent.Districts[i].districtName);
 			element.lockedBloc = UI("Locked", d.transform);
 			element.selectedBloc = UI("Selected", d.transform);
@@ -658,7 +722,7 @@ public static class HomeScene
 		runElement.lastSlotBloc.SetActive(false);
 		endless.Button_NewRun = runElement;
 
-		endless.Button_NewRun_2 = MakeButton("NewRunButton", runStatus.transform);
+		endless.Button_NewRun_2 = MakeButton("NewRunButton", runStatus.transform, null);
 		Localized("Label", endless.Button_NewRun_2.transform, "[MENU-PLAY]");
 		endless.Button_NewRun_2.gameObject.SetActive(false);
 
@@ -724,11 +788,50 @@ public static class HomeScene
 		return image;
 	}
 
-	static Button MakeButton(string name, Transform parent)
+	// a button and what its OnClick calls (set in the inspector)
+	static Button MakeButton(string name, Transform parent, UnityAction onClick)
 	{
 		GameObject go = UI(name, parent);
 		go.AddComponent<Image>();
-		return go.AddComponent<Button>();
+		Button button = go.AddComponent<Button>();
+		if (onClick != null)
+			button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	// The quick selection doesn't use PlayerSelectionManager's Map board (buy / retrieve panels, confirm boxes, shop):
+	// its widgets sit in a hidden board.
+	static void HideMapBoard(PlayerSelectionManager selection)
+	{
+		GameObject board = UI("MapBoard", selection.transform);
+		Transform t = board.transform;
+		selection.blackBg_playerBoard_image = Picture("BlackBg", t);
+		selection.blackBg_playerBoard_rect = selection.blackBg_playerBoard_image.rectTransform;
+		selection.panelBuy = UI("Buy", t);
+		selection.panelSelect = UI("Select", t);
+		selection.panelRecup = UI("Retrieve", t);
+		selection.cooldownBloc = UI("Cooldown", t);
+		selection.recupVideoPanel = UI("RetrieveVideo", t);
+		selection.recupGoldPanel = UI("RetrieveGold", t);
+		selection.recupBallsPanel = UI("RetrieveBalls", t);
+		selection.recupGoldPanelText = Label("RetrieveGoldPrice", t, string.Empty);
+		selection.recupBallsPanelText = Label("RetrieveBallsPrice", t, string.Empty);
+		selection.recupVideoPanelTimeLeftText = Label("RetrieveVideoTimeLeft", t, string.Empty);
+		selection.singleConfirmBoxBlackBGImage = Picture("SingleConfirmBlackBg", t);
+		selection.singleConfirmBoxBlackBGRect = selection.singleConfirmBoxBlackBGImage.rectTransform;
+		selection.singleConfirmBoxGameObject = UI("SingleConfirm", t);
+		selection.singleConfirmBoxText = Label("SingleConfirmText", t, string.Empty);
+		selection.confirmBoxBlackBGImage = Picture("ConfirmBlackBg", t);
+		selection.confirmBoxBlackBGRect = selection.confirmBoxBlackBGImage.rectTransform;
+		selection.confirmBoxGameObject = UI("Confirm", t);
+		selection.confirmBoxText = Label("ConfirmText", t, string.Empty);
+		selection.ConnectionStatus_SingleConfirmBoxBlackBGImage = Picture("NoConnectionBlackBg", t);
+		selection.ConnectionStatus_SingleConfirmBoxBlackBGRect = selection.ConnectionStatus_SingleConfirmBoxBlackBGImage.rectTransform;
+		selection.ConnectionStatus_SingleConfirmBoxGameObject = UI("NoConnection", t);
+		selection.shopPanelBlackBGImage = Picture("ShopBlackBg", t);
+		selection.shopPanelBlackBGRect = selection.shopPanelBlackBGImage.rectTransform;
+		selection.shopPanelBoxGameObject = UI("Shop", t);
+		board.SetActive(false);
 	}
 
 	static TestCallXiti Xiti(string name, Transform parent, string screenName)

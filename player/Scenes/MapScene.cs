@@ -45,7 +45,6 @@ public static class MapScene
 		MainMenuAndroid android = new GameObject("MainMenuAndroid").AddComponent<MainMenuAndroid>();
 		android.plainColorForBlackBg = new Color(0f, 0f, 0f, 0.5f);
 		android.transparentColorForBlackBg = new Color(0f, 0f, 0f, 0f);
-		android.gameObject.AddComponent<RectTransform>();
 		android.confirmBoxBlackBGImage = Shade("QuitAppShade", android.transform);
 		android.confirmBoxBlackBGRect = android.confirmBoxBlackBGImage.rectTransform;
 		android.confirmBoxGameObject = Box("QuitAppBox", android.transform, true).gameObject;
@@ -146,7 +145,7 @@ public static class MapScene
 		mapMovement.playerSelectionBoard = selection;
 		android.playerGUI = selection;
 		inApp.guiManager = mapGUI;
-		inApp.productsItemData = (ShopItemData[])GameContent.RealMoneyItems.Clone();
+		inApp.productsItemData = GameContent.RealMoneyItems;
 
 		// the view starts on the first district
 		cameraTarget.transform.position = districtNodes[0].Target.position;

@@ -2,6 +2,7 @@
 // which mode runs): track generator, runner and lanes, avatar, camera, in-run HUD, results, quick character selection
 // and the end-of-level riddle, built as the scene holds them.
 using System.Collections.Generic;
+using System.Reflection;
 using FluffyUnderware.Curvy;
 using LostPolygon.SwiftShadows;
 using PathologicalGames;
@@ -13,6 +14,8 @@ public static class RunnerScene
 {
 	// the riddle's letter buttons are on this layer (GameManager.rayMask)
 	const int RiddleLayer = 5;
+
+	static List<LocaleTextGUI> hudTexts;
 
 	public static void BuildAdventure()
 	{
@@ -26,12 +29,13 @@ public static class RunnerScene
 
 	static void Build(bool endless)
 	{
+		hudTexts = new List<LocaleTextGUI>();
 		DataManager dataManager = DataManager.GetInstance();
 		if (dataManager != null && dataManager.chosen_CharacterData != null)
 			RunnerContent.RegisterHead(dataManager.chosen_CharacterData.headObjectName);
 
 		// Creation order is the Awake order: the managers that others take in their Awake come first.
-		DistanceManager distanceManager = new GameObject("DistanceManager").AddComponent<DistanceManager>();
+		new GameObject("DistanceManager").AddComponent<DistanceManager>();
 		ScoreManager scoreManager = new GameObject("ScoreManager").AddComponent<ScoreManager>();
 		TestCallXiti xiti = new GameObject("Xiti").AddComponent<TestCallXiti>();
 		xiti.screenName = endless ? "mode_infini" : "mode_aventure";
@@ -319,15 +323,20 @@ public static class RunnerScene
 		score.blackBG = Hidden(scoreObject, "blackBG");
 		score.blackBG.AddComponent<Image>();
 		score.pausePanel = Hidden(scoreObject, "pausePanel");
-		Clickable(score.pausePanel, "ResumeButton", score.OnResumeButton_Pressed);
-		Clickable(score.pausePanel, "QuitButton", score.DisplayConfirmQuit);
+		Button resume = Clickable(score.pausePanel, "ResumeButton", score.OnResumeButton_Pressed);
+		Button quit = Clickable(score.pausePanel, "QuitButton", score.DisplayConfirmQuit);
+		hudTexts.Add(Localized(resume.gameObject, "Text", "[PAUSE-RESUME]"));
+		hudTexts.Add(Localized(quit.gameObject, "Text", "[PAUSE-QUIT]"));
 
 		score.confirmBoxBlackBGImage = Picture(scoreObject, "confirmQuitShade");
 		score.confirmBoxBlackBGImage.enabled = false;
 		score.confirmBoxBlackBGRect = score.confirmBoxBlackBGImage.rectTransform;
 		score.confirmBoxGameObject = Hidden(scoreObject, "confirmQuitBox");
-		Clickable(score.confirmBoxGameObject, "ConfirmQuitButton", score.OnConfirmQuit);
-		Clickable(score.confirmBoxGameObject, "CancelButton", score.OnClose_ConfirmQuit);
+		hudTexts.Add(Localized(score.confirmBoxGameObject, "Message", "[CONFIRM-QUIT-RUN]"));
+		Button confirmQuit = Clickable(score.confirmBoxGameObject, "ConfirmQuitButton", score.OnConfirmQuit);
+		Button cancelQuit = Clickable(score.confirmBoxGameObject, "CancelButton", score.OnClose_ConfirmQuit);
+		hudTexts.Add(Localized(confirmQuit.gameObject, "Text", "[YES]"));
+		hudTexts.Add(Localized(cancelQuit.gameObject, "Text", "[NO]"));
 		return score;
 	}
 
@@ -402,7 +411,9 @@ public static class RunnerScene
 		objectives.superStartButton2 = superStart2;
 		objectives.superStartButtonComponent = superStartComponent;
 		objectives.superStartTextQty = Label(superStart.gameObject, "superStartTextQty");
-		objectives.superStartTextInstructions = Label(superStart.gameObject, "superStartTextInstructions");
+		LocaleTextGUI instructions = Localized(superStart.gameObject, "superStartTextInstructions", "[SHOP-ITEMS-SUPER-START]");
+		objectives.superStartTextInstructions = instructions.text;
+		hudTexts.Add(instructions);
 
 		objectives.PauseObjectiveIcon = Picture(objectivesObject, "PauseObjectiveIcon");
 		objectives.objectivesText_onPause = Label(objectivesObject, "objectivesText_onPause");
@@ -474,7 +485,7 @@ public static class RunnerScene
 		confirm.transform.localScale = Vector3.zero;
 		gameOver.confirmBoxGameObject = confirm;
 		LocaleTextGUI confirmTitle = Localized(confirm, "Title", "[CONFIRM-RETRY-TITLE]");
-		gameOver.confirmBoxText = Label(confirm, "confirmBoxText");
+		gameOver.confirmBoxText = Label(confirm, "Message");
 		gameOver.BuyRetry = Clickable(confirm, "YesButton", gameOver.OnConfirmDialogBox);
 		gameOver.retryPriceText = Label(gameOver.BuyRetry.gameObject, "retryPriceText");
 		gameOver.goldRetryIcon = Picture(gameOver.BuyRetry.gameObject, "goldRetryIcon");
@@ -486,13 +497,13 @@ public static class RunnerScene
 		gameOver.ballsText_topStats = Label(topStats, "ballsText_topStats");
 		gameOver.goldText_topStats = Label(topStats, "goldText_topStats");
 
-		gameOver.localeTexts = new LocaleTextGUI[] {
-			confirmTitle,
-			Localized(noButton.gameObject, "Text", "[NO]"),
-			Localized(gameOver.retryCurrentLevelButton.gameObject, "Text", "[RESULTS-RETRY]"),
-			Localized(gameOver.nextLevelButton.gameObject, "Text", "[RESULTS-NEXT]"),
-			Localized(mapButton.gameObject, "Text", "[RESULTS-MAP]")
-		};
+		// the HUD's fixed texts are translated with the results' ones (GameOverGUIManager.RefreshTexts, at Start)
+		hudTexts.Add(confirmTitle);
+		hudTexts.Add(Localized(noButton.gameObject, "Text", "[NO]"));
+		hudTexts.Add(Localized(gameOver.retryCurrentLevelButton.gameObject, "Text", "[RESULTS-RETRY]"));
+		hudTexts.Add(Localized(gameOver.nextLevelButton.gameObject, "Text", "[RESULTS-NEXT]"));
+		hudTexts.Add(Localized(mapButton.gameObject, "Text", "[RESULTS-MAP]"));
+		gameOver.localeTexts = hudTexts.ToArray();
 
 		// the jail explanation, the first time a character is hurt
 		Image singleBlack = Picture(gameOverObject, "jailShade");
@@ -611,6 +622,11 @@ public static class RunnerScene
 		GameObject single = Panel(quickObject, "noMoreRunsBox");
 		single.transform.localScale = Vector3.zero;
 		quick.singleConfirmBoxGameObject = single;
+
+		// the map's board parts the quick selection does not use: hidden
+		GameObject unused = Hidden(quickObject, "Unused");
+		HideUnset(quick, unused);
+		HideUnset(selection, unused);
 		return quick;
 	}
 
@@ -752,6 +768,20 @@ public static class RunnerScene
 		GameObject go = new GameObject(name, typeof(RectTransform));
 		go.transform.SetParent(parent.transform, false);
 		return go;
+	}
+
+	// the empty widget fields of a component, under a hidden object (as parts of a closed panel)
+	static void HideUnset(Component owner, GameObject under)
+	{
+		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (field.GetValue(owner) != null)
+				continue;
+			if (field.FieldType == typeof(GameObject))
+				field.SetValue(owner, Panel(under, field.Name));
+			else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType.Namespace != null && field.FieldType.Namespace.StartsWith("UnityEngine") && !field.FieldType.IsAbstract)
+				field.SetValue(owner, Panel(under, field.Name).AddComponent(field.FieldType));
+		}
 	}
 
 	static Text Label(GameObject parent, string name)

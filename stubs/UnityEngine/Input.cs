@@ -17,6 +17,7 @@ namespace UnityEngine
 	public struct Touch
 	{
 		internal Vector2 m_Position;
+		internal Vector2 m_End;
 		internal TouchPhase m_Phase;
 
 		public Vector2 position { get { return m_Position; } set { m_Position = value; } }
@@ -54,6 +55,7 @@ namespace UnityEngine
 	{
 		static List<KeyCode> queuedKeys = new List<KeyCode>();
 		static List<Vector2> queuedTaps = new List<Vector2>();
+		static List<Vector2> queuedEnds = new List<Vector2>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
@@ -66,12 +68,16 @@ namespace UnityEngine
 		public static void PressKey(KeyCode k) { queuedKeys.Add(k); }
 
 		// Next frame: one touch Began at pos and mouse button 0 down; the frame after: touch Ended and mouse button 0 up.
-		public static void Tap(Vector2 screenPos) { queuedTaps.Add(screenPos); }
+		public static void Tap(Vector2 screenPos) { Swipe(screenPos, screenPos); }
+
+		// A drag: the touch begins at from and ends at to, the frame after.
+		public static void Swipe(Vector2 from, Vector2 to) { queuedTaps.Add(from); queuedEnds.Add(to); }
 
 		internal static void ResetState()
 		{
 			queuedKeys.Clear();
 			queuedTaps.Clear();
+			queuedEnds.Clear();
 			down.Clear();
 			up.Clear();
 			held.Clear();
@@ -91,6 +97,7 @@ namespace UnityEngine
 				if (t.m_Phase != TouchPhase.Began) continue;
 				Touch e = t;
 				e.m_Phase = TouchPhase.Ended;
+				e.m_Position = t.m_End;
 				next.Add(e);
 			}
 			if (queuedTaps.Count > 0 && next.Count == 0)
@@ -99,6 +106,8 @@ namespace UnityEngine
 				queuedTaps.RemoveAt(0);
 				Touch t = new Touch();
 				t.m_Position = pos;
+				t.m_End = queuedEnds[0];
+				queuedEnds.RemoveAt(0);
 				t.m_Phase = TouchPhase.Began;
 				next.Add(t);
 				s_MousePosition = new Vector3(pos.x, pos.y, 0f);
