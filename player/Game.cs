@@ -34,7 +34,7 @@ public static class Game
 	}
 
 	public const string Help =
-		"commands: frames N | wait SECONDS | click PATH.Method [ARG] (or PATH.onClick) | tap PATH | touch PATH | swipe up|down|left|right\n" +
+		"commands: frames N | wait SECONDS | click PATH.Method [ARG] (or PATH.onClick) | tap PATH | touch PATH [PATH...] | swipe up|down|left|right\n" +
 		"          key KEYCODE | type PATH TEXT | show | quit";
 
 	// Runs one typed line; what it prints goes through Engine.Log.
@@ -67,15 +67,19 @@ public static class Game
 			tapped.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
 			break;
 		case "touch":
-			Input.Tap(Camera.main.WorldToScreenPoint(Find(rest).transform.position));
-			Engine.Frame();
+			// touch PATH [PATH...]: a finger down on the first object, moved over the others, lifted after the last.
+			List<Vector2> points = new List<Vector2>();
+			foreach (string touched in rest.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+				points.Add(Camera.main.WorldToScreenPoint(Find(touched).transform.position));
+			Input.Drag(points.ToArray());
+			Engine.RunFrames(points.Count);
 			break;
 		case "swipe":
 			EasyTouch.SwipeType swipe = (EasyTouch.SwipeType)Enum.Parse(typeof(EasyTouch.SwipeType), rest, true);
 			Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
 			Vector2 move = swipe == EasyTouch.SwipeType.Left ? new Vector2(-1f, 0f) : swipe == EasyTouch.SwipeType.Right ? new Vector2(1f, 0f)
 				: swipe == EasyTouch.SwipeType.Up ? new Vector2(0f, 1f) : new Vector2(0f, -1f);
-			Input.Swipe(centre, centre + move * (Screen.width * 0.4f));
+			Input.Drag(centre, centre + move * (Screen.width * 0.4f));
 			EasyTouch.SimulateSwipe(swipe);
 			Engine.Frame();
 			break;

@@ -17,7 +17,6 @@ namespace UnityEngine
 	public struct Touch
 	{
 		internal Vector2 m_Position;
-		internal Vector2 m_End;
 		internal TouchPhase m_Phase;
 
 		public Vector2 position { get { return m_Position; } set { m_Position = value; } }
@@ -54,8 +53,9 @@ namespace UnityEngine
 	public static class Input
 	{
 		static List<KeyCode> queuedKeys = new List<KeyCode>();
-		static List<Vector2> queuedTaps = new List<Vector2>();
-		static List<Vector2> queuedEnds = new List<Vector2>();
+		static List<Vector2[]> queuedGestures = new List<Vector2[]>();
+		static Vector2[] gesture;
+		static int gestureStep;
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
@@ -68,16 +68,16 @@ namespace UnityEngine
 		public static void PressKey(KeyCode k) { queuedKeys.Add(k); }
 
 		// Next frame: one touch Began at pos and mouse button 0 down; the frame after: touch Ended and mouse button 0 up.
-		public static void Tap(Vector2 screenPos) { Swipe(screenPos, screenPos); }
+		public static void Tap(Vector2 screenPos) { Drag(screenPos); }
 
-		// A drag: the touch begins at from and ends at to, the frame after.
-		public static void Swipe(Vector2 from, Vector2 to) { queuedTaps.Add(from); queuedEnds.Add(to); }
+		// A finger put down at the first point, moved through the others a frame each, lifted the frame after the last.
+		public static void Drag(params Vector2[] points) { queuedGestures.Add(points); }
 
 		internal static void ResetState()
 		{
 			queuedKeys.Clear();
-			queuedTaps.Clear();
-			queuedEnds.Clear();
+			queuedGestures.Clear();
+			gesture = null;
 			down.Clear();
 			up.Clear();
 			held.Clear();
@@ -88,31 +88,35 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			up.Clear();
-			foreach (KeyCode k in down) up.Add(k);
+			foreach (KeyCode k in down) if (k != KeyCode.Mouse0) up.Add(k);
 			held.ExceptWith(up);
 			down.Clear();
 			List<Touch> next = new List<Touch>();
-			foreach (Touch t in touchList)
+			if (gesture == null && queuedGestures.Count > 0)
 			{
-				if (t.m_Phase != TouchPhase.Began) continue;
-				Touch e = t;
-				e.m_Phase = TouchPhase.Ended;
-				e.m_Position = t.m_End;
-				next.Add(e);
+				gesture = queuedGestures[0];
+				queuedGestures.RemoveAt(0);
+				gestureStep = 0;
 			}
-			if (queuedTaps.Count > 0 && next.Count == 0)
+			if (gesture != null)
 			{
-				Vector2 pos = queuedTaps[0];
-				queuedTaps.RemoveAt(0);
 				Touch t = new Touch();
-				t.m_Position = pos;
-				t.m_End = queuedEnds[0];
-				queuedEnds.RemoveAt(0);
-				t.m_Phase = TouchPhase.Began;
+				t.m_Position = gesture[Math.Min(gestureStep, gesture.Length - 1)];
+				t.m_Phase = gestureStep == 0 ? TouchPhase.Began : gestureStep < gesture.Length ? TouchPhase.Moved : TouchPhase.Ended;
 				next.Add(t);
-				s_MousePosition = new Vector3(pos.x, pos.y, 0f);
-				down.Add(KeyCode.Mouse0);
-				held.Add(KeyCode.Mouse0);
+				s_MousePosition = new Vector3(t.m_Position.x, t.m_Position.y, 0f);
+				if (t.m_Phase == TouchPhase.Began)
+				{
+					down.Add(KeyCode.Mouse0);
+					held.Add(KeyCode.Mouse0);
+				}
+				else if (t.m_Phase == TouchPhase.Ended)
+				{
+					up.Add(KeyCode.Mouse0);
+					held.Remove(KeyCode.Mouse0);
+					gesture = null;
+				}
+				gestureStep++;
 			}
 			touchList = next;
 			if (queuedKeys.Count > 0)
