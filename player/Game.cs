@@ -35,7 +35,7 @@ public static class Game
 
 	public const string Help =
 		"commands: frames N | wait SECONDS | click PATH.Method [ARG] (or PATH.onClick) | tap PATH | touch PATH [PATH...] | swipe up|down|left|right\n" +
-		"          key KEYCODE | type PATH TEXT | show | quit";
+		"          key KEYCODE | type PATH TEXT | push DEEPLINK | show | quit";
 
 	// Runs one typed line; what it prints goes through Engine.Log.
 	public static void Execute(string line)
@@ -92,6 +92,10 @@ public static class Game
 			string path = cut < 0 ? rest : rest.Substring(0, cut);
 			Find(path).GetComponent<InputField>().text = cut < 0 ? "" : rest.Substring(cut + 1);
 			break;
+		case "push":
+			// push LINK: a push notification with that deep link arrives and is opened (Urban Airship)
+			UrbanAirship.UAirship.SimulateDeepLink(rest);
+			break;
 		case "show":
 			Engine.Log(Show());
 			return;
@@ -129,6 +133,13 @@ public static class Game
 			UnityEngine.Events.UnityEvent unityEvent = component.GetType().GetProperty(method)?.GetValue(component) as UnityEngine.Events.UnityEvent;
 			if (unityEvent != null && arg == null)
 			{
+				// as Unity's UI: a button that is not interactable or not shown (inactive, or in a popup scaled to zero) takes no click
+				Selectable selectable = component as Selectable;
+				if (selectable != null && (!selectable.interactable || !selectable.isActiveAndEnabled || Hidden(go.transform)))
+				{
+					Engine.Log("(" + target.Substring(0, dot) + " takes no click)");
+					return;
+				}
 				unityEvent.Invoke();
 				return;
 			}
@@ -143,6 +154,14 @@ public static class Game
 			}
 		}
 		throw new ArgumentException("no method " + method + " on " + target.Substring(0, dot));
+	}
+
+	static bool Hidden(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			if (t.localScale == Vector3.zero)
+				return true;
+		return false;
 	}
 
 	static object Convert(string arg, Type type)

@@ -250,6 +250,7 @@ public class MainMenuManager : MonoBehaviour {
 	void Start () {
 	
 	  	gameCenterManager = GameCenterLocalManager.GetInstance();
+		androidMenuListener.AddNewMenuEvent( MenuWindowType.MAIN_MENU_BACK );
 
 		RefreshLastDailyReward(); 
 		
@@ -1693,6 +1694,10 @@ public class MainMenuManager : MonoBehaviour {
 	{
 		while(patchNoteDisplayed)
 			yield return 0;
+		
+		TransitionKit.onScreenObscured -= TransitionKit_onScreenObscured_Endless;
+		TransitionKit.onScreenObscured -= TransitionKit_onScreenObscured;
+		TransitionKit.onScreenObscured += TransitionKit_onScreenObscured;
 		
 		var wind = new WindTransition()
 		{
