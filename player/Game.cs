@@ -62,6 +62,11 @@ public static class Game
 			break;
 		case "tap":
 			GameObject tapped = Find(rest);
+			if (!tapped.activeInHierarchy)
+			{
+				Engine.Log("(" + rest + " is not shown)");
+				break;
+			}
 			tapped.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 			tapped.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 			tapped.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
@@ -129,6 +134,13 @@ public static class Game
 			UnityEngine.Events.UnityEvent unityEvent = component.GetType().GetProperty(method)?.GetValue(component) as UnityEngine.Events.UnityEvent;
 			if (unityEvent != null && arg == null)
 			{
+				// as Unity's UI: a button that is not interactable or not shown (inactive, or in a popup scaled to zero) takes no click
+				Selectable selectable = component as Selectable;
+				if (selectable != null && (!selectable.interactable || !selectable.isActiveAndEnabled || Hidden(go.transform)))
+				{
+					Engine.Log("(" + target.Substring(0, dot) + " takes no click)");
+					return;
+				}
 				unityEvent.Invoke();
 				return;
 			}
@@ -143,6 +155,14 @@ public static class Game
 			}
 		}
 		throw new ArgumentException("no method " + method + " on " + target.Substring(0, dot));
+	}
+
+	static bool Hidden(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			if (t.localScale == Vector3.zero)
+				return true;
+		return false;
 	}
 
 	static object Convert(string arg, Type type)

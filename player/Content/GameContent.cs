@@ -370,7 +370,7 @@ public static class GameContent
 		c.nationalityName = "France";
 		c.playerType = type;
 		c.gabarit = Gabarit(gabarit);
-		c.headObjectName = "Head_" + firstname;
+		c.headObjectName = "Head_" + id;	// the head prefabs RunnerContent registers
 		c.playerMaterialName = "Material_" + firstname;
 		c.boyardPrice = balls;
 		c.goldBoyardPrice = gold;
@@ -405,7 +405,20 @@ public static class GameContent
 			Level(0, 1, Objectives(ObjectiveType.SHIELD_TIME, 3, 6, 10), PowerUps[3],
 				Riddle("PORTE", "PORTASIELUNBCMDG", 1, false)),
 			Level(0, 2, Objectives(ObjectiveType.MAGNET_BOYARDS, 5, 15, 30), PowerUps[0],
-				Riddle("TRESOR", "SORAENUIRLMBTCDG", 13, false))
+				Riddle("TRESOR", "SORAENUIRLMBTCDG", 13, false)),
+			// six more: the world riddle asks for 9 keys of the district (RiddleWorldGUIManager.Init)
+			Level(0, 3, Objectives(ObjectiveType.SLOW_DOWN_DISTANCE, 20, 50, 80), PowerUps[1],
+				Riddle("TOUR", "TOURSAIEPLNBCMDG", 1, false)),
+			Level(0, 4, Objectives(ObjectiveType.INVULNERABILITY_DISTANCE, 30, 60, 90), PowerUps[2],
+				Riddle("CORDE", "CORDLAIENPSBTMUG", 1, false)),
+			Level(0, 5, Objectives(ObjectiveType.SHIELD_TIME, 4, 8, 12), PowerUps[3],
+				Riddle("CELLULE", "CELLBELUAIRTSOPN", 1, false)),
+			Level(0, 6, Objectives(ObjectiveType.MAGNET_BOYARDS, 10, 20, 35), PowerUps[0],
+				Riddle("BOYARD", "BOYASEDRILTCMPNU", 1, false)),
+			Level(0, 7, Objectives(ObjectiveType.SLOW_DOWN_DISTANCE, 30, 60, 90), PowerUps[1],
+				Riddle("MAITRE", "MAITSOERLUNBCPDG", 1, false)),
+			Level(0, 8, Objectives(ObjectiveType.INVULNERABILITY_DISTANCE, 40, 80, 120), PowerUps[2],
+				Riddle("FOURAS", "FOURBCSAEILTMNPD", 1, false))
 		});
 
 		// district 2: the armoury. Unlocked with stars.

@@ -50,7 +50,7 @@ public static class MapScene
 		android.confirmBoxGameObject = Box("QuitAppBox", android.transform, true).gameObject;
 		InAppManager inApp = new GameObject("InAppManager").AddComponent<InAppManager>();
 
-		// --- the world map: one node per district, three level nodes each
+		// --- the world map: one node per district, a level node for each of its levels
 		GameObject map = new GameObject("Map");
 		DistrictNodeGUI[] districtNodes = new DistrictNodeGUI[GameContent.Districts.Length];
 		for (int d = 0; d < districtNodes.Length; d++)
@@ -188,7 +188,7 @@ public static class MapScene
 	static LevelNodeGUI BuildLevelNode(int index, Transform district)
 	{
 		GameObject levelObject = Child("Level" + (index + 1), district);
-		levelObject.transform.localPosition = new Vector3(-4f + index * 3f, (index % 2) * 2f, 0f);
+		levelObject.transform.localPosition = new Vector3(-4f + (index % 3) * 4f, 3f - (index / 3) * 3f, 0f);
 		SpriteRenderer sprite = levelObject.AddComponent<SpriteRenderer>();
 		levelObject.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.2f);
 		AudioSource audio = levelObject.AddComponent<AudioSource>();

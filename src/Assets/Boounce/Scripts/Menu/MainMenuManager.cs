@@ -279,8 +279,7 @@ public class MainMenuManager : MonoBehaviour {
 	
 		if( dataManager.ExternTabPanel != -1 )
 		{
-			OnShopButtonPressed();
-			SelectTab( dataManager.ExternTabPanel );
+			OnBuyGoldenBallsPressed();
 			dataManager.ExternTabPanel = -1;
 		}
 		
