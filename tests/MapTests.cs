@@ -9,7 +9,7 @@ public class MapTests
 
 	// Ends levels of the first district as the end of a run does (DataManager's level, PlayerDataManager.SaveLevelCleared),
 	// the first ones perfect (a perfect gives gold), then starts again.
-	static void Clear(Harness game, int perfects, params int[] stars)
+	internal static void Clear(Harness game, int perfects, params int[] stars)
 	{
 		DataManager data = DataManager.GetInstance();
 		PlayerDataManager player = data.getPlayerDataManager();
@@ -21,13 +21,13 @@ public class MapTests
 		game.Start();
 	}
 
-	static void ToMap(Harness game)
+	internal static void ToMap(Harness game)
 	{
 		game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/AdventureButton.onClick", "wait 4");
 		Assert.Equal("Map", Engine.ActiveSceneName);
 	}
 
-	static bool Shown(string path)
+	internal static bool Shown(string path)
 	{
 		GameObject go = Engine.FindPath(path);
 		return go.activeInHierarchy && go.transform.localScale != Vector3.zero;

@@ -596,6 +596,7 @@ public static class RunnerScene
 			PlayerSelectChoiceGUI tile = tileObject.AddComponent<PlayerSelectChoiceGUI>();
 			tile.selectionManager = selection;
 			tile.button = Clickable(tileObject, "button", tile.OnPressOnPlayer);
+			tile.button.onClick.AddListener(tile.OnPressOnPlayer_TryRedirection);	// no playable character of the type: to the map
 			tile.playerIcon = Picture(tileObject, "playerIcon");
 			tile.statusIcon = Picture(tileObject, "statusIcon");
 			tile.clockValues = Label(tileObject, "clockValues");

@@ -1582,7 +1582,7 @@ public class PlayerSelectionManager : MonoBehaviour {
 	private void TryToSlideHorizontal (int factor)
 	{			
         
-		if (chosenList == null || !canSlide)
+		if (chosenList == null || !canSlide || !canSwitchPlayerTypesTab)
 			return;
         
 		if (factor > 0) {      

@@ -248,7 +248,7 @@ public class QuickPlayersSelectionManager : MonoBehaviour {
 
 		if(androidMenuListener) 
 		{
-			androidMenuListener.AddNewMenuEvent(MenuWindowType.QUICK_SELECT_CONFIRM_SINGLE_BOX);
+			androidMenuListener.AddNewMenuEvent(MenuWindowType.QUICK_SELECT_CONFIRM_BOX);
 		}
 	}
 	
@@ -325,7 +325,7 @@ public class QuickPlayersSelectionManager : MonoBehaviour {
 
 		if(androidMenuListener != null) 
 		{
-			androidMenuListener.AddNewMenuEvent(MenuWindowType.QUICK_SELECT_CONFIRM_BOX);
+			androidMenuListener.AddNewMenuEvent(MenuWindowType.QUICK_SELECT_CONFIRM_SINGLE_BOX);
 		}
 	}
 

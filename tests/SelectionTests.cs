@@ -1,0 +1,196 @@
+// 5/11: choosing a character on the map (board, preview, buying, freeing), starting a level, the quick selection.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SelectionTests
+{
+	const string Board = "MapCanvas/PlayerSelection/PlayerBoard/";
+
+	static CharacterData Character(string firstname)
+	{
+		return GameContent.Characters.First(c => c.firstname == firstname);
+	}
+
+	// What the end of a lost run does to the character (AvatarController): hurt, saved.
+	static void Hurt(string firstname, double minutesAgo)
+	{
+		CharacterData c = Character(firstname);
+		c.Hurt(DateTime.Now.AddMinutes(-minutesAgo));
+		DataManager.GetInstance().getPlayerDataManager().SavePlayerHurt(c);
+	}
+
+	static void Money(Harness game, int balls, int gold)
+	{
+		DataManager.GetInstance().getPlayerDataManager().SaveCheatValues(balls, gold);
+		game.Start();
+	}
+
+	// The 3D preview: the character's gabarit with its head put on, raised when locked.
+	static float PreviewHeight()
+	{
+		GameObject avatar = Engine.RootObjects().Single(o => o.name.StartsWith("Gabarit_"));
+		Assert.NotNull(avatar.transform.Find("HeadMesh"));
+		Assert.Null(avatar.transform.Find("Head"));
+		return avatar.transform.position.y;
+	}
+
+	[Fact]
+	public void TheBoardShowsTheLevelsTypeASwipeBrowsesItsCharactersWithCardAndPreview()
+	{
+		using (Harness game = new Harness())
+		{
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15");
+			Assert.Equal("Force", game.Text(Board + "TypeTitle"));
+			Assert.Equal("Hugo Bastien", game.Text(Board + "PlayerName"));
+			Assert.Equal(438.063f, PreviewHeight(), 3);
+			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
+
+			// the level asks for strength: no other tab, by button or by swipe
+			game.Run("click " + Board + "NextTypeButton.onClick", "swipe left", "frames 15");
+			Assert.Equal("Force", game.Text(Board + "TypeTitle"));
+			game.Run("swipe up", "frames 15");
+			Assert.Equal("Max Colosse", game.Text(Board + "PlayerName"));
+			Assert.Equal(438.463f, PreviewHeight(), 3);
+			Assert.True(Engine.FindPath(Board + "PanelBuy").activeSelf);
+			Assert.Equal("15", game.Text(Board + "PanelBuy/GoldButtonOnly/Price"));
+		}
+	}
+
+	[Fact]
+	public void ACharacterIsBoughtWithBallsOrGoldAndWithoutEnoughTheBoxSaysSo()
+	{
+		using (Harness game = new Harness())
+		{
+			MapTests.Clear(game, 0, 1, 1);
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15");
+			Assert.Equal("Résistance", game.Text(Board + "TypeTitle"));
+			Assert.Equal("Clara Roche", game.Text(Board + "PlayerName"));
+			game.Run("click " + Board + "PanelBuy/BallsButton.onClick", "click " + Board + "PanelBuy/GoldButton.onClick", "frames 15");
+			Assert.Contains(game.Lines, l => l.Contains("BallsButton takes no click"));
+			Assert.True(MapTests.Shown("MapCanvas/PlayerSelection/SingleConfirmBox"));
+			Assert.Equal("Tu n'as pas assez de boyards.", game.Text("MapCanvas/PlayerSelection/SingleConfirmBox/Text"));
+			Assert.False(Character("Clara").playerCharacterData.possessed);
+
+			Money(game, 500, 10);
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15",
+				"click " + Board + "PanelBuy/BallsButton.onClick", "frames 5");
+			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
+			Assert.Equal("0", game.Text("MapCanvas/Hud/BallsText"));
+			game.Run("key Escape", "frames 15", "key Escape", "frames 15", "tap Map/District1/Level3", "frames 10",
+				"click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15", "click " + Board + "PanelBuy/GoldButton.onClick", "frames 5");
+			Assert.Equal("Ines Aimant", game.Text(Board + "PlayerName"));
+			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
+
+			game.Start();
+			Assert.True(Character("Clara").playerCharacterData.possessed);
+			Assert.True(Character("Ines").playerCharacterData.possessed);
+			Assert.Equal(0, game.Save.currentBalls);
+			Assert.Equal(0, game.Save.currentMoney);
+		}
+	}
+
+	[Fact]
+	public void AnInjuredCharacterWaitsOrIsFreedWithGoldThenPlaysAgain()
+	{
+		using (Harness game = new Harness())
+		{
+			Hurt("Hugo", 10);
+			Money(game, 0, 20);
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15");
+			Assert.Equal("Hugo Bastien", game.Text(Board + "PlayerName"));
+			Assert.StartsWith("00h 49m", game.Text(Board + "PanelRecup/TimeLeft"));
+			Assert.StartsWith("00:49:", game.Text(Board + "Players/Player1/Clock"));
+			Assert.Equal("25", game.Text(Board + "PanelRecup/GoldPanel/Price"));
+			game.Run("click " + Board + "PanelSelect/SelectButton.onClick", "click " + Board + "PanelRecup/GoldPanel.onClick", "frames 15");
+			Assert.Contains(game.Lines, l => l.Contains("SelectButton takes no click"));
+			Assert.Equal("Tu n'as pas assez de boyards.", game.Text("MapCanvas/PlayerSelection/SingleConfirmBox/Text"));
+			Assert.Equal("Map", Engine.ActiveSceneName);
+
+			Money(game, 0, 10);
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15",
+				"click " + Board + "PanelRecup/GoldPanel.onClick", "frames 5");
+			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
+			Assert.Equal(5, game.Save.currentMoney);
+			game.Start();
+			Assert.True(Character("Hugo").playerCharacterData.playable);
+
+			// the cooldown is over: playable again without paying
+			Hurt("Hugo", 61);
+			game.Start();
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15");
+			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
+			Assert.Equal(5, game.Save.currentMoney);
+		}
+	}
+
+	[Fact]
+	public void PlayTheLevelWithTheChosenCharacterOfItsType()
+	{
+		using (Harness game = new Harness())
+		{
+			MapTests.Clear(game, 0, 1);
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15",
+				"click " + Board + "PanelSelect/SelectButton.onClick", "wait 5");
+			Assert.Equal("Runner-Aventure", Engine.ActiveSceneName);
+			DataManager data = DataManager.GetInstance();
+			Assert.Same(data.districts[0].levels[0], data.GetCurrentLevelData());
+			Assert.Same(data.districts[0], data.GetCurrentDistrictData());
+			Assert.Same(Character("Hugo"), data.usedCharacterForStory);
+
+			// back on the map, Hugo does not fit the shield level: the board opens on its type instead of the run
+			game.Run("click HUD/GameOver.BackToMap", "wait 5", "tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "wait 2");
+			Assert.Equal("Map", Engine.ActiveSceneName);
+			Assert.Equal("Résistance", game.Text(Board + "TypeTitle"));
+		}
+	}
+
+	[Fact]
+	public void AfterALostRunTheQuickSelectionOffersTheOthersOrSendsToTheMap()
+	{
+		using (Harness game = new Harness())
+		{
+			Money(game, 0, 15);
+			DataManager.GetInstance().getPlayerDataManager().BuyPlayer(Character("Max"), MoneyType.GOLD, null);
+			game.Start();
+			CharacterData max = Character("Max");
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15",
+				"click " + Board + "PanelSelect/SelectButton.onClick", "wait 5");
+			Hurt("Hugo", 0);
+			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button.onClick",
+				"click HUD/QuickSelect/QuickSelectBoard/PlayButton.onClick", "wait 5");
+			Assert.Equal("Runner-Aventure", Engine.ActiveSceneName);
+			Assert.Same(max, DataManager.GetInstance().usedCharacterForStory);
+
+			// Max hurt too: no playable strength character, the map opens on the level and the board
+			Hurt("Max", 0);
+			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button.onClick", "wait 5");
+			Assert.Equal("Map", Engine.ActiveSceneName);
+			Assert.True(MapTests.Shown("MapCanvas/LevelBox"));
+			Assert.Equal("Max Colosse", game.Text(Board + "PlayerName"));
+			Assert.True(Engine.FindPath(Board + "PanelRecup").activeSelf);
+		}
+	}
+
+	[Fact]
+	public void TheBackKeyClosesTheQuickSelectionsFreeRunBox()
+	{
+		using (Harness game = new Harness())
+		{
+			game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/EndlessButton.onClick", "wait 2",
+				"click MainMenu/EndlessModePanel/Districts/District_1.onClick", "frames 10", "click MainMenu/EndlessModePanel/RunStatus/NewRunSlot.onClick", "frames 20");
+			Assert.True(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));
+			game.Run("key Escape", "frames 20");
+			Assert.False(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));
+		}
+	}
+}
