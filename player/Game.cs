@@ -62,6 +62,11 @@ public static class Game
 			break;
 		case "tap":
 			GameObject tapped = Find(rest);
+			if (!tapped.activeInHierarchy)
+			{
+				Engine.Log("(" + rest + " is not shown)");
+				break;
+			}
 			tapped.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 			tapped.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 			tapped.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
