@@ -137,8 +137,9 @@ public static class GameContent
 			new float[] { 10, 20, 30, 40, 50 }, new float[] { 150, 300, 600, 1200, 2400 }, new float[] { 0, 120, 600, 1800, 3600 });
 		CooldownSkill = Skill(7, "Skill_Cooldown", "[SHOP-SKILLS-COOLDOWN]", BonusType.SHIELD,
 			new float[] { 10, 20, 30, 40, 50 }, new float[] { 100, 200, 400, 800, 1600 }, new float[] { 0, 60, 300, 900, 1800 });
+		// its first upgrade is a short one (5 s of the device's clock)
 		DefiChanceSkill = Skill(8, "Skill_DefiChance", "[SHOP-SKILLS-DEFI-CHANCE]", BonusType.MAGNET,
-			new float[] { 10, 20, 30, 40, 50 }, new float[] { 100, 200, 400, 800, 1600 }, new float[] { 0, 60, 300, 900, 1800 });
+			new float[] { 10, 20, 30, 40, 50 }, new float[] { 100, 200, 400, 800, 1600 }, new float[] { 0, 5, 300, 900, 1800 });
 
 		Skills = new ShopSkillData[] { magnet, timeSlow, invincible, shield };
 		ItemSkills = new ShopSkillData[] { RiddleTimeSkill, CooldownSkill, DefiChanceSkill };
@@ -176,6 +177,14 @@ public static class GameContent
 		Packs = new ShopPackData[] { skillsPack, itemsPack, PremiumPack, AllStarsPack };
 
 		RealMoneyItems = new ShopItemData[] { BallPacks[0], BallPacks[1], BallPacks[2], PremiumPack, AllStarsPack };
+		// the store's products, as the billing plugin's settings list them (by the items' SKU)
+		VoxelBusters.NativePlugins.NPSettings.Billing.Products = new VoxelBusters.NativePlugins.BillingProduct[] {
+			new VoxelBusters.NativePlugins.BillingProduct("Boyards 10", "boyards_pack_10", 0.99f),
+			new VoxelBusters.NativePlugins.BillingProduct("Boyards 30", "boyards_pack_30", 2.99f),
+			new VoxelBusters.NativePlugins.BillingProduct("Boyards 100", "boyards_pack_100", 7.99f),
+			new VoxelBusters.NativePlugins.BillingProduct("Premium", "pack_premium", 4.99f, false),
+			new VoxelBusters.NativePlugins.BillingProduct("All-Stars", "pack_all_stars", 9.99f, false)
+		};
 
 		ShopItems = new ShopItemData[] {
 			RiddleTimeSkill, magnet, timeSlow, invincible, shield, CooldownSkill, DefiChanceSkill,

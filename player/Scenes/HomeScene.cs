@@ -349,15 +349,14 @@ public static class HomeScene
 			menu.tabs_panels_packs[i] = UI(panelNames[i], panel.transform);
 		}
 
-		// shopPacksData_divers[2] and [3], real money (OnBuyPack_Divers_Pressed 2 / 3, restore OnRestorePremiumPack_Pressed)
+		// shopPacksData_divers[2] and [3], real money (OnBuyPack_Divers_Pressed 2 / 3); the menu's own restore buttons
+		// (OnRestorePremiumPack_Pressed), ShopItemGUI hides the entries' restore button
 		ShopItemGUI premium = ShopEntry("Premium", menu.tabs_panels_packs[0].transform, GameContent.Packs[2], () => menu.OnBuyPack_Divers_Pressed(2), null);
-		premium.restoreButton.onClick.AddListener(() => menu.OnRestorePremiumPack_Pressed(0));
 		menu.buyPremiumPack_Button = premium.buyButton;
-		menu.restorePremiumPack_Button = premium.restoreButton;
+		menu.restorePremiumPack_Button = MakeButton("RestorePremiumButton", menu.tabs_panels_packs[0].transform, () => menu.OnRestorePremiumPack_Pressed(0));
 		ShopItemGUI allStars = ShopEntry("AllStars", menu.tabs_panels_packs[0].transform, GameContent.Packs[3], () => menu.OnBuyPack_Divers_Pressed(3), null);
-		allStars.restoreButton.onClick.AddListener(() => menu.OnRestorePremiumPack_Pressed(1));
 		menu.buyAllStarsPack_Button = allStars.buyButton;
-		menu.restoreAllStarsPack_Button = allStars.restoreButton;
+		menu.restoreAllStarsPack_Button = MakeButton("RestoreAllStarsButton", menu.tabs_panels_packs[0].transform, () => menu.OnRestorePremiumPack_Pressed(1));
 
 		// shopPacksData[i]: OnBuyBallPack_Pressed(i), real money
 		menu.BallPacks_Rect = new RectTransform[GameContent.BallPacks.Length];

@@ -39,7 +39,8 @@ namespace UnityEngine
 		public float progress { get { return m_Done ? 1f : 0f; } }
 	}
 
-	// No network here: every request fails at once (a coroutine yielding it goes on next frame).
+	// The device is online (the store lists its products), but nothing is fetched here: every request is answered at once
+	// with an empty page (a coroutine yielding it goes on next frame).
 	public class WWW
 	{
 		string m_Url;
@@ -48,7 +49,7 @@ namespace UnityEngine
 
 		public string url { get { return m_Url; } }
 		public bool isDone { get { return true; } }
-		public string error { get { return "no network"; } }
+		public string error { get { return null; } }
 		public string text { get { return ""; } }
 		public string data { get { return ""; } }
 		public byte[] bytes { get { return new byte[0]; } }

@@ -1353,11 +1353,6 @@ public class MainMenuManager : MonoBehaviour {
 
 		dataManager.LogFlurryEvent( "Product bought : " + data.id + " (" + data.editorName + ") " );
 		
-		if( pressShop )
-			SelectTab( currentSelectedTabIndex );
-		else
-			SelectTab_Packs( currentSelectedTabIndex_packs );
-
 		if(data is ShopBallsPackData)
 		{
 			StartCoroutine(EmitBoyardAfterwards(data));
@@ -1368,6 +1363,11 @@ public class MainMenuManager : MonoBehaviour {
 			RefreshCurrentPlayerData();
 		}
 		
+		if( pressShop )
+			SelectTab( currentSelectedTabIndex );
+		else
+			SelectTab_Packs( currentSelectedTabIndex_packs );
+
 	}
 	
 	int nbItems;
@@ -1836,7 +1836,7 @@ public class MainMenuManager : MonoBehaviour {
 			
 				bool shouldAbort = false;
 				
-				for(int j = 0; j < shopSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
+				for(int j = currentLevel + 1; j < shopSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
 				{
 						
 						if(shopSkillsData[i].prices[ j ] <= ballsCount)
@@ -1861,7 +1861,7 @@ public class MainMenuManager : MonoBehaviour {
 			
 				bool shouldAbort = false;
 				
-				for(int j = 0; j < shopItemSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
+				for(int j = currentLevel + 1; j < shopItemSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
 				{
 						
 						if(shopItemSkillsData[i].prices[ j ] <= ballsCount)
