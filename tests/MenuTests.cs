@@ -36,6 +36,12 @@ public class MenuTests
 			Assert.Equal("Désactivées", game.Text("MainMenu/OptionsPanel/NotificationsButton/State"));
 			Assert.False(UrbanAirship.UAirship.Shared.UserNotificationsEnabled);
 			Assert.Contains("OpenURL: http://www.galvevel.example/fr/contactez-nous", game.Lines);
+			game.Run("click MainMenu/Hud/MoreGamesButton.onClick", "click MainMenu/OptionsPanel/CloudButton.onClick", "frames 15");
+			Assert.Contains("OpenURL: https://play.google.com/store/apps/developer?id=Sample+Publisher", game.Lines);
+			Assert.True(Shown("MainMenu/CloudBox"));
+			game.Run("click MainMenu/CloudBox/YesButton.onClick", "frames 15");
+			Assert.False(Shown("MainMenu/CloudBox"));
+			Assert.Equal(50, game.Save.currentBalls);
 			Assert.True(game.Active("MainMenu/OptionsPanel/CreditsPanel"));
 			game.Run("click MainMenu/OptionsPanel/CreditsPanel/CloseButton.onClick");
 			Assert.False(game.Active("MainMenu/OptionsPanel/CreditsPanel"));
