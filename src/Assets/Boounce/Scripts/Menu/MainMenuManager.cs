@@ -1352,11 +1352,6 @@ public class MainMenuManager : MonoBehaviour {
 
 		dataManager.LogFlurryEvent( "Product bought : " + data.id + " (" + data.editorName + ") " );
 		
-		if( pressShop )
-			SelectTab( currentSelectedTabIndex );
-		else
-			SelectTab_Packs( currentSelectedTabIndex_packs );
-
 		if(data is ShopBallsPackData)
 		{
 			StartCoroutine(EmitBoyardAfterwards(data));
@@ -1367,6 +1362,11 @@ public class MainMenuManager : MonoBehaviour {
 			RefreshCurrentPlayerData();
 		}
 		
+		if( pressShop )
+			SelectTab( currentSelectedTabIndex );
+		else
+			SelectTab_Packs( currentSelectedTabIndex_packs );
+
 	}
 	
 	int nbItems;
@@ -1835,7 +1835,7 @@ public class MainMenuManager : MonoBehaviour {
 			
 				bool shouldAbort = false;
 				
-				for(int j = 0; j < shopSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
+				for(int j = currentLevel + 1; j < shopSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
 				{
 						
 						if(shopSkillsData[i].prices[ j ] <= ballsCount)
@@ -1860,7 +1860,7 @@ public class MainMenuManager : MonoBehaviour {
 			
 				bool shouldAbort = false;
 				
-				for(int j = 0; j < shopItemSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
+				for(int j = currentLevel + 1; j < shopItemSkillsData[i].prices.Length && !shouldAbort && j >= currentLevel; j++)
 				{
 						
 						if(shopItemSkillsData[i].prices[ j ] <= ballsCount)
