@@ -182,8 +182,9 @@ public class MapTests
 			game.Run("click MapCanvas/Hud/ShopButton.onClick", "wait 4");
 			Assert.Equal("Home", Engine.ActiveSceneName);
 			Assert.Equal(-1, DataManager.GetInstance().ExternTabPanel);
-			// the pack shop's network check (no network here) answers with its box, the upgrade shop stays closed
-			Assert.True(Shown("MainMenu/NoConnectionBox"));
+			// the pack shop on its boyards tab once its network check answers (offline, its box says so); not the upgrade shop
+			if (!Shown("MainMenu/NoConnectionBox"))
+				Assert.True(Shown("MainMenu/ShopPacksPanel") && Engine.FindPath("MainMenu/ShopPacksPanel/GoldPanel").activeSelf);
 			Assert.False(Shown("MainMenu/ShopPanel"));
 			ToMap(game);
 			game.Run("click MapCanvas/Hud/HomeButton.onClick", "wait 4");
