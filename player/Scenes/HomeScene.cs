@@ -714,12 +714,16 @@ public static class HomeScene
 		endless.remainingPlayersText = Label("RemainingTries", runStatus.transform, string.Empty);
 		endless.timeLeftText = Label("TimeLeft", runStatus.transform, string.Empty);
 
-		GameObject slot = UI("NewRunSlot", runStatus.transform);
+		// the row of slots: the new-run slot, under its own parent as the day's tries copied from it
+		GameObject tries = UI("Tries", runStatus.transform);
+		GameObject slot = UI("NewRunSlot", UI("Slot", tries.transform).transform);
 		EndlessModeGUIRunElement runElement = slot.AddComponent<EndlessModeGUIRunElement>();
 		slot.AddComponent<Image>();
 		runElement.mButton = slot.AddComponent<Button>();
 		runElement.lastSlotBloc = UI("LastSlot", slot.transform);
 		runElement.lastSlotBloc.SetActive(false);
+		runElement.characterIcon = Picture("CharacterIcon", slot.transform);
+		runElement.characterName = Label("CharacterName", slot.transform, string.Empty);
 		endless.Button_NewRun = runElement;
 
 		endless.Button_NewRun_2 = MakeButton("NewRunButton", runStatus.transform, null);

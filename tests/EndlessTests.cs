@@ -1,0 +1,196 @@
+// 10/11: endless mode: districts, daily tries, Mr Boo's chase, results.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class EndlessTests
+{
+	const string Panel = "MainMenu/EndlessModePanel/";
+	const string Slot = Panel + "RunStatus/Tries/Slot/NewRunSlot";
+
+	// From the menu: endless mode, the first district, the new-run slot.
+	static void OpenSlot(Harness game)
+	{
+		game.Run("click MainMenu.OnPlayButtonPressed", "frames 20", "click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
+			"click MainMenu/EndlessMode.ChooseDistrictByIndex 0", "click " + Slot + ".onClick", "frames 30");
+	}
+
+	// The character chosen (the first one), the runner scene loads; waits for the objective message, taps to start.
+	static void Play(Harness game)
+	{
+		game.Run("click MainMenu/QuickSelect/QuickSelectBox/PlayButton.onClick", "wait 6");
+		Assert.Equal("Runner-Endless", Engine.ActiveSceneName);
+		game.Run("wait 3", "click HUD/TapToStart.onClick", "frames 5");
+	}
+
+	// The fault obstacle's call (the avatar's collider on an obstacle of the fault layer).
+	static void Fault()
+	{
+		AvatarController.GetInstance().SetRunningFault("Animal");
+	}
+
+	static float Distance()
+	{
+		return DistanceManager.GetInstance().GetCurrentDistance();
+	}
+
+	[Fact]
+	public void EndlessShowsTheOpenDistrictsTheDaysTriesAndTheTimeToTheNextSeries()
+	{
+		using (Harness game = new Harness())
+		{
+			game.Run("click MainMenu.OnPlayButtonPressed", "frames 20", "click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2");
+			Assert.True(game.Active("MainMenu/EndlessModePanel"));
+			Assert.True(Engine.FindPath(Panel + "Districts/District_1").GetComponent<Button>().interactable);
+			Assert.False(Engine.FindPath(Panel + "Districts/District_2").GetComponent<Button>().interactable);
+			Assert.True(game.Active(Panel + "Districts/District_2/Locked"));
+			Assert.Equal("Essais du jour : 0/2", game.Text(Panel + "RunStatus/RemainingTries"));
+			TimeSpan left = TimeSpan.Parse(game.Text(Panel + "RunStatus/TimeLeft"));
+			Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now - left).TotalSeconds, -5, 5);
+
+			game.Run("click " + Panel + "Districts/District_1.onClick");
+			DataManager data = DataManager.GetInstance();
+			Assert.True(data.LadderMode);
+			Assert.Same(GameContent.Districts[0].endlessZoneData, data.GetCurrentLadderZone());
+			Assert.True(game.Active(Panel + "Districts/District_1/Selected"));
+		}
+	}
+
+	[Fact]
+	public void TheLastCharacterTryCostsGoldAndNotEnoughGoldSaysSo()
+	{
+		using (Harness game = new Harness())
+		{
+			OpenSlot(game);
+			Assert.Contains("5 boyards", game.Text("MainMenu/QuickSelect/FreeRunBox/Text"));
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			Assert.Equal("Tu n'as pas assez de boyards.", game.Text("MainMenu/QuickSelect/SingleConfirmBox/Text"));
+			Assert.Equal(0, game.Save.dailyEndlessRun_occurency);
+
+			game.Run("click MainMenu.OnAddMoney_Cheat", "click " + Slot + ".onClick", "frames 30",
+				"click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			Assert.Equal(495, game.Save.currentMoney);
+			Assert.Equal("Hugo Bastien", game.Text("MainMenu/QuickSelect/QuickSelectBox/Players/Player_1/Name"));
+		}
+	}
+
+	[Fact]
+	public void TheRunStartsAfterMrBoosIntroAndGoldenBallsAppear()
+	{
+		using (Harness game = new Harness())
+		{
+			game.Run("click MainMenu.OnAddMoney_Cheat");
+			OpenSlot(game);
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			Play(game);
+			Assert.True(game.Active("Runner/MrBooIntro"));
+			Assert.Equal(0f, Distance());
+			game.Run("wait 2.5");
+			Assert.False(game.Active("Runner/MrBooIntro"));
+			Assert.True(Distance() > 0f);
+
+			// a golden ball shows on a section now and then (more likely after each miss): run on, continuing after a fall
+			bool seen = false;
+			for (int i = 0; i < 400 && !seen; i++)
+			{
+				game.Run("wait 0.25");
+				foreach (GameObject root in Engine.RootObjects())
+					foreach (PickUpBall ball in root.GetComponentsInChildren<PickUpBall>())
+						seen |= ball.IsGoldBall && ball.GetComponent<Renderer>().enabled;
+				if (!seen && game.Active("HUD/GameOver/confirmBox") && Engine.FindPath("HUD/GameOver/confirmBox").transform.localScale.x > 0.9f)
+					game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick");
+			}
+			Assert.True(seen);
+		}
+	}
+
+	[Fact]
+	public void MrBooComesOnAFaultCatchesOnTheSecondAndTheRunContinuesOrEndsWithItsResults()
+	{
+		using (Harness game = new Harness())
+		{
+			game.Run("click MainMenu.OnAddMoney_Cheat");
+			OpenSlot(game);
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			Play(game);
+			game.Run("wait 2.2");
+			MrBoo boo = UnityEngine.Object.FindObjectOfType<MrBoo>();
+			AvatarController avatar = AvatarController.GetInstance();
+
+			Fault();
+			game.Run("wait 0.6");
+			Assert.True(boo.MrBoo_Object.activeInHierarchy);
+			Assert.Equal(-2.125f, boo.transform.localPosition.z, 2);
+			Assert.False(avatar.IsDead);
+			Fault();
+			game.Run("wait 5");
+			Assert.True(avatar.IsDead);
+			Assert.Equal("Oui 5 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
+
+			// continue: 5 gold, Mr Boo goes back
+			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick", "frames 10");
+			Assert.Equal(490, game.Save.currentMoney);
+			Assert.False(avatar.IsDead);
+			Assert.Equal(0, boo.NbFault);
+			Assert.False(boo.MrBoo_Object.activeSelf);
+
+			// caught again, no: the results
+			Fault();
+			game.Run("wait 0.6");
+			Fault();
+			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5");
+			int distance = (int)Distance();
+			int balls = ScoreManager.GetInstance().GetCurrentScore();
+			Assert.True(distance > 0);
+			Assert.Equal(distance + " M.", game.Text("HUD/GameOver/popup/distanceResultForLadder"));
+			Assert.Equal("Nouveau record !", game.Text("HUD/GameOver/popup/newRecordTextForLadder"));
+			PlayerEndlessModeTry run = DataManager.GetInstance().getPlayerDataManager().GetTryResult(0);
+			Assert.Equal(distance, run.distance);
+			Assert.Equal(0, run.characterId);
+			Assert.Equal(50 + balls, game.Save.currentBalls);
+			Assert.Equal(distance, GameCenterLocalManager.GetInstance().GetBestScoreForWorld(0));
+		}
+	}
+
+	[Fact]
+	public void HomeReopensEndlessWithTheTryThenTheBonusRunThenNoMoreRunsToday()
+	{
+		using (Harness game = new Harness())
+		{
+			game.Run("click MainMenu.OnAddMoney_Cheat");
+			OpenSlot(game);
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			Play(game);
+			game.Run("wait 3.5");
+			Fault();
+			game.Run("wait 0.6");
+			Fault();
+			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5", "click HUD/GameOver/popup/MapButton.onClick", "wait 6");
+
+			Assert.Equal("Home", Engine.ActiveSceneName);
+			Assert.True(game.Active("MainMenu/EndlessModePanel"));
+			Assert.Equal("Essais du jour : 1/2", game.Text(Panel + "RunStatus/RemainingTries"));
+			Assert.Equal("Hugo Bastien", game.Text(Panel + "RunStatus/Tries/Slot(Clone)/NewRunSlot/CharacterName"));
+
+			// every character has run: the slot is the day's bonus run, free, with any character; a shorter run is no record
+			game.Run("click " + Slot + ".onClick", "frames 30");
+			Assert.True(game.Active("MainMenu/QuickSelect/QuickSelectBox"));
+			Play(game);
+			game.Run("wait 2.2");
+			Fault();
+			game.Run("wait 0.6");
+			Fault();
+			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5");
+			Assert.False(Engine.FindPath("HUD/GameOver/popup/newRecordTextForLadder").GetComponent<Text>().enabled);
+			Assert.Equal(495, game.Save.currentMoney);
+			Assert.Equal(2, game.Save.dailyEndless_bonusRunStatus);
+
+			game.Run("click HUD/GameOver/popup/MapButton.onClick", "wait 6");
+			Assert.Equal("Essais du jour : 2/2", game.Text(Panel + "RunStatus/RemainingTries"));
+			Assert.False(Engine.FindPath(Slot).GetComponent<Button>().interactable);
+			game.Run("click " + Panel + "RunStatus/NewRunButton.onClick", "frames 30");
+			Assert.Equal("Plus de course aujourd'hui, reviens demain !", game.Text("MainMenu/QuickSelect/SingleConfirmBox/Text"));
+		}
+	}
+}
