@@ -370,7 +370,7 @@ public static class GameContent
 		c.nationalityName = "France";
 		c.playerType = type;
 		c.gabarit = Gabarit(gabarit);
-		c.headObjectName = "Head_" + firstname;
+		c.headObjectName = "Head_" + id;	// the head prefabs RunnerContent registers
 		c.playerMaterialName = "Material_" + firstname;
 		c.boyardPrice = balls;
 		c.goldBoyardPrice = gold;
@@ -418,6 +418,8 @@ public static class GameContent
 				Riddle("CASQUE", "LIRNBMPDCASQTOEU", 9, false))
 		});
 		Districts[0].levels[0].IsFirstLevel = true;
+		// the armoury's second level: its track ends (EndOfLevel) a few sections after the start
+		Districts[1].levels[1].SpecialSection.Add(new SpecialSectionData { LaneName = RunnerContent.SpecialEnd, Initial_Section_Chance = 0f, Incremental_Section_Chance = 10f });
 
 		for (int d = 0; d < Districts.Length; d++)
 		{

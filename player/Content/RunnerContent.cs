@@ -23,6 +23,7 @@ public static class RunnerContent
 	public const string RightCurve = "RightCurve_Balls";
 	public const string SpecialLadder = "[SPE]Ladder";
 	public const string SpecialPillars = "[SPE]Pillars";
+	public const string SpecialEnd = "[SPE]End";
 	public const string FirstLane = "Start";
 	public const string FirstLaneTuto = "Start_Tuto";
 	public const string LastLane = "End";
@@ -74,6 +75,7 @@ public static class RunnerContent
 		straights.Add(BuildStraightMoving());
 		straights.Add(BuildSpecial(SpecialLadder, SpecialSectionType.CORDS_LADDER));
 		straights.Add(BuildSpecial(SpecialPillars, SpecialSectionType.SMASHING_PILLARS));
+		straights.Add(BuildSpecialEnd());
 		GameObject left = BuildCurve(LeftCurve, true);
 		GameObject right = BuildCurve(RightCurve, false);
 		GameObject start = BuildStart();
@@ -361,6 +363,14 @@ public static class RunnerContent
 		EndOfLevel e = endOfLevel.AddComponent<EndOfLevel>();
 		e.fxs = new GameObject[0];
 		e.delay = 0.5f;
+		return s;
+	}
+
+	// The end of a level's track, as a special section (a level that names it in LevelData.SpecialSection ends there).
+	static GameObject BuildSpecialEnd()
+	{
+		GameObject s = BuildEnd();
+		s.name = SpecialEnd;
 		return s;
 	}
 

@@ -114,6 +114,7 @@ public class GameManager : MonoBehaviour
     public void OnChooseAgeInterval(int interval)
     {
         playerDataManager.SaveAgeInterval(interval);
+        IsUnderTwelve = interval == 0;
         OnCloseConfirmBox_AgeRequest();
     }
 
@@ -745,6 +746,7 @@ public class GameManager : MonoBehaviour
 
     void OnInstructionsClosed_AndMiniGameComplete()
     {
+        if (FoundRiddle)
         Xiti.CallTrackerView("mode_aventure",
                 "monde_" + (currentLevelData.zoneData.parentZone.ladderWorldId + 1)
                 + "_niveau_" + (currentLevelData.index + 1)

@@ -15,6 +15,7 @@ public class AvatarObjectivesManager : MonoBehaviour {
 	int nbObjectivesReached = 0;
 	float currentValue = 0f;
 	bool allObjectivesReached = false;
+	bool levelCompletedToSend = false;
 	bool IsLadderOn = false;
 
 	public void Init()
@@ -84,6 +85,16 @@ public class AvatarObjectivesManager : MonoBehaviour {
 			allObjectivesReached = true;
 			StopListening();
 
+			// the level ends on the next frame: ending it stops the power-up whose update is calling here
+			levelCompletedToSend = true;
+		}
+	}
+
+	void Update()
+	{
+		if (levelCompletedToSend)
+		{
+			levelCompletedToSend = false;
 			LDChecker.GetInstance().OnPlayerAchievedAllObjectives();
 		}
 	}
@@ -101,6 +112,7 @@ public class AvatarObjectivesManager : MonoBehaviour {
 		nbObjectivesReached = 0;
 		currentValue = 0f;
 		allObjectivesReached = false;
+		levelCompletedToSend = false;
 	}
 
 	void StopListening()

@@ -18,6 +18,8 @@ public class TestCallXiti : MonoBehaviour
 			_chapter3 = chapter3;
 		}
 
+		Debug.Log("Xiti: " + screenName + " " + _chapter1 + " " + _chapter2 + " " + _chapter3);
+
 		DataManager dataManager = DataManager.GetInstance();
 		if (dataManager == null || dataManager.default_AndroidTracker == null)
 			return;
