@@ -98,6 +98,8 @@ public class LevelEndTests
 			int balls = Object.FindObjectOfType<ScoreManager>().GetCurrentScore();
 			Assert.Equal("x " + balls, game.Text(Results + "finalBallsBloc/finalBalls"));
 			Assert.Equal("X 5", game.Text(Results + "goldenPerfectBallText"));
+			GameOverGUIManager gameOver = Object.FindObjectOfType<GameOverGUIManager>();
+			Assert.All(gameOver.starsImage, star => Assert.Same(gameOver.unlockedStarSprite, star.sprite));
 			Assert.True(Level(0, 0).hasPerfect);
 			Assert.Equal(3, Level(0, 0).nbStars);
 			Assert.Equal(balls, game.Save.currentBalls);
@@ -151,6 +153,9 @@ public class LevelEndTests
 			game.Run("click " + Results + "MapButton.onClick", "wait 6");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.Equal(NewRunType.NONE, DataManager.GetInstance().GetNewRunType());
+			game.Start();
+			Assert.Equal(0, game.Save.AgeInterval);
+			Assert.Equal(3, Level(0, 0).nbStars);
 		}
 	}
 
