@@ -440,6 +440,8 @@ public static class GameContent
 				Riddle("CASQUE", "LIRNBMPDCASQTOEU", 9, false))
 		});
 		Districts[0].levels[0].IsFirstLevel = true;
+		// the armoury's second level: its track ends (EndOfLevel) a few sections after the start
+		Districts[1].levels[1].SpecialSection.Add(new SpecialSectionData { LaneName = RunnerContent.SpecialEnd, Initial_Section_Chance = 0f, Incremental_Section_Chance = 10f });
 
 		for (int d = 0; d < Districts.Length; d++)
 		{
