@@ -187,7 +187,7 @@ public class SelectionTests
 		using (Harness game = new Harness())
 		{
 			game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/EndlessButton.onClick", "wait 2",
-				"click MainMenu/EndlessModePanel/Districts/District_1.onClick", "frames 10", "click MainMenu/EndlessModePanel/RunStatus/NewRunSlot.onClick", "frames 20");
+				"click MainMenu/EndlessModePanel/Districts/District_1.onClick", "frames 10", "click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot.onClick", "frames 20");
 			Assert.True(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));
 			game.Run("key Escape", "frames 20");
 			Assert.False(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));
