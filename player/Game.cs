@@ -129,7 +129,11 @@ public static class Game
 			UnityEngine.Events.UnityEvent unityEvent = component.GetType().GetProperty(method)?.GetValue(component) as UnityEngine.Events.UnityEvent;
 			if (unityEvent != null && arg == null)
 			{
-				unityEvent.Invoke();
+				// as a pointer would: a button that is not interactable does nothing
+				if (component is Selectable && !((Selectable)component).interactable)
+					Engine.Log(target + ": not interactable");
+				else
+					unityEvent.Invoke();
 				return;
 			}
 			foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))

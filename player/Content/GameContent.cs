@@ -371,6 +371,7 @@ public static class GameContent
 		c.playerType = type;
 		c.gabarit = Gabarit(gabarit);
 		c.headObjectName = "Head_" + firstname;
+		RunnerContent.RegisterHead(c.headObjectName);
 		c.playerMaterialName = "Material_" + firstname;
 		c.boyardPrice = balls;
 		c.goldBoyardPrice = gold;
@@ -418,6 +419,7 @@ public static class GameContent
 				Riddle("CASQUE", "LIRNBMPDCASQTOEU", 9, false))
 		});
 		Districts[0].levels[0].IsFirstLevel = true;
+		Districts[0].levels[0].zoneData = RunnerContent.TutoZone;
 
 		for (int d = 0; d < Districts.Length; d++)
 		{
@@ -464,7 +466,7 @@ public static class GameContent
 		l.Incremental_Bonus_Chance = 20f;
 		l.Initial_Gold_Chance = 10f;
 		l.Incremental_Gold_Chance = 5f;
-		l.SpecialSection = new List<SpecialSectionData>();
+		l.SpecialSection = new List<SpecialSectionData>(RunnerContent.SpecialSections);
 		return l;
 	}
 

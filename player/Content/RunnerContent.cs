@@ -23,6 +23,7 @@ public static class RunnerContent
 	public const string RightCurve = "RightCurve_Balls";
 	public const string SpecialLadder = "[SPE]Ladder";
 	public const string SpecialPillars = "[SPE]Pillars";
+	public const string SpecialZipline = "[SPE]Zipline";
 	public const string FirstLane = "Start";
 	public const string FirstLaneTuto = "Start_Tuto";
 	public const string LastLane = "End";
@@ -30,6 +31,8 @@ public static class RunnerContent
 	public static RunnerData Runner;
 	public static ZoneData[] Zones;
 	public static ZoneData[] EndlessZones;
+	// the first level's zone: district 1's, starting with the tutorial
+	public static ZoneData TutoZone;
 	public static AvatarGabarit[] Gabarits;
 
 	// the special sections a level may spawn (LevelData.SpecialSection)
@@ -62,8 +65,9 @@ public static class RunnerContent
 		BuildCharacters();
 
 		SpecialSections = new SpecialSectionData[] {
-			new SpecialSectionData { LaneName = SpecialLadder, Initial_Section_Chance = 10f, Incremental_Section_Chance = 5f },
-			new SpecialSectionData { LaneName = SpecialPillars, Initial_Section_Chance = 10f, Incremental_Section_Chance = 5f }
+			new SpecialSectionData { LaneName = SpecialLadder, Initial_Section_Chance = 5f, Incremental_Section_Chance = 3f },
+			new SpecialSectionData { LaneName = SpecialZipline, Initial_Section_Chance = 5f, Incremental_Section_Chance = 3f },
+			new SpecialSectionData { LaneName = SpecialPillars, Initial_Section_Chance = 5f, Incremental_Section_Chance = 3f }
 		};
 
 		// the track sections, one set shared by every zone (a zone's folder is its parent zone's Name)
@@ -73,6 +77,7 @@ public static class RunnerContent
 		straights.Add(BuildStraightHerse());
 		straights.Add(BuildStraightMoving());
 		straights.Add(BuildSpecial(SpecialLadder, SpecialSectionType.CORDS_LADDER));
+		straights.Add(BuildSpecial(SpecialZipline, SpecialSectionType.TYROLIENNE));
 		straights.Add(BuildSpecial(SpecialPillars, SpecialSectionType.SMASHING_PILLARS));
 		GameObject left = BuildCurve(LeftCurve, true);
 		GameObject right = BuildCurve(RightCurve, false);
@@ -101,13 +106,18 @@ public static class RunnerContent
 			EndlessZones[d] = endless;
 
 			// story zone: its parent zone gives the folder (LDChecker.LoadResources) and the world id (riddle GameManager)
-			ZoneData story = Zone("Zone_" + folders[d] + "_Aventure", folders[d] + "-Aventure", d, d == 0 ? startTuto : start, end, straights, left, right, ambiance);
+			ZoneData story = Zone("Zone_" + folders[d] + "_Aventure", folders[d] + "-Aventure", d, start, end, straights, left, right, ambiance);
 			story.parentZone = endless;
 			Zones[d] = story;
+			if (d == 0)
+			{
+				TutoZone = Zone("Zone_" + folders[d] + "_Tuto", folders[d] + "-Tuto", d, startTuto, end, straights, left, right, ambiance);
+				TutoZone.parentZone = endless;
+			}
 		}
 	}
 
-	// Registers the head mesh prefab a CharacterData names (CharacterData.headObjectName), once.
+	// Registers the head mesh prefab a CharacterData names (CharacterData.headObjectName), once, before anything loads it.
 	public static void RegisterHead(string headObjectName)
 	{
 		if (string.IsNullOrEmpty(headObjectName) || heads == null || heads.Contains(headObjectName))
@@ -203,10 +213,6 @@ public static class RunnerContent
 		GameObject ballMesh = Part(ball, "BallMesh", new Vector3(0f, 0.3f, 0.4f));
 		ballMesh.AddComponent<SkinnedMeshRenderer>().material = Resources.Load<Material>("DynamicData/Players/Players/Shared/Ball");
 		Engine.RegisterPrefab(GabaritsPath + "Ball", ball);
-
-		// the heads of the characters: "Head_<characterId>"
-		for (int id = 0; id <= 5; id++)
-			RegisterHead("Head_" + id);
 	}
 
 	static AvatarGabarit Gabarit(int id, string prefabName, AvatarGabaritType type, string bodyMaterial)

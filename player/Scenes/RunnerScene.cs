@@ -30,10 +30,6 @@ public static class RunnerScene
 	static void Build(bool endless)
 	{
 		hudTexts = new List<LocaleTextGUI>();
-		DataManager dataManager = DataManager.GetInstance();
-		if (dataManager != null && dataManager.chosen_CharacterData != null)
-			RunnerContent.RegisterHead(dataManager.chosen_CharacterData.headObjectName);
-
 		// Creation order is the Awake order: the managers that others take in their Awake come first.
 		new GameObject("DistanceManager").AddComponent<DistanceManager>();
 		ScoreManager scoreManager = new GameObject("ScoreManager").AddComponent<ScoreManager>();
@@ -344,7 +340,7 @@ public static class RunnerScene
 	{
 		GameObject tutoObject = Panel(hud, "Tuto");
 		TutoGUIManager tuto = tutoObject.AddComponent<TutoGUIManager>();
-		tuto.tutoGUI = Hidden(tutoObject, "tutoGUI");
+		tuto.tutoGUI = Hidden(tutoObject, "SwipePanel");
 		tuto.arrow = Picture(tuto.tutoGUI, "arrow").gameObject;
 		tuto.hand = Picture(tuto.tutoGUI, "hand").gameObject;
 		tuto.textBackground = Hidden(tutoObject, "textBackground");
@@ -353,7 +349,7 @@ public static class RunnerScene
 		tuto.startingPosition = Panel(tutoObject, "startingPosition").GetComponent<RectTransform>();
 		tuto.finalPosition = Panel(tutoObject, "finalPosition").GetComponent<RectTransform>();
 		tuto.finalPosition.anchoredPosition = new Vector2(0f, 150f);
-		tuto.TutoArrowsBlock = Hidden(tutoObject, "TutoArrowsBlock");
+		tuto.TutoArrowsBlock = Hidden(tutoObject, "ArrowsPanel");
 		tuto.LeftArrow = Picture(tuto.TutoArrowsBlock, "LeftArrow");
 		tuto.RightArrow = Picture(tuto.TutoArrowsBlock, "RightArrow");
 		return tuto;

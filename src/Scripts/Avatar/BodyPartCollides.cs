@@ -61,7 +61,6 @@ public class BodyPartCollides : MonoBehaviour
         else
         {
 			scoreManager.AddGoldBall(_position);
-			scoreGUIManger.UpdateGold(1, _position);
         }
 	}
 }
