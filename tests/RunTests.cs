@@ -6,13 +6,15 @@ using Xunit;
 
 public class RunTests
 {
-	// Home -> map -> a level of district 1 -> the character board -> the run. The track's sections follow from the seed.
-	internal static void EnterLevel(Harness game, int level, int seed)
+	// Home -> map -> a level of district 1 -> the character board (and what is done on it) -> the run.
+	// The track's sections follow from the seed.
+	internal static void EnterLevel(Harness game, int level, int seed, params string[] onTheBoard)
 	{
 		game.Run("click MainMenu.OnPlayStoryMode", "wait 4", "tap Map/District1/Level" + level, "wait 2",
 			"click MapCanvas/LevelBox/PlayButton.onClick", "wait 2");
+		game.Run(onTheBoard);
 		Random.InitState(seed);
-		game.Run("click MapCanvas/PlayerSelection.OnSelectPlayerForRun", "wait 7");
+		game.Run("click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton.onClick", "wait 7");
 	}
 
 	// Starts the first level's run and answers the tutorial's four prompts.

@@ -1,0 +1,293 @@
+// 7/11: in the run: balls, obstacles, moving obstacles, animals, continuing after a fall, special sections, tutorial.
+using UnityEngine;
+using Xunit;
+
+public class ObstacleTests
+{
+	static AvatarController Runner()
+	{
+		return AvatarController.GetInstance();
+	}
+
+	static GameObject Part(string path)
+	{
+		GameObject go = Engine.FindPath(path);
+		Assert.NotNull(go);
+		return go;
+	}
+
+	[Fact]
+	public void EachBallOnTheLaneCountsOneTimesTheMultiplier()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 7);
+			// the tutorial section holds four balls in the center lane
+			RunTests.PassTutorial(game);
+			game.Run("wait 1");
+			Assert.Equal(4, ScoreManager.GetInstance().GetCurrentScore());
+			Assert.Equal("4", game.Text("HUD/Score/scoreText"));
+
+			// the curve holds four more, counted twice
+			ScoreManager.GetInstance().SetBallMultiplyBonusFactor(2);
+			GameObject ball = Part("RightCurve_Balls(Clone)001/Ball3");
+			RunTests.RunUpTo(game, ball, 0.5f);
+			game.Run("frames 3");
+			Assert.False(ball.GetComponent<Renderer>().enabled);
+			Assert.Equal(12, ScoreManager.GetInstance().GetCurrentScore());
+			Assert.Equal("12", game.Text("HUD/Score/scoreText"));
+		}
+	}
+
+	[Fact]
+	public void AnObstacleStopsTheRunnerHurtsTheCharacterAndOpensTheRetryPanel()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 3);
+			RunTests.PassTutorial(game);
+			GameObject barrier = Part("Straight_Obstacles(Clone)001/Barrier");
+			RunTests.RunUpTo(game, barrier, 3f);
+			game.Run("wait 0.5");
+			Assert.True(Runner().IsDead);
+			Assert.Equal(0f, RunnerController.Instance.Speed);
+			Assert.Equal((int)CollisionAnimationType.FORWARD, Runner().animPool.GetInteger("HurtAnimType"));
+			Assert.True(Runner().animPool.GetBool("IsDead"));
+			CharacterData hugo = DataManager.GetInstance().chosen_CharacterData;
+			Assert.False(hugo.playerCharacterData.playable);
+
+			game.Run("wait 1");
+			Assert.Contains("[panel] HUD/GameOver/confirmBox", Game.Show());
+
+			// saved: the next start finds the character hurt, for his cooldown
+			game.Start();
+			Assert.False(hugo.playerCharacterData.playable);
+			Assert.True(hugo.playerCharacterData.CheckIfHurt(System.DateTime.Now.AddMinutes(59)));
+			Assert.False(hugo.playerCharacterData.CheckIfHurt(System.DateTime.Now.AddMinutes(61)));
+		}
+	}
+
+	[Fact]
+	public void AnObstacleJumpedOverSlidUnderOrInAnotherLaneIsNotHit()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 5);
+			RunTests.PassTutorial(game);
+			// center: the barrier, jumped over
+			RunTests.RunUpTo(game, Part("Straight_Obstacles(Clone)001/Barrier"), 4f);
+			game.Run("swipe up", "wait 1");
+			Assert.False(Runner().IsDead);
+
+			// after the ladder and the zip line, left: the beam, slid under
+			GameObject second = Part("Straight_Obstacles(Clone)002");
+			RunTests.RunUpTo(game, second, 2f);
+			game.Run("swipe left");
+			RunTests.RunUpTo(game, Part("Straight_Obstacles(Clone)002/Beam"), 4f);
+			game.Run("swipe down", "wait 1");
+			Assert.False(Runner().IsDead);
+			Assert.Equal(20f, RunnerController.Instance.Speed);
+		}
+	}
+
+	[Fact]
+	public void DoorsMovingObstaclesAndGatesMoveWhenTheirTriggerIsPassed()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 12);
+			RunTests.PassTutorial(game);
+			Transform door = Part("Straight_Moving(Clone)001/Door/Hinge").transform;
+			Transform cart = Part("Straight_Moving(Clone)001/Cart").transform;
+			Assert.Equal(90f, door.localEulerAngles.y, 1);
+			Assert.Equal(-36f, cart.localPosition.z, 1);
+			Assert.False(Part("Straight_Moving(Clone)001/Cart/Dust").GetComponent<Collider>().enabled);
+
+			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/CartTrigger"), 1f);
+			game.Run("wait 0.5");
+			Assert.Equal(0f, door.localEulerAngles.y, 1);
+			Assert.True(cart.localPosition.z > -34f);
+			Assert.True(Part("Straight_Moving(Clone)001/Cart/Dust").GetComponent<Collider>().enabled);
+
+			// the portcullis drops its grid on one lane
+			Herse herse = Part("Straight_Herse(Clone)001/Herse").GetComponent<Herse>();
+			Assert.All(herse.grids, g => Assert.Equal(2.75f, g.transform.localPosition.y));
+			RunTests.RunUpTo(game, Part("Straight_Herse(Clone)001/HerseTrigger"), 1f);
+			game.Run("wait 0.5");
+			Assert.Single(herse.grids, g => g.transform.localPosition.y == 0f);
+		}
+	}
+
+	[Fact]
+	public void ScaringAnimalsLosesFiveBallsAndTheRunGoesOn()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 12);
+			RunTests.PassTutorial(game);
+			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/Animals"), 2f);
+			Assert.Equal(8, ScoreManager.GetInstance().GetCurrentScore());
+			game.Run("frames 4");
+			Assert.Equal(3, ScoreManager.GetInstance().GetCurrentScore());
+			Assert.Equal("3", game.Text("HUD/Score/scoreText"));
+			game.Run("wait 1");
+			Assert.False(Runner().IsDead);
+			Assert.Equal(20f, RunnerController.Instance.Speed);
+		}
+	}
+
+	[Fact]
+	public void ScaringAnimalsWithFewerThanFiveBallsLeavesNone()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 12);
+			// the left lane holds no ball until the moving obstacles, whose door closes on it
+			RunTests.PassTutorial(game);
+			game.Run("swipe left");
+			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/DoorTrigger"), 3f);
+			game.Run("swipe right");
+			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/Animals"), 2f);
+			Assert.Equal(0, ScoreManager.GetInstance().GetCurrentScore());
+			game.Run("frames 4");
+			Assert.Equal(0, ScoreManager.GetInstance().GetCurrentScore());
+			Assert.True(Runner().IsAfraid);
+		}
+	}
+
+	// Runs into the barrier of the first obstacles section (seed 3) and waits for the retry panel.
+	static void FallOnTheBarrier(Harness game, int level, params string[] onTheBoard)
+	{
+		RunTests.EnterLevel(game, level, 3, onTheBoard);
+		if (level == 1)
+			RunTests.PassTutorial(game);
+		else
+			game.Run("click HUD/TapToStart.onClick");
+		RunTests.RunUpTo(game, Part("Straight_Obstacles(Clone)001/Barrier"), 3f);
+		game.Run("wait 1.5");
+		Assert.True(Runner().IsDead);
+	}
+
+	[Fact]
+	public void TheFirstLevelsRetryIsFreeAndTheRunnerGoesOnFromWhereItFellInvincibleForAMoment()
+	{
+		using (Harness game = new Harness())
+		{
+			FallOnTheBarrier(game, 1);
+			Vector3 fell = RunTests.Avatar().transform.position;
+			Assert.Equal("Oui", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
+			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1");
+			Assert.False(Runner().IsDead);
+			Assert.True(DataManager.GetInstance().chosen_CharacterData.playerCharacterData.playable);
+			Assert.Equal(0, game.Save.currentMoney);
+			Assert.DoesNotContain("[panel] HUD/GameOver/confirmBox", Game.Show());
+			Assert.False(RunnerController.Instance.startRun);
+			Assert.Equal(fell, RunTests.Avatar().transform.position);
+
+			game.Run("click HUD/TapToStart.onClick", "wait 1");
+			Assert.True(Runner().isShielded);
+			Assert.False(Runner().IsDead);
+			Assert.True((RunTests.Avatar().transform.position - fell).magnitude > 15f);
+			game.Run("wait 3");
+			Assert.False(Runner().isShielded);
+		}
+	}
+
+	[Fact]
+	public void ElsewhereTheRetryCostsBoyardsDoublingEachTimeAndCannotBeBoughtWithoutThem()
+	{
+		using (Harness game = new Harness())
+		{
+			// level 2, with the resistance character bought for 5 of the 500 boyards
+			game.Run("click MainMenu.OnAddMoney_Cheat");
+			game.Save.districts[0].lastLevelUnlockedId = 1;
+			FallOnTheBarrier(game, 2, "click MapCanvas/PlayerSelection/PlayerBoard/PanelBuy/GoldButton.onClick");
+			Assert.Equal(495, game.Save.currentMoney);
+			Assert.Equal("Oui 5 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
+			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick");
+			Assert.Equal(490, game.Save.currentMoney);
+			Assert.False(Runner().IsDead);
+
+			// with 5 boyards left, on the cart of the right lane
+			game.Save.currentMoney = 5;
+			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/CartTrigger"), 2f);
+			game.Run("swipe right", "wait 3.5");
+			Assert.True(Runner().IsDead);
+			Assert.Equal("Oui 10 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
+			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1");
+			Assert.Contains("HUD/GameOver/confirmBox/YesButton.onClick: not interactable", game.Lines);
+			Assert.True(Runner().IsDead);
+			Assert.Equal(5, game.Save.currentMoney);
+		}
+	}
+
+	[Fact]
+	public void ASpecialSectionChangesSpeedCameraAndPickupUntilItsEnd()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 4);
+			RunTests.PassTutorial(game);
+			FakeRunnerController lanes = RunnerController.Instance.FakeController;
+			RunnerSmoothFollow cameraRun = Runner().cameraRun;
+			Collider pelvis = Runner().footPicksUpSystem.GetComponent<BoxCollider>();
+			Assert.False(pelvis.enabled);
+
+			RunTests.RunUpTo(game, Part("[SPE]Ladder(Clone)001/SpecialStart"), 1f);
+			int score = ScoreManager.GetInstance().GetCurrentScore();
+			game.Run("wait 1.2");
+			Assert.Equal(SpecialSectionType.CORDS_LADDER, lanes.currentSpecialSectionType);
+			Assert.Equal(10f, RunnerController.Instance.Speed);
+			Assert.Equal("targetOnSpecialSection_CordsLadder", cameraRun.target.name);
+			Assert.True(pelvis.enabled);
+			// no lane change on the ladder; its seven balls of the lane are taken by the hands
+			game.Run("swipe left", "wait 0.5");
+			Assert.Equal(FakeRunnerLaneStatus.CENTER, lanes.CurrentRunLaneStatus);
+
+			RunTests.RunUpTo(game, Part("[SPE]Ladder(Clone)001/SpecialEnd"), 1f);
+			Assert.Equal(score + 7, ScoreManager.GetInstance().GetCurrentScore());
+			game.Run("wait 1.2");
+			Assert.Equal(SpecialSectionType.NONE, lanes.currentSpecialSectionType);
+			Assert.Equal(20f, RunnerController.Instance.Speed);
+			Assert.Equal("targetOnRun", cameraRun.target.name);
+			Assert.False(pelvis.enabled);
+		}
+	}
+
+	[Fact]
+	public void TheFirstLevelsTutorialWaitsForTheAskedSwipeAndTheSpecialSectionHintShowsOnce()
+	{
+		using (Harness game = new Harness())
+		{
+			RunTests.EnterLevel(game, 1, 4);
+			game.Run("click HUD/TapToStart.onClick", "wait 1");
+			Assert.Equal(0.01f, Time.timeScale);
+			Assert.Contains("[panel] HUD/Tuto/SwipePanel", Game.Show());
+			Assert.Equal(SwipeDirection.LEFT, TutoGUIManager.GetInstance().CurrentTutoDirection);
+			Vector3 waiting = RunTests.Avatar().transform.position;
+			game.Run("swipe right", "wait 1");
+			Assert.Equal(0.01f, Time.timeScale);
+			Assert.True((RunTests.Avatar().transform.position - waiting).magnitude < 0.5f);
+			Assert.Equal(FakeRunnerLaneStatus.CENTER, RunnerController.Instance.FakeController.CurrentRunLaneStatus);
+
+			game.Run("swipe left", "wait 0.5");
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal(FakeRunnerLaneStatus.LEFT, RunnerController.Instance.FakeController.CurrentRunLaneStatus);
+			game.Run("wait 1", "swipe right", "wait 1.5", "swipe up", "wait 1.5", "swipe down", "wait 1");
+			Assert.False(Runner().MoveStop);
+			Assert.False(Runner().IsDead);
+
+			// the ladder's hint, the first time only
+			PlayerDataManager save = PlayerDataManager.GetInstance();
+			Assert.False(save.HasSeenTuto(SpecialSectionType.CORDS_LADDER));
+			RunTests.RunUpTo(game, Part("[SPE]Ladder(Clone)001/SpecialStart"), 1f);
+			game.Run("wait 1");
+			Assert.True(game.Active("HUD/Tuto/ArrowsPanel"));
+			Assert.True(save.HasSeenTuto(SpecialSectionType.CORDS_LADDER));
+			game.Run("wait 6");
+			Assert.False(game.Active("HUD/Tuto/ArrowsPanel"));
+			game.Start();
+			Assert.True(PlayerDataManager.GetInstance().HasSeenTuto(SpecialSectionType.CORDS_LADDER));
+		}
+	}
+}
