@@ -379,7 +379,8 @@ public static class GameContent
 		c.nationalityName = "France";
 		c.playerType = type;
 		c.gabarit = Gabarit(gabarit);
-		c.headObjectName = "Head_" + id;	// the head prefabs RunnerContent registers
+		c.headObjectName = "Head_" + firstname;
+		RunnerContent.RegisterHead(c.headObjectName);
 		c.playerMaterialName = "Material_" + firstname;
 		c.boyardPrice = balls;
 		c.goldBoyardPrice = gold;
@@ -440,6 +441,7 @@ public static class GameContent
 				Riddle("CASQUE", "LIRNBMPDCASQTOEU", 9, false))
 		});
 		Districts[0].levels[0].IsFirstLevel = true;
+		Districts[0].levels[0].zoneData = RunnerContent.TutoZone;
 		// the armoury's second level: its track ends (EndOfLevel) a few sections after the start
 		Districts[1].levels[1].SpecialSection.Add(new SpecialSectionData { LaneName = RunnerContent.SpecialEnd, Initial_Section_Chance = 0f, Incremental_Section_Chance = 10f });
 
@@ -488,7 +490,7 @@ public static class GameContent
 		l.Incremental_Bonus_Chance = 20f;
 		l.Initial_Gold_Chance = 10f;
 		l.Incremental_Gold_Chance = 5f;
-		l.SpecialSection = new List<SpecialSectionData>();
+		l.SpecialSection = new List<SpecialSectionData>(RunnerContent.SpecialSections);
 		return l;
 	}
 
