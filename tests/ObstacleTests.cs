@@ -215,7 +215,7 @@ public class ObstacleTests
 			Assert.True(Runner().IsDead);
 			Assert.Equal("Oui 10 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
 			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1");
-			Assert.Contains("HUD/GameOver/confirmBox/YesButton.onClick: not interactable", game.Lines);
+			Assert.Contains("(HUD/GameOver/confirmBox/YesButton takes no click)", game.Lines);
 			Assert.True(Runner().IsDead);
 			Assert.Equal(5, game.Save.currentMoney);
 		}

@@ -80,7 +80,7 @@ public static class RunnerContent
 		straights.Add(BuildSpecial(SpecialLadder, SpecialSectionType.CORDS_LADDER));
 		straights.Add(BuildSpecial(SpecialZipline, SpecialSectionType.TYROLIENNE));
 		straights.Add(BuildSpecial(SpecialPillars, SpecialSectionType.SMASHING_PILLARS));
-		straights.Add(BuildSpecialEnd());
+		GameObject specialEnd = BuildSpecialEnd();	// only the armoury's zones hold it (its second level ends there)
 		GameObject left = BuildCurve(LeftCurve, true);
 		GameObject right = BuildCurve(RightCurve, false);
 		GameObject start = BuildStart();
@@ -93,6 +93,8 @@ public static class RunnerContent
 		for (int d = 0; d < folders.Length; d++)
 		{
 			string folder = SectionsPath + folders[d] + "/";
+			if (d == 1)
+				straights.Add(specialEnd);
 			foreach (GameObject s in straights)
 				Engine.RegisterPrefab(folder + "Straight/" + s.name, s);
 			Engine.RegisterPrefab(folder + "LeftCurves/" + left.name, left);
