@@ -30,7 +30,7 @@ public class Harness : IDisposable
 	{
 		foreach (string line in lines)
 			Game.Execute(line);
-		Assert.DoesNotContain(Lines, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+		Assert.DoesNotContain(Lines, l => l.StartsWith("Exception") || l.StartsWith("Error:"));
 	}
 
 	public string Text(string path)

@@ -325,7 +325,15 @@ public static class GameContent
 			Achievement(2, AchievementType.ACH_GOLDEN_BALLS, new int[] { 5, 20 }),
 			Achievement(3, AchievementType.ACH_RUN_START, new int[] { 1, 10, 50 }),
 			Achievement(4, AchievementType.ACH_UNLOCK_CHARACTER, new int[] { 2, 5 }),
-			Achievement(5, AchievementType.ACH_POWER_UP, new int[] { 5, 25 })
+			Achievement(5, AchievementType.ACH_POWER_UP, new int[] { 5, 25 }),
+			Achievement(6, AchievementType.ACH_ANIMAL_FEAR, new int[] { 3, 20 }),
+			Achievement(7, AchievementType.ACH_DODGE_OBSTACLES, new int[] { 10, 50 }),
+			Achievement(8, AchievementType.ACH_RUN_STRENGTH, new int[] { 1, 10 }),
+			Achievement(9, AchievementType.ACH_RUN_RESIST, new int[] { 1, 10 }),
+			Achievement(10, AchievementType.ACH_RUN_PERCEPTION, new int[] { 1, 10 }),
+			Achievement(11, AchievementType.ACH_RUN_ATTRACTION, new int[] { 1, 10 }),
+			Achievement(12, AchievementType.ACH_RUN_DISTRICT_1, new int[] { 2, 10 }),
+			Achievement(13, AchievementType.ACH_RUN_DISTRICT_2, new int[] { 2, 10 })
 		};
 	}
 
@@ -371,6 +379,7 @@ public static class GameContent
 		c.playerType = type;
 		c.gabarit = Gabarit(gabarit);
 		c.headObjectName = "Head_" + firstname;
+		RunnerContent.RegisterHead(c.headObjectName);
 		c.playerMaterialName = "Material_" + firstname;
 		c.boyardPrice = balls;
 		c.goldBoyardPrice = gold;

@@ -53,6 +53,8 @@ public static class RunnerContent
 
 		Runner = ScriptableObject.CreateInstance<RunnerData>();
 		Runner.name = "RunnerData";
+		// fast-forward and super start run faster than the normal speed
+		Runner.FastForwardSpeed = 30f;
 
 		straightLane = Lane(0, "Straight", LaneType.STRAIGHT);
 		leftLane = Lane(1, "LeftCurve", LaneType.LEFT_CURVE);

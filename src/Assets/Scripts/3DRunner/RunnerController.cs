@@ -190,7 +190,7 @@ public class RunnerController : SplineController
                         break;
                 }
 
-                switch (dataManager.GetCurrentLadderZone().ladderWorldId)
+                switch ((dataManager.LadderMode ? dataManager.GetCurrentLadderZone() : dataManager.GetCurrentLevelData().zoneData.parentZone).ladderWorldId)
                 {
                     case 0:
                         {
