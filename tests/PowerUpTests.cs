@@ -16,7 +16,7 @@ public class PowerUpTests
 	}
 
 	// An obstacle where the avatar stands: it meets it at the next physics step.
-	static void ObstacleOnTheAvatar()
+	public static void ObstacleOnTheAvatar()
 	{
 		GameObject wall = new GameObject("TestWall");
 		wall.transform.position = AvatarController.GetInstance().GetCurrentAvatarObject().transform.position;

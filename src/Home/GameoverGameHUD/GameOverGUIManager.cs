@@ -295,6 +295,7 @@ public class GameOverGUIManager :MonoBehaviour {
 	private void DisplayGameOverPanel(bool matchQte){
         
 		socialManager.DisplayAds (false);
+		if (achievementManager!=null) achievementManager.SaveAchievements_OnRunComplete();
 		playerIcon.sprite = GetSpriteByName(dataManager.chosen_CharacterData.spriteName);
 		if (dataManager.chosen_CharacterData.playerCharacterData.playable) {
 			playerIcon.color = characterSelectedColor;
@@ -365,6 +366,7 @@ public class GameOverGUIManager :MonoBehaviour {
 
        
             int oldBest = gameCenterManager.GetBestScoreForWorld(dataManager.GetCurrentLadderZone().ladderDistrictData.id);
+            gameCenterManager.TryToPushScore(currentResult_Distance, dataManager.GetCurrentLadderZone().ladderDistrictData.id);
             
             
      

@@ -165,7 +165,7 @@ public class AchievementManager : MonoBehaviour {
                         }
                     }
 
-                    runAchievements[type].runOffset = 0;
+                    playerDataManager.SaveSingleAchievement(runAchievements[type]);
                     if(!found)
                         runAchievements.Remove(type);
                 }

@@ -1119,10 +1119,6 @@ public class PlayerDataManager : MonoBehaviour {
 		}
 		SaveDailyRuns();
 
-		GameCenterLocalManager gameCenterManager = GameCenterLocalManager.GetInstance();
-		if(gameCenterManager != null)
-			gameCenterManager.TryToPushScore(distance, districtId);
-
 		string bestScore = DailyRunsFile("BestScore_" + districtId + "_score");
 		if(distance > LoadOr<int>(bestScore, 0))
 			ES2.Save<int>(distance, bestScore);
