@@ -101,7 +101,9 @@ public class AchievementTests
 			Assert.False(game.Active("MainMenu/Hud/GameServicesPanel"));
 			game.Run("click MainMenu/Hud/GameServicesPanel/LeaderboardsButton.onClick", "frames 5",
 				"click MainMenu/Hud/GameServicesPanel/AchievementsButton.onClick", "frames 5");
-			Assert.Equal(signIns + 3, game.Lines.Count(l => l.StartsWith("Sign-In Failed")));
+			// the panel that holds them opens only once signed in: its buttons take no click
+			Assert.Equal(signIns + 1, game.Lines.Count(l => l.StartsWith("Sign-In Failed")));
+			Assert.Contains("(MainMenu/Hud/GameServicesPanel/LeaderboardsButton takes no click)", game.Lines);
 			Assert.DoesNotContain(game.Lines, l => l.Contains("view dismissed"));
 		}
 	}

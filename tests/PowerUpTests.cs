@@ -95,12 +95,14 @@ public class PowerUpTests
 		}
 	}
 
-	// Endless mode, district 1, the first character: in the runner, before the start tap.
+	// Endless mode, district 1, the first character's try paid with the cheat's boyards: in the runner, before the start tap.
 	public static void EnterEndless(Harness game)
 	{
-		game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
+		game.Run("click MainMenu.OnAddMoney_Cheat", "click MainMenu.OnPlayButtonPressed", "wait 1",
+			"click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
 			"click MainMenu/EndlessModePanel/Districts/District_1.onClick", "wait 1",
-			"click MainMenu/EndlessModePanel/RunStatus/NewRunButton.onClick", "wait 1",
+			"click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot.onClick", "wait 1",
+			"click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "wait 1",
 			"click MainMenu/QuickSelect/QuickSelectBox/PlayButton.onClick", "wait 7");
 		Assert.Equal("Runner-Endless", Engine.ActiveSceneName);
 	}
