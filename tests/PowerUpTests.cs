@@ -29,6 +29,16 @@ public class PowerUpTests
 		Object.Destroy(wall);
 	}
 
+	// No special section on the track: entering one (ladder, zip line, pillars) ends a fast run at once.
+	public static void NoSpecialSections()
+	{
+		foreach (SpecialSectionData section in RunnerContent.SpecialSections)
+		{
+			section.Initial_Section_Chance = 0f;
+			section.Incremental_Section_Chance = 0f;
+		}
+	}
+
 	static Text BonusTimer
 	{
 		get { return Engine.FindPath("HUD/Bonus/bonusTimerText").GetComponent<Text>(); }
@@ -116,6 +126,7 @@ public class PowerUpTests
 				"click MainMenu.OnBuyItem_1_Pressed", "frames 20", "click MainMenu.OnCloseShop", "frames 10");
 			Assert.Equal(1, game.Save.nbSuperStarts);
 			Random.InitState(3);
+			NoSpecialSections();
 			EnterEndless(game);
 			Assert.Equal("x1", game.Text("HUD/Objectives/SuperStartButton/superStartTextQty"));
 			Assert.True(Engine.FindPath("HUD/Objectives/SuperStartButton").GetComponent<Button>().interactable);
@@ -161,6 +172,7 @@ public class PowerUpTests
 		using (Harness game = new Harness())
 		{
 			Random.InitState(7);
+			NoSpecialSections();
 			PlayLevel1(game);
 			AvatarController avatar = AvatarController.GetInstance();
 			AvatarRunBonusManager runBonus = AvatarRunBonusManager.GetInstance();
