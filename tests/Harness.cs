@@ -22,6 +22,7 @@ public class Harness : IDisposable
 	public void Start()
 	{
 		Engine.Log = s => Lines.Add(s);
+		UnityEngine.Random.InitState(1);	// the same tracks and draws at each run of the tests
 		Game.Start(DataFolder);
 		Run("frames 10");
 	}
