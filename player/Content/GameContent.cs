@@ -374,6 +374,21 @@ public static class GameContent
 		AllStarsPack.charactersLinked = new CharacterData[] { Characters[1], Characters[2], Characters[3], Characters[4] };
 	}
 
+	// The most characters of one of these types: the tiles a character board needs (PlayerSelectionManager.playersGUI).
+	public static int MostOfOneType(PlayerType[] types)
+	{
+		int most = 0;
+		foreach (PlayerType type in types)
+		{
+			int count = 0;
+			foreach (CharacterData c in Characters)
+				if (c.playerType == type)
+					count++;
+			most = Mathf.Max(most, count);
+		}
+		return most;
+	}
+
 	static CharacterData Character(int id, int index, string firstname, string lastname, PlayerType type, int gabarit,
 		float balls, float gold, float timeBonusEnigma, float timeBonusPowerUp)
 	{

@@ -131,8 +131,8 @@ public static class RunnerContent
 		heads.Add(headObjectName);
 
 		GameObject head = Engine.NewPrefab(headObjectName);
-		GameObject bone = Part(head, "Player_bn_head002", new Vector3(0f, 1.9f, 0f));
-		GameObject mesh = Part(head, "HeadMesh", Vector3.zero);
+		GameObject bone = Widgets.Child("Player_bn_head002", head.transform, new Vector3(0f, 1.9f, 0f));
+		GameObject mesh = Widgets.Child("HeadMesh", head.transform);
 		SkinnedMeshRenderer renderer = mesh.AddComponent<SkinnedMeshRenderer>();
 		renderer.bones = new Transform[] { bone.transform };
 		renderer.material = Resources.Load<Material>("DynamicData/Players/Players/Shared/Head");
@@ -216,7 +216,7 @@ public static class RunnerContent
 		// the ball the avatar juggles in story mode
 		GameObject ball = Engine.NewPrefab("Ball");
 		ball.AddComponent<Animator>();
-		GameObject ballMesh = Part(ball, "BallMesh", new Vector3(0f, 0.3f, 0.4f));
+		GameObject ballMesh = Widgets.Child("BallMesh", ball.transform, new Vector3(0f, 0.3f, 0.4f));
 		ballMesh.AddComponent<SkinnedMeshRenderer>().material = Resources.Load<Material>("DynamicData/Players/Players/Shared/Ball");
 		Engine.RegisterPrefab(GabaritsPath + "Ball", ball);
 	}
@@ -248,28 +248,28 @@ public static class RunnerContent
 		root.AddComponent<Animator>();
 
 		// the pelvis bone's -X points forward (BodyPartCollides puts its pickup box there)
-		GameObject pelvis = Part(root, "Player_bn_pelvis002", new Vector3(0f, 1f, 0f));
+		GameObject pelvis = Widgets.Child("Player_bn_pelvis002", root.transform, new Vector3(0f, 1f, 0f));
 		pelvis.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
-		GameObject spine = Part(pelvis, "Player_bn_spine002", new Vector3(0f, 0.4f, 0f));
-		GameObject head = Part(spine, "Player_bn_head002", new Vector3(0f, 0.5f, 0f));
-		GameObject leftHand = Part(spine, "Player_bn_L_hand002", new Vector3(0f, 0.3f, -0.4f));
-		GameObject rightHand = Part(spine, "Player_bn_R_hand002", new Vector3(0f, 0.3f, 0.4f));
+		GameObject spine = Widgets.Child("Player_bn_spine002", pelvis.transform, new Vector3(0f, 0.4f, 0f));
+		GameObject head = Widgets.Child("Player_bn_head002", spine.transform, new Vector3(0f, 0.5f, 0f));
+		GameObject leftHand = Widgets.Child("Player_bn_L_hand002", spine.transform, new Vector3(0f, 0.3f, -0.4f));
+		GameObject rightHand = Widgets.Child("Player_bn_R_hand002", spine.transform, new Vector3(0f, 0.3f, 0.4f));
 
 		Material shared = Resources.Load<Material>("DynamicData/Players/Players/Shared/" + g.bodyMaterialName);
 
-		GameObject wornHead = Part(root, "Head", Vector3.zero);
+		GameObject wornHead = Widgets.Child("Head", root.transform);
 		SkinnedMeshRenderer headRenderer = wornHead.AddComponent<SkinnedMeshRenderer>();
 		headRenderer.bones = new Transform[] { head.transform };
 		headRenderer.material = shared;
 
-		GameObject body = Part(root, g.bodyMeshName, Vector3.zero);
+		GameObject body = Widgets.Child(g.bodyMeshName, root.transform);
 		SkinnedMeshRenderer bodyRenderer = body.AddComponent<SkinnedMeshRenderer>();
 		bodyRenderer.bones = new Transform[] { pelvis.transform, spine.transform, head.transform, leftHand.transform, rightHand.transform };
 		bodyRenderer.material = shared;
 
 		// zip line handles (hidden until the zip line)
-		Part(rightHand, "Tyrolienne", new Vector3(0f, 0.2f, 0f)).AddComponent<MeshRenderer>().material = shared;
-		Part(rightHand, "Tyrolienne002", new Vector3(0f, 0.2f, 0f)).AddComponent<MeshRenderer>().material = shared;
+		Widgets.Child("Tyrolienne", rightHand.transform, new Vector3(0f, 0.2f, 0f)).AddComponent<MeshRenderer>().material = shared;
+		Widgets.Child("Tyrolienne002", rightHand.transform, new Vector3(0f, 0.2f, 0f)).AddComponent<MeshRenderer>().material = shared;
 		return root;
 	}
 
@@ -301,28 +301,28 @@ public static class RunnerContent
 		data.laneData = laneData;
 		data.Lightmapping_Renderers = new LightmapDataSettings[0];
 
-		GameObject splineObject = Part(root, "Spline_Center", Vector3.zero);
+		GameObject splineObject = Widgets.Child("Spline_Center", root.transform);
 		splineObject.AddComponent<CurvySpline>();
 		data.centerSegments = new Transform[points.Length];
 		for (int i = 0; i < points.Length; i++)
 		{
-			GameObject cp = Part(splineObject, "CP" + i.ToString("00"), points[i]);
+			GameObject cp = Widgets.Child("CP" + i.ToString("00"), splineObject.transform, points[i]);
 			cp.AddComponent<CurvySplineSegment>();
 			data.centerSegments[i] = cp.transform;
 		}
 		data.NBCP = points.Length - 1;
 
 		Vector3 last = points[points.Length - 1];
-		data.end = Part(root, "End", last).transform;
+		data.end = Widgets.Child("End", root.transform, last).transform;
 
 		bool alongZ = Mathf.Abs(exitDirection.z) > 0.5f;
 		Vector3 across = alongZ ? new Vector3(3f * LaneWidth + 4f, 4f, 1f) : new Vector3(1f, 4f, 3f * LaneWidth + 4f);
 
-		GameObject checker = Part(root, "Checker", points[points.Length / 2]);
+		GameObject checker = Widgets.Child("Checker", root.transform, points[points.Length / 2]);
 		Box(checker, new Vector3(0f, 1f, 0f), across, true);
 		data.checker = checker.AddComponent<CheckNextLDPartTrigger>();
 
-		GameObject despawnObject = Part(root, "Despawn", last + exitDirection * 1.5f);
+		GameObject despawnObject = Widgets.Child("Despawn", root.transform, last + exitDirection * 1.5f);
 		Box(despawnObject, new Vector3(0f, 1f, 0f), across, true);
 		DespawnSection despawn = despawnObject.AddComponent<DespawnSection>();
 		despawn.ponton = root;
@@ -368,7 +368,7 @@ public static class RunnerContent
 	static GameObject BuildEnd()
 	{
 		GameObject s = NewStraight(LastLane, 30f);
-		GameObject endOfLevel = Part(s, "EndOfLevel", new Vector3(0f, 0f, -10f));
+		GameObject endOfLevel = Widgets.Child("EndOfLevel", s.transform, new Vector3(0f, 0f, -10f));
 		Box(endOfLevel, new Vector3(0f, 1f, 0f), new Vector3(3f * LaneWidth + 2f, 3f, 1f), true);
 		EndOfLevel e = endOfLevel.AddComponent<EndOfLevel>();
 		e.fxs = new GameObject[0];
@@ -420,7 +420,7 @@ public static class RunnerContent
 		GameObject s = NewStraight(StraightHerse, 40f);
 		BallRow(s, 0, -4f, 2, 2.5f);
 
-		GameObject herseObject = Part(s, "Herse", new Vector3(0f, 0f, -22f));
+		GameObject herseObject = Widgets.Child("Herse", s.transform, new Vector3(0f, 0f, -22f));
 		Herse herse = herseObject.AddComponent<Herse>();
 		herse.IsAnimated = true;
 		herse.IsFishNet = false;
@@ -452,10 +452,10 @@ public static class RunnerContent
 	{
 		GameObject s = NewStraight(StraightMoving, 40f);
 
-		GameObject doorObject = Part(s, "Door", new Vector3(X(-1) + LaneWidth * 0.5f, 0f, -16f));
+		GameObject doorObject = Widgets.Child("Door", s.transform, new Vector3(X(-1) + LaneWidth * 0.5f, 0f, -16f));
 		DoorObstacle door = doorObject.AddComponent<DoorObstacle>();
 		// the panel goes from the hinge towards the center lane: closed across the left lane, open along it
-		GameObject hinge = Part(doorObject, "Hinge", Vector3.zero);
+		GameObject hinge = Widgets.Child("Hinge", doorObject.transform);
 		hinge.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
 		Box(hinge, new Vector3(-LaneWidth * 0.5f, 1.25f, 0f), new Vector3(LaneWidth, 2.5f, 0.2f), false);
 		hinge.AddComponent<MeshRenderer>();
@@ -467,14 +467,14 @@ public static class RunnerContent
 		door.TranslationDuration = 0.4f;
 		Trigger(s, "DoorTrigger", -4f, doorObject);
 
-		GameObject animals = Part(s, "Animals", P(0, -24f, 0f));
+		GameObject animals = Widgets.Child("Animals", s.transform, P(0, -24f, 0f));
 		Box(animals, new Vector3(0f, 0.5f, 0f), new Vector3(LaneWidth * 0.8f, 1f, 1f), false);
 		animals.AddComponent<MeshRenderer>();
 		animals.layer = FaultLayer;
 		animals.tag = "Animal";
 
 		GameObject cart = Obstacle(s, "Cart", P(1, -36f, 0f), new Vector3(0f, 0.75f, 0f), new Vector3(LaneWidth * 0.8f, 1.5f, 2f), "ObstacleFallBackward");
-		GameObject dust = Part(cart, "Dust", new Vector3(0f, 0.5f, 1.5f));
+		GameObject dust = Widgets.Child("Dust", cart.transform, new Vector3(0f, 0.5f, 1.5f));
 		BoxCollider dustCollider = Box(dust, Vector3.zero, new Vector3(LaneWidth * 0.8f, 1f, 1f), true);
 		MovingObstacle moving = cart.AddComponent<MovingObstacle>();
 		moving.isTriggered = true;
@@ -521,14 +521,6 @@ public static class RunnerContent
 
 	// ---------------------------------------------------------------------------------------------------- section parts
 
-	static GameObject Part(GameObject parent, string name, Vector3 localPosition)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.transform.localPosition = localPosition;
-		return go;
-	}
-
 	static BoxCollider Box(GameObject go, Vector3 center, Vector3 size, bool trigger)
 	{
 		BoxCollider box = go.AddComponent<BoxCollider>();
@@ -540,7 +532,7 @@ public static class RunnerContent
 
 	static void Ball(GameObject section, string name, Vector3 position, bool gold)
 	{
-		GameObject ball = Part(section, name, position);
+		GameObject ball = Widgets.Child(name, section.transform, position);
 		ball.tag = gold ? "GoldenBoyard" : "SoccerBall";
 		ball.AddComponent<MeshRenderer>();
 		SphereCollider sphere = ball.AddComponent<SphereCollider>();
@@ -549,7 +541,7 @@ public static class RunnerContent
 		PickUpBall pickUp = ball.AddComponent<PickUpBall>();
 		pickUp.mObject = ball;
 		pickUp.IsGoldBall = gold;
-		pickUp.Particles = Part(ball, "Particles", Vector3.zero).AddComponent<ParticleSystem>();
+		pickUp.Particles = Widgets.Child("Particles", ball.transform).AddComponent<ParticleSystem>();
 	}
 
 	static void BallRow(GameObject section, int lane, float z, int count, float step, float y = 0.8f)
@@ -561,7 +553,7 @@ public static class RunnerContent
 	// a power-up slot (AvatarBonusManager decides for each section whether it holds one)
 	static void Bonus(GameObject section, Vector3 position)
 	{
-		GameObject slot = Part(section, "Bonus" + section.transform.childCount, position);
+		GameObject slot = Widgets.Child("Bonus" + section.transform.childCount, section.transform, position);
 		SphereCollider sphere = slot.AddComponent<SphereCollider>();
 		sphere.radius = 0.6f;
 		sphere.isTrigger = true;
@@ -578,14 +570,14 @@ public static class RunnerContent
 
 	static GameObject Hidden(GameObject parent, string name)
 	{
-		GameObject go = Part(parent, name, Vector3.zero);
+		GameObject go = Widgets.Child(name, parent.transform);
 		go.SetActive(false);
 		return go;
 	}
 
 	static GameObject Obstacle(GameObject parent, string name, Vector3 position, Vector3 center, Vector3 size, string tag)
 	{
-		GameObject obstacle = Part(parent, name, position);
+		GameObject obstacle = Widgets.Child(name, parent.transform, position);
 		Box(obstacle, center, size, false);
 		obstacle.AddComponent<MeshRenderer>();
 		obstacle.AddComponent<Obstacle>();
@@ -598,7 +590,7 @@ public static class RunnerContent
 	static void SlideBeam(GameObject section, string name, int lane, float z)
 	{
 		Obstacle(section, name, P(lane, z, 0f), new Vector3(0f, 1.8f, 0f), new Vector3(LaneWidth * 0.9f, 1.6f, 0.5f), "ObstacleFallBackward");
-		GameObject under = Part(section, name + "_Slide", P(lane, z, 0f));
+		GameObject under = Widgets.Child(name + "_Slide", section.transform, P(lane, z, 0f));
 		Box(under, new Vector3(0f, 0.5f, 0f), new Vector3(LaneWidth * 0.9f, 1f, 3f), true);
 		under.AddComponent<SliddingTrigger>();
 	}
@@ -606,7 +598,7 @@ public static class RunnerContent
 	// a trigger across the lanes that sets the target obstacle off
 	static void Trigger(GameObject section, string name, float z, GameObject target)
 	{
-		GameObject trigger = Part(section, name, new Vector3(0f, 0f, z));
+		GameObject trigger = Widgets.Child(name, section.transform, new Vector3(0f, 0f, z));
 		Box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f * LaneWidth + 2f, 2f, 1f), true);
 		TriggerObstacle t = trigger.AddComponent<TriggerObstacle>();
 		t.target = target;
@@ -615,7 +607,7 @@ public static class RunnerContent
 
 	static void SpecialTrigger(GameObject section, string name, float z, SpecialSectionType type, bool start)
 	{
-		GameObject trigger = Part(section, name, new Vector3(0f, 0f, z));
+		GameObject trigger = Widgets.Child(name, section.transform, new Vector3(0f, 0f, z));
 		Box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f * LaneWidth + 2f, 3f, 1f), true);
 		SpecialSection special = trigger.AddComponent<SpecialSection>();
 		special.SpecialSectionType = type;
@@ -625,7 +617,7 @@ public static class RunnerContent
 
 	static void StartStop(GameObject section, string name, float z, StartStopTutoTriggerType type)
 	{
-		GameObject trigger = Part(section, name, new Vector3(0f, 0f, z));
+		GameObject trigger = Widgets.Child(name, section.transform, new Vector3(0f, 0f, z));
 		Box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f * LaneWidth + 2f, 2f, 1f), true);
 		StartStopTutoTrigger t = trigger.AddComponent<StartStopTutoTrigger>();
 		t.type = type;
@@ -635,7 +627,7 @@ public static class RunnerContent
 	// deep enough for the runner to stay in it while the game waits, slowed down, for the swipe
 	static void Tuto(GameObject section, string name, float z, SwipeDirection direction)
 	{
-		GameObject trigger = Part(section, name, new Vector3(0f, 0f, z - 2f));
+		GameObject trigger = Widgets.Child(name, section.transform, new Vector3(0f, 0f, z - 2f));
 		Box(trigger, new Vector3(0f, 1f, 0f), new Vector3(3f * LaneWidth + 2f, 2f, 4f), true);
 		TutoTrigger t = trigger.AddComponent<TutoTrigger>();
 		t.type = TutoType.SWIPE;

@@ -31,25 +31,25 @@ public static class HomeScene
 		MainMenuAndroid android = new GameObject("MainMenuAndroid").AddComponent<MainMenuAndroid>();
 		InAppManager inApp = new GameObject("InAppManager").AddComponent<InAppManager>();
 
-		GameObject menuRoot = UI("MainMenu", null);
+		GameObject menuRoot = Widgets.UI("MainMenu", null);
 		MainMenuManager menu = menuRoot.AddComponent<MainMenuManager>();
 
 		// back key router
 		android.mainMenuManager = menu;
 		android.plainColorForBlackBg = BlackBgColor;
 		android.transparentColorForBlackBg = TransparentColor;
-		Image quitBg = BlackBg("QuitAppBlackBg", android.transform);
+		Image quitBg = Widgets.Shade("QuitAppBlackBg", android.transform);
 		android.confirmBoxBlackBGImage = quitBg;
 		android.confirmBoxBlackBGRect = quitBg.rectTransform;
-		android.confirmBoxGameObject = Popup("QuitAppBox", android.transform);
+		android.confirmBoxGameObject = Widgets.Popup("QuitAppBox", android.transform);
 		Localized("Text", android.confirmBoxGameObject.transform, "[QUIT-APP-CONFIRM]");
-		Localized("Label", MakeButton("YesButton", android.confirmBoxGameObject.transform, android.OnExitGame).transform, "[YES]");
-		Localized("Label", MakeButton("NoButton", android.confirmBoxGameObject.transform, android.OnCloseConfirmBox).transform, "[NO]");
+		Localized("Label", Widgets.MakeButton("YesButton", android.confirmBoxGameObject.transform, android.OnExitGame).transform, "[YES]");
+		Localized("Label", Widgets.MakeButton("NoButton", android.confirmBoxGameObject.transform, android.OnCloseConfirmBox).transform, "[NO]");
 
 		// in-app purchases
 		inApp.shopMenu = menu;
 		inApp.productsItemData = GameContent.RealMoneyItems;
-		inApp.waitingForBuyingToBeComplete = UI("WaitingForPurchase", inApp.transform);
+		inApp.waitingForBuyingToBeComplete = Widgets.UI("WaitingForPurchase", inApp.transform);
 
 		menu.androidMenuListener = android;
 		menu.inAppManager = inApp;
@@ -91,8 +91,8 @@ public static class HomeScene
 		BuildEndless(menu, menuRoot.transform, quickSelect);
 		android.quickSelectManager = quickSelect;
 
-		menu.particles_OnBoyardBought = UI("BoyardParticles", menuRoot.transform).AddComponent<ParticleSystem>();
-		menu.guiAudioSource = UI("GuiAudio", menuRoot.transform).AddComponent<AudioSource>();
+		menu.particles_OnBoyardBought = Widgets.UI("BoyardParticles", menuRoot.transform).AddComponent<ParticleSystem>();
+		menu.guiAudioSource = Widgets.UI("GuiAudio", menuRoot.transform).AddComponent<AudioSource>();
 
 		menu.localeTexts = menuLocaleTexts.ToArray();
 	}
@@ -145,8 +145,7 @@ public static class HomeScene
 
 	static MusicController Music(string name, Transform parent)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
+		GameObject go = Widgets.Child(name, parent);
 		go.AddComponent<AudioSource>();
 		return go.AddComponent<MusicController>();
 	}
@@ -158,18 +157,17 @@ public static class HomeScene
 		GameObject prefab = Engine.NewPrefab("LoadingScreen");
 		LevelLoader loader = prefab.AddComponent<LevelLoader>();
 
-		GameObject cameraObject = new GameObject("LoadingCamera");
-		cameraObject.transform.SetParent(prefab.transform, false);
+		GameObject cameraObject = Widgets.Child("LoadingCamera", prefab.transform);
 		loader.mCamera = cameraObject.AddComponent<Camera>();
 		cameraObject.SetActive(false);
 
-		GameObject canvas = UI("LoadingCanvas", cameraObject.transform);
+		GameObject canvas = Widgets.UI("LoadingCanvas", cameraObject.transform);
 		loader.mCanvasRect = canvas.GetComponent<RectTransform>();
-		loader.whiteBackground = Picture("WhiteBackground", canvas.transform);
-		loader.logo = Picture("Logo", canvas.transform);
-		loader.rotateLogo = Picture("RotateLogo", canvas.transform);
-		loader.text = Label("LoadingTip", canvas.transform, string.Empty);
-		loader.supText = Label("SupText", canvas.transform, string.Empty);
+		loader.whiteBackground = Widgets.Picture("WhiteBackground", canvas.transform);
+		loader.logo = Widgets.Picture("Logo", canvas.transform);
+		loader.rotateLogo = Widgets.Picture("RotateLogo", canvas.transform);
+		loader.text = Widgets.Label("LoadingTip", canvas.transform);
+		loader.supText = Widgets.Label("SupText", canvas.transform);
 		loader.whiteBackground.color = new Color(1f, 1f, 1f, 0f);
 		loader.logo.color = new Color(1f, 1f, 1f, 0f);
 		loader.rotateLogo.color = new Color(1f, 1f, 1f, 0f);
@@ -182,104 +180,104 @@ public static class HomeScene
 	// The main menu HUD (MainMenuHud): counters, play / shops / défi / options buttons.
 	static void BuildHud(MainMenuManager menu, Transform parent)
 	{
-		GameObject hud = UI("Hud", parent);
+		GameObject hud = Widgets.UI("Hud", parent);
 		menu.MainMenuHud = hud;
 		menu.MainMenuObjectsToDisable_OnEndless = new GameObject[] { hud };
 
-		menu.ballsText = Label("BallsText", hud.transform, string.Empty);
-		menu.moneyText = Label("MoneyText", hud.transform, string.Empty);
-		menu.starsText = Label("StarsText", hud.transform, string.Empty);
+		menu.ballsText = Widgets.Label("BallsText", hud.transform);
+		menu.moneyText = Widgets.Label("MoneyText", hud.transform);
+		menu.starsText = Widgets.Label("StarsText", hud.transform);
 
-		Button play = MakeButton("PlayButton", hud.transform, menu.OnPlayButtonPressed);
+		Button play = Widgets.MakeButton("PlayButton", hud.transform, menu.OnPlayButtonPressed);
 		Localized("Label", play.transform, "[MENU-PLAY]");
 
-		Button shop = MakeButton("ShopButton", hud.transform, menu.OnShopButtonPressed);
+		Button shop = Widgets.MakeButton("ShopButton", hud.transform, menu.OnShopButtonPressed);
 		menu.shopButton = shop.GetComponent<Image>();
 		Localized("Label", shop.transform, "[MENU-SHOP]");
-		menu.capsuleShopButton = Picture("CapsuleShopButton", shop.transform);
-		menu.nbShopItemsToBuy = Label("NbShopItemsToBuy", menu.capsuleShopButton.transform, string.Empty);
+		menu.capsuleShopButton = Widgets.Picture("CapsuleShopButton", shop.transform);
+		menu.nbShopItemsToBuy = Widgets.Label("NbShopItemsToBuy", menu.capsuleShopButton.transform);
 
-		Button shopPacks = MakeButton("ShopPacksButton", hud.transform, menu.OnShop_Packs_ButtonPressed);
+		Button shopPacks = Widgets.MakeButton("ShopPacksButton", hud.transform, menu.OnShop_Packs_ButtonPressed);
 		menu.shopButton_Packs = shopPacks.GetComponent<Image>();
 		Localized("Label", shopPacks.transform, "[MENU-SHOP-GOLD-BUTTON]");
 
-		Button options = MakeButton("OptionsButton", hud.transform, menu.OnSettingsButtonPressed);
+		Button options = Widgets.MakeButton("OptionsButton", hud.transform, menu.OnSettingsButtonPressed);
 		Localized("Label", options.transform, "[MENU-OPTIONS]");
 
-		menu.DailyRewardButton = MakeButton("DailyRewardButton", hud.transform, menu.OnPlayDailyReward);
-		menu.DailyRewardButton_Text = Label("DailyRewardButtonText", menu.DailyRewardButton.transform, string.Empty);
-		menu.DailyRewardButton_Icon = Picture("DailyRewardButtonIcon", menu.DailyRewardButton.transform);
+		menu.DailyRewardButton = Widgets.MakeButton("DailyRewardButton", hud.transform, menu.OnPlayDailyReward);
+		menu.DailyRewardButton_Text = Widgets.Label("DailyRewardButtonText", menu.DailyRewardButton.transform);
+		menu.DailyRewardButton_Icon = Widgets.Picture("DailyRewardButtonIcon", menu.DailyRewardButton.transform);
 		menu.dailyRewardText = menu.DailyRewardButton_Text.GetComponent<RectTransform>();
 
 		menu.freeBallsVideoButton = new Button[2];
-		menu.freeBallsVideoButton[0] = MakeButton("FreeBallsVideoButton", hud.transform, menu.OnGetFreeBall);
+		menu.freeBallsVideoButton[0] = Widgets.MakeButton("FreeBallsVideoButton", hud.transform, menu.OnGetFreeBall);
 
-		menu.SocialShit_Button = MakeButton("GameServicesButton", hud.transform, menu.OnConnectToGameCenterButton_Pressed);
-		menu.panelSocialShit = UI("GameServicesPanel", hud.transform);
-		MakeButton("LeaderboardsButton", menu.panelSocialShit.transform, menu.OnLeaderboardsButtonPressed);
-		MakeButton("AchievementsButton", menu.panelSocialShit.transform, menu.OnAchievementsButtonPressed);
+		menu.SocialShit_Button = Widgets.MakeButton("GameServicesButton", hud.transform, menu.OnConnectToGameCenterButton_Pressed);
+		menu.panelSocialShit = Widgets.UI("GameServicesPanel", hud.transform);
+		Widgets.MakeButton("LeaderboardsButton", menu.panelSocialShit.transform, menu.OnLeaderboardsButtonPressed);
+		Widgets.MakeButton("AchievementsButton", menu.panelSocialShit.transform, menu.OnAchievementsButtonPressed);
 		menu.panelSocialShit.SetActive(false);
-		menu.shareButton = MakeButton("ShareButton", hud.transform, menu.OnShareButtonPressed);
-		MakeButton("MoreGamesButton", hud.transform, menu.OnMoreGamesPressed);
-		MakeButton("TeamButton", hud.transform, menu.OnTeamButtonPressed);
+		menu.shareButton = Widgets.MakeButton("ShareButton", hud.transform, menu.OnShareButtonPressed);
+		Widgets.MakeButton("MoreGamesButton", hud.transform, menu.OnMoreGamesPressed);
+		Widgets.MakeButton("TeamButton", hud.transform, menu.OnTeamButtonPressed);
 	}
 
 	static void BuildOptions(MainMenuManager menu, Transform parent)
 	{
-		Image bg = BlackBg("OptionsBlackBg", parent);
+		Image bg = Widgets.Shade("OptionsBlackBg", parent);
 		menu.blackBg_image = bg;
 		menu.blackBg_options = bg.rectTransform;
 
-		GameObject panel = Popup("OptionsPanel", parent);
+		GameObject panel = Widgets.Popup("OptionsPanel", parent);
 		menu.optionsPanel = panel;
 		Localized("Title", panel.transform, "[MENU-OPTIONS]");
 
-		Button sound = MakeButton("SoundButton", panel.transform, menu.OnToggleSound);
+		Button sound = Widgets.MakeButton("SoundButton", panel.transform, menu.OnToggleSound);
 		Localized("Label", sound.transform, "[OPT-MUSIC]");
 		menu.soundButton_Image = sound.GetComponent<Image>();
-		menu.soundButton_Text = Label("State", sound.transform, string.Empty);
+		menu.soundButton_Text = Widgets.Label("State", sound.transform);
 
-		Button soundFX = MakeButton("SoundFXButton", panel.transform, menu.OnToggleSound_FX);
+		Button soundFX = Widgets.MakeButton("SoundFXButton", panel.transform, menu.OnToggleSound_FX);
 		Localized("Label", soundFX.transform, "[OPT-SOUND-FX]");
 		menu.soundFX_Button_Image = soundFX.GetComponent<Image>();
-		menu.soundFX_Button_Text = Label("State", soundFX.transform, string.Empty);
+		menu.soundFX_Button_Text = Widgets.Label("State", soundFX.transform);
 
-		Button notif = MakeButton("NotificationsButton", panel.transform, menu.OnToggleNotifications);
+		Button notif = Widgets.MakeButton("NotificationsButton", panel.transform, menu.OnToggleNotifications);
 		Localized("Label", notif.transform, "[OPT-NOTIFICATIONS]");
 		menu.notifButton_Image = notif.GetComponent<Image>();
-		menu.notifButton_Text = Label("State", notif.transform, string.Empty);
+		menu.notifButton_Text = Widgets.Label("State", notif.transform);
 
-		Button flag = MakeButton("LanguageButton", panel.transform, menu.OnChangeFlag);
+		Button flag = Widgets.MakeButton("LanguageButton", panel.transform, menu.OnChangeFlag);
 		Localized("Label", flag.transform, "[OPT-LANGUAGE]");
-		menu.flagImage = Picture("Flag", flag.transform);
+		menu.flagImage = Widgets.Picture("Flag", flag.transform);
 
-		Localized("Label", MakeButton("CodeButton", panel.transform, menu.OnCodePressed).transform, "[OPT-CODE]");
-		Localized("Label", MakeButton("CreditsButton", panel.transform, menu.OnPressOnCredits).transform, "[OPT-CREDITS]");
-		Localized("Label", MakeButton("NewsButton", panel.transform, menu.OnPressOnNouveautes).transform, "[OPT-NEWS]");
-		Localized("Label", MakeButton("EraseButton", panel.transform, menu.OnPressOnEraseProgression).transform, "[OPT-ERASE]");
-		MakeButton("CloudButton", panel.transform, menu.OnTryToLoadSavesFromCloud_ButtonPressed);
-		MakeButton("SupportButton", panel.transform, menu.DisplaySupport);
-		MakeButton("CloseButton", panel.transform, menu.OnCloseOptions);
+		Localized("Label", Widgets.MakeButton("CodeButton", panel.transform, menu.OnCodePressed).transform, "[OPT-CODE]");
+		Localized("Label", Widgets.MakeButton("CreditsButton", panel.transform, menu.OnPressOnCredits).transform, "[OPT-CREDITS]");
+		Localized("Label", Widgets.MakeButton("NewsButton", panel.transform, menu.OnPressOnNouveautes).transform, "[OPT-NEWS]");
+		Localized("Label", Widgets.MakeButton("EraseButton", panel.transform, menu.OnPressOnEraseProgression).transform, "[OPT-ERASE]");
+		Widgets.MakeButton("CloudButton", panel.transform, menu.OnTryToLoadSavesFromCloud_ButtonPressed);
+		Widgets.MakeButton("SupportButton", panel.transform, menu.DisplaySupport);
+		Widgets.MakeButton("CloseButton", panel.transform, menu.OnCloseOptions);
 
-		menu.creditsGameObject = UI("CreditsPanel", panel.transform);
-		MakeButton("CloseButton", menu.creditsGameObject.transform, menu.OnCloseCredits);
+		menu.creditsGameObject = Widgets.UI("CreditsPanel", panel.transform);
+		Widgets.MakeButton("CloseButton", menu.creditsGameObject.transform, menu.OnCloseCredits);
 		menu.creditsGameObject.SetActive(false);
-		menu.nouveautesGameObject = UI("NewsPanel", panel.transform);
-		MakeButton("CloseButton", menu.nouveautesGameObject.transform, menu.OnCloseNouveautes);
+		menu.nouveautesGameObject = Widgets.UI("NewsPanel", panel.transform);
+		Widgets.MakeButton("CloseButton", menu.nouveautesGameObject.transform, menu.OnCloseNouveautes);
 		menu.nouveautesGameObject.SetActive(false);
 	}
 
 	// The upgrade shop: tab 0 power-up skills, tab 1 items (super start, item skills), tab 2 bundles bought with gold.
 	static void BuildShop(MainMenuManager menu, Transform parent)
 	{
-		Image bg = BlackBg("ShopBlackBg", parent);
+		Image bg = Widgets.Shade("ShopBlackBg", parent);
 		menu.blackBg_shop_image = bg;
 		menu.blackBg_shop_rect = bg.rectTransform;
 
-		GameObject panel = Popup("ShopPanel", parent);
+		GameObject panel = Widgets.Popup("ShopPanel", parent);
 		menu.shopPanel = panel;
 
-		MakeButton("CloseButton", panel.transform, menu.OnCloseShop);
+		Widgets.MakeButton("CloseButton", panel.transform, menu.OnCloseShop);
 		string[] tabKeys = { "[MENU-SHOP-SKILLS]", "[MENU-SHOP-ITEMS]", "[MENU-SHOP-LOCAL-PACKS]" };
 		UnityAction[] tabActions = { menu.OnPressTab_1, menu.OnPressTab_2, menu.OnPressTab_3 };
 		string[] panelNames = { "SkillsPanel", "ItemsPanel", "LocalPacksPanel" };
@@ -288,16 +286,16 @@ public static class HomeScene
 		menu.tabs_panels = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			menu.tabs_texts[i] = MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
+			menu.tabs_texts[i] = Widgets.MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
 			menu.tabs_images[i] = menu.tabs_texts[i].GetComponent<Image>();
 			Localized("Label", menu.tabs_texts[i].transform, tabKeys[i]);
-			menu.tabs_panels[i] = UI(panelNames[i], panel.transform);
+			menu.tabs_panels[i] = Widgets.UI(panelNames[i], panel.transform);
 		}
 
-		menu.capsuleSkillsItems = Picture("CapsuleSkills", menu.tabs_texts[0].transform);
-		menu.nbSkillsToBuy = Label("NbSkillsToBuy", menu.capsuleSkillsItems.transform, string.Empty);
-		menu.capsuleShopItems = Picture("CapsuleItems", menu.tabs_texts[1].transform);
-		menu.nbItemsToBuy = Label("NbItemsToBuy", menu.capsuleShopItems.transform, string.Empty);
+		menu.capsuleSkillsItems = Widgets.Picture("CapsuleSkills", menu.tabs_texts[0].transform);
+		menu.nbSkillsToBuy = Widgets.Label("NbSkillsToBuy", menu.capsuleSkillsItems.transform);
+		menu.capsuleShopItems = Widgets.Picture("CapsuleItems", menu.tabs_texts[1].transform);
+		menu.nbItemsToBuy = Widgets.Label("NbItemsToBuy", menu.capsuleShopItems.transform);
 
 		// shopSkillsData[i]: OnUpgradeSkill_(i+1)_Pressed, finish now OnCompleteSkillUpgrade(i)
 		UnityAction[] skillActions = { menu.OnUpgradeSkill_1_Pressed, menu.OnUpgradeSkill_2_Pressed, menu.OnUpgradeSkill_3_Pressed, menu.OnUpgradeSkill_4_Pressed };
@@ -327,14 +325,14 @@ public static class HomeScene
 	// The gold shop: tab 0 premium and all-stars packs (shopPacksData_divers[2], [3]), tab 1 gold packs (shopPacksData), real money.
 	static void BuildShopPacks(MainMenuManager menu, Transform parent)
 	{
-		Image bg = BlackBg("ShopPacksBlackBg", parent);
+		Image bg = Widgets.Shade("ShopPacksBlackBg", parent);
 		menu.blackBg_shop_image_packs = bg;
 		menu.blackBg_shop_rect_packs = bg.rectTransform;
 
-		GameObject panel = Popup("ShopPacksPanel", parent);
+		GameObject panel = Widgets.Popup("ShopPacksPanel", parent);
 		menu.shopPanel_packs = panel;
 
-		MakeButton("CloseButton", panel.transform, menu.OnCloseShop_Packs);
+		Widgets.MakeButton("CloseButton", panel.transform, menu.OnCloseShop_Packs);
 		string[] tabKeys = { "[MENU-SHOP-PACKS]", "[MENU-SHOP-GOLD]" };
 		UnityAction[] tabActions = { menu.OnPressTab_4, menu.OnPressTab_5 };
 		string[] panelNames = { "PacksPanel", "GoldPanel" };
@@ -343,20 +341,20 @@ public static class HomeScene
 		menu.tabs_panels_packs = new GameObject[2];
 		for (int i = 0; i < 2; i++)
 		{
-			menu.tabs_texts_packs[i] = MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
+			menu.tabs_texts_packs[i] = Widgets.MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
 			menu.tabs_images_packs[i] = menu.tabs_texts_packs[i].GetComponent<Image>();
 			Localized("Label", menu.tabs_texts_packs[i].transform, tabKeys[i]);
-			menu.tabs_panels_packs[i] = UI(panelNames[i], panel.transform);
+			menu.tabs_panels_packs[i] = Widgets.UI(panelNames[i], panel.transform);
 		}
 
 		// shopPacksData_divers[2] and [3], real money (OnBuyPack_Divers_Pressed 2 / 3); the menu's own restore buttons
 		// (OnRestorePremiumPack_Pressed), ShopItemGUI hides the entries' restore button
 		ShopItemGUI premium = ShopEntry("Premium", menu.tabs_panels_packs[0].transform, GameContent.Packs[2], () => menu.OnBuyPack_Divers_Pressed(2), null);
 		menu.buyPremiumPack_Button = premium.buyButton;
-		menu.restorePremiumPack_Button = MakeButton("RestorePremiumButton", menu.tabs_panels_packs[0].transform, () => menu.OnRestorePremiumPack_Pressed(0));
+		menu.restorePremiumPack_Button = Widgets.MakeButton("RestorePremiumButton", menu.tabs_panels_packs[0].transform, () => menu.OnRestorePremiumPack_Pressed(0));
 		ShopItemGUI allStars = ShopEntry("AllStars", menu.tabs_panels_packs[0].transform, GameContent.Packs[3], () => menu.OnBuyPack_Divers_Pressed(3), null);
 		menu.buyAllStarsPack_Button = allStars.buyButton;
-		menu.restoreAllStarsPack_Button = MakeButton("RestoreAllStarsButton", menu.tabs_panels_packs[0].transform, () => menu.OnRestorePremiumPack_Pressed(1));
+		menu.restoreAllStarsPack_Button = Widgets.MakeButton("RestoreAllStarsButton", menu.tabs_panels_packs[0].transform, () => menu.OnRestorePremiumPack_Pressed(1));
 
 		// shopPacksData[i]: OnBuyBallPack_Pressed(i), real money
 		menu.BallPacks_Rect = new RectTransform[GameContent.BallPacks.Length];
@@ -366,7 +364,7 @@ public static class HomeScene
 			menu.BallPacks_Rect[i] = ShopEntry("GoldPack_" + (i + 1), menu.tabs_panels_packs[1].transform, GameContent.BallPacks[i], () => menu.OnBuyBallPack_Pressed(index), null).GetComponent<RectTransform>();
 		}
 
-		menu.freeBallsVideoButton[1] = MakeButton("FreeBallsVideoButton", menu.tabs_panels_packs[1].transform, menu.OnGetFreeBall);
+		menu.freeBallsVideoButton[1] = Widgets.MakeButton("FreeBallsVideoButton", menu.tabs_panels_packs[1].transform, menu.OnGetFreeBall);
 
 		menu.tabs_panels_packs[0].SetActive(false);
 	}
@@ -375,59 +373,59 @@ public static class HomeScene
 	// a gold pack's [0] is the "free" label.
 	static ShopItemGUI ShopEntry(string name, Transform parent, ShopItemData data, UnityAction onBuy, UnityAction onComplete)
 	{
-		GameObject go = UI(name, parent);
+		GameObject go = Widgets.UI(name, parent);
 		ShopItemGUI entry = go.AddComponent<ShopItemGUI>();
 		entry.itemData = data;
 		entry.levelOnSPrite_Color = Color.white;
 		entry.levelOffSPrite_Color = Color.grey;
 
 		string descriptionKey = data.name.Substring(0, data.name.Length - 1) + "-DESCRIPTION]";
-		entry.itemName = Label("Name", go.transform, string.Empty);
-		entry.itemDescription = Label("Description", go.transform, string.Empty);
-		entry.icon = Picture("Icon", go.transform);
-		entry.priceText = Label("Price", go.transform, string.Empty);
-		entry.qty_text = Label("Quantity", go.transform, string.Empty);
-		entry.buyButton = MakeButton("BuyButton", go.transform, onBuy);
-		entry.restoreButton = MakeButton("RestoreButton", go.transform, null);
+		entry.itemName = Widgets.Label("Name", go.transform);
+		entry.itemDescription = Widgets.Label("Description", go.transform);
+		entry.icon = Widgets.Picture("Icon", go.transform);
+		entry.priceText = Widgets.Label("Price", go.transform);
+		entry.qty_text = Widgets.Label("Quantity", go.transform);
+		entry.buyButton = Widgets.MakeButton("BuyButton", go.transform, onBuy);
+		entry.restoreButton = Widgets.MakeButton("RestoreButton", go.transform, null);
 
 		ShopSkillData skill = data as ShopSkillData;
 		if (skill != null)
 		{
 			entry.hasLevels = true;
-			Text value = Label("Value", go.transform, string.Empty);
+			Text value = Widgets.Label("Value", go.transform);
 			entry.localeTexts = new LocaleTextGUI[] {
-				Locale(entry.itemName, data.name),
-				Locale(entry.itemDescription, descriptionKey),
-				Locale(value, "[SHOP-SKILLS-VALUE]")
+				Widgets.Locale(entry.itemName, data.name),
+				Widgets.Locale(entry.itemDescription, descriptionKey),
+				Widgets.Locale(value, "[SHOP-SKILLS-VALUE]")
 			};
-			entry.timeToUpgradeText = Label("UpgradeDuration", go.transform, string.Empty);
-			entry.completeButton = MakeButton("CompleteButton", go.transform, onComplete);
-			entry.priceText_ToRemain = Label("PriceToComplete", entry.completeButton.transform, string.Empty);
-			entry.completeUpgradeText = Label("Label", entry.completeButton.transform, string.Empty);
-			entry.timeLeft = Label("TimeLeft", entry.completeButton.transform, string.Empty);
+			entry.timeToUpgradeText = Widgets.Label("UpgradeDuration", go.transform);
+			entry.completeButton = Widgets.MakeButton("CompleteButton", go.transform, onComplete);
+			entry.priceText_ToRemain = Widgets.Label("PriceToComplete", entry.completeButton.transform);
+			entry.completeUpgradeText = Widgets.Label("Label", entry.completeButton.transform);
+			entry.timeLeft = Widgets.Label("TimeLeft", entry.completeButton.transform);
 			entry.completeButton.gameObject.SetActive(false);
-			GameObject levels = UI("Levels", go.transform);
+			GameObject levels = Widgets.UI("Levels", go.transform);
 			entry.levels = new Image[skill.prices.Length];
 			for (int i = 0; i < entry.levels.Length; i++)
-				entry.levels[i] = Picture("Level_" + (i + 1), levels.transform);
+				entry.levels[i] = Widgets.Picture("Level_" + (i + 1), levels.transform);
 		}
 		else if (data is ShopBallsPackData)
 		{
 			entry.hasLevels = false;
 			entry.levels = new Image[0];
-			Text free = Label("FreeLabel", go.transform, string.Empty);
-			entry.localeTexts = new LocaleTextGUI[] { Locale(free, "[SHOP-PACK-FREE]"), Locale(entry.itemName, data.name) };
-			entry.timeToUpgradeText = Label("RealPrice", go.transform, string.Empty);
+			Text free = Widgets.Label("FreeLabel", go.transform);
+			entry.localeTexts = new LocaleTextGUI[] { Widgets.Locale(free, "[SHOP-PACK-FREE]"), Widgets.Locale(entry.itemName, data.name) };
+			entry.timeToUpgradeText = Widgets.Label("RealPrice", go.transform);
 		}
 		else
 		{
 			entry.hasLevels = false;
 			entry.levels = new Image[0];
-			entry.localeTexts = new LocaleTextGUI[] { Locale(entry.itemName, data.name), Locale(entry.itemDescription, descriptionKey) };
+			entry.localeTexts = new LocaleTextGUI[] { Widgets.Locale(entry.itemName, data.name), Widgets.Locale(entry.itemDescription, descriptionKey) };
 			if (data.moneyType == MoneyType.REAL_MONEY)
 			{
 				// the store's price; the local price label is not shown
-				entry.timeToUpgradeText = Label("RealPrice", go.transform, string.Empty);
+				entry.timeToUpgradeText = Widgets.Label("RealPrice", go.transform);
 				entry.priceText.gameObject.SetActive(false);
 			}
 		}
@@ -439,111 +437,111 @@ public static class HomeScene
 	{
 		Image bg;
 
-		bg = BlackBg("SingleConfirmBlackBg", parent);
+		bg = Widgets.Shade("SingleConfirmBlackBg", parent);
 		menu.singleConfirmBoxBlackBGImage = bg;
 		menu.singleConfirmBoxBlackBGRect = bg.rectTransform;
-		menu.singleConfirmBoxGameObject = Popup("SingleConfirmBox", parent);
+		menu.singleConfirmBoxGameObject = Widgets.Popup("SingleConfirmBox", parent);
 		Localized("Title", menu.singleConfirmBoxGameObject.transform, "[CONFIRM-SINGLE-TITLE]");
-		menu.singleConfirmBoxText = Label("Text", menu.singleConfirmBoxGameObject.transform, string.Empty);
-		MakeButton("OkButton", menu.singleConfirmBoxGameObject.transform, menu.OnCloseSingleConfirmBox);
+		menu.singleConfirmBoxText = Widgets.Label("Text", menu.singleConfirmBoxGameObject.transform);
+		Widgets.MakeButton("OkButton", menu.singleConfirmBoxGameObject.transform, menu.OnCloseSingleConfirmBox);
 
-		bg = BlackBg("ConfirmBlackBg", parent);
+		bg = Widgets.Shade("ConfirmBlackBg", parent);
 		menu.confirmBoxBlackBGImage = bg;
 		menu.confirmBoxBlackBGRect = bg.rectTransform;
-		menu.confirmBoxGameObject = Popup("ConfirmBox", parent);
-		menu.confirmBoxText = Label("Text", menu.confirmBoxGameObject.transform, string.Empty);
-		Localized("Label", MakeButton("YesButton", menu.confirmBoxGameObject.transform, menu.OnConfirmDialogBox).transform, "[YES]");
-		Localized("Label", MakeButton("NoButton", menu.confirmBoxGameObject.transform, menu.OnCloseConfirmBox).transform, "[NO]");
+		menu.confirmBoxGameObject = Widgets.Popup("ConfirmBox", parent);
+		menu.confirmBoxText = Widgets.Label("Text", menu.confirmBoxGameObject.transform);
+		Localized("Label", Widgets.MakeButton("YesButton", menu.confirmBoxGameObject.transform, menu.OnConfirmDialogBox).transform, "[YES]");
+		Localized("Label", Widgets.MakeButton("NoButton", menu.confirmBoxGameObject.transform, menu.OnCloseConfirmBox).transform, "[NO]");
 
-		bg = BlackBg("PatchNoteBlackBg", parent);
+		bg = Widgets.Shade("PatchNoteBlackBg", parent);
 		menu.singleConfirmBoxBlackBGImage_patchNote = bg;
 		menu.singleConfirmBoxBlackBGRect_patchNote = bg.rectTransform;
-		GameObject patchNote = Popup("PatchNoteBox", parent);
+		GameObject patchNote = Widgets.Popup("PatchNoteBox", parent);
 		menu.singleConfirmBoxGameObject_patchNote = patchNote;
-		menu.singleConfirmBoxText_patchNote = Label("Text", patchNote.transform, string.Empty);
-		menu.version_text = Label("Version", patchNote.transform, string.Empty);
-		menu.logoRefund = Picture("LogoRefund", patchNote.transform);
+		menu.singleConfirmBoxText_patchNote = Widgets.Label("Text", patchNote.transform);
+		menu.version_text = Widgets.Label("Version", patchNote.transform);
+		menu.logoRefund = Widgets.Picture("LogoRefund", patchNote.transform);
 		menu.logoRefund.gameObject.SetActive(false);
-		menu.patchNote_yesButton = MakeButton("YesButton", patchNote.transform, menu.OnConfirmDialogBox_patchNote).gameObject;
-		menu.patchNote_noButton = MakeButton("NoButton", patchNote.transform, menu.OnCloseSingleConfirmBox_patchNote).gameObject;
-		menu.patchNote_nextButton = MakeButton("NextButton", patchNote.transform, menu.OnNextPatchNote_Pressed).gameObject;
-		menu.nextButton_text = Label("Label", menu.patchNote_nextButton.transform, string.Empty);
+		menu.patchNote_yesButton = Widgets.MakeButton("YesButton", patchNote.transform, menu.OnConfirmDialogBox_patchNote).gameObject;
+		menu.patchNote_noButton = Widgets.MakeButton("NoButton", patchNote.transform, menu.OnCloseSingleConfirmBox_patchNote).gameObject;
+		menu.patchNote_nextButton = Widgets.MakeButton("NextButton", patchNote.transform, menu.OnNextPatchNote_Pressed).gameObject;
+		menu.nextButton_text = Widgets.Label("Label", menu.patchNote_nextButton.transform);
 
-		bg = BlackBg("PotentialItemBlackBg", parent);
+		bg = Widgets.Shade("PotentialItemBlackBg", parent);
 		menu.singleConfirmBoxBlackBGImage_potentialItem = bg;
 		menu.singleConfirmBoxBlackBGRect_potentialItem = bg.rectTransform;
-		GameObject potential = Popup("PotentialItemBox", parent);
+		GameObject potential = Widgets.Popup("PotentialItemBox", parent);
 		menu.singleConfirmBoxGameObject_potentialItem = potential;
-		menu.potentialItemIcon = Picture("Icon", potential.transform);
-		menu.singleConfirmBoxText_potentialItem = Label("Text", potential.transform, string.Empty);
-		menu.singleConfirmBoxText_potentialItem2 = Label("Confirmation", potential.transform, string.Empty);
-		Localized("Label", MakeButton("YesButton", potential.transform, menu.OnConfirmDialogBox_potentialItem).transform, "[YES]");
-		Localized("Label", MakeButton("NoButton", potential.transform, menu.OnCloseSingleConfirmBox_potentialItem).transform, "[NO]");
+		menu.potentialItemIcon = Widgets.Picture("Icon", potential.transform);
+		menu.singleConfirmBoxText_potentialItem = Widgets.Label("Text", potential.transform);
+		menu.singleConfirmBoxText_potentialItem2 = Widgets.Label("Confirmation", potential.transform);
+		Localized("Label", Widgets.MakeButton("YesButton", potential.transform, menu.OnConfirmDialogBox_potentialItem).transform, "[YES]");
+		Localized("Label", Widgets.MakeButton("NoButton", potential.transform, menu.OnCloseSingleConfirmBox_potentialItem).transform, "[NO]");
 
-		bg = BlackBg("ModeChoiceBlackBg", parent);
+		bg = Widgets.Shade("ModeChoiceBlackBg", parent);
 		menu.singleConfirmBoxBlackBGImage_modeChoice = bg;
 		menu.singleConfirmBoxBlackBGRect_modeChoice = bg.rectTransform;
-		GameObject modeChoice = Popup("ModeChoiceBox", parent);
+		GameObject modeChoice = Widgets.Popup("ModeChoiceBox", parent);
 		menu.singleConfirmBoxGameObject_modeChoice = modeChoice;
 		menu.singleConfirmBoxText_modeChoice = Localized("Text", modeChoice.transform, "[MENU-MODE-CHOICE]");
-		Button adventure = MakeButton("AdventureButton", modeChoice.transform, menu.OnConfirmDialogBox_modeChoice_Story);
+		Button adventure = Widgets.MakeButton("AdventureButton", modeChoice.transform, menu.OnConfirmDialogBox_modeChoice_Story);
 		Localized("Label", adventure.transform, "[MENU-MODE-ADVENTURE]");
-		menu.AdventureMode_GlowImage = Picture("Glow", adventure.transform);
+		menu.AdventureMode_GlowImage = Widgets.Picture("Glow", adventure.transform);
 		menu.AdventureMode_GlowImage.enabled = false;
-		Button endless = MakeButton("EndlessButton", modeChoice.transform, menu.OnConfirmDialogBox_modeChoice_Endless);
+		Button endless = Widgets.MakeButton("EndlessButton", modeChoice.transform, menu.OnConfirmDialogBox_modeChoice_Endless);
 		Localized("Label", endless.transform, "[MENU-MODE-ENDLESS]");
-		menu.EndlessMode_GlowImage = Picture("Glow", endless.transform);
+		menu.EndlessMode_GlowImage = Widgets.Picture("Glow", endless.transform);
 		menu.EndlessMode_GlowImage.enabled = false;
-		MakeButton("CloseButton", modeChoice.transform, menu.OnCloseSingleConfirmBox_modeChoice);
+		Widgets.MakeButton("CloseButton", modeChoice.transform, menu.OnCloseSingleConfirmBox_modeChoice);
 
-		bg = BlackBg("NoConnectionBlackBg", parent);
+		bg = Widgets.Shade("NoConnectionBlackBg", parent);
 		menu.ConnectionStatus_SingleConfirmBoxBlackBGImage = bg;
 		menu.ConnectionStatus_SingleConfirmBoxBlackBGRect = bg.rectTransform;
-		menu.ConnectionStatus_SingleConfirmBoxGameObject = Popup("NoConnectionBox", parent);
+		menu.ConnectionStatus_SingleConfirmBoxGameObject = Widgets.Popup("NoConnectionBox", parent);
 		Localized("Text", menu.ConnectionStatus_SingleConfirmBoxGameObject.transform, "[MENU-NO-CONNECTION]");
-		MakeButton("OkButton", menu.ConnectionStatus_SingleConfirmBoxGameObject.transform, menu.OnCloseSingleConfirmBox_ConnectionStatus);
+		Widgets.MakeButton("OkButton", menu.ConnectionStatus_SingleConfirmBoxGameObject.transform, menu.OnCloseSingleConfirmBox_ConnectionStatus);
 
-		bg = BlackBg("CloudBlackBg", parent);
+		bg = Widgets.Shade("CloudBlackBg", parent);
 		menu.ConfirmBox_CloudOverwrite_BlackBGImage = bg;
 		menu.ConfirmBox_CloudOverwrite_RectTransform = bg.rectTransform;
-		menu.ConfirmBox_CloudOverwrite_GameObject = Popup("CloudBox", parent);
+		menu.ConfirmBox_CloudOverwrite_GameObject = Widgets.Popup("CloudBox", parent);
 		Localized("Text", menu.ConfirmBox_CloudOverwrite_GameObject.transform, "[CLOUD-CONFIRM]");
-		Localized("Label", MakeButton("YesButton", menu.ConfirmBox_CloudOverwrite_GameObject.transform, menu.OnConfirmConfirmBox_Cloud).transform, "[YES]");
-		Localized("Label", MakeButton("NoButton", menu.ConfirmBox_CloudOverwrite_GameObject.transform, menu.OnCloseConfirmBox_Cloud).transform, "[NO]");
+		Localized("Label", Widgets.MakeButton("YesButton", menu.ConfirmBox_CloudOverwrite_GameObject.transform, menu.OnConfirmConfirmBox_Cloud).transform, "[YES]");
+		Localized("Label", Widgets.MakeButton("NoButton", menu.ConfirmBox_CloudOverwrite_GameObject.transform, menu.OnCloseConfirmBox_Cloud).transform, "[NO]");
 	}
 
 	// The gift code board (opened from the options) and the reward panel it shows.
 	static void BuildCode(MainMenuManager menu, Transform parent)
 	{
-		menu.blackBg_Transform = BlackBg("CodeBlackBg", parent);
+		menu.blackBg_Transform = Widgets.Shade("CodeBlackBg", parent);
 
-		GameObject board = Popup("CodeBoard", parent);
+		GameObject board = Widgets.Popup("CodeBoard", parent);
 		menu.codeBoard = board.GetComponent<RectTransform>();
 		Localized("Title", board.transform, "[CODE-TITLE]");
-		menu.codeInput = UI("CodeInput", board.transform).AddComponent<InputField>();
-		menu.codeBoard_ResultText = Label("ResultText", board.transform, string.Empty);
-		Button validate = MakeButton("ValidateButton", board.transform, menu.OnCodeValidate);
+		menu.codeInput = Widgets.UI("CodeInput", board.transform).AddComponent<InputField>();
+		menu.codeBoard_ResultText = Widgets.Label("ResultText", board.transform);
+		Button validate = Widgets.MakeButton("ValidateButton", board.transform, menu.OnCodeValidate);
 		Localized("Label", validate.transform, "[YES]");
-		MakeButton("CloseButton", board.transform, menu.OnCloseRiddleBoard_AnswerResult);
+		Widgets.MakeButton("CloseButton", board.transform, menu.OnCloseRiddleBoard_AnswerResult);
 		board.SetActive(false);
 
-		GameObject reward = UI("RewardCodePanel", parent);
+		GameObject reward = Widgets.UI("RewardCodePanel", parent);
 		menu.RewardCode_Panel = reward;
-		menu.rewardBlackBG_Code = Picture("BlackBg", reward.transform);
+		menu.rewardBlackBG_Code = Widgets.Picture("BlackBg", reward.transform);
 		menu.rewardQtyTtextTitle_Code = Localized("Title", reward.transform, "[CODE-VALIDATION-CORRECT]");
-		menu.rewardCode_SingleIcon = Picture("Icon", reward.transform);
-		menu.rewardQtyTtext_Code = Label("Quantity", reward.transform, string.Empty);
-		menu.rewardCode_DualIcon_1 = Picture("Icon_1", reward.transform);
-		menu.rewardQtyTtext_Code_Dual_1 = Label("Quantity_1", reward.transform, string.Empty);
-		menu.rewardCode_DualIcon_2 = Picture("Icon_2", reward.transform);
-		menu.rewardQtyTtext_Code_Dual_2 = Label("Quantity_2", reward.transform, string.Empty);
+		menu.rewardCode_SingleIcon = Widgets.Picture("Icon", reward.transform);
+		menu.rewardQtyTtext_Code = Widgets.Label("Quantity", reward.transform);
+		menu.rewardCode_DualIcon_1 = Widgets.Picture("Icon_1", reward.transform);
+		menu.rewardQtyTtext_Code_Dual_1 = Widgets.Label("Quantity_1", reward.transform);
+		menu.rewardCode_DualIcon_2 = Widgets.Picture("Icon_2", reward.transform);
+		menu.rewardQtyTtext_Code_Dual_2 = Widgets.Label("Quantity_2", reward.transform);
 		reward.SetActive(false);
 	}
 
 	// The Défi de Blanche panel (shown by MainMenuManager under the wind transition) with the DefiDeBlanche roulette on it.
 	static void BuildDailyReward(MainMenuManager menu, Transform parent, MainMenuAndroid android)
 	{
-		GameObject panel = UI("DailyRewardPanel", parent);
+		GameObject panel = Widgets.UI("DailyRewardPanel", parent);
 		menu.dailyRewardPanel = panel;
 		menu.dailyRewardCanvasGroup = panel.AddComponent<CanvasGroup>();
 
@@ -555,32 +553,32 @@ public static class HomeScene
 		defi.plainColorForBlackBg = BlackBgColor;
 		defi.transparentColorForBlackBg = TransparentColor;
 
-		GameObject wheel = UI("Wheel", panel.transform);
+		GameObject wheel = Widgets.UI("Wheel", panel.transform);
 		defi.WheelAnimator = wheel.AddComponent<Animator>();
 		defi.WheelMeshRenderer = wheel.AddComponent<MeshRenderer>();
-		defi.BallMeshRenderer = UI("Ball", wheel.transform).AddComponent<MeshRenderer>();
+		defi.BallMeshRenderer = Widgets.UI("Ball", wheel.transform).AddComponent<MeshRenderer>();
 		defi.mAudio = wheel.AddComponent<AudioSource>();
 
-		Image choiceBg = BlackBg("ColorChoiceBlackBg", panel.transform);
+		Image choiceBg = Widgets.Shade("ColorChoiceBlackBg", panel.transform);
 		defi.confirmBoxDisplayed_defi_BlackBGImage = choiceBg;
 		defi.confirmBoxDisplayed_defi_BlackBGRect = choiceBg.rectTransform;
-		defi.confirmBoxDisplayed_defi_GameObject = Popup("ColorChoiceBox", panel.transform);
+		defi.confirmBoxDisplayed_defi_GameObject = Widgets.Popup("ColorChoiceBox", panel.transform);
 		Localized("Text", defi.confirmBoxDisplayed_defi_GameObject.transform, "[DEFI-CHOOSE-COLOR]");
-		MakeButton("BlueButton", defi.confirmBoxDisplayed_defi_GameObject.transform, () => defi.OnChoose_Color(0));
-		MakeButton("WhiteButton", defi.confirmBoxDisplayed_defi_GameObject.transform, () => defi.OnChoose_Color(1));
-		MakeButton("CloseButton", defi.confirmBoxDisplayed_defi_GameObject.transform, defi.OnCloseDefiDeBlanche);
+		Widgets.MakeButton("BlueButton", defi.confirmBoxDisplayed_defi_GameObject.transform, () => defi.OnChoose_Color(0));
+		Widgets.MakeButton("WhiteButton", defi.confirmBoxDisplayed_defi_GameObject.transform, () => defi.OnChoose_Color(1));
+		Widgets.MakeButton("CloseButton", defi.confirmBoxDisplayed_defi_GameObject.transform, defi.OnCloseDefiDeBlanche);
 
-		Image tutoBg = BlackBg("DefiTutoBlackBg", panel.transform);
+		Image tutoBg = Widgets.Shade("DefiTutoBlackBg", panel.transform);
 		defi.singleConfirmBoxBlackBGImage = tutoBg;
 		defi.singleConfirmBoxBlackBGRect = tutoBg.rectTransform;
-		defi.singleConfirmBoxGameObject = Popup("DefiTutoBox", panel.transform);
+		defi.singleConfirmBoxGameObject = Widgets.Popup("DefiTutoBox", panel.transform);
 		Localized("Text", defi.singleConfirmBoxGameObject.transform, "[DEFI-TUTO]");
-		MakeButton("OkButton", defi.singleConfirmBoxGameObject.transform, defi.OnCloseDefiTuto);
+		Widgets.MakeButton("OkButton", defi.singleConfirmBoxGameObject.transform, defi.OnCloseDefiTuto);
 
-		menu.rewardBlackBG = Picture("RewardBlackBg", panel.transform);
+		menu.rewardBlackBG = Widgets.Picture("RewardBlackBg", panel.transform);
 		menu.rewardQtyTtextTitle = Localized("RewardTitle", panel.transform, "[DEFI-REWARD-TITLE]");
-		menu.rewardIcon = Picture("RewardIcon", panel.transform);
-		menu.rewardQtyTtext = Label("RewardQuantity", panel.transform, string.Empty);
+		menu.rewardIcon = Widgets.Picture("RewardIcon", panel.transform);
+		menu.rewardQtyTtext = Widgets.Label("RewardQuantity", panel.transform);
 		menu.rewardQtyTtext.gameObject.SetActive(false);
 
 		panel.SetActive(false);
@@ -591,7 +589,7 @@ public static class HomeScene
 	static QuickPlayersSelectionManager BuildQuickSelect(MainMenuManager menu, Transform parent, MainMenuAndroid android,
 		InAppManager inApp, AchievementManager achievementManager)
 	{
-		GameObject root = UI("QuickSelect", parent);
+		GameObject root = Widgets.UI("QuickSelect", parent);
 		QuickPlayersSelectionManager quick = root.AddComponent<QuickPlayersSelectionManager>();
 		quick.androidMenuListener = android;
 		quick.mainMenu = menu;
@@ -600,15 +598,15 @@ public static class HomeScene
 		quick.plainColorForBlackBg = BlackBgColor;
 		quick.transparentColorForBlackBg = TransparentColor;
 
-		Image bg = BlackBg("QuickSelectBlackBg", root.transform);
+		Image bg = Widgets.Shade("QuickSelectBlackBg", root.transform);
 		quick.quickSelect_BlackBGImage = bg;
 		quick.quickSelect_BlackBGRect = bg.rectTransform;
-		GameObject box = Popup("QuickSelectBox", root.transform);
+		GameObject box = Widgets.Popup("QuickSelectBox", root.transform);
 		quick.quickSelect_GameObject = box;
-		quick.localeTexts = new LocaleTextGUI[] { Locale(Label("Title", box.transform, string.Empty), "[QUICK-SELECT-TITLE]") };
-		MakeButton("CloseButton", box.transform, quick.OnClose_QuickSelect);
+		quick.localeTexts = new LocaleTextGUI[] { Widgets.Locale(Widgets.Label("Title", box.transform), "[QUICK-SELECT-TITLE]") };
+		Widgets.MakeButton("CloseButton", box.transform, quick.OnClose_QuickSelect);
 
-		GameObject selectionObject = UI("PlayerSelection", box.transform);
+		GameObject selectionObject = Widgets.UI("PlayerSelection", box.transform);
 		PlayerSelectionManager selection = selectionObject.AddComponent<PlayerSelectionManager>();
 		quick.selectionManager = selection;
 		selection.QuickSelect = true;
@@ -624,23 +622,20 @@ public static class HomeScene
 		selection.playerBoardPanel = box;
 		selection.playerTypes = new PlayerType[] { PlayerType.STRENGTH, PlayerType.PERCEPTION, PlayerType.RESISTANCE, PlayerType.ATTRACTION };
 		selection.shopPacksData = GameContent.BallPacks;
-		selection.currentTabText = Label("PlayerType", box.transform, string.Empty);
-		selection.prevButton = MakeButton("PrevButton", box.transform, selection.OnPrevPressed);
-		selection.nextButton = MakeButton("NextButton", box.transform, selection.OnNextPressed);
-		selection.playButton = MakeButton("PlayButton", box.transform, quick.OnChoosePLayerComplete_QuickSelect);
+		selection.currentTabText = Widgets.Label("PlayerType", box.transform);
+		selection.prevButton = Widgets.MakeButton("PrevButton", box.transform, selection.OnPrevPressed);
+		selection.nextButton = Widgets.MakeButton("NextButton", box.transform, selection.OnNextPressed);
+		selection.playButton = Widgets.MakeButton("PlayButton", box.transform, quick.OnChoosePLayerComplete_QuickSelect);
 		HideMapBoard(selection);
 		Localized("Label", selection.playButton.transform, "[MENU-PLAY]");
 
 		// as many tiles as the longest list of one type
-		int[] counts = new int[4];
-		for (int i = 0; i < GameContent.Characters.Length; i++)
-			counts[(int)GameContent.Characters[i].playerType]++;
-		int nbTiles = Mathf.Max(Mathf.Max(counts[0], counts[1]), Mathf.Max(counts[2], counts[3]));
-		GameObject players = UI("Players", box.transform);
+		int nbTiles = GameContent.MostOfOneType(selection.playerTypes);
+		GameObject players = Widgets.UI("Players", box.transform);
 		PlayerSelectChoiceGUI[] tiles = new PlayerSelectChoiceGUI[nbTiles];
 		for (int i = 0; i < nbTiles; i++)
 		{
-			GameObject tile = UI("Player_" + (i + 1), players.transform);
+			GameObject tile = Widgets.UI("Player_" + (i + 1), players.transform);
 			tiles[i] = tile.AddComponent<PlayerSelectChoiceGUI>();
 			tiles[i].selectionManager = selection;
 			tiles[i].selectedColor = Color.white;
@@ -648,29 +643,29 @@ public static class HomeScene
 			tile.AddComponent<Image>();
 			tiles[i].button = tile.AddComponent<Button>();
 			tiles[i].button.onClick.AddListener(tiles[i].OnPressOnPlayer);
-			tiles[i].playerIcon = Picture("Icon", tile.transform);
-			tiles[i].statusIcon = Picture("Status", tile.transform);
-			tiles[i].clockValues = Label("Clock", tile.transform, string.Empty);
-			tiles[i].playerName = Label("Name", tile.transform, string.Empty);
+			tiles[i].playerIcon = Widgets.Picture("Icon", tile.transform);
+			tiles[i].statusIcon = Widgets.Picture("Status", tile.transform);
+			tiles[i].clockValues = Widgets.Label("Clock", tile.transform);
+			tiles[i].playerName = Widgets.Label("Name", tile.transform);
 		}
 		selection.playersGUI = tiles;
 		quick.playersGUI = tiles;
 
-		bg = BlackBg("FreeRunBlackBg", root.transform);
+		bg = Widgets.Shade("FreeRunBlackBg", root.transform);
 		quick.confirmBoxBlackBGImage_freeRun = bg;
 		quick.confirmBoxBlackBGRect__freeRun = bg.rectTransform;
-		quick.confirmBoxGameObject_freeRun = Popup("FreeRunBox", root.transform);
-		quick.confirmBoxText_freeRun = Label("Text", quick.confirmBoxGameObject_freeRun.transform, string.Empty);
-		Localized("Label", MakeButton("YesButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnConfirmDialogBox_freeRun).transform, "[YES]");
-		Localized("Label", MakeButton("NoButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnCloseConfirmBox_freeRun).transform, "[NO]");
+		quick.confirmBoxGameObject_freeRun = Widgets.Popup("FreeRunBox", root.transform);
+		quick.confirmBoxText_freeRun = Widgets.Label("Text", quick.confirmBoxGameObject_freeRun.transform);
+		Localized("Label", Widgets.MakeButton("YesButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnConfirmDialogBox_freeRun).transform, "[YES]");
+		Localized("Label", Widgets.MakeButton("NoButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnCloseConfirmBox_freeRun).transform, "[NO]");
 
-		bg = BlackBg("SingleConfirmBlackBg", root.transform);
+		bg = Widgets.Shade("SingleConfirmBlackBg", root.transform);
 		quick.singleConfirmBoxBlackBGImage = bg;
 		quick.singleConfirmBoxBlackBGRect = bg.rectTransform;
-		quick.singleConfirmBoxGameObject = Popup("SingleConfirmBox", root.transform);
-		quick.singleConfirmBox_TitleText = Label("Title", quick.singleConfirmBoxGameObject.transform, string.Empty);
-		quick.singleConfirmBoxText = Label("Text", quick.singleConfirmBoxGameObject.transform, string.Empty);
-		MakeButton("OkButton", quick.singleConfirmBoxGameObject.transform, quick.OnCloseSingleConfirmBox);
+		quick.singleConfirmBoxGameObject = Widgets.Popup("SingleConfirmBox", root.transform);
+		quick.singleConfirmBox_TitleText = Widgets.Label("Title", quick.singleConfirmBoxGameObject.transform);
+		quick.singleConfirmBoxText = Widgets.Label("Text", quick.singleConfirmBoxGameObject.transform);
+		Widgets.MakeButton("OkButton", quick.singleConfirmBoxGameObject.transform, quick.OnCloseSingleConfirmBox);
 
 		return quick;
 	}
@@ -679,57 +674,57 @@ public static class HomeScene
 	// and the panel it drives (districts to choose, the new-run slot, the day's tries).
 	static void BuildEndless(MainMenuManager menu, Transform parent, QuickPlayersSelectionManager quickSelect)
 	{
-		EndlessModeGUIManager endless = UI("EndlessMode", parent).AddComponent<EndlessModeGUIManager>();
+		EndlessModeGUIManager endless = Widgets.UI("EndlessMode", parent).AddComponent<EndlessModeGUIManager>();
 		menu.endlessModeManager = endless;
 		endless.quickSelectManager = quickSelect;
 
-		GameObject panel = UI("EndlessModePanel", parent);
+		GameObject panel = Widgets.UI("EndlessModePanel", parent);
 		menu.EndlessModePanel = panel;
 		menu.mainMenuPanel = menu.MainMenuHud.GetComponent<RectTransform>();
 		menu.endlessMenuPanel = panel.GetComponent<RectTransform>();
-		MakeButton("BackButton", panel.transform, () => menu.OnCancelEndlessMode(false));
-		MakeButton("BuyGoldenBallsButton", panel.transform, menu.OnBuyGoldenBallsPressed);
+		Widgets.MakeButton("BackButton", panel.transform, () => menu.OnCancelEndlessMode(false));
+		Widgets.MakeButton("BuyGoldenBallsButton", panel.transform, menu.OnBuyGoldenBallsPressed);
 
-		GameObject districts = UI("Districts", panel.transform);
+		GameObject districts = Widgets.UI("Districts", panel.transform);
 		endless.endlessDistricts = new EndlessModeDistrictGUIElement[GameContent.Districts.Length];
 		for (int i = 0; i < GameContent.Districts.Length; i++)
 		{
-			GameObject d = UI("District_" + (i + 1), districts.transform);
+			GameObject d = Widgets.UI("District_" + (i + 1), districts.transform);
 			EndlessModeDistrictGUIElement element = d.AddComponent<EndlessModeDistrictGUIElement>();
 			element.data = GameContent.Districts[i];
 			d.AddComponent<Image>();
 			element.mButton = d.AddComponent<Button>();
 			element.mButton.onClick.AddListener(() => endless.ChooseDistrict(element));
 			Localized("Name", d.transform, GameContent.Districts[i].districtName);
-			element.lockedBloc = UI("Locked", d.transform);
-			element.selectedBloc = UI("Selected", d.transform);
+			element.lockedBloc = Widgets.UI("Locked", d.transform);
+			element.selectedBloc = Widgets.UI("Selected", d.transform);
 			element.selectedBloc.SetActive(false);
 			endless.endlessDistricts[i] = element;
 		}
 		endless.astuceChooseDistrictText = Localized("ChooseDistrictTip", panel.transform, "[ENDLESS-CHOOSE-DISTRICT]");
 
-		GameObject runStatus = UI("RunStatus", panel.transform);
+		GameObject runStatus = Widgets.UI("RunStatus", panel.transform);
 		endless.runStatusCanvasGroup = runStatus.AddComponent<CanvasGroup>();
-		endless.remainingPlayersText = Label("RemainingTries", runStatus.transform, string.Empty);
-		endless.timeLeftText = Label("TimeLeft", runStatus.transform, string.Empty);
+		endless.remainingPlayersText = Widgets.Label("RemainingTries", runStatus.transform);
+		endless.timeLeftText = Widgets.Label("TimeLeft", runStatus.transform);
 
 		// the row of slots: the new-run slot, under its own parent as the day's tries copied from it
-		GameObject tries = UI("Tries", runStatus.transform);
-		GameObject slot = UI("NewRunSlot", UI("Slot", tries.transform).transform);
+		GameObject tries = Widgets.UI("Tries", runStatus.transform);
+		GameObject slot = Widgets.UI("NewRunSlot", Widgets.UI("Slot", tries.transform).transform);
 		EndlessModeGUIRunElement runElement = slot.AddComponent<EndlessModeGUIRunElement>();
 		slot.AddComponent<Image>();
 		runElement.mButton = slot.AddComponent<Button>();
-		runElement.lastSlotBloc = UI("LastSlot", slot.transform);
+		runElement.lastSlotBloc = Widgets.UI("LastSlot", slot.transform);
 		runElement.lastSlotBloc.SetActive(false);
-		runElement.characterIcon = Picture("CharacterIcon", slot.transform);
-		runElement.characterName = Label("CharacterName", slot.transform, string.Empty);
+		runElement.characterIcon = Widgets.Picture("CharacterIcon", slot.transform);
+		runElement.characterName = Widgets.Label("CharacterName", slot.transform);
 		endless.Button_NewRun = runElement;
 
-		endless.Button_NewRun_2 = MakeButton("NewRunButton", runStatus.transform, null);
+		endless.Button_NewRun_2 = Widgets.MakeButton("NewRunButton", runStatus.transform, null);
 		Localized("Label", endless.Button_NewRun_2.transform, "[MENU-PLAY]");
 		endless.Button_NewRun_2.gameObject.SetActive(false);
 
-		endless.boardBloc = UI("Board", panel.transform);
+		endless.boardBloc = Widgets.UI("Board", panel.transform);
 		endless.boardBloc.SetActive(false);
 
 		panel.SetActive(false);
@@ -737,109 +732,52 @@ public static class HomeScene
 
 	// ---- widgets
 
-	static GameObject UI(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.AddComponent<RectTransform>();
-		if (parent != null)
-			go.transform.SetParent(parent, false);
-		return go;
-	}
-
-	// a popup box: scaled from zero when the menu opens it
-	static GameObject Popup(string name, Transform parent)
-	{
-		GameObject go = UI(name, parent);
-		go.transform.localScale = Vector3.zero;
-		return go;
-	}
-
-	static Text Label(string name, Transform parent, string text)
-	{
-		Text t = UI(name, parent).AddComponent<Text>();
-		t.text = text;
-		return t;
-	}
-
 	// a label whose text MainMenuManager.RefreshTexts puts from its key
 	static Text Localized(string name, Transform parent, string key)
 	{
-		Text t = Label(name, parent, string.Empty);
-		menuLocaleTexts.Add(Locale(t, key));
+		Text t = Widgets.Label(name, parent);
+		menuLocaleTexts.Add(Widgets.Locale(t, key));
 		return t;
-	}
-
-	static LocaleTextGUI Locale(Text text, string key)
-	{
-		LocaleTextGUI locale = text.gameObject.AddComponent<LocaleTextGUI>();
-		locale.text = text;
-		locale.locale_key = key;
-		return locale;
-	}
-
-	static Image Picture(string name, Transform parent)
-	{
-		return UI(name, parent).AddComponent<Image>();
-	}
-
-	// the black background of a popup: its image is enabled while the popup is shown
-	static Image BlackBg(string name, Transform parent)
-	{
-		Image image = Picture(name, parent);
-		image.color = TransparentColor;
-		image.enabled = false;
-		return image;
-	}
-
-	// a button and what its OnClick calls (set in the inspector)
-	static Button MakeButton(string name, Transform parent, UnityAction onClick)
-	{
-		GameObject go = UI(name, parent);
-		go.AddComponent<Image>();
-		Button button = go.AddComponent<Button>();
-		if (onClick != null)
-			button.onClick.AddListener(onClick);
-		return button;
 	}
 
 	// The quick selection doesn't use PlayerSelectionManager's Map board (buy / retrieve panels, confirm boxes, shop):
 	// its widgets sit in a hidden board.
 	static void HideMapBoard(PlayerSelectionManager selection)
 	{
-		GameObject board = UI("MapBoard", selection.transform);
+		GameObject board = Widgets.UI("MapBoard", selection.transform);
 		Transform t = board.transform;
-		selection.blackBg_playerBoard_image = Picture("BlackBg", t);
+		selection.blackBg_playerBoard_image = Widgets.Picture("BlackBg", t);
 		selection.blackBg_playerBoard_rect = selection.blackBg_playerBoard_image.rectTransform;
-		selection.panelBuy = UI("Buy", t);
-		selection.panelSelect = UI("Select", t);
-		selection.panelRecup = UI("Retrieve", t);
-		selection.cooldownBloc = UI("Cooldown", t);
-		selection.recupVideoPanel = UI("RetrieveVideo", t);
-		selection.recupGoldPanel = UI("RetrieveGold", t);
-		selection.recupBallsPanel = UI("RetrieveBalls", t);
-		selection.recupGoldPanelText = Label("RetrieveGoldPrice", t, string.Empty);
-		selection.recupBallsPanelText = Label("RetrieveBallsPrice", t, string.Empty);
-		selection.recupVideoPanelTimeLeftText = Label("RetrieveVideoTimeLeft", t, string.Empty);
-		selection.singleConfirmBoxBlackBGImage = Picture("SingleConfirmBlackBg", t);
+		selection.panelBuy = Widgets.UI("Buy", t);
+		selection.panelSelect = Widgets.UI("Select", t);
+		selection.panelRecup = Widgets.UI("Retrieve", t);
+		selection.cooldownBloc = Widgets.UI("Cooldown", t);
+		selection.recupVideoPanel = Widgets.UI("RetrieveVideo", t);
+		selection.recupGoldPanel = Widgets.UI("RetrieveGold", t);
+		selection.recupBallsPanel = Widgets.UI("RetrieveBalls", t);
+		selection.recupGoldPanelText = Widgets.Label("RetrieveGoldPrice", t);
+		selection.recupBallsPanelText = Widgets.Label("RetrieveBallsPrice", t);
+		selection.recupVideoPanelTimeLeftText = Widgets.Label("RetrieveVideoTimeLeft", t);
+		selection.singleConfirmBoxBlackBGImage = Widgets.Picture("SingleConfirmBlackBg", t);
 		selection.singleConfirmBoxBlackBGRect = selection.singleConfirmBoxBlackBGImage.rectTransform;
-		selection.singleConfirmBoxGameObject = UI("SingleConfirm", t);
-		selection.singleConfirmBoxText = Label("SingleConfirmText", t, string.Empty);
-		selection.confirmBoxBlackBGImage = Picture("ConfirmBlackBg", t);
+		selection.singleConfirmBoxGameObject = Widgets.UI("SingleConfirm", t);
+		selection.singleConfirmBoxText = Widgets.Label("SingleConfirmText", t);
+		selection.confirmBoxBlackBGImage = Widgets.Picture("ConfirmBlackBg", t);
 		selection.confirmBoxBlackBGRect = selection.confirmBoxBlackBGImage.rectTransform;
-		selection.confirmBoxGameObject = UI("Confirm", t);
-		selection.confirmBoxText = Label("ConfirmText", t, string.Empty);
-		selection.ConnectionStatus_SingleConfirmBoxBlackBGImage = Picture("NoConnectionBlackBg", t);
+		selection.confirmBoxGameObject = Widgets.UI("Confirm", t);
+		selection.confirmBoxText = Widgets.Label("ConfirmText", t);
+		selection.ConnectionStatus_SingleConfirmBoxBlackBGImage = Widgets.Picture("NoConnectionBlackBg", t);
 		selection.ConnectionStatus_SingleConfirmBoxBlackBGRect = selection.ConnectionStatus_SingleConfirmBoxBlackBGImage.rectTransform;
-		selection.ConnectionStatus_SingleConfirmBoxGameObject = UI("NoConnection", t);
-		selection.shopPanelBlackBGImage = Picture("ShopBlackBg", t);
+		selection.ConnectionStatus_SingleConfirmBoxGameObject = Widgets.UI("NoConnection", t);
+		selection.shopPanelBlackBGImage = Widgets.Picture("ShopBlackBg", t);
 		selection.shopPanelBlackBGRect = selection.shopPanelBlackBGImage.rectTransform;
-		selection.shopPanelBoxGameObject = UI("Shop", t);
+		selection.shopPanelBoxGameObject = Widgets.UI("Shop", t);
 		board.SetActive(false);
 	}
 
 	static TestCallXiti Xiti(string name, Transform parent, string screenName)
 	{
-		TestCallXiti xiti = UI(name, parent).AddComponent<TestCallXiti>();
+		TestCallXiti xiti = Widgets.UI(name, parent).AddComponent<TestCallXiti>();
 		xiti.screenName = screenName;
 		xiti.chapter1 = "boutique";
 		return xiti;

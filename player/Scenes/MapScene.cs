@@ -4,7 +4,6 @@
 // Game references are wired here; the other engine-typed fields are left to the engine's serialized-field fill.
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class MapScene
@@ -21,11 +20,10 @@ public static class MapScene
 		// --- camera: MapManager.AutoFocus moves MapMovementManager.target, the camera rides on it
 		GameObject movementObject = new GameObject("MapMovement");
 		MapMovementManager mapMovement = movementObject.AddComponent<MapMovementManager>();
-		GameObject cameraTarget = Child("CameraTarget", movementObject.transform);
+		GameObject cameraTarget = Widgets.Child("CameraTarget", movementObject.transform);
 		mapMovement.target = cameraTarget.transform;
-		GameObject cameraObject = Child("MainCamera", cameraTarget.transform);
+		GameObject cameraObject = Widgets.Child("MainCamera", cameraTarget.transform, new Vector3(0f, 0f, -10f));
 		cameraObject.tag = "MainCamera";
-		cameraObject.transform.localPosition = new Vector3(0f, 0f, -10f);
 		Camera mainCamera = cameraObject.AddComponent<Camera>();
 		mainCamera.orthographic = true;
 		mainCamera.orthographicSize = 5f;
@@ -45,9 +43,9 @@ public static class MapScene
 		MainMenuAndroid android = new GameObject("MainMenuAndroid").AddComponent<MainMenuAndroid>();
 		android.plainColorForBlackBg = new Color(0f, 0f, 0f, 0.5f);
 		android.transparentColorForBlackBg = new Color(0f, 0f, 0f, 0f);
-		android.confirmBoxBlackBGImage = Shade("QuitAppShade", android.transform);
+		android.confirmBoxBlackBGImage = Widgets.Shade("QuitAppShade", android.transform);
 		android.confirmBoxBlackBGRect = android.confirmBoxBlackBGImage.rectTransform;
-		android.confirmBoxGameObject = Box("QuitAppBox", android.transform, true).gameObject;
+		android.confirmBoxGameObject = Widgets.Popup("QuitAppBox", android.transform);
 		InAppManager inApp = new GameObject("InAppManager").AddComponent<InAppManager>();
 
 		// --- the world map: one node per district, a level node for each of its levels
@@ -61,64 +59,66 @@ public static class MapScene
 		canvas.AddComponent<Canvas>();
 
 		// map HUD: balls / gold / stars, free-balls video buttons, home and shop buttons
-		RectTransform hud = Ui("Hud", canvas.transform);
-		MapGUIManager mapGUI = hud.gameObject.AddComponent<MapGUIManager>();
-		mapGUI.ballsText = Label("BallsText", hud);
-		mapGUI.moneyText = Label("MoneyText", hud);
-		mapGUI.starsText = Label("StarsText", hud);
-		mapGUI.freeBallsVideoButton = new Button[] { MakeButton("FreeBallsVideoButton", hud, null), MakeButton("FreeBallsVideoButtonBig", hud, null) };
-		MakeButton("HomeButton", hud, mapGUI.OnPressHomeButton);
-		MakeButton("ShopButton", hud, mapGUI.OnBuyGoldenBallsPressed);
+		GameObject hud = Widgets.UI("Hud", canvas.transform);
+		MapGUIManager mapGUI = hud.AddComponent<MapGUIManager>();
+		mapGUI.ballsText = Widgets.Label("BallsText", hud.transform);
+		mapGUI.moneyText = Widgets.Label("MoneyText", hud.transform);
+		mapGUI.starsText = Widgets.Label("StarsText", hud.transform);
+		mapGUI.freeBallsVideoButton = new Button[] { Widgets.MakeButton("FreeBallsVideoButton", hud.transform, null), Widgets.MakeButton("FreeBallsVideoButtonBig", hud.transform, null) };
+		Widgets.MakeButton("HomeButton", hud.transform, mapGUI.OnPressHomeButton);
+		Widgets.MakeButton("ShopButton", hud.transform, mapGUI.OnBuyGoldenBallsPressed);
 
 		// district navigation and hints button
-		mapManager.districtNameText = Label("DistrictName", canvas.transform);
-		mapManager.PrevDistrict = MakeButton("PrevDistrictButton", canvas.transform, () => mapManager.OnChangeDistrict_ButtonPressed(-1));
-		mapManager.NextDistrict = MakeButton("NextDistrictButton", canvas.transform, () => mapManager.OnChangeDistrict_ButtonPressed(1));
-		mapManager.Hints_Button = MakeButton("HintsButton", canvas.transform, mapManager.OnHintsButton_Pressed);
+		mapManager.districtNameText = Widgets.Label("DistrictName", canvas.transform);
+		mapManager.PrevDistrict = Widgets.MakeButton("PrevDistrictButton", canvas.transform, () => mapManager.OnChangeDistrict_ButtonPressed(-1));
+		mapManager.NextDistrict = Widgets.MakeButton("NextDistrictButton", canvas.transform, () => mapManager.OnChangeDistrict_ButtonPressed(1));
+		mapManager.Hints_Button = Widgets.MakeButton("HintsButton", canvas.transform, mapManager.OnHintsButton_Pressed);
 
 		// pre-run level box (MapManager.Awake closes it); the play / character buttons belong to PlayerSelectionManager
-		Image levelShade = Picture("LevelShade", canvas.transform);
+		Image levelShade = Widgets.Picture("LevelShade", canvas.transform);
 		levelShade.color = new Color(0f, 0f, 0f, 0f);
 		mapManager.blackBg = levelShade.rectTransform;
-		RectTransform levelBox = Ui("LevelBox", canvas.transform);
-		mapManager.confirmLevelBox = levelBox;
-		mapManager.confirmBoxLevelTitle = Label("Title", levelBox);
-		mapManager.confirmBoxObjectiveTitle = Label("ObjectiveTitle", levelBox);
-		mapManager.confirmBoxObjectiveIcon = Picture("ObjectiveIcon", levelBox);
+		GameObject levelBox = Widgets.UI("LevelBox", canvas.transform);
+		mapManager.confirmLevelBox = levelBox.GetComponent<RectTransform>();
+		mapManager.confirmBoxLevelTitle = Widgets.Label("Title", levelBox.transform);
+		mapManager.confirmBoxObjectiveTitle = Widgets.Label("ObjectiveTitle", levelBox.transform);
+		mapManager.confirmBoxObjectiveIcon = Widgets.Picture("ObjectiveIcon", levelBox.transform);
 		mapManager.stars = new Image[3];
 		mapManager.numericObjectives = new Text[3];
 		for (int i = 0; i < 3; i++)
 		{
-			mapManager.stars[i] = Picture("Star" + (i + 1), levelBox);
-			mapManager.numericObjectives[i] = Label("Objective" + (i + 1), levelBox);
+			mapManager.stars[i] = Widgets.Picture("Star" + (i + 1), levelBox.transform);
+			mapManager.numericObjectives[i] = Widgets.Label("Objective" + (i + 1), levelBox.transform);
 		}
-		mapManager.perfect = Picture("Perfect", levelBox);
-		MakeButton("CloseButton", levelBox, mapManager.OnCloseConfirmBox);
-		Button playButton = MakeButton("PlayButton", levelBox, null);
-		Button selectPlayersButton = MakeButton("ChooseCharacterButton", levelBox, null);
-		Image chosenCharacter = Picture("ChosenCharacter", levelBox);
-		Image lockedCharacter = Picture("LockedCharacter", levelBox);
+		mapManager.perfect = Widgets.Picture("Perfect", levelBox.transform);
+		Widgets.MakeButton("CloseButton", levelBox.transform, mapManager.OnCloseConfirmBox);
+		Button playButton = Widgets.MakeButton("PlayButton", levelBox.transform, null);
+		Button selectPlayersButton = Widgets.MakeButton("ChooseCharacterButton", levelBox.transform, null);
+		Image chosenCharacter = Widgets.Picture("ChosenCharacter", levelBox.transform);
+		Image lockedCharacter = Widgets.Picture("LockedCharacter", levelBox.transform);
 		lockedCharacter.gameObject.SetActive(false);
-		Text clockValues = Label("ClockValues", levelBox);
+		Text clockValues = Widgets.Label("ClockValues", levelBox.transform);
 		clockValues.gameObject.SetActive(false);
 
 		// hints list (MapManager.Awake instantiates 15 HintGUI in the grid)
-		RectTransform hintsBox = Box("HintsBox", canvas.transform, false);
-		mapManager.hintsBox = hintsBox;
-		mapManager.Hints_Grid = Ui("Grid", hintsBox);
-		MakeButton("CloseButton", hintsBox, mapManager.OnCloseHints);
+		GameObject hintsBox = Widgets.Popup("HintsBox", canvas.transform);
+		hintsBox.SetActive(false);
+		mapManager.hintsBox = hintsBox.GetComponent<RectTransform>();
+		mapManager.Hints_Grid = Widgets.UI("Grid", hintsBox.transform).transform;
+		Widgets.MakeButton("CloseButton", hintsBox.transform, mapManager.OnCloseHints);
 		mapManager.hintPrefab = BuildHintPrefab();
 
 		// world riddle: shade, board (RiddleWorldGUIManager), answer result box
-		Image riddleShade = Picture("RiddleShade", canvas.transform);
+		Image riddleShade = Widgets.Picture("RiddleShade", canvas.transform);
 		riddleShade.color = new Color(0f, 0f, 0f, 0f);
 		riddleShade.enabled = false;
 		mapManager.blackBg_Transform = riddleShade;
 		RiddleWorldGUIManager riddle = BuildRiddleBoard(canvas.transform, mapManager, mapGUI);
-		RectTransform resultBox = Box("RiddleResultBox", canvas.transform, false);
-		mapManager.riddleBoard_AnswerResult = resultBox;
-		mapManager.RiddleAnswer_ResultText = Label("Text", resultBox);
-		MakeButton("CloseButton", resultBox, mapManager.OnCloseRiddleBoard_AnswerResult);
+		GameObject resultBox = Widgets.Popup("RiddleResultBox", canvas.transform);
+		resultBox.SetActive(false);
+		mapManager.riddleBoard_AnswerResult = resultBox.GetComponent<RectTransform>();
+		mapManager.RiddleAnswer_ResultText = Widgets.Label("Text", resultBox.transform);
+		Widgets.MakeButton("CloseButton", resultBox.transform, mapManager.OnCloseRiddleBoard_AnswerResult);
 
 		// character selection
 		PlayerSelectionManager selection = BuildPlayerSelection(canvas.transform, mapManager, mapGUI, android, inApp, achievementManager);
@@ -154,60 +154,57 @@ public static class MapScene
 	// A district: DistrictNodeGUI with its focus point, level nodes, counters and the Père Fouras access (gate of the next district).
 	static DistrictNodeGUI BuildDistrict(DistrictData district, int index, Transform map, MapManager mapManager)
 	{
-		GameObject districtObject = Child("District" + (index + 1), map);
-		districtObject.transform.localPosition = new Vector3(index * 20f, 0f, 0f);
+		GameObject districtObject = Widgets.Child("District" + (index + 1), map, new Vector3(index * 20f, 0f, 0f));
 		DistrictNodeGUI node = districtObject.AddComponent<DistrictNodeGUI>();
 		node.district = district;
-		node.Target = Child("Target", districtObject.transform).transform;
+		node.Target = Widgets.Child("Target", districtObject.transform).transform;
 
 		node.levels = new LevelNodeGUI[district.levels.Length];
 		for (int i = 0; i < node.levels.Length; i++)
 			node.levels[i] = BuildLevelNode(i, districtObject.transform);
 
-		node.accessBloc = Child("AccessBloc", districtObject.transform);
-		node.accessBloc.transform.localPosition = new Vector3(8f, 0f, 0f);
-		GameObject fouras = Child("PereFouras", node.accessBloc.transform);
+		node.accessBloc = Widgets.Child("AccessBloc", districtObject.transform, new Vector3(8f, 0f, 0f));
+		GameObject fouras = Widgets.Child("PereFouras", node.accessBloc.transform);
 		SpriteRenderer fourasSprite = fouras.AddComponent<SpriteRenderer>();
 		fouras.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 0.2f);
 		fouras.AddComponent<AudioSource>();
 		PereFourasAccessWorldGUI access = fouras.AddComponent<PereFourasAccessWorldGUI>();
 		access.Case = fourasSprite;
-		access.halloTexture = Child("Halo", fouras.transform);
+		access.halloTexture = Widgets.Child("Halo", fouras.transform);
 		access.halloTexture.AddComponent<SpriteRenderer>();
 		access.districtData = district;
 		access.map = mapManager;
 		access.mAudioSource = fouras.GetComponent<AudioSource>();
 		node.accessWorld = access;
 
-		node.keysText = Child("KeysText", districtObject.transform).AddComponent<TextMesh>();
-		node.indicesText = Child("IndicesText", districtObject.transform).AddComponent<TextMesh>();
+		node.keysText = Widgets.Child("KeysText", districtObject.transform).AddComponent<TextMesh>();
+		node.indicesText = Widgets.Child("IndicesText", districtObject.transform).AddComponent<TextMesh>();
 		return node;
 	}
 
 	// A level node: world-space sprite with a collider (OnMouseUpAsButton), number, stars, key, perfect, halo.
 	static LevelNodeGUI BuildLevelNode(int index, Transform district)
 	{
-		GameObject levelObject = Child("Level" + (index + 1), district);
-		levelObject.transform.localPosition = new Vector3(-4f + (index % 3) * 4f, 3f - (index / 3) * 3f, 0f);
+		GameObject levelObject = Widgets.Child("Level" + (index + 1), district, new Vector3(-4f + (index % 3) * 4f, 3f - (index / 3) * 3f, 0f));
 		SpriteRenderer sprite = levelObject.AddComponent<SpriteRenderer>();
 		levelObject.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.2f);
 		AudioSource audio = levelObject.AddComponent<AudioSource>();
 		LevelNodeGUI node = levelObject.AddComponent<LevelNodeGUI>();
 		node.mSpriteRenderer = sprite;
 		node.mAudioSource = audio;
-		node.Case = Child("Case", levelObject.transform).AddComponent<SpriteRenderer>();
-		node.mText = Child("Number", levelObject.transform).AddComponent<TextMesh>();
-		node.halloTexture = Child("Halo", levelObject.transform);
+		node.Case = Widgets.Child("Case", levelObject.transform).AddComponent<SpriteRenderer>();
+		node.mText = Widgets.Child("Number", levelObject.transform).AddComponent<TextMesh>();
+		node.halloTexture = Widgets.Child("Halo", levelObject.transform);
 		node.halloTexture.AddComponent<SpriteRenderer>();
 		node.halloTexture.SetActive(false);
-		node.keyObject = Child("Key", levelObject.transform);
+		node.keyObject = Widgets.Child("Key", levelObject.transform);
 		node.keyObject.SetActive(false);
-		node.perfectObject = Child("Perfect", levelObject.transform);
+		node.perfectObject = Widgets.Child("Perfect", levelObject.transform);
 		node.perfectObject.SetActive(false);
 		node.stars = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			node.stars[i] = Child("Star" + (i + 1), levelObject.transform);
+			node.stars[i] = Widgets.Child("Star" + (i + 1), levelObject.transform);
 			node.stars[i].SetActive(false);
 		}
 		return node;
@@ -219,10 +216,10 @@ public static class MapScene
 		GameObject prefab = Engine.NewPrefab("HintGUI");
 		prefab.AddComponent<RectTransform>();
 		HintGUI hint = prefab.AddComponent<HintGUI>();
-		hint.Hint_Icon = Picture("Icon", prefab.transform);
-		hint.Hint_Icon_Index = Picture("IconIndex", prefab.transform);
-		hint.Index_Text = Label("Index", prefab.transform);
-		hint.Hint_Text = Label("Hint", prefab.transform);
+		hint.Hint_Icon = Widgets.Picture("Icon", prefab.transform);
+		hint.Hint_Icon_Index = Widgets.Picture("IconIndex", prefab.transform);
+		hint.Index_Text = Widgets.Label("Index", prefab.transform);
+		hint.Hint_Text = Widgets.Label("Hint", prefab.transform);
 		hint.IconKnown_Color = Color.white;
 		hint.IconUnKnown_Color = new Color(0.4f, 0.4f, 0.4f, 1f);
 		hint.IndexKnown_Color = Color.white;
@@ -233,39 +230,40 @@ public static class MapScene
 	// The Père Fouras board: RiddleWorldGUIManager on an always-active holder, the board itself closed.
 	static RiddleWorldGUIManager BuildRiddleBoard(Transform canvas, MapManager mapManager, MapGUIManager mapGUI)
 	{
-		RectTransform holder = Ui("RiddleWorld", canvas);
-		RiddleWorldGUIManager riddle = holder.gameObject.AddComponent<RiddleWorldGUIManager>();
+		GameObject holder = Widgets.UI("RiddleWorld", canvas);
+		RiddleWorldGUIManager riddle = holder.AddComponent<RiddleWorldGUIManager>();
 		riddle.MapManager = mapManager;
 		riddle.mapGUI = mapGUI;
 
-		RectTransform board = Box("RiddleBoard", holder, false);
-		mapManager.riddleBoard = board;
-		riddle.Instructions_Text = Label("Instructions", board);
-		MakeButton("CloseButton", board, mapManager.OnCloseRiddleBoard);
+		GameObject board = Widgets.Popup("RiddleBoard", holder.transform);
+		board.SetActive(false);
+		mapManager.riddleBoard = board.GetComponent<RectTransform>();
+		riddle.Instructions_Text = Widgets.Label("Instructions", board.transform);
+		Widgets.MakeButton("CloseButton", board.transform, mapManager.OnCloseRiddleBoard);
 
-		RectTransform answer = Ui("PanelAnswer", board);
-		riddle.Panel_Answer = answer.gameObject;
-		RectTransform input = Ui("AnswerInput", answer);
-		input.gameObject.AddComponent<Image>();
-		InputField field = input.gameObject.AddComponent<InputField>();
-		riddle.Input_Riddle_Text = Label("Text", input);
+		GameObject answer = Widgets.UI("PanelAnswer", board.transform);
+		riddle.Panel_Answer = answer;
+		GameObject input = Widgets.UI("AnswerInput", answer.transform);
+		input.AddComponent<Image>();
+		InputField field = input.AddComponent<InputField>();
+		riddle.Input_Riddle_Text = Widgets.Label("Text", input.transform);
 		field.textComponent = riddle.Input_Riddle_Text;
-		MakeButton("ValidateButton", answer, riddle.OnRiddle_AnswerValidated);
-		riddle.Current_SkipButton = MakeButton("SkipButton", answer, riddle.OnRiddleSkipped);
-		riddle.Current_SkipText_Price = Label("Price", riddle.Current_SkipButton.transform);
+		Widgets.MakeButton("ValidateButton", answer.transform, riddle.OnRiddle_AnswerValidated);
+		riddle.Current_SkipButton = Widgets.MakeButton("SkipButton", answer.transform, riddle.OnRiddleSkipped);
+		riddle.Current_SkipText_Price = Widgets.Label("Price", riddle.Current_SkipButton.transform);
 
-		RectTransform newChance = Ui("PanelNewChance", board);
-		riddle.Panel_NewChance = newChance.gameObject;
-		riddle.RemainingTime_Text = Label("RemainingTime", newChance);
-		riddle.Cooldown_SkipButton = MakeButton("SkipButton", newChance, riddle.OnRiddleSkipped);
-		riddle.Cooldown_SkipText_Price = Label("Price", riddle.Cooldown_SkipButton.transform);
-		riddle.Cooldown_NewChanceButton = MakeButton("NewChanceButton", newChance, riddle.OnRiddle_NewChance);
-		riddle.Cooldown_NewChanceText_Price = Label("Price", riddle.Cooldown_NewChanceButton.transform);
-		riddle.Cooldown_VideoButton = MakeButton("VideoButton", newChance, riddle.OnRiddleWatchVideo);
+		GameObject newChance = Widgets.UI("PanelNewChance", board.transform);
+		riddle.Panel_NewChance = newChance;
+		riddle.RemainingTime_Text = Widgets.Label("RemainingTime", newChance.transform);
+		riddle.Cooldown_SkipButton = Widgets.MakeButton("SkipButton", newChance.transform, riddle.OnRiddleSkipped);
+		riddle.Cooldown_SkipText_Price = Widgets.Label("Price", riddle.Cooldown_SkipButton.transform);
+		riddle.Cooldown_NewChanceButton = Widgets.MakeButton("NewChanceButton", newChance.transform, riddle.OnRiddle_NewChance);
+		riddle.Cooldown_NewChanceText_Price = Widgets.Label("Price", riddle.Cooldown_NewChanceButton.transform);
+		riddle.Cooldown_VideoButton = Widgets.MakeButton("VideoButton", newChance.transform, riddle.OnRiddleWatchVideo);
 
-		RectTransform notEnoughKeys = Ui("PanelNotEnoughKeys", board);
-		riddle.Panel_NotEnoughKeys = notEnoughKeys.gameObject;
-		riddle.NotEnoughKeys_TextQty = Label("KeysQty", notEnoughKeys);
+		GameObject notEnoughKeys = Widgets.UI("PanelNotEnoughKeys", board.transform);
+		riddle.Panel_NotEnoughKeys = notEnoughKeys;
+		riddle.NotEnoughKeys_TextQty = Widgets.Label("KeysQty", notEnoughKeys.transform);
 		return riddle;
 	}
 
@@ -273,8 +271,8 @@ public static class MapScene
 	static PlayerSelectionManager BuildPlayerSelection(Transform canvas, MapManager mapManager, MapGUIManager mapGUI,
 		MainMenuAndroid android, InAppManager inApp, AchievementManager achievementManager)
 	{
-		RectTransform root = Ui("PlayerSelection", canvas);
-		PlayerSelectionManager selection = root.gameObject.AddComponent<PlayerSelectionManager>();
+		GameObject root = Widgets.UI("PlayerSelection", canvas);
+		PlayerSelectionManager selection = root.AddComponent<PlayerSelectionManager>();
 		selection.QuickSelect = false;
 		selection.EndlessMode = false;
 		selection.CheckAtStart = true;
@@ -293,193 +291,121 @@ public static class MapScene
 		List<LocaleTextGUI> localeTexts = new List<LocaleTextGUI>();
 
 		// the board (closed: scale zero)
-		selection.blackBg_playerBoard_image = Shade("PlayerShade", root);
+		selection.blackBg_playerBoard_image = Widgets.Shade("PlayerShade", root.transform);
 		selection.blackBg_playerBoard_rect = selection.blackBg_playerBoard_image.rectTransform;
-		RectTransform board = Box("PlayerBoard", root, true);
-		selection.playerBoardPanel = board.gameObject;
-		selection.currentTabText = Label("TypeTitle", board);
-		selection.prevButton = MakeButton("PrevTypeButton", board, selection.OnPrevPressed);
-		selection.nextButton = MakeButton("NextTypeButton", board, selection.OnNextPressed);
-		MakeButton("CloseButton", board, () => selection.OnClosePlayerBoard(false));
-		MakeButton("ShopButton", board, selection.OnBuyGoldenBallsPressed);
+		GameObject board = Widgets.Popup("PlayerBoard", root.transform);
+		selection.playerBoardPanel = board;
+		selection.currentTabText = Widgets.Label("TypeTitle", board.transform);
+		selection.prevButton = Widgets.MakeButton("PrevTypeButton", board.transform, selection.OnPrevPressed);
+		selection.nextButton = Widgets.MakeButton("NextTypeButton", board.transform, selection.OnNextPressed);
+		Widgets.MakeButton("CloseButton", board.transform, () => selection.OnClosePlayerBoard(false));
+		Widgets.MakeButton("ShopButton", board.transform, selection.OnBuyGoldenBallsPressed);
 
-		RectTransform tiles = Ui("Players", board);
-		int tileCount = 4;
-		foreach (PlayerType type in selection.playerTypes)
-		{
-			int count = 0;
-			foreach (CharacterData c in GameContent.Characters)
-				if (c.playerType == type)
-					count++;
-			tileCount = Mathf.Max(tileCount, count);
-		}
+		GameObject tiles = Widgets.UI("Players", board.transform);
+		int tileCount = Mathf.Max(4, GameContent.MostOfOneType(selection.playerTypes));
 		selection.playersGUI = new PlayerSelectChoiceGUI[tileCount];
 		for (int i = 0; i < tileCount; i++)
 		{
-			Button tileButton = MakeButton("Player" + (i + 1), tiles, null);
+			Button tileButton = Widgets.MakeButton("Player" + (i + 1), tiles.transform, null);
 			PlayerSelectChoiceGUI tile = tileButton.gameObject.AddComponent<PlayerSelectChoiceGUI>();
 			tileButton.onClick.AddListener(tile.OnPressOnPlayer);
 			tile.selectionManager = selection;
 			tile.button = tileButton;
-			tile.playerIcon = Picture("Icon", tileButton.transform);
-			tile.statusIcon = Picture("Status", tileButton.transform);
-			tile.clockValues = Label("Clock", tileButton.transform);
-			tile.playerName = Label("Name", tileButton.transform);
+			tile.playerIcon = Widgets.Picture("Icon", tileButton.transform);
+			tile.statusIcon = Widgets.Picture("Status", tileButton.transform);
+			tile.clockValues = Widgets.Label("Clock", tileButton.transform);
+			tile.playerName = Widgets.Label("Name", tileButton.transform);
 			tile.selectedColor = Color.white;
 			tile.normalColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 			selection.playersGUI[i] = tile;
 		}
 
 		// selected character: name, skill, special, preview rotation, jail
-		selection.playerNameText = Label("PlayerName", board);
-		selection.skillIcon = Picture("SkillIcon", board);
-		selection.skillName = Label("SkillName", board);
-		selection.skillDesc = Label("SkillDesc", board);
-		selection.specialName = Label("SpecialName", board);
-		selection.specialDesc = Label("SpecialDesc", board);
-		selection.RotateLeftButton = MakeButton("RotateLeftButton", board, null).gameObject;
-		selection.RotateRightButton = MakeButton("RotateRightButton", board, null).gameObject;
-		selection.Jail = Picture("Jail", board).gameObject;
+		selection.playerNameText = Widgets.Label("PlayerName", board.transform);
+		selection.skillIcon = Widgets.Picture("SkillIcon", board.transform);
+		selection.skillName = Widgets.Label("SkillName", board.transform);
+		selection.skillDesc = Widgets.Label("SkillDesc", board.transform);
+		selection.specialName = Widgets.Label("SpecialName", board.transform);
+		selection.specialDesc = Widgets.Label("SpecialDesc", board.transform);
+		selection.RotateLeftButton = Widgets.MakeButton("RotateLeftButton", board.transform, null).gameObject;
+		selection.RotateRightButton = Widgets.MakeButton("RotateRightButton", board.transform, null).gameObject;
+		selection.Jail = Widgets.Picture("Jail", board.transform).gameObject;
 		selection.Jail.SetActive(false);
-		selection.cooldownBloc = Ui("CooldownBloc", board).gameObject;
-		selection.cooldownQty = Label("CooldownQty", selection.cooldownBloc.transform);
+		selection.cooldownBloc = Widgets.UI("CooldownBloc", board.transform);
+		selection.cooldownQty = Widgets.Label("CooldownQty", selection.cooldownBloc.transform);
 
-		RectTransform panelBuy = Ui("PanelBuy", board);
-		selection.panelBuy = panelBuy.gameObject;
-		selection.ballsButton = MakeButton("BallsButton", panelBuy, selection.OnPressBuyWithLowCurrency);
-		selection.ballsButtonText = Label("Price", selection.ballsButton.transform);
-		selection.goldButton = MakeButton("GoldButton", panelBuy, selection.OnPressBuyWithHighCurrency);
-		selection.goldButtonText = Label("Price", selection.goldButton.transform);
-		selection.goldButtonOnly = MakeButton("GoldButtonOnly", panelBuy, selection.OnPressBuyWithHighCurrency);
-		selection.goldButtonOnlyText = Label("Price", selection.goldButtonOnly.transform);
+		GameObject panelBuy = Widgets.UI("PanelBuy", board.transform);
+		selection.panelBuy = panelBuy;
+		selection.ballsButton = Widgets.MakeButton("BallsButton", panelBuy.transform, selection.OnPressBuyWithLowCurrency);
+		selection.ballsButtonText = Widgets.Label("Price", selection.ballsButton.transform);
+		selection.goldButton = Widgets.MakeButton("GoldButton", panelBuy.transform, selection.OnPressBuyWithHighCurrency);
+		selection.goldButtonText = Widgets.Label("Price", selection.goldButton.transform);
+		selection.goldButtonOnly = Widgets.MakeButton("GoldButtonOnly", panelBuy.transform, selection.OnPressBuyWithHighCurrency);
+		selection.goldButtonOnlyText = Widgets.Label("Price", selection.goldButtonOnly.transform);
 
-		RectTransform panelSelect = Ui("PanelSelect", board);
-		selection.panelSelect = panelSelect.gameObject;
-		MakeButton("SelectButton", panelSelect, selection.OnSelectPlayerForRun);
+		GameObject panelSelect = Widgets.UI("PanelSelect", board.transform);
+		selection.panelSelect = panelSelect;
+		Widgets.MakeButton("SelectButton", panelSelect.transform, selection.OnSelectPlayerForRun);
 
-		RectTransform panelRecup = Ui("PanelRecup", board);
-		selection.panelRecup = panelRecup.gameObject;
-		selection.timeLeft = Label("TimeLeft", panelRecup);
-		selection.recupVideoPanel = MakeButton("VideoPanel", panelRecup, selection.OnWatchVideo).gameObject;
-		selection.recupVideoPanelTimeLeftText = Label("TimeLeft", selection.recupVideoPanel.transform);
-		selection.recupVideoBigButton = MakeButton("VideoBigButton", panelRecup, selection.OnWatchVideo).gameObject;
-		selection.recupGoldPanel = MakeButton("GoldPanel", panelRecup, () => selection.OnRetriveCharacter(true)).gameObject;
-		selection.recupGoldPanelText = Label("Price", selection.recupGoldPanel.transform);
-		selection.recupGoldBigButton = MakeButton("GoldBigButton", panelRecup, () => selection.OnRetriveCharacter(true)).gameObject;
-		selection.recupBallsPanel = MakeButton("BallsPanel", panelRecup, () => selection.OnRetriveCharacter(false)).gameObject;
-		selection.recupBallsPanelText = Label("Price", selection.recupBallsPanel.transform);
-		selection.recupBallsBigButton = MakeButton("BallsBigButton", panelRecup, () => selection.OnRetriveCharacter(false)).gameObject;
+		GameObject panelRecup = Widgets.UI("PanelRecup", board.transform);
+		selection.panelRecup = panelRecup;
+		selection.timeLeft = Widgets.Label("TimeLeft", panelRecup.transform);
+		selection.recupVideoPanel = Widgets.MakeButton("VideoPanel", panelRecup.transform, selection.OnWatchVideo).gameObject;
+		selection.recupVideoPanelTimeLeftText = Widgets.Label("TimeLeft", selection.recupVideoPanel.transform);
+		selection.recupVideoBigButton = Widgets.MakeButton("VideoBigButton", panelRecup.transform, selection.OnWatchVideo).gameObject;
+		selection.recupGoldPanel = Widgets.MakeButton("GoldPanel", panelRecup.transform, () => selection.OnRetriveCharacter(true)).gameObject;
+		selection.recupGoldPanelText = Widgets.Label("Price", selection.recupGoldPanel.transform);
+		selection.recupGoldBigButton = Widgets.MakeButton("GoldBigButton", panelRecup.transform, () => selection.OnRetriveCharacter(true)).gameObject;
+		selection.recupBallsPanel = Widgets.MakeButton("BallsPanel", panelRecup.transform, () => selection.OnRetriveCharacter(false)).gameObject;
+		selection.recupBallsPanelText = Widgets.Label("Price", selection.recupBallsPanel.transform);
+		selection.recupBallsBigButton = Widgets.MakeButton("BallsBigButton", panelRecup.transform, () => selection.OnRetriveCharacter(false)).gameObject;
 
 		// single confirm box (not enough balls / gold)
-		selection.singleConfirmBoxBlackBGImage = Shade("SingleConfirmShade", root);
+		selection.singleConfirmBoxBlackBGImage = Widgets.Shade("SingleConfirmShade", root.transform);
 		selection.singleConfirmBoxBlackBGRect = selection.singleConfirmBoxBlackBGImage.rectTransform;
-		RectTransform single = Box("SingleConfirmBox", root, true);
-		selection.singleConfirmBoxGameObject = single.gameObject;
-		localeTexts.Add(Locale("Title", single, "[CONFIRM-SINGLE-TITLE]"));
-		selection.singleConfirmBoxText = Label("Text", single);
-		MakeButton("OkButton", single, selection.OnCloseSingleConfirmBox);
+		GameObject single = Widgets.Popup("SingleConfirmBox", root.transform);
+		selection.singleConfirmBoxGameObject = single;
+		localeTexts.Add(Widgets.Locale(Widgets.Label("Title", single.transform), "[CONFIRM-SINGLE-TITLE]"));
+		selection.singleConfirmBoxText = Widgets.Label("Text", single.transform);
+		Widgets.MakeButton("OkButton", single.transform, selection.OnCloseSingleConfirmBox);
 
 		// confirm box (yes / no)
-		selection.confirmBoxBlackBGImage = Shade("ConfirmShade", root);
+		selection.confirmBoxBlackBGImage = Widgets.Shade("ConfirmShade", root.transform);
 		selection.confirmBoxBlackBGRect = selection.confirmBoxBlackBGImage.rectTransform;
-		RectTransform confirm = Box("ConfirmBox", root, true);
-		selection.confirmBoxGameObject = confirm.gameObject;
-		selection.confirmBoxText = Label("Text", confirm);
-		localeTexts.Add(Locale("Label", MakeButton("YesButton", confirm, selection.OnConfirmDialogBox).transform, "[YES]"));
-		localeTexts.Add(Locale("Label", MakeButton("NoButton", confirm, selection.OnCloseConfirmBox).transform, "[NO]"));
+		GameObject confirm = Widgets.Popup("ConfirmBox", root.transform);
+		selection.confirmBoxGameObject = confirm;
+		selection.confirmBoxText = Widgets.Label("Text", confirm.transform);
+		localeTexts.Add(Widgets.Locale(Widgets.Label("Label", Widgets.MakeButton("YesButton", confirm.transform, selection.OnConfirmDialogBox).transform), "[YES]"));
+		localeTexts.Add(Widgets.Locale(Widgets.Label("Label", Widgets.MakeButton("NoButton", confirm.transform, selection.OnCloseConfirmBox).transform), "[NO]"));
 
 		// no connection box
-		selection.ConnectionStatus_SingleConfirmBoxBlackBGImage = Shade("NoConnectionShade", root);
+		selection.ConnectionStatus_SingleConfirmBoxBlackBGImage = Widgets.Shade("NoConnectionShade", root.transform);
 		selection.ConnectionStatus_SingleConfirmBoxBlackBGRect = selection.ConnectionStatus_SingleConfirmBoxBlackBGImage.rectTransform;
-		RectTransform noConnection = Box("NoConnectionBox", root, true);
-		selection.ConnectionStatus_SingleConfirmBoxGameObject = noConnection.gameObject;
-		Label("Text", noConnection);
-		MakeButton("OkButton", noConnection, selection.OnCloseSingleConfirmBox_ConnectionStatus);
+		GameObject noConnection = Widgets.Popup("NoConnectionBox", root.transform);
+		selection.ConnectionStatus_SingleConfirmBoxGameObject = noConnection;
+		Widgets.Label("Text", noConnection.transform);
+		Widgets.MakeButton("OkButton", noConnection.transform, selection.OnCloseSingleConfirmBox_ConnectionStatus);
 
 		// in-map shop: one ShopItemGUI per ball pack (BroadcastMessage "Activate" fills them); its children are MapGUIManager.BallPacks_Rect
-		selection.shopPanelBlackBGImage = Shade("ShopShade", root);
+		selection.shopPanelBlackBGImage = Widgets.Shade("ShopShade", root.transform);
 		selection.shopPanelBlackBGRect = selection.shopPanelBlackBGImage.rectTransform;
-		RectTransform shop = Box("ShopPanel", root, true);
-		selection.shopPanelBoxGameObject = shop.gameObject;
+		GameObject shop = Widgets.Popup("ShopPanel", root.transform);
+		selection.shopPanelBoxGameObject = shop;
 		for (int i = 0; i < selection.shopPacksData.Length; i++)
 		{
-			RectTransform pack = Ui("Pack" + (i + 1), shop);
-			ShopItemGUI item = pack.gameObject.AddComponent<ShopItemGUI>();
+			GameObject pack = Widgets.UI("Pack" + (i + 1), shop.transform);
+			ShopItemGUI item = pack.AddComponent<ShopItemGUI>();
 			item.itemData = selection.shopPacksData[i];
-			item.icon = Picture("Icon", pack);
-			item.itemName = Label("Name", pack);
-			item.priceText = Label("Value", pack);
-			item.timeToUpgradeText = Label("RealPrice", pack);
+			item.icon = Widgets.Picture("Icon", pack.transform);
+			item.itemName = Widgets.Label("Name", pack.transform);
+			item.priceText = Widgets.Label("Value", pack.transform);
+			item.timeToUpgradeText = Widgets.Label("RealPrice", pack.transform);
 			int packIndex = i;
-			item.buyButton = MakeButton("BuyButton", pack, () => selection.OnBuyPack_Pressed(packIndex));
+			item.buyButton = Widgets.MakeButton("BuyButton", pack.transform, () => selection.OnBuyPack_Pressed(packIndex));
 		}
-		MakeButton("CloseButton", shop, selection.OnCloseShopPanel);
+		Widgets.MakeButton("CloseButton", shop.transform, selection.OnCloseShopPanel);
 
 		selection.localeTexts = localeTexts.ToArray();
 		return selection;
-	}
-
-	// --- helpers
-
-	static GameObject Child(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		return go;
-	}
-
-	static RectTransform Ui(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		go.transform.SetParent(parent, false);
-		return (RectTransform)go.transform;
-	}
-
-	// A popup closed as the scene holds it: scale zero ("open" tests compare localScale with Vector3.zero).
-	static RectTransform Box(string name, Transform parent, bool active)
-	{
-		RectTransform box = Ui(name, parent);
-		box.localScale = Vector3.zero;
-		box.gameObject.SetActive(active);
-		return box;
-	}
-
-	static Text Label(string name, Transform parent)
-	{
-		return Ui(name, parent).gameObject.AddComponent<Text>();
-	}
-
-	static Image Picture(string name, Transform parent)
-	{
-		return Ui(name, parent).gameObject.AddComponent<Image>();
-	}
-
-	// A black background faded in by LeanTween.alpha, off while its box is closed.
-	static Image Shade(string name, Transform parent)
-	{
-		Image image = Picture(name, parent);
-		image.color = new Color(0f, 0f, 0f, 0f);
-		image.enabled = false;
-		return image;
-	}
-
-	// A button as the scene holds it: its Image as target graphic, its OnClick bound to what the scene calls.
-	static Button MakeButton(string name, Transform parent, UnityAction onClick)
-	{
-		Image image = Picture(name, parent);
-		Button button = image.gameObject.AddComponent<Button>();
-		button.targetGraphic = image;
-		if (onClick != null)
-			button.onClick.AddListener(onClick);
-		return button;
-	}
-
-	static LocaleTextGUI Locale(string name, Transform parent, string key)
-	{
-		Text text = Label(name, parent);
-		LocaleTextGUI locale = text.gameObject.AddComponent<LocaleTextGUI>();
-		locale.text = text;
-		locale.locale_key = key;
-		return locale;
 	}
 }

@@ -7,7 +7,6 @@ using FluffyUnderware.Curvy;
 using LostPolygon.SwiftShadows;
 using PathologicalGames;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class RunnerScene
@@ -45,7 +44,7 @@ public static class RunnerScene
 		RunnerSmoothFollow follow = rig.AddComponent<RunnerSmoothFollow>();
 		CameraEndingView endingView = rig.AddComponent<CameraEndingView>();
 		endingView.endingView = Hidden(rig, "EndingView");
-		GameObject cameraObject = Node(rig, "MainCamera");
+		GameObject cameraObject = Widgets.Child("MainCamera", rig.transform);
 		cameraObject.tag = "MainCamera";
 		Camera mainCamera = cameraObject.AddComponent<Camera>();
 		CameraShake shake = cameraObject.AddComponent<CameraShake>();
@@ -63,7 +62,7 @@ public static class RunnerScene
 		SpawnPool ldPool = levelDesign.AddComponent<SpawnPool>();
 		ldPool.poolName = "LD";
 		LDChecker ldChecker = levelDesign.AddComponent<LDChecker>();
-		CurvySpline spline = Node(levelDesign, "Spline_Center").AddComponent<CurvySpline>();
+		CurvySpline spline = Widgets.Child("Spline_Center", levelDesign.transform).AddComponent<CurvySpline>();
 
 		// ---- runner: moves along the spline; its lane targets and the dummy the avatar follows
 		GameObject runnerObject = new GameObject("Runner");
@@ -76,8 +75,8 @@ public static class RunnerScene
 		laneCenter.LeftDirection = laneLeft;
 		laneCenter.RightDirection = laneRight;
 		laneRight.LeftDirection = laneCenter;
-		GameObject dummyTarget = Node(runnerObject, "DummyTarget");
-		GameObject booIntro = Node(runnerObject, "MrBooIntro", new Vector3(0f, 0f, 4f));
+		GameObject dummyTarget = Widgets.Child("DummyTarget", runnerObject.transform);
+		GameObject booIntro = Widgets.Child("MrBooIntro", runnerObject.transform, new Vector3(0f, 0f, 4f));
 		booIntro.AddComponent<Animator>();
 		booIntro.SetActive(false);
 
@@ -91,35 +90,35 @@ public static class RunnerScene
 		AvatarRunBonusManager runBonus = player.AddComponent<AvatarRunBonusManager>();
 		player.AddComponent<AvatarBonusManager>();
 
-		GameObject targets = Node(player, "CameraTargets");
-		Transform targetOnRun = Node(targets, "targetOnRun").transform;
+		GameObject targets = Widgets.Child("CameraTargets", player.transform);
+		Transform targetOnRun = Widgets.Child("targetOnRun", targets.transform).transform;
 		follow.target = targetOnRun;
 		follow.targetOnRun = targetOnRun;
-		follow.targetOnDead = Node(targets, "targetOnDead").transform;
-		follow.targetOnCarton = Node(targets, "targetOnCarton").transform;
-		follow.targetOnEndOfLevel = Node(targets, "targetOnEndOfLevel").transform;
-		follow.targetOnSpecialSection_CordsLadder = Node(targets, "targetOnSpecialSection_CordsLadder", new Vector3(0f, 1f, 0f)).transform;
-		follow.targetOnSpecialSection_Tyrolienne = Node(targets, "targetOnSpecialSection_Tyrolienne", new Vector3(0f, 1f, 0f)).transform;
-		follow.targetOnSpecialSection_Rouleau = Node(targets, "targetOnSpecialSection_Rouleau").transform;
-		follow.targetOnSpecialSection_Balancoire = Node(targets, "targetOnSpecialSection_Balancoire").transform;
-		follow.targetOnSpecialSection_Pillars = Node(targets, "targetOnSpecialSection_Pillars", new Vector3(1f, 0f, 0f)).transform;
-		follow.targetOnSpecialSection_Pillars_OnLeft = Node(targets, "targetOnSpecialSection_Pillars_OnLeft", new Vector3(-1f, 0f, 0f)).transform;
-		follow.targetOnSpecialSection_Pipes = Node(targets, "targetOnSpecialSection_Pipes").transform;
-		follow.targetOnSpecialSection_Halloween = Node(targets, "targetOnSpecialSection_Halloween").transform;
+		follow.targetOnDead = Widgets.Child("targetOnDead", targets.transform).transform;
+		follow.targetOnCarton = Widgets.Child("targetOnCarton", targets.transform).transform;
+		follow.targetOnEndOfLevel = Widgets.Child("targetOnEndOfLevel", targets.transform).transform;
+		follow.targetOnSpecialSection_CordsLadder = Widgets.Child("targetOnSpecialSection_CordsLadder", targets.transform, new Vector3(0f, 1f, 0f)).transform;
+		follow.targetOnSpecialSection_Tyrolienne = Widgets.Child("targetOnSpecialSection_Tyrolienne", targets.transform, new Vector3(0f, 1f, 0f)).transform;
+		follow.targetOnSpecialSection_Rouleau = Widgets.Child("targetOnSpecialSection_Rouleau", targets.transform).transform;
+		follow.targetOnSpecialSection_Balancoire = Widgets.Child("targetOnSpecialSection_Balancoire", targets.transform).transform;
+		follow.targetOnSpecialSection_Pillars = Widgets.Child("targetOnSpecialSection_Pillars", targets.transform, new Vector3(1f, 0f, 0f)).transform;
+		follow.targetOnSpecialSection_Pillars_OnLeft = Widgets.Child("targetOnSpecialSection_Pillars_OnLeft", targets.transform, new Vector3(-1f, 0f, 0f)).transform;
+		follow.targetOnSpecialSection_Pipes = Widgets.Child("targetOnSpecialSection_Pipes", targets.transform).transform;
+		follow.targetOnSpecialSection_Halloween = Widgets.Child("targetOnSpecialSection_Halloween", targets.transform).transform;
 
-		GameObject booObject = Node(player, "MrBoo", new Vector3(0f, 0f, -5f));
+		GameObject booObject = Widgets.Child("MrBoo", player.transform, new Vector3(0f, 0f, -5f));
 		MrBoo mrBoo = booObject.AddComponent<MrBoo>();
 		mrBoo.MrBoo_Object = Hidden(booObject, "MrBoo_Object");
 		mrBoo.mAnim = mrBoo.MrBoo_Object.AddComponent<Animator>();
 		mrBoo.obstacleLayerMask = 1 << RunnerContent.ObstacleLayer;
 
-		GameObject passePartoutObject = Node(player, "PassePartout", new Vector3(0f, 0f, 12f));
+		GameObject passePartoutObject = Widgets.Child("PassePartout", player.transform, new Vector3(0f, 0f, 12f));
 		PassePartout passePartout = passePartoutObject.AddComponent<PassePartout>();
 		passePartout.PassePartout_Object = Hidden(passePartoutObject, "PassePartout_Object");
 		passePartout.mAnim = passePartout.PassePartout_Object.AddComponent<Animator>();
 
 		// trigger zone just ahead of the avatar (dodges)
-		GameObject detectorObject = Node(player, "ObstacleDetector");
+		GameObject detectorObject = Widgets.Child("ObstacleDetector", player.transform);
 		BoxCollider detectorBox = detectorObject.AddComponent<BoxCollider>();
 		detectorBox.center = new Vector3(0f, 1f, 2.5f);
 		detectorBox.size = new Vector3(1.2f, 1.6f, 3f);
@@ -156,27 +155,27 @@ public static class RunnerScene
 		hud.AddComponent<TimerGUIManager>();
 		TutoGUIManager tuto = BuildTuto(hud);
 		BonusGUIManager bonusGUI = BuildBonus(hud, mainCamera);
-		BonusRunGUIManager bonusRunGUI = Panel(hud, "BonusRun").AddComponent<BonusRunGUIManager>();
+		BonusRunGUIManager bonusRunGUI = Widgets.UI("BonusRun", hud.transform).AddComponent<BonusRunGUIManager>();
 		bonusRunGUI.scoreGUIManager = scoreGUI;
 		bonusRunGUI.whiteTransparent = new Color(1f, 1f, 1f, 0f);
 		bonusRunGUI.whiteOpaque = Color.white;
-		SpecialGamePlayObjectivesHud specialHud = Panel(hud, "SpecialGamePlay").AddComponent<SpecialGamePlayObjectivesHud>();
+		SpecialGamePlayObjectivesHud specialHud = Widgets.UI("SpecialGamePlay", hud.transform).AddComponent<SpecialGamePlayObjectivesHud>();
 		specialHud.hudBloc = Hidden(specialHud.gameObject, "hudBloc");
 		ObjectivesHud objectivesHud = BuildObjectives(hud, runBonus);
 
-		Image panelStart = Picture(hud, "TapToStart");
+		Image panelStart = Widgets.Picture("TapToStart", hud.transform);
 		Button startButton = panelStart.gameObject.AddComponent<Button>();
 		startButton.onClick.AddListener(delegate { runner.OnClickOnStart(true); });
 
-		AwaitingTouchGUI awaiting = Panel(hud, "AwaitingTouch").AddComponent<AwaitingTouchGUI>();
-		awaiting.touchEffect = Picture(awaiting.gameObject, "TouchEffect").gameObject;
+		AwaitingTouchGUI awaiting = Widgets.UI("AwaitingTouch", hud.transform).AddComponent<AwaitingTouchGUI>();
+		awaiting.touchEffect = Widgets.Picture("TouchEffect", awaiting.transform).gameObject;
 
 		GameOverGUIManager gameOver = BuildGameOver(hud, xiti, achievements, objectives);
 		QuickPlayersSelectionManager quickSelect = endless ? null : BuildQuickSelect(hud, achievements);
 		gameOver.quickSelectManager = quickSelect;
 
 		// ---- the end-of-level riddle, in front of the camera (its letter buttons are touched through it)
-		GameObject miniGame = Panel(cameraObject, "MiniGame_EndOfLevel");
+		GameObject miniGame = Widgets.UI("MiniGame_EndOfLevel", cameraObject.transform);
 		GameManager riddle = BuildRiddle(miniGame, mainCamera, xiti, avatar);
 		miniGame.SetActive(false);
 
@@ -240,13 +239,13 @@ public static class RunnerScene
 		fake.InitialTarget = laneCenter;
 		fake.Avatar = player.transform;
 
-		avatar.FakeProjector = Node(player, "FakeProjector").AddComponent<SwiftShadow>();
+		avatar.FakeProjector = Widgets.Child("FakeProjector", player.transform).AddComponent<SwiftShadow>();
 		avatar.avatarPowerUpManager = powerUps;
 		avatar.runnerController = runner;
 		avatar.fakeRunnerController = fake;
 		avatar.avatarJumps = jumps;
 		avatar.avatarSlides = slides;
-		avatar.particles = Node(player, "PickUpParticles").AddComponent<ParticleSystem>();
+		avatar.particles = Widgets.Child("PickUpParticles", player.transform).AddComponent<ParticleSystem>();
 		avatar.runBonusManager = runBonus;
 		avatar.cameraShake = shake;
 		avatar.cameraRun = follow;
@@ -266,13 +265,13 @@ public static class RunnerScene
 		avatar.awaitingTouchGUI = awaiting;
 		avatar.mrBoo = mrBoo;
 		avatar.passPartout = passePartout;
-		avatar.AnimalsLooseMoneyParticleSystem = Node(player, "AnimalsLooseMoney").AddComponent<ParticleSystem>();
+		avatar.AnimalsLooseMoneyParticleSystem = Widgets.Child("AnimalsLooseMoney", player.transform).AddComponent<ParticleSystem>();
 		avatar.MiniGame_EndOfLevel = miniGame;
 		avatar.MiniGame_EndOfLevel_GameManager = riddle;
 		avatar.HudCanvas = hud;
 
 		// AvatarController gives them the avatar's capsule when it builds the avatar
-		CapsuleCollider noCapsule = Node(player, "CapsuleCollider").AddComponent<CapsuleCollider>();
+		CapsuleCollider noCapsule = Widgets.Child("CapsuleCollider", player.transform).AddComponent<CapsuleCollider>();
 		noCapsule.enabled = false;
 		slides.capsuleCollider = noCapsule;
 		jumps.capsuleCollider = noCapsule;
@@ -297,7 +296,7 @@ public static class RunnerScene
 
 	static ScoreGUIManager BuildScore(GameObject hud, Camera mainCamera)
 	{
-		GameObject scoreObject = Panel(hud, "Score");
+		GameObject scoreObject = Widgets.UI("Score", hud.transform);
 		ScoreGUIManager score = scoreObject.AddComponent<ScoreGUIManager>();
 		score.mainCam = mainCamera;
 		score.specialGamePlayCam = mainCamera;
@@ -306,63 +305,63 @@ public static class RunnerScene
 		score.transparentColorForBlackBg = new Color(0f, 0f, 0f, 0f);
 
 		// the pick-up effects (spawned by name)
-		GameObject fxPool = Node(scoreObject, "FxPool");
+		GameObject fxPool = Widgets.Child("FxPool", scoreObject.transform);
 		SpawnPool pool = fxPool.AddComponent<SpawnPool>();
 		pool.poolName = "IngameFx";
 		pool._perPrefabPoolOptions.Add(new PrefabPool(RunnerContent.CoinFx.transform));
 		pool._perPrefabPoolOptions.Add(new PrefabPool(RunnerContent.GoldCoinFx.transform));
 		score.ballsPool = pool;
 
-		Clickable(scoreObject, "PauseButton", score.OnPauseButton_Pressed);
+		Widgets.MakeButton("PauseButton", scoreObject.transform, score.OnPauseButton_Pressed);
 		score.rouletteBloc_follow = Hidden(scoreObject, "rouletteBloc_follow");
 
 		score.blackBG = Hidden(scoreObject, "blackBG");
 		score.blackBG.AddComponent<Image>();
 		score.pausePanel = Hidden(scoreObject, "pausePanel");
-		Button resume = Clickable(score.pausePanel, "ResumeButton", score.OnResumeButton_Pressed);
-		Button quit = Clickable(score.pausePanel, "QuitButton", score.DisplayConfirmQuit);
-		hudTexts.Add(Localized(resume.gameObject, "Text", "[PAUSE-RESUME]"));
-		hudTexts.Add(Localized(quit.gameObject, "Text", "[PAUSE-QUIT]"));
+		Button resume = Widgets.MakeButton("ResumeButton", score.pausePanel.transform, score.OnResumeButton_Pressed);
+		Button quit = Widgets.MakeButton("QuitButton", score.pausePanel.transform, score.DisplayConfirmQuit);
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", resume.transform), "[PAUSE-RESUME]"));
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", quit.transform), "[PAUSE-QUIT]"));
 
-		score.confirmBoxBlackBGImage = Picture(scoreObject, "confirmQuitShade");
+		score.confirmBoxBlackBGImage = Widgets.Picture("confirmQuitShade", scoreObject.transform);
 		score.confirmBoxBlackBGImage.enabled = false;
 		score.confirmBoxBlackBGRect = score.confirmBoxBlackBGImage.rectTransform;
 		score.confirmBoxGameObject = Hidden(scoreObject, "confirmQuitBox");
-		hudTexts.Add(Localized(score.confirmBoxGameObject, "Message", "[CONFIRM-QUIT-RUN]"));
-		Button confirmQuit = Clickable(score.confirmBoxGameObject, "ConfirmQuitButton", score.OnConfirmQuit);
-		Button cancelQuit = Clickable(score.confirmBoxGameObject, "CancelButton", score.OnClose_ConfirmQuit);
-		hudTexts.Add(Localized(confirmQuit.gameObject, "Text", "[YES]"));
-		hudTexts.Add(Localized(cancelQuit.gameObject, "Text", "[NO]"));
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Message", score.confirmBoxGameObject.transform), "[CONFIRM-QUIT-RUN]"));
+		Button confirmQuit = Widgets.MakeButton("ConfirmQuitButton", score.confirmBoxGameObject.transform, score.OnConfirmQuit);
+		Button cancelQuit = Widgets.MakeButton("CancelButton", score.confirmBoxGameObject.transform, score.OnClose_ConfirmQuit);
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", confirmQuit.transform), "[YES]"));
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", cancelQuit.transform), "[NO]"));
 		return score;
 	}
 
 	static TutoGUIManager BuildTuto(GameObject hud)
 	{
-		GameObject tutoObject = Panel(hud, "Tuto");
+		GameObject tutoObject = Widgets.UI("Tuto", hud.transform);
 		TutoGUIManager tuto = tutoObject.AddComponent<TutoGUIManager>();
 		tuto.tutoGUI = Hidden(tutoObject, "SwipePanel");
-		tuto.arrow = Picture(tuto.tutoGUI, "arrow").gameObject;
-		tuto.hand = Picture(tuto.tutoGUI, "hand").gameObject;
+		tuto.arrow = Widgets.Picture("arrow", tuto.tutoGUI.transform).gameObject;
+		tuto.hand = Widgets.Picture("hand", tuto.tutoGUI.transform).gameObject;
 		tuto.textBackground = Hidden(tutoObject, "textBackground");
-		tuto.textToDisplay = Label(tuto.textBackground, "textToDisplay");
+		tuto.textToDisplay = Widgets.Label("textToDisplay", tuto.textBackground.transform);
 		tuto.TutoDwarf = Hidden(tutoObject, "TutoDwarf");
-		tuto.startingPosition = Panel(tutoObject, "startingPosition").GetComponent<RectTransform>();
-		tuto.finalPosition = Panel(tutoObject, "finalPosition").GetComponent<RectTransform>();
+		tuto.startingPosition = Widgets.UI("startingPosition", tutoObject.transform).GetComponent<RectTransform>();
+		tuto.finalPosition = Widgets.UI("finalPosition", tutoObject.transform).GetComponent<RectTransform>();
 		tuto.finalPosition.anchoredPosition = new Vector2(0f, 150f);
 		tuto.TutoArrowsBlock = Hidden(tutoObject, "ArrowsPanel");
-		tuto.LeftArrow = Picture(tuto.TutoArrowsBlock, "LeftArrow");
-		tuto.RightArrow = Picture(tuto.TutoArrowsBlock, "RightArrow");
+		tuto.LeftArrow = Widgets.Picture("LeftArrow", tuto.TutoArrowsBlock.transform);
+		tuto.RightArrow = Widgets.Picture("RightArrow", tuto.TutoArrowsBlock.transform);
 		return tuto;
 	}
 
 	static BonusGUIManager BuildBonus(GameObject hud, Camera mainCamera)
 	{
-		GameObject bonusObject = Panel(hud, "Bonus");
+		GameObject bonusObject = Widgets.UI("Bonus", hud.transform);
 		BonusGUIManager bonus = bonusObject.AddComponent<BonusGUIManager>();
 		bonus.mainCamera = mainCamera;
-		Image bar = Picture(bonusObject, "PowerUpProgressBar");
+		Image bar = Widgets.Picture("PowerUpProgressBar", bonusObject.transform);
 		bonus.PowerUpProgressBar = bar.gameObject.AddComponent<RadialPowerUpProgressBar>();
-		Image veil = Picture(bonusObject, "Veil");
+		Image veil = Widgets.Picture("Veil", bonusObject.transform);
 		veil.gameObject.SetActive(false);
 		bonus.VeilImage = new Image[] { veil };
 		return bonus;
@@ -370,9 +369,9 @@ public static class RunnerScene
 
 	static ObjectivesHud BuildObjectives(GameObject hud, AvatarRunBonusManager runBonus)
 	{
-		GameObject objectivesObject = Panel(hud, "Objectives");
+		GameObject objectivesObject = Widgets.UI("Objectives", hud.transform);
 		ObjectivesHud objectives = objectivesObject.AddComponent<ObjectivesHud>();
-		GameObject bar = Panel(objectivesObject, "Bar");
+		GameObject bar = Widgets.UI("Bar", objectivesObject.transform);
 		objectives.hud = bar.GetComponent<RectTransform>();
 		objectives.objectiveBarToFill = new Image[3];
 		objectives.stars = new Image[3];
@@ -380,46 +379,46 @@ public static class RunnerScene
 		objectives.toReachText = new Text[3];
 		for (int i = 0; i < 3; i++)
 		{
-			objectives.objectiveBarToFill[i] = Picture(bar, "BarToFill" + i);
+			objectives.objectiveBarToFill[i] = Widgets.Picture("BarToFill" + i, bar.transform);
 			objectives.objectiveBarToFill[i].fillAmount = 0f;
-			objectives.stars[i] = Picture(bar, "Star" + i);
-			objectives.starsAnimated[i] = Picture(bar, "StarAnimated" + i);
-			objectives.toReachText[i] = Label(bar, "ToReach" + i);
+			objectives.stars[i] = Widgets.Picture("Star" + i, bar.transform);
+			objectives.starsAnimated[i] = Widgets.Picture("StarAnimated" + i, bar.transform);
+			objectives.toReachText[i] = Widgets.Label("ToReach" + i, bar.transform);
 		}
-		objectives.objectiveIcon = Picture(bar, "objectiveIcon");
+		objectives.objectiveIcon = Widgets.Picture("objectiveIcon", bar.transform);
 
 		// the objective's message in the middle of the screen, then "tap to start"
-		GameObject blocMid = Panel(objectivesObject, "blocMidObjective");
+		GameObject blocMid = Widgets.UI("blocMidObjective", objectivesObject.transform);
 		blocMid.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -600f);
 		objectives.blocMidObjective = blocMid.GetComponent<RectTransform>();
-		objectives.blocMidObjectiveText = Label(blocMid, "blocMidObjectiveText");
-		objectives.blocMidObjectiveIcon = Picture(blocMid, "blocMidObjectiveIcon");
-		objectives.blocMidStartMessage = Picture(blocMid, "blocMidStartMessage");
+		objectives.blocMidObjectiveText = Widgets.Label("blocMidObjectiveText", blocMid.transform);
+		objectives.blocMidObjectiveIcon = Widgets.Picture("blocMidObjectiveIcon", blocMid.transform);
+		objectives.blocMidStartMessage = Widgets.Picture("blocMidStartMessage", blocMid.transform);
 		objectives.blocMidEaseType = LeanTweenType.easeOutBack;
 
 		// Super Start: a button with its image (ObjectivesHud takes the Button of the image)
-		Image superStart = Picture(objectivesObject, "SuperStartButton");
+		Image superStart = Widgets.Picture("SuperStartButton", objectivesObject.transform);
 		Button superStartComponent = superStart.gameObject.AddComponent<Button>();
 		superStartComponent.onClick.AddListener(runBonus.OnActivate_SuperStart);
-		Image superStart2 = Picture(objectivesObject, "SuperStartButton2");
+		Image superStart2 = Widgets.Picture("SuperStartButton2", objectivesObject.transform);
 		superStart2.gameObject.AddComponent<Button>().onClick.AddListener(runBonus.OnActivate_SuperStart);
 		objectives.superStartButton = superStart;
 		objectives.superStartButton2 = superStart2;
 		objectives.superStartButtonComponent = superStartComponent;
-		objectives.superStartTextQty = Label(superStart.gameObject, "superStartTextQty");
-		LocaleTextGUI instructions = Localized(superStart.gameObject, "superStartTextInstructions", "[SHOP-ITEMS-SUPER-START]");
+		objectives.superStartTextQty = Widgets.Label("superStartTextQty", superStart.transform);
+		LocaleTextGUI instructions = Widgets.Locale(Widgets.Label("superStartTextInstructions", superStart.transform), "[SHOP-ITEMS-SUPER-START]");
 		objectives.superStartTextInstructions = instructions.text;
 		hudTexts.Add(instructions);
 
-		objectives.PauseObjectiveIcon = Picture(objectivesObject, "PauseObjectiveIcon");
-		objectives.objectivesText_onPause = Label(objectivesObject, "objectivesText_onPause");
-		objectives.voidMiddlePos = Panel(objectivesObject, "voidMiddlePos").GetComponent<RectTransform>();
+		objectives.PauseObjectiveIcon = Widgets.Picture("PauseObjectiveIcon", objectivesObject.transform);
+		objectives.objectivesText_onPause = Widgets.Label("objectivesText_onPause", objectivesObject.transform);
+		objectives.voidMiddlePos = Widgets.UI("voidMiddlePos", objectivesObject.transform).GetComponent<RectTransform>();
 		return objectives;
 	}
 
 	static GameOverGUIManager BuildGameOver(GameObject hud, TestCallXiti xiti, AchievementManager achievements, AvatarObjectivesManager objectives)
 	{
-		GameObject gameOverObject = Panel(hud, "GameOver");
+		GameObject gameOverObject = Widgets.UI("GameOver", hud.transform);
 		GameOverGUIManager gameOver = gameOverObject.AddComponent<GameOverGUIManager>();
 		gameOver.Xiti = xiti;
 		gameOver.achievementManager = achievements;
@@ -431,108 +430,104 @@ public static class RunnerScene
 		gameOver.plainColorForBlackBg = new Color(0f, 0f, 0f, 0.7f);
 		gameOver.transparentColorForBlackBg = new Color(0f, 0f, 0f, 0f);
 
-		Image blackBg = Picture(gameOverObject, "blackBg");
+		Image blackBg = Widgets.Picture("blackBg", gameOverObject.transform);
 		blackBg.gameObject.SetActive(false);
 		gameOver.blackBg = blackBg.rectTransform;
 
 		// results (story: stars, balls, gold; endless: distance and record)
-		GameObject popup = Panel(gameOverObject, "popup");
+		GameObject popup = Widgets.UI("popup", gameOverObject.transform);
 		gameOver.popup = popup.GetComponent<RectTransform>();
-		gameOver.statusText = Label(popup, "statusText");
-		gameOver.levelNameText = Label(popup, "levelNameText");
-		gameOver.world_Text = Label(popup, "world_Text");
-		gameOver.mainObjective_Text = Label(popup, "mainObjective_Text");
-		gameOver.mainObjective_Icon = Picture(popup, "mainObjective_Icon");
+		gameOver.statusText = Widgets.Label("statusText", popup.transform);
+		gameOver.levelNameText = Widgets.Label("levelNameText", popup.transform);
+		gameOver.world_Text = Widgets.Label("world_Text", popup.transform);
+		gameOver.mainObjective_Text = Widgets.Label("mainObjective_Text", popup.transform);
+		gameOver.mainObjective_Icon = Widgets.Picture("mainObjective_Icon", popup.transform);
 		gameOver.objectivesTexts = new Text[3];
 		gameOver.stars = new RectTransform[3];
 		gameOver.starsImage = new Image[3];
 		for (int i = 0; i < 3; i++)
 		{
-			gameOver.objectivesTexts[i] = Label(popup, "objectivesText" + i);
-			gameOver.starsImage[i] = Picture(popup, "Star" + i);
+			gameOver.objectivesTexts[i] = Widgets.Label("objectivesText" + i, popup.transform);
+			gameOver.starsImage[i] = Widgets.Picture("Star" + i, popup.transform);
 			gameOver.stars[i] = gameOver.starsImage[i].rectTransform;
 		}
-		gameOver.Stamp = Picture(popup, "Stamp");
-		gameOver.perfectImages = new Image[] { Picture(popup, "Perfect0"), Picture(popup, "Perfect1") };
-		gameOver.finalBallsBloc = Panel(popup, "finalBallsBloc");
-		gameOver.finalBalls = Label(gameOver.finalBallsBloc, "finalBalls");
-		gameOver.goldenPerfectBallIcon = Picture(popup, "goldenPerfectBallIcon");
+		gameOver.Stamp = Widgets.Picture("Stamp", popup.transform);
+		gameOver.perfectImages = new Image[] { Widgets.Picture("Perfect0", popup.transform), Widgets.Picture("Perfect1", popup.transform) };
+		gameOver.finalBallsBloc = Widgets.UI("finalBallsBloc", popup.transform);
+		gameOver.finalBalls = Widgets.Label("finalBalls", gameOver.finalBallsBloc.transform);
+		gameOver.goldenPerfectBallIcon = Widgets.Picture("goldenPerfectBallIcon", popup.transform);
 		gameOver.goldenPerfectBallIcon.enabled = false;
-		gameOver.goldenPerfectBallText = Label(popup, "goldenPerfectBallText");
+		gameOver.goldenPerfectBallText = Widgets.Label("goldenPerfectBallText", popup.transform);
 		gameOver.goldenPerfectBallText.gameObject.SetActive(false);
-		gameOver.playerIcon = Picture(popup, "playerIcon");
-		gameOver.CharacterTypeIcon = Picture(popup, "CharacterTypeIcon");
-		gameOver.clockIcon = Picture(popup, "clockIcon");
-		gameOver.clockValues = Label(popup, "clockValues");
-		gameOver.perfectBarToFill = Picture(popup, "perfectBarToFill");
-		gameOver.distanceResultForLadder = Label(popup, "distanceResultForLadder");
-		gameOver.newRecordTextForLadder = Label(popup, "newRecordTextForLadder");
-		gameOver.retryCurrentLevelButton = Clickable(popup, "RetryButton", gameOver.Retry);
-		gameOver.nextLevelButton = Clickable(popup, "NextButton", gameOver.Next);
-		Button mapButton = Clickable(popup, "MapButton", gameOver.BackToMap);
-		Clickable(popup, "ShareButton", gameOver.ShareOnFacebook);
+		gameOver.playerIcon = Widgets.Picture("playerIcon", popup.transform);
+		gameOver.CharacterTypeIcon = Widgets.Picture("CharacterTypeIcon", popup.transform);
+		gameOver.clockIcon = Widgets.Picture("clockIcon", popup.transform);
+		gameOver.clockValues = Widgets.Label("clockValues", popup.transform);
+		gameOver.perfectBarToFill = Widgets.Picture("perfectBarToFill", popup.transform);
+		gameOver.distanceResultForLadder = Widgets.Label("distanceResultForLadder", popup.transform);
+		gameOver.newRecordTextForLadder = Widgets.Label("newRecordTextForLadder", popup.transform);
+		gameOver.retryCurrentLevelButton = Widgets.MakeButton("RetryButton", popup.transform, gameOver.Retry);
+		gameOver.nextLevelButton = Widgets.MakeButton("NextButton", popup.transform, gameOver.Next);
+		Button mapButton = Widgets.MakeButton("MapButton", popup.transform, gameOver.BackToMap);
+		Widgets.MakeButton("ShareButton", popup.transform, gameOver.ShareOnFacebook);
 
 		// the retry (continue) dialog
-		Image confirmBlack = Picture(gameOverObject, "confirmShade");
+		Image confirmBlack = Widgets.Picture("confirmShade", gameOverObject.transform);
 		confirmBlack.enabled = false;
 		gameOver.confirmBoxBlackBGImage = confirmBlack;
 		gameOver.confirmBoxBlackBGRect = confirmBlack.rectTransform;
-		GameObject confirm = Panel(gameOverObject, "confirmBox");
-		confirm.transform.localScale = Vector3.zero;
+		GameObject confirm = Widgets.Popup("confirmBox", gameOverObject.transform);
 		gameOver.confirmBoxGameObject = confirm;
-		LocaleTextGUI confirmTitle = Localized(confirm, "Title", "[CONFIRM-RETRY-TITLE]");
-		gameOver.confirmBoxText = Label(confirm, "Message");
-		gameOver.BuyRetry = Clickable(confirm, "YesButton", gameOver.OnConfirmDialogBox);
-		gameOver.retryPriceText = Label(gameOver.BuyRetry.gameObject, "retryPriceText");
-		gameOver.goldRetryIcon = Picture(gameOver.BuyRetry.gameObject, "goldRetryIcon");
-		Button noButton = Clickable(confirm, "NoButton", gameOver.OnCloseConfirmBox);
-		gameOver.videoButton = Clickable(confirm, "VideoButton", gameOver.OnWatchVideo).gameObject;
-		GameObject topStats = Panel(gameOverObject, "topStats");
-		topStats.transform.localScale = Vector3.zero;
+		LocaleTextGUI confirmTitle = Widgets.Locale(Widgets.Label("Title", confirm.transform), "[CONFIRM-RETRY-TITLE]");
+		gameOver.confirmBoxText = Widgets.Label("Message", confirm.transform);
+		gameOver.BuyRetry = Widgets.MakeButton("YesButton", confirm.transform, gameOver.OnConfirmDialogBox);
+		gameOver.retryPriceText = Widgets.Label("retryPriceText", gameOver.BuyRetry.transform);
+		gameOver.goldRetryIcon = Widgets.Picture("goldRetryIcon", gameOver.BuyRetry.transform);
+		Button noButton = Widgets.MakeButton("NoButton", confirm.transform, gameOver.OnCloseConfirmBox);
+		gameOver.videoButton = Widgets.MakeButton("VideoButton", confirm.transform, gameOver.OnWatchVideo).gameObject;
+		GameObject topStats = Widgets.Popup("topStats", gameOverObject.transform);
 		gameOver.topStats = topStats;
-		gameOver.ballsText_topStats = Label(topStats, "ballsText_topStats");
-		gameOver.goldText_topStats = Label(topStats, "goldText_topStats");
+		gameOver.ballsText_topStats = Widgets.Label("ballsText_topStats", topStats.transform);
+		gameOver.goldText_topStats = Widgets.Label("goldText_topStats", topStats.transform);
 
 		// the HUD's fixed texts are translated with the results' ones (GameOverGUIManager.RefreshTexts, at Start)
 		hudTexts.Add(confirmTitle);
-		hudTexts.Add(Localized(noButton.gameObject, "Text", "[NO]"));
-		hudTexts.Add(Localized(gameOver.retryCurrentLevelButton.gameObject, "Text", "[RESULTS-RETRY]"));
-		hudTexts.Add(Localized(gameOver.nextLevelButton.gameObject, "Text", "[RESULTS-NEXT]"));
-		hudTexts.Add(Localized(mapButton.gameObject, "Text", "[RESULTS-MAP]"));
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", noButton.transform), "[NO]"));
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", gameOver.retryCurrentLevelButton.transform), "[RESULTS-RETRY]"));
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", gameOver.nextLevelButton.transform), "[RESULTS-NEXT]"));
+		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", mapButton.transform), "[RESULTS-MAP]"));
 		gameOver.localeTexts = hudTexts.ToArray();
 
 		// the jail explanation, the first time a character is hurt
-		Image singleBlack = Picture(gameOverObject, "jailShade");
+		Image singleBlack = Widgets.Picture("jailShade", gameOverObject.transform);
 		singleBlack.enabled = false;
 		gameOver.singleConfirmBoxBlackBGImage = singleBlack;
 		gameOver.singleConfirmBoxBlackBGRect = singleBlack.rectTransform;
-		GameObject single = Panel(gameOverObject, "jailTutoBox");
-		single.transform.localScale = Vector3.zero;
+		GameObject single = Widgets.Popup("jailTutoBox", gameOverObject.transform);
 		gameOver.singleConfirmBoxGameObject = single;
-		Clickable(single, "OkButton", gameOver.OnCloseSingleConfirmBox);
+		Widgets.MakeButton("OkButton", single.transform, gameOver.OnCloseSingleConfirmBox);
 
 		// the three-stars key
-		gameOver.KeyOnThreeStars = Picture(popup, "KeyOnThreeStars").rectTransform;
-		gameOver.KeyOnThreeStars_Dummy_To = Panel(popup, "KeyOnThreeStars_Dummy_To").GetComponent<RectTransform>();
-		gameOver.KeyOnThreeStars_Dummy_From = Panel(popup, "KeyOnThreeStars_Dummy_From").GetComponent<RectTransform>();
+		gameOver.KeyOnThreeStars = Widgets.Picture("KeyOnThreeStars", popup.transform).rectTransform;
+		gameOver.KeyOnThreeStars_Dummy_To = Widgets.UI("KeyOnThreeStars_Dummy_To", popup.transform).GetComponent<RectTransform>();
+		gameOver.KeyOnThreeStars_Dummy_From = Widgets.UI("KeyOnThreeStars_Dummy_From", popup.transform).GetComponent<RectTransform>();
 
 		// sharing an endless result
-		Image facebookBlack = Picture(gameOverObject, "facebookShade");
+		Image facebookBlack = Widgets.Picture("facebookShade", gameOverObject.transform);
 		facebookBlack.enabled = false;
 		gameOver.confirmBoxFacebookBlackBGImage = facebookBlack;
 		gameOver.confirmBoxFacebookBlackBGRect = facebookBlack.rectTransform;
-		GameObject facebook = Panel(gameOverObject, "facebookBox");
-		facebook.transform.localScale = Vector3.zero;
+		GameObject facebook = Widgets.Popup("facebookBox", gameOverObject.transform);
 		gameOver.confirmBoxFacebookGameObject = facebook;
-		Clickable(facebook, "PostButton", gameOver.OnConfirmFacebookPost);
-		Clickable(facebook, "CloseButton", gameOver.OnCloseConfirmBoxFacebook);
+		Widgets.MakeButton("PostButton", facebook.transform, gameOver.OnConfirmFacebookPost);
+		Widgets.MakeButton("CloseButton", facebook.transform, gameOver.OnCloseConfirmBoxFacebook);
 		return gameOver;
 	}
 
 	// "Retry" after a lost level: another character of the level's type, then the level again.
 	static QuickPlayersSelectionManager BuildQuickSelect(GameObject hud, AchievementManager achievements)
 	{
-		GameObject quickObject = Panel(hud, "QuickSelect");
+		GameObject quickObject = Widgets.UI("QuickSelect", hud.transform);
 		QuickPlayersSelectionManager quick = quickObject.AddComponent<QuickPlayersSelectionManager>();
 		PlayerSelectionManager selection = quickObject.AddComponent<PlayerSelectionManager>();
 		quick.selectionManager = selection;
@@ -541,12 +536,11 @@ public static class RunnerScene
 		quick.plainColorForBlackBg = new Color(0f, 0f, 0f, 0.7f);
 		quick.transparentColorForBlackBg = new Color(0f, 0f, 0f, 0f);
 
-		Image black = Picture(quickObject, "quickSelectShade");
+		Image black = Widgets.Picture("quickSelectShade", quickObject.transform);
 		black.enabled = false;
 		quick.quickSelect_BlackBGImage = black;
 		quick.quickSelect_BlackBGRect = black.rectTransform;
-		GameObject board = Panel(quickObject, "QuickSelectBoard");
-		board.transform.localScale = Vector3.zero;
+		GameObject board = Widgets.Popup("QuickSelectBoard", quickObject.transform);
 		quick.quickSelect_GameObject = board;
 
 		selection.QuickSelect = true;
@@ -563,40 +557,31 @@ public static class RunnerScene
 		selection.gpsIcons = new Sprite[4];
 		selection.shopPacksData = GameContent.BallPacks;
 		// its own board stays closed in the runner (PlayerSelectionManager.Update reads swipes only while it is open)
-		GameObject playerBoard = Panel(quickObject, "PlayerSheet");
-		playerBoard.transform.localScale = Vector3.zero;
+		GameObject playerBoard = Widgets.Popup("PlayerSheet", quickObject.transform);
 		selection.playerBoardPanel = playerBoard;
-		selection.currentTabText = Label(board, "currentTabText");
-		selection.prevButton = Clickable(board, "PrevButton", selection.OnPrevPressed);
-		selection.nextButton = Clickable(board, "NextButton", selection.OnNextPressed);
-		selection.playButton = Clickable(board, "PlayButton", quick.OnChoosePLayerComplete_QuickSelect);
+		selection.currentTabText = Widgets.Label("currentTabText", board.transform);
+		selection.prevButton = Widgets.MakeButton("PrevButton", board.transform, selection.OnPrevPressed);
+		selection.nextButton = Widgets.MakeButton("NextButton", board.transform, selection.OnNextPressed);
+		selection.playButton = Widgets.MakeButton("PlayButton", board.transform, quick.OnChoosePLayerComplete_QuickSelect);
 		quick.localeTexts = new LocaleTextGUI[] {
-			Localized(board, "Title", "[QUICK-SELECT-TITLE]"),
-			Localized(selection.playButton.gameObject, "Text", "[MENU-PLAY]")
+			Widgets.Locale(Widgets.Label("Title", board.transform), "[QUICK-SELECT-TITLE]"),
+			Widgets.Locale(Widgets.Label("Text", selection.playButton.transform), "[MENU-PLAY]")
 		};
-		Clickable(board, "CloseButton", quick.OnClose_QuickSelect);
+		Widgets.MakeButton("CloseButton", board.transform, quick.OnClose_QuickSelect);
 
-		int slots = 1;
-		foreach (PlayerType type in selection.playerTypes)
-		{
-			int count = 0;
-			foreach (CharacterData c in GameContent.Characters)
-				if (c.playerType == type)
-					count++;
-			slots = Mathf.Max(slots, count);
-		}
+		int slots = Mathf.Max(1, GameContent.MostOfOneType(selection.playerTypes));
 		PlayerSelectChoiceGUI[] tiles = new PlayerSelectChoiceGUI[slots];
 		for (int i = 0; i < slots; i++)
 		{
-			GameObject tileObject = Panel(board, "Player" + i);
+			GameObject tileObject = Widgets.UI("Player" + i, board.transform);
 			PlayerSelectChoiceGUI tile = tileObject.AddComponent<PlayerSelectChoiceGUI>();
 			tile.selectionManager = selection;
-			tile.button = Clickable(tileObject, "button", tile.OnPressOnPlayer);
+			tile.button = Widgets.MakeButton("button", tileObject.transform, tile.OnPressOnPlayer);
 			tile.button.onClick.AddListener(tile.OnPressOnPlayer_TryRedirection);	// no playable character of the type: to the map
-			tile.playerIcon = Picture(tileObject, "playerIcon");
-			tile.statusIcon = Picture(tileObject, "statusIcon");
-			tile.clockValues = Label(tileObject, "clockValues");
-			tile.playerName = Label(tileObject, "playerName");
+			tile.playerIcon = Widgets.Picture("playerIcon", tileObject.transform);
+			tile.statusIcon = Widgets.Picture("statusIcon", tileObject.transform);
+			tile.clockValues = Widgets.Label("clockValues", tileObject.transform);
+			tile.playerName = Widgets.Label("playerName", tileObject.transform);
 			tile.selectedColor = Color.white;
 			tile.normalColor = Color.grey;
 			tiles[i] = tile;
@@ -605,19 +590,17 @@ public static class RunnerScene
 		selection.playersGUI = tiles;
 
 		// the boxes of the endless branch
-		Image freeRunBlack = Picture(quickObject, "freeRunShade");
+		Image freeRunBlack = Widgets.Picture("freeRunShade", quickObject.transform);
 		freeRunBlack.enabled = false;
 		quick.confirmBoxBlackBGImage_freeRun = freeRunBlack;
 		quick.confirmBoxBlackBGRect__freeRun = freeRunBlack.rectTransform;
-		GameObject freeRun = Panel(quickObject, "freeRunBox");
-		freeRun.transform.localScale = Vector3.zero;
+		GameObject freeRun = Widgets.Popup("freeRunBox", quickObject.transform);
 		quick.confirmBoxGameObject_freeRun = freeRun;
-		Image singleBlack = Picture(quickObject, "noMoreRunsShade");
+		Image singleBlack = Widgets.Picture("noMoreRunsShade", quickObject.transform);
 		singleBlack.enabled = false;
 		quick.singleConfirmBoxBlackBGImage = singleBlack;
 		quick.singleConfirmBoxBlackBGRect = singleBlack.rectTransform;
-		GameObject single = Panel(quickObject, "noMoreRunsBox");
-		single.transform.localScale = Vector3.zero;
+		GameObject single = Widgets.Popup("noMoreRunsBox", quickObject.transform);
 		quick.singleConfirmBoxGameObject = single;
 
 		// the map's board parts the quick selection does not use: hidden
@@ -642,19 +625,19 @@ public static class RunnerScene
 		riddle.plainColorForBlackBg = new Color(0f, 0f, 0f, 0.7f);
 		riddle.transparentColorForBlackBg = new Color(0f, 0f, 0f, 0f);
 
-		riddle.PanelGrid = Panel(miniGame, "PanelGrid");
+		riddle.PanelGrid = Widgets.UI("PanelGrid", miniGame.transform);
 		riddle.PanelGrid.transform.localPosition = new Vector3(0f, -0.5f, 3f);
 		// GameManager renames the buttons after their letters: Cells/Cell<row><column> mark the same places by a fixed name
-		GameObject cells = Panel(miniGame, "Cells");
+		GameObject cells = Widgets.UI("Cells", miniGame.transform);
 		cells.transform.localPosition = riddle.PanelGrid.transform.localPosition;
 		for (int r = 0; r < 4; r++)
 		{
-			GameObject line = Panel(riddle.PanelGrid, "Line" + r);
+			GameObject line = Widgets.UI("Line" + r, riddle.PanelGrid.transform);
 			for (int c = 0; c < 4; c++)
 			{
 				Vector3 cellPosition = new Vector3(-0.75f + 0.5f * c, 0.75f - 0.5f * r, 0f);
-				Panel(cells, "Cell" + r + c).transform.localPosition = cellPosition;
-				GameObject button = Panel(line, "Button" + r + c);
+				Widgets.UI("Cell" + r + c, cells.transform).transform.localPosition = cellPosition;
+				GameObject button = Widgets.UI("Button" + r + c, line.transform);
 				button.transform.localPosition = cellPosition;
 				button.layer = RiddleLayer;
 				button.AddComponent<Image>();
@@ -662,71 +645,66 @@ public static class RunnerScene
 				box.size = new Vector3(0.4f, 0.4f, 0.1f);
 				ButtonScript script = button.AddComponent<ButtonScript>();
 				// the letter is the button's first Text (GameManager writes it through GetComponentInChildren<Text>)
-				Label(button, "Letter");
-				script.LetterId = Label(button, "LetterId");
+				Widgets.Label("Letter", button.transform);
+				script.LetterId = Widgets.Label("LetterId", button.transform);
 				script.Line = Hidden(button, "Line");
 			}
 		}
 		riddle.Hint = Hidden(miniGame, "Hint");
 
-		GameObject timer = Panel(miniGame, "Timer");
+		GameObject timer = Widgets.UI("Timer", miniGame.transform);
 		timer.AddComponent<Text>();
 		riddle.timerObject = timer;
-		riddle.timerBackGround = Picture(miniGame, "timerBackGround");
-		riddle.BarTimer = Picture(miniGame, "BarTimer");
-		riddle.BarTimer_Top = Picture(miniGame, "BarTimer_Top");
-		riddle.AnswerObject = Panel(miniGame, "AnswerObject");
-		riddle.TextAnswer = Label(riddle.AnswerObject, "TextAnswer");
-		riddle.TextNumberLetter = Label(miniGame, "TextNumberLetter");
-		LocaleTextGUI numberLetter = riddle.TextNumberLetter.gameObject.AddComponent<LocaleTextGUI>();
-		numberLetter.text = riddle.TextNumberLetter;
-		numberLetter.locale_key = "[RIDDLE-NB-LETTERS]";
+		riddle.timerBackGround = Widgets.Picture("timerBackGround", miniGame.transform);
+		riddle.BarTimer = Widgets.Picture("BarTimer", miniGame.transform);
+		riddle.BarTimer_Top = Widgets.Picture("BarTimer_Top", miniGame.transform);
+		riddle.AnswerObject = Widgets.UI("AnswerObject", miniGame.transform);
+		riddle.TextAnswer = Widgets.Label("TextAnswer", riddle.AnswerObject.transform);
+		riddle.TextNumberLetter = Widgets.Label("TextNumberLetter", miniGame.transform);
+		LocaleTextGUI numberLetter = Widgets.Locale(riddle.TextNumberLetter, "[RIDDLE-NB-LETTERS]");
 		riddle.localizeTexts = new LocaleTextGUI[] { numberLetter };
 
-		riddle.Tuto_PathImage = Picture(miniGame, "Tuto_PathImage");
+		riddle.Tuto_PathImage = Widgets.Picture("Tuto_PathImage", miniGame.transform);
 		riddle.Tuto_PathImage.gameObject.SetActive(false);
-		riddle.Tuto_Hand = Picture(miniGame, "Tuto_Hand");
+		riddle.Tuto_Hand = Widgets.Picture("Tuto_Hand", miniGame.transform);
 		riddle.Tuto_Hand.gameObject.SetActive(false);
 		// the tutorial hand goes over the buttons it clicks (10, 9, 13)
-		riddle.TutoPos_1 = Panel(miniGame, "TutoPos_1");
-		riddle.TutoPos_2 = Panel(miniGame, "TutoPos_2");
-		riddle.TutoPos_3 = Panel(miniGame, "TutoPos_3");
+		riddle.TutoPos_1 = Widgets.UI("TutoPos_1", miniGame.transform);
+		riddle.TutoPos_2 = Widgets.UI("TutoPos_2", miniGame.transform);
+		riddle.TutoPos_3 = Widgets.UI("TutoPos_3", miniGame.transform);
 
-		Image blackBg = Picture(miniGame, "BlackBlackingBG");
+		Image blackBg = Widgets.Picture("BlackBlackingBG", miniGame.transform);
 		riddle.BlackBlackingBG = blackBg.rectTransform;
-		GameObject blocMid = Panel(miniGame, "BlocMid");
+		GameObject blocMid = Widgets.UI("BlocMid", miniGame.transform);
 		blocMid.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -600f);
 		riddle.BlocMid = blocMid.GetComponent<RectTransform>();
-		riddle.RiddleInstructions = Label(blocMid, "RiddleInstructions");
-		GameObject blocDwarf = Panel(miniGame, "BlocDwarf");
+		riddle.RiddleInstructions = Widgets.Label("RiddleInstructions", blocMid.transform);
+		GameObject blocDwarf = Widgets.UI("BlocDwarf", miniGame.transform);
 		blocDwarf.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -600f);
 		riddle.BlocDwarf = blocDwarf.GetComponent<RectTransform>();
-		riddle.RiddleInstructions_Tuto = Label(blocDwarf, "RiddleInstructions_Tuto");
+		riddle.RiddleInstructions_Tuto = Widgets.Label("RiddleInstructions_Tuto", blocDwarf.transform);
 		blocDwarf.SetActive(false);
 
-		riddle.RiddleResultStatus = Picture(miniGame, "RiddleResultStatus");
+		riddle.RiddleResultStatus = Widgets.Picture("RiddleResultStatus", miniGame.transform);
 		riddle.RiddleResultStatus.gameObject.SetActive(false);
 
 		// the age question, asked once
-		Image ageBlack = Picture(miniGame, "ageShade");
+		Image ageBlack = Widgets.Picture("ageShade", miniGame.transform);
 		ageBlack.enabled = false;
 		riddle.confirmBoxBlackBGImage_AgeRequest = ageBlack;
 		riddle.confirmBoxBlackBGRect_AgeRequest = ageBlack.rectTransform;
-		GameObject ageBox = Panel(miniGame, "AgeBox");
-		Text question = Label(ageBox, "Question");
-		LocaleTextGUI questionLocale = question.gameObject.AddComponent<LocaleTextGUI>();
-		questionLocale.text = question;
-		questionLocale.locale_key = "[RIDDLE-AGE-QUESTION]";
-		Button underTwelve = Clickable(ageBox, "UnderTwelveButton", delegate { riddle.OnChooseAgeInterval(0); });
-		Button twelveAndMore = Clickable(ageBox, "TwelveAndMoreButton", delegate { riddle.OnChooseAgeInterval(1); });
+		GameObject ageBox = Widgets.UI("AgeBox", miniGame.transform);
+		LocaleTextGUI questionLocale = Widgets.Locale(Widgets.Label("Question", ageBox.transform), "[RIDDLE-AGE-QUESTION]");
+		Button underTwelve = Widgets.MakeButton("UnderTwelveButton", ageBox.transform, delegate { riddle.OnChooseAgeInterval(0); });
+		Button twelveAndMore = Widgets.MakeButton("TwelveAndMoreButton", ageBox.transform, delegate { riddle.OnChooseAgeInterval(1); });
 		riddle.localizeTexts = new LocaleTextGUI[] {
 			numberLetter, questionLocale,
-			Localized(underTwelve.gameObject, "Text", "[RIDDLE-AGE-UNDER-12]"),
-			Localized(twelveAndMore.gameObject, "Text", "[RIDDLE-AGE-12-AND-MORE]")
+			Widgets.Locale(Widgets.Label("Text", underTwelve.transform), "[RIDDLE-AGE-UNDER-12]"),
+			Widgets.Locale(Widgets.Label("Text", twelveAndMore.transform), "[RIDDLE-AGE-12-AND-MORE]")
 		};
 		ageBox.SetActive(false);
 		riddle.confirmBoxGameObject_AgeRequest = ageBox;
-		Clickable(miniGame, "GiveUpButton", riddle.GiveUp_Riddle);
+		Widgets.MakeButton("GiveUpButton", miniGame.transform, riddle.GiveUp_Riddle);
 		return riddle;
 	}
 
@@ -734,36 +712,16 @@ public static class RunnerScene
 
 	static Target_RunnerMetaData LaneTarget(GameObject runner, string name, float x)
 	{
-		GameObject lane = Node(runner, name, new Vector3(x, 0f, 0f));
+		GameObject lane = Widgets.Child(name, runner.transform, new Vector3(x, 0f, 0f));
 		Target_RunnerMetaData target = lane.AddComponent<Target_RunnerMetaData>();
 		target.mTransform = lane.transform;
 		return target;
 	}
 
-	static GameObject Node(GameObject parent, string name)
-	{
-		return Node(parent, name, Vector3.zero);
-	}
-
-	static GameObject Node(GameObject parent, string name, Vector3 localPosition)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		go.transform.localPosition = localPosition;
-		return go;
-	}
-
 	static GameObject Hidden(GameObject parent, string name)
 	{
-		GameObject go = parent.transform is RectTransform ? Panel(parent, name) : Node(parent, name);
+		GameObject go = parent.transform is RectTransform ? Widgets.UI(name, parent.transform) : Widgets.Child(name, parent.transform);
 		go.SetActive(false);
-		return go;
-	}
-
-	static GameObject Panel(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		go.transform.SetParent(parent.transform, false);
 		return go;
 	}
 
@@ -775,39 +733,10 @@ public static class RunnerScene
 			if (field.GetValue(owner) != null)
 				continue;
 			if (field.FieldType == typeof(GameObject))
-				field.SetValue(owner, Panel(under, field.Name));
+				field.SetValue(owner, Widgets.UI(field.Name, under.transform));
 			else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType.Namespace != null && field.FieldType.Namespace.StartsWith("UnityEngine") && !field.FieldType.IsAbstract)
-				field.SetValue(owner, Panel(under, field.Name).AddComponent(field.FieldType));
+				field.SetValue(owner, Widgets.UI(field.Name, under.transform).AddComponent(field.FieldType));
 		}
-	}
-
-	static Text Label(GameObject parent, string name)
-	{
-		return Panel(parent, name).AddComponent<Text>();
-	}
-
-	// a Text whose key the screen that lists it (GameManager, GameOverGUIManager) translates
-	static LocaleTextGUI Localized(GameObject parent, string name, string key)
-	{
-		Text text = Label(parent, name);
-		LocaleTextGUI locale = text.gameObject.AddComponent<LocaleTextGUI>();
-		locale.text = text;
-		locale.locale_key = key;
-		return locale;
-	}
-
-	static Image Picture(GameObject parent, string name)
-	{
-		return Panel(parent, name).AddComponent<Image>();
-	}
-
-	static Button Clickable(GameObject parent, string name, UnityAction onClick)
-	{
-		GameObject go = Panel(parent, name);
-		go.AddComponent<Image>();
-		Button button = go.AddComponent<Button>();
-		button.onClick.AddListener(onClick);
-		return button;
 	}
 
 	static AudioClip[] Clips(string name, int count)
