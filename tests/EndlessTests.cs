@@ -35,6 +35,21 @@ public class EndlessTests
 		return DistanceManager.GetInstance().GetCurrentDistance();
 	}
 
+	// The run has stopped on a fall: the continue box is shown.
+	static bool Fallen(Harness game)
+	{
+		return game.Active("HUD/GameOver/confirmBox") && Engine.FindPath("HUD/GameOver/confirmBox").transform.localScale.x > 0.9f;
+	}
+
+	static PickUpBall ShownGoldenBall()
+	{
+		foreach (GameObject root in Engine.RootObjects())
+			foreach (PickUpBall ball in root.GetComponentsInChildren<PickUpBall>())
+				if (ball.IsGoldBall && ball.GetComponent<Renderer>().enabled)
+					return ball;
+		return null;
+	}
+
 	[Fact]
 	public void EndlessShowsTheOpenDistrictsTheDaysTriesAndTheTimeToTheNextSeries()
 	{
@@ -191,6 +206,48 @@ public class EndlessTests
 			Assert.False(Engine.FindPath(Slot).GetComponent<Button>().interactable);
 			game.Run("click " + Panel + "RunStatus/NewRunButton.onClick", "frames 30");
 			Assert.Equal("Plus de course aujourd'hui, reviens demain !", game.Text("MainMenu/QuickSelect/SingleConfirmBox/Text"));
+		}
+	}
+
+	[Fact]
+	public void EachGoldenBallPickedUpCountsOneMoreOnTheHudAndTheResultsSaveThemAsGold()
+	{
+		using (Harness game = new Harness())
+		{
+			game.Run("click MainMenu.OnAddMoney_Cheat");
+			OpenSlot(game);
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			Play(game);
+			game.Run("wait 2.5");
+			for (int gold = 1; gold <= 2; gold++)
+			{
+				// run on (continuing after a fall) until a golden ball shows; jump the section's barrier, swipe into the ball's lane
+				PickUpBall ball = null;
+				for (int i = 0; i < 400 && (ball = ShownGoldenBall()) == null; i++)
+				{
+					game.Run("wait 0.25");
+					if (Fallen(game))
+						game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick");
+				}
+				Assert.NotNull(ball);
+				RunTests.RunUpTo(game, ball.gameObject, 25f);
+				game.Run("swipe up");
+				RunTests.RunUpTo(game, ball.gameObject, 12f);
+				int lane = -(int)Math.Round(ball.transform.localPosition.x / RunnerContent.LaneWidth);
+				for (int i = 0; i < Math.Abs(lane); i++)
+					game.Run(lane > 0 ? "swipe right" : "swipe left", "frames 1");
+				RunTests.RunUpTo(game, ball.gameObject, 0.5f);
+				game.Run("frames 2");
+				Assert.False(ball.GetComponent<Renderer>().enabled);
+				Assert.Equal("" + gold, game.Text("HUD/Score/goldScoreText"));
+			}
+
+			// the next fall, no continue: the results add the two golden balls to the gold
+			for (int i = 0; i < 400 && !Fallen(game); i++)
+				game.Run("wait 0.25");
+			int money = game.Save.currentMoney;
+			game.Run("click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5");
+			Assert.Equal(money + 2, game.Save.currentMoney);
 		}
 	}
 }
