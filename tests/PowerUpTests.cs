@@ -106,7 +106,7 @@ public class PowerUpTests
 	}
 
 	// Endless mode, district 1, the first character's try paid with the cheat's boyards: in the runner, before the start tap.
-	public static void EnterEndless(Harness game)
+	internal static void EnterEndless(Harness game)
 	{
 		game.Run("click MainMenu.OnAddMoney_Cheat", "click MainMenu.OnPlayButtonPressed", "wait 1",
 			"click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
