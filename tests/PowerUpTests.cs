@@ -6,7 +6,7 @@ using Xunit;
 public class PowerUpTests
 {
 	// Level 1 with its first character, started, past the tutorial's four swipes.
-	public static void PlayLevel1(Harness game)
+	internal static void PlayLevel1(Harness game)
 	{
 		game.Run("click MainMenu.OnPlayStoryMode", "wait 4", "tap Map/District1/Level1", "wait 1",
 			"click MapCanvas/PlayerSelection.OnSelectPlayerForRun", "wait 7", "click Runner.OnClickOnStart true",
@@ -16,7 +16,7 @@ public class PowerUpTests
 	}
 
 	// An obstacle where the avatar stands: it meets it at the next physics step.
-	public static void ObstacleOnTheAvatar()
+	internal static void ObstacleOnTheAvatar()
 	{
 		GameObject wall = new GameObject("TestWall");
 		wall.transform.position = AvatarController.GetInstance().GetCurrentAvatarObject().transform.position;
@@ -30,7 +30,7 @@ public class PowerUpTests
 	}
 
 	// No special section on the track: entering one (ladder, zip line, pillars) ends a fast run at once.
-	public static void NoSpecialSections()
+	internal static void NoSpecialSections()
 	{
 		foreach (SpecialSectionData section in RunnerContent.SpecialSections)
 		{
