@@ -172,11 +172,6 @@ namespace FluffyUnderware.Curvy
 			return 1f;
 		}
 
-		public Vector3 InterpolateByDistance(float distance)
-		{
-			return Interpolate(DistanceToTF(distance));
-		}
-
 		internal static Vector3 Direction(Vector3 a, Vector3 b)
 		{
 			float d = Distance(a, b);

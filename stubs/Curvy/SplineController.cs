@@ -25,7 +25,6 @@ namespace FluffyUnderware.Curvy.Controllers
 			set { mSpeed = value; }
 		}
 
-		public bool IsPlaying { get { return mIsPlaying; } }
 
 		protected abstract CurvySplineBase SplineBase { get; }
 
@@ -72,11 +71,6 @@ namespace FluffyUnderware.Curvy.Controllers
 		}
 
 		public virtual void Stop()
-		{
-			mIsPlaying = false;
-		}
-
-		public virtual void Pause()
 		{
 			mIsPlaying = false;
 		}

@@ -7,15 +7,6 @@ using ES2Internal;
 public class ES2Settings
 {
 	public string tag = "";
-	public bool encrypt = false;
-	public string encryptionPassword = "";
-
-	public ES2Settings() { }
-
-	public ES2Settings(string identifier)
-	{
-		tag = new ES2File(identifier, null).tag;
-	}
 }
 
 public static class ES2
@@ -45,21 +36,6 @@ public static class ES2
 		if (!file.Read().TryGetValue(file.tag, out json))
 			throw new System.IO.IOException("Easy Save 2: tag '" + file.tag + "' not found in " + file.path);
 		return ES2File.Deserialize<T>(json);
-	}
-
-	public static List<T> LoadList<T>(string identifier, ES2Settings settings = null)
-	{
-		return Load<List<T>>(identifier, settings);
-	}
-
-	public static T[] LoadArray<T>(string identifier, ES2Settings settings = null)
-	{
-		return Load<T[]>(identifier, settings);
-	}
-
-	public static Dictionary<TKey, TValue> LoadDictionary<TKey, TValue>(string identifier, ES2Settings settings = null)
-	{
-		return Load<Dictionary<TKey, TValue>>(identifier, settings);
 	}
 
 	public static bool Exists(string identifier)

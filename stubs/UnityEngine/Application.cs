@@ -1,30 +1,14 @@
-// Stand-in for UnityEngine.Application, Screen, SystemInfo, Time and Debug (Unity engine), written from the game's calls.
+// Stand-in for UnityEngine.Application, Screen, Time and Debug (Unity engine), written from the game's calls.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16
-	}
-
 	public static class Application
 	{
 		internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-data");
 
-		// The player's choice (Unity's is set by the build).
-		public static RuntimePlatform platform = RuntimePlatform.Android;
-
 		public static string persistentDataPath { get { return s_PersistentDataPath; } }
-		public static bool isEditor { get { return false; } }
 
 		public static void LoadLevel(int index) { UnityEngine.SceneManagement.SceneManager.LoadScene(index); }
 		public static void LoadLevel(string name) { UnityEngine.SceneManagement.SceneManager.LoadScene(name); }
@@ -45,12 +29,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
-
-	public static class SystemInfo
-	{
-		public static string deviceUniqueIdentifier { get { return "standin-device-0001"; } }
 	}
 
 	public static class Time
@@ -62,7 +40,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
 		public static int frameCount { get { return Engine.frameCount; } }
 
 		public static float timeScale

@@ -29,7 +29,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_EnabledState;	// OnEnable called, OnDisable not yet
 		[NonSerialized] internal bool m_Started;
 
-		public bool useGUILayout { get; set; }
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -44,7 +43,6 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine, methodName);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine, null, null); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, null, null, routine); }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator, AudioSource, AudioListener and ParticleSystem (Unity engine), written from the game's calls:
+// Stand-in for UnityEngine.Animator, AudioSource and ParticleSystem (Unity engine), written from the game's calls:
 // plain state that can be read back.
 using System;
 using System.Collections.Generic;
@@ -19,14 +19,12 @@ namespace UnityEngine
 		internal bool m_ApplyRootMotion;
 		internal AnimatorCullingMode m_CullingMode;
 		[NonSerialized] internal Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-		[NonSerialized] internal string m_PlayedState;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
 		public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
 		public AnimatorCullingMode cullingMode { get { return m_CullingMode; } set { m_CullingMode = value; } }
 
 		// Not Unity's: the last state given to Play (for the player and tests).
-		public string playedState { get { return m_PlayedState; } }
 
 		T Get<T>(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
 
@@ -39,14 +37,13 @@ namespace UnityEngine
 		public void SetTrigger(string name) { m_Parameters[name] = true; }
 		public void ResetTrigger(string name) { m_Parameters[name] = false; }
 
-		public void Play(string stateName) { m_PlayedState = stateName; }
+		public void Play(string stateName) { }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		internal AudioClip m_Clip;
 		internal bool m_Loop;
-		internal float m_Volume = 1f;
 		internal float m_Pitch = 1f;
 		internal bool m_Mute;
 		internal bool m_PlayOnAwake = true;
@@ -57,7 +54,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
 		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
@@ -79,10 +75,6 @@ namespace UnityEngine
 		public void Stop() { m_Playing = false; }
 		public void PlayOneShot(AudioClip clip) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-	}
-
-	public class AudioListener : Behaviour
-	{
 	}
 
 	public class ParticleSystem : Component

@@ -41,7 +41,6 @@ namespace UnityEngine
 			ResetPhysics();
 			Time.ResetClock();
 			Input.ResetState();
-			PlayerPrefs.ResetCache();
 			Layers.Reset();
 			frameCount = 0;
 			buildDepth = 0;

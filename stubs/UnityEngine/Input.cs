@@ -60,7 +60,6 @@ namespace UnityEngine
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static List<Touch> touchList = new List<Touch>();
-		static Vector3 s_MousePosition;
 
 		// --- host feeding (not Unity's)
 
@@ -82,7 +81,6 @@ namespace UnityEngine
 			up.Clear();
 			held.Clear();
 			touchList.Clear();
-			s_MousePosition = Vector3.zero;
 		}
 
 		internal static void BeginFrame()
@@ -104,7 +102,6 @@ namespace UnityEngine
 				t.m_Position = gesture[Math.Min(gestureStep, gesture.Length - 1)];
 				t.m_Phase = gestureStep == 0 ? TouchPhase.Began : gestureStep < gesture.Length ? TouchPhase.Moved : TouchPhase.Ended;
 				next.Add(t);
-				s_MousePosition = new Vector3(t.m_Position.x, t.m_Position.y, 0f);
 				if (t.m_Phase == TouchPhase.Began)
 				{
 					down.Add(KeyCode.Mouse0);
@@ -132,15 +129,11 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
 		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-		public static Vector3 mousePosition { get { return s_MousePosition; } }
 
 		public static int touchCount { get { return touchList.Count; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }

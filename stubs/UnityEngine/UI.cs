@@ -15,7 +15,6 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> m_Listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-		public void RemoveAllListeners() { m_Listeners.Clear(); }
 
 		public void Invoke()
 		{
@@ -46,7 +45,6 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
 	public class GameCenterPlatform
 	{
-		public static void ShowDefaultAchievementCompletionBanner(bool value) { }
 	}
 }
 
