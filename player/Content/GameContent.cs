@@ -374,6 +374,16 @@ public static class GameContent
 		AllStarsPack.charactersLinked = new CharacterData[] { Characters[1], Characters[2], Characters[3], Characters[4] };
 	}
 
+	// A scene's CharacterCollectionManager holding every character and the cooldown skills.
+	public static CharacterCollectionManager CharacterCollection(string objectName)
+	{
+		CharacterCollectionManager collection = new GameObject(objectName).AddComponent<CharacterCollectionManager>();
+		collection.characterGlobalCollection = new List<CharacterData>(Characters);
+		collection.allExistingCharacters = new List<CharacterData>(Characters);
+		collection.cooldownTimeBonuses = CooldownSkills;
+		return collection;
+	}
+
 	// The most characters of one of these types: the tiles a character board needs (PlayerSelectionManager.playersGUI).
 	public static int MostOfOneType(PlayerType[] types)
 	{

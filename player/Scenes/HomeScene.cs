@@ -21,10 +21,7 @@ public static class HomeScene
 
 		BuildDataManager();
 
-		CharacterCollectionManager collection = new GameObject("CharacterCollection").AddComponent<CharacterCollectionManager>();
-		collection.characterGlobalCollection = new List<CharacterData>(GameContent.Characters);
-		collection.allExistingCharacters = new List<CharacterData>(GameContent.Characters);
-		collection.cooldownTimeBonuses = GameContent.CooldownSkills;
+		CharacterCollectionManager collection = GameContent.CharacterCollection("CharacterCollection");
 
 		AchievementManager achievementManager = new GameObject("AchievementManager").AddComponent<AchievementManager>();
 

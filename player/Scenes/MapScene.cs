@@ -11,11 +11,7 @@ public static class MapScene
 	public static void Build()
 	{
 		// --- character collection (its Awake sets the instance that PlayerSelectionManager.Awake reads)
-		GameObject collectionObject = new GameObject("CharacterCollectionManager");
-		CharacterCollectionManager collection = collectionObject.AddComponent<CharacterCollectionManager>();
-		collection.characterGlobalCollection = new List<CharacterData>(GameContent.Characters);
-		collection.allExistingCharacters = new List<CharacterData>(GameContent.Characters);
-		collection.cooldownTimeBonuses = GameContent.CooldownSkills;
+		CharacterCollectionManager collection = GameContent.CharacterCollection("CharacterCollectionManager");
 
 		// --- camera: MapManager.AutoFocus moves MapMovementManager.target, the camera rides on it
 		GameObject movementObject = new GameObject("MapMovement");

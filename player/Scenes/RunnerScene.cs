@@ -142,10 +142,7 @@ public static class RunnerScene
 		AchievementManager achievements = achievementsObject.AddComponent<AchievementManager>();
 
 		// the characters of the quick selection (its PlayerSelectionManager takes this in its Awake)
-		CharacterCollectionManager collection = new GameObject("CharacterCollection").AddComponent<CharacterCollectionManager>();
-		collection.characterGlobalCollection = new List<CharacterData>(GameContent.Characters);
-		collection.allExistingCharacters = new List<CharacterData>(GameContent.Characters);
-		collection.cooldownTimeBonuses = GameContent.CooldownSkills;
+		CharacterCollectionManager collection = GameContent.CharacterCollection("CharacterCollection");
 
 		// ---- the in-run HUD (AvatarController.HudCanvas)
 		GameObject hud = new GameObject("HUD", typeof(RectTransform));
