@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Game
@@ -34,7 +34,7 @@ public static class Game
 	}
 
 	public const string Help =
-		"commands: frames N | wait SECONDS | click PATH.Method [ARG] (or PATH.onClick) | tap PATH | touch PATH [PATH...] | swipe up|down|left|right\n" +
+		"commands: frames N | wait SECONDS | click PATH | hold PATH SECONDS | tap PATH | touch PATH [PATH...] | swipe up|down|left|right\n" +
 		"          key KEYCODE | type PATH TEXT | push DEEPLINK | show | quit";
 
 	// Runs one typed line; what it prints goes through Engine.Log.
@@ -60,9 +60,20 @@ public static class Game
 		case "click":
 			Click(rest);
 			break;
+		case "hold":
+			// hold PATH SECONDS: a finger put down on that control, kept there, lifted (its EventTrigger's PointerDown, PointerUp)
+			int last = rest.LastIndexOf(' ');
+			string control = rest.Substring(0, last);
+			EventTrigger trigger = Find(control).GetComponent<EventTrigger>();
+			if (!Pressable(control))
+				break;
+			Fire(trigger, EventTriggerType.PointerDown);
+			Engine.RunSeconds(float.Parse(rest.Substring(last + 1), CultureInfo.InvariantCulture));
+			Fire(trigger, EventTriggerType.PointerUp);
+			break;
 		case "tap":
 			GameObject tapped = Find(rest);
-			if (!tapped.activeInHierarchy)
+			if (!tapped.activeInHierarchy || !OnScreen(tapped.transform.position))
 			{
 				Engine.Log("(" + rest + " is not shown)");
 				break;
@@ -122,43 +133,31 @@ public static class Game
 		return go;
 	}
 
-	// click PATH.Method [ARG]: what a button's OnClick calls, a public method of a component of that object.
-	static void Click(string rest)
+	// click PATH: presses the Button at PATH as Unity's UI does: its OnClick listeners run.
+	static void Click(string path)
 	{
-		int space = rest.IndexOf(' ');
-		string target = space < 0 ? rest : rest.Substring(0, space);
-		string arg = space < 0 ? null : rest.Substring(space + 1).Trim();
-		int dot = target.LastIndexOf('.');
-		if (dot < 0)
-			throw new ArgumentException("click PATH.Method [ARG]");
-		GameObject go = Find(target.Substring(0, dot));
-		string method = target.Substring(dot + 1);
-		foreach (Component component in go.GetComponents<Component>())
-		{
-			UnityEngine.Events.UnityEvent unityEvent = component.GetType().GetProperty(method)?.GetValue(component) as UnityEngine.Events.UnityEvent;
-			if (unityEvent != null && arg == null)
-			{
-				// as Unity's UI: a button that is not interactable or not shown (inactive, or in a popup scaled to zero) takes no click
-				Selectable selectable = component as Selectable;
-				if (selectable != null && (!selectable.interactable || !selectable.isActiveAndEnabled || Hidden(go.transform)))
-				{
-					Engine.Log("(" + target.Substring(0, dot) + " takes no click)");
-					return;
-				}
-				unityEvent.Invoke();
-				return;
-			}
-			foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
-			{
-				ParameterInfo[] ps = m.GetParameters();
-				if (m.Name != method || ps.Length != (arg == null ? 0 : 1))
-					continue;
-				object[] args = arg == null ? new object[0] : new object[] { Convert(arg, ps[0].ParameterType) };
-				m.Invoke(component, args);
-				return;
-			}
-		}
-		throw new ArgumentException("no method " + method + " on " + target.Substring(0, dot));
+		Button button = Find(path).GetComponent<Button>();
+		if (button == null)
+			throw new ArgumentException("no button at " + path);
+		if (Pressable(path))
+			button.onClick.Invoke();
+	}
+
+	// as Unity's UI: a control that is not interactable or not shown (inactive, or in a popup scaled to zero) takes no touch
+	static bool Pressable(string path)
+	{
+		Selectable selectable = Find(path).GetComponent<Selectable>();
+		if (selectable != null && selectable.interactable && selectable.isActiveAndEnabled && !Hidden(selectable.transform))
+			return true;
+		Engine.Log("(" + path + " takes no click)");
+		return false;
+	}
+
+	static void Fire(EventTrigger trigger, EventTriggerType type)
+	{
+		foreach (EventTrigger.Entry entry in trigger.triggers)
+			if (entry.eventID == type)
+				entry.callback.Invoke();
 	}
 
 	static bool Hidden(Transform t)
@@ -169,13 +168,11 @@ public static class Game
 		return false;
 	}
 
-	static object Convert(string arg, Type type)
+	// in front of the main camera and inside the screen
+	static bool OnScreen(Vector3 position)
 	{
-		if (type.IsEnum)
-			return Enum.Parse(type, arg, true);
-		if (type == typeof(string))
-			return arg;
-		return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+		Vector3 p = Camera.main.WorldToScreenPoint(position);
+		return p.z > 0f && p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height;
 	}
 
 	// show: the active scene, its active panels and each active text with its path.

@@ -19,7 +19,7 @@ public class AchievementTests
 	static void DieAndDeclineTheRetry(Harness game)
 	{
 		PowerUpTests.ObstacleOnTheAvatar();
-		game.Run("wait 4", "click HUD/GameOver/confirmBox/NoButton.onClick", "wait 6");
+		game.Run("wait 4", "click HUD/GameOver/confirmBox/NoButton", "wait 6");
 		Assert.True(game.Active("HUD/GameOver/popup"));
 	}
 
@@ -96,11 +96,11 @@ public class AchievementTests
 		{
 			game.Run("frames 5");
 			int signIns = game.Lines.Count(l => l.StartsWith("Sign-In Failed"));
-			game.Run("click MainMenu/Hud/GameServicesButton.onClick", "frames 5");
+			game.Run("click MainMenu/Hud/GameServicesButton", "frames 5");
 			Assert.False(GameCenterLocalManager.GetInstance().UserSignedIn);
 			Assert.False(game.Active("MainMenu/Hud/GameServicesPanel"));
-			game.Run("click MainMenu/Hud/GameServicesPanel/LeaderboardsButton.onClick", "frames 5",
-				"click MainMenu/Hud/GameServicesPanel/AchievementsButton.onClick", "frames 5");
+			game.Run("click MainMenu/Hud/GameServicesPanel/LeaderboardsButton", "frames 5",
+				"click MainMenu/Hud/GameServicesPanel/AchievementsButton", "frames 5");
 			// the panel that holds them opens only once signed in: its buttons take no click
 			Assert.Equal(signIns + 1, game.Lines.Count(l => l.StartsWith("Sign-In Failed")));
 			Assert.Contains("(MainMenu/Hud/GameServicesPanel/LeaderboardsButton takes no click)", game.Lines);

@@ -13,15 +13,15 @@ public class EndlessTests
 	static void OpenSlot(Harness game)
 	{
 		game.Run("click MainMenu.OnPlayButtonPressed", "frames 20", "click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
-			"click MainMenu/EndlessMode.ChooseDistrictByIndex 0", "click " + Slot + ".onClick", "frames 30");
+			"click MainMenu/EndlessMode.ChooseDistrictByIndex 0", "click " + Slot, "frames 30");
 	}
 
 	// The character chosen (the first one), the runner scene loads; waits for the objective message, taps to start.
 	static void Play(Harness game)
 	{
-		game.Run("click MainMenu/QuickSelect/QuickSelectBox/PlayButton.onClick", "wait 6");
+		game.Run("click MainMenu/QuickSelect/QuickSelectBox/PlayButton", "wait 6");
 		Assert.Equal("Runner-Endless", Engine.ActiveSceneName);
-		game.Run("wait 3", "click HUD/TapToStart.onClick", "frames 5");
+		game.Run("wait 3", "click HUD/TapToStart", "frames 5");
 	}
 
 	// The fault obstacle's call (the avatar's collider on an obstacle of the fault layer).
@@ -64,7 +64,7 @@ public class EndlessTests
 			TimeSpan left = TimeSpan.Parse(game.Text(Panel + "RunStatus/TimeLeft"));
 			Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now - left).TotalSeconds, -5, 5);
 
-			game.Run("click " + Panel + "Districts/District_1.onClick");
+			game.Run("click " + Panel + "Districts/District_1");
 			DataManager data = DataManager.GetInstance();
 			Assert.True(data.LadderMode);
 			Assert.Same(GameContent.Districts[0].endlessZoneData, data.GetCurrentLadderZone());
@@ -79,12 +79,12 @@ public class EndlessTests
 		{
 			OpenSlot(game);
 			Assert.Contains("5 boyards", game.Text("MainMenu/QuickSelect/FreeRunBox/Text"));
-			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Assert.Equal("Tu n'as pas assez de boyards.", game.Text("MainMenu/QuickSelect/SingleConfirmBox/Text"));
 			Assert.Equal(0, game.Save.dailyEndlessRun_occurency);
 
-			game.Run("click MainMenu.OnAddMoney_Cheat", "click " + Slot + ".onClick", "frames 30",
-				"click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			game.Run("click MainMenu.OnAddMoney_Cheat", "click " + Slot, "frames 30",
+				"click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Assert.Equal(495, game.Save.currentMoney);
 			Assert.Equal("Hugo Bastien", game.Text("MainMenu/QuickSelect/QuickSelectBox/Players/Player_1/Name"));
 		}
@@ -97,7 +97,7 @@ public class EndlessTests
 		{
 			game.Run("click MainMenu.OnAddMoney_Cheat");
 			OpenSlot(game);
-			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);
 			Assert.True(game.Active("Runner/MrBooIntro"));
 			Assert.Equal(0f, Distance());
@@ -114,7 +114,7 @@ public class EndlessTests
 					foreach (PickUpBall ball in root.GetComponentsInChildren<PickUpBall>())
 						seen |= ball.IsGoldBall && ball.GetComponent<Renderer>().enabled;
 				if (!seen && game.Active("HUD/GameOver/confirmBox") && Engine.FindPath("HUD/GameOver/confirmBox").transform.localScale.x > 0.9f)
-					game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick");
+					game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1", "click HUD/TapToStart");
 			}
 			Assert.True(seen);
 		}
@@ -127,7 +127,7 @@ public class EndlessTests
 		{
 			game.Run("click MainMenu.OnAddMoney_Cheat");
 			OpenSlot(game);
-			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);
 			game.Run("wait 2.2");
 			MrBoo boo = UnityEngine.Object.FindObjectOfType<MrBoo>();
@@ -144,7 +144,7 @@ public class EndlessTests
 			Assert.Equal("Oui 5 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
 
 			// continue: 5 gold, Mr Boo goes back
-			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick", "frames 10");
+			game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1", "click HUD/TapToStart", "frames 10");
 			Assert.Equal(490, game.Save.currentMoney);
 			Assert.False(avatar.IsDead);
 			Assert.Equal(0, boo.NbFault);
@@ -154,7 +154,7 @@ public class EndlessTests
 			Fault();
 			game.Run("wait 0.6");
 			Fault();
-			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5");
+			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton", "wait 5");
 			int distance = (int)Distance();
 			int balls = ScoreManager.GetInstance().GetCurrentScore();
 			Assert.True(distance > 0);
@@ -175,13 +175,13 @@ public class EndlessTests
 		{
 			game.Run("click MainMenu.OnAddMoney_Cheat");
 			OpenSlot(game);
-			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);
 			game.Run("wait 3.5");
 			Fault();
 			game.Run("wait 0.6");
 			Fault();
-			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5", "click HUD/GameOver/popup/MapButton.onClick", "wait 6");
+			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton", "wait 5", "click HUD/GameOver/popup/MapButton", "wait 6");
 
 			Assert.Equal("Home", Engine.ActiveSceneName);
 			Assert.True(game.Active("MainMenu/EndlessModePanel"));
@@ -189,22 +189,22 @@ public class EndlessTests
 			Assert.Equal("Hugo Bastien", game.Text(Panel + "RunStatus/Tries/Slot(Clone)/NewRunSlot/CharacterName"));
 
 			// every character has run: the slot is the day's bonus run, free, with any character; a shorter run is no record
-			game.Run("click " + Slot + ".onClick", "frames 30");
+			game.Run("click " + Slot, "frames 30");
 			Assert.True(game.Active("MainMenu/QuickSelect/QuickSelectBox"));
 			Play(game);
 			game.Run("wait 2.2");
 			Fault();
 			game.Run("wait 0.6");
 			Fault();
-			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5");
+			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton", "wait 5");
 			Assert.False(Engine.FindPath("HUD/GameOver/popup/newRecordTextForLadder").GetComponent<Text>().enabled);
 			Assert.Equal(495, game.Save.currentMoney);
 			Assert.Equal(2, game.Save.dailyEndless_bonusRunStatus);
 
-			game.Run("click HUD/GameOver/popup/MapButton.onClick", "wait 6");
+			game.Run("click HUD/GameOver/popup/MapButton", "wait 6");
 			Assert.Equal("Essais du jour : 2/2", game.Text(Panel + "RunStatus/RemainingTries"));
 			Assert.False(Engine.FindPath(Slot).GetComponent<Button>().interactable);
-			game.Run("click " + Panel + "RunStatus/NewRunButton.onClick", "frames 30");
+			game.Run("click " + Panel + "RunStatus/NewRunButton", "frames 30");
 			Assert.Equal("Plus de course aujourd'hui, reviens demain !", game.Text("MainMenu/QuickSelect/SingleConfirmBox/Text"));
 		}
 	}
@@ -216,7 +216,7 @@ public class EndlessTests
 		{
 			game.Run("click MainMenu.OnAddMoney_Cheat");
 			OpenSlot(game);
-			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "frames 30");
+			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);
 			game.Run("wait 2.5");
 			for (int gold = 1; gold <= 2; gold++)
@@ -227,7 +227,7 @@ public class EndlessTests
 				{
 					game.Run("wait 0.25");
 					if (Fallen(game))
-						game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick");
+						game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1", "click HUD/TapToStart");
 				}
 				Assert.NotNull(ball);
 				RunTests.RunUpTo(game, ball.gameObject, 25f);
@@ -246,7 +246,7 @@ public class EndlessTests
 			for (int i = 0; i < 400 && !Fallen(game); i++)
 				game.Run("wait 0.25");
 			int money = game.Save.currentMoney;
-			game.Run("click HUD/GameOver/confirmBox/NoButton.onClick", "wait 5");
+			game.Run("click HUD/GameOver/confirmBox/NoButton", "wait 5");
 			Assert.Equal(money + 2, game.Save.currentMoney);
 		}
 	}

@@ -34,6 +34,12 @@ public class Harness : IDisposable
 		Assert.DoesNotContain(Lines, l => l.StartsWith("Exception") || l.StartsWith("Error:"));
 	}
 
+	// the game's debug method (no button calls it): +50 balls, +500 gold
+	public void Cheat()
+	{
+		UnityEngine.Object.FindObjectOfType<MainMenuManager>().OnAddMoney_Cheat();
+	}
+
 	public string Text(string path)
 	{
 		return Engine.FindPath(path).GetComponent<Text>().text;

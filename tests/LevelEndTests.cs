@@ -83,7 +83,7 @@ public class LevelEndTests
 			ToLevelOne(game, true);
 			RunToTheRiddle(game);
 			Assert.Equal("Quel âge as-tu ?", game.Text(Riddle + "/AgeBox/Question"));
-			game.Run("click " + Riddle + "/AgeBox/TwelveAndMoreButton.onClick", "wait 3");
+			game.Run("click " + Riddle + "/AgeBox/TwelveAndMoreButton", "wait 3");
 			Assert.Equal(1, game.Save.AgeInterval);
 			CloseInstructions(game, true);
 			Assert.Equal("Relie les lettres voisines pour former le mot.", game.Text(Riddle + "/BlocDwarf/RiddleInstructions_Tuto"));
@@ -107,7 +107,7 @@ public class LevelEndTests
 			Assert.Equal(1, game.Save.districts[0].lastLevelUnlockedId);
 
 			// the level again: no age question, the riddle found again, no second perfect gold
-			game.Run("click " + Results + "RetryButton.onClick", "wait 6");
+			game.Run("click " + Results + "RetryButton", "wait 6");
 			Assert.Equal("NIVEAU 1", game.Text("MapCanvas/LevelBox/Title"));
 			ToLevelOne(game, false);
 			RunToTheRiddle(game);
@@ -117,7 +117,7 @@ public class LevelEndTests
 			Assert.False(Engine.FindPath(Results + "goldenPerfectBallText").activeSelf);
 			Assert.Equal(5, game.Save.currentMoney);
 
-			game.Run("click " + Results + "NextButton.onClick", "wait 6");
+			game.Run("click " + Results + "NextButton", "wait 6");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.Equal("NIVEAU 2", game.Text("MapCanvas/LevelBox/Title"));
 		}
@@ -131,7 +131,7 @@ public class LevelEndTests
 			ToLevelOne(game, true);
 			RunToTheRiddle(game);
 			// under twelve: the first two letters are given, from this riddle on
-			game.Run("click " + Riddle + "/AgeBox/UnderTwelveButton.onClick", "wait 3");
+			game.Run("click " + Riddle + "/AgeBox/UnderTwelveButton", "wait 3");
 			Assert.Equal(0, game.Save.AgeInterval);
 			CloseInstructions(game, true);
 			Assert.Equal("CL-", game.Text(Riddle + "/AnswerObject/TextAnswer"));
@@ -150,7 +150,7 @@ public class LevelEndTests
 			Assert.Equal(0, game.Save.currentMoney);
 			Assert.False(Engine.FindPath(Results + "goldenPerfectBallText").activeSelf);
 
-			game.Run("click " + Results + "MapButton.onClick", "wait 6");
+			game.Run("click " + Results + "MapButton", "wait 6");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.Equal(NewRunType.NONE, DataManager.GetInstance().GetNewRunType());
 			game.Start();

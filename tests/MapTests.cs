@@ -23,7 +23,7 @@ public class MapTests
 
 	internal static void ToMap(Harness game)
 	{
-		game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/AdventureButton.onClick", "wait 4");
+		game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4");
 		Assert.Equal("Map", Engine.ActiveSceneName);
 	}
 
@@ -85,7 +85,7 @@ public class MapTests
 		{
 			Clear(game, 2, 3, 1, 1);
 			ToMap(game);
-			game.Run("click MapCanvas/HintsButton.onClick", "frames 10");
+			game.Run("click MapCanvas/HintsButton", "frames 10");
 			Transform grid = Engine.FindPath("MapCanvas/HintsBox/Grid").transform;
 			Assert.Equal("CLE", grid.GetChild(0).Find("Hint").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.Equal("PORTE", grid.GetChild(1).Find("Hint").GetComponent<UnityEngine.UI.Text>().text);
@@ -110,13 +110,13 @@ public class MapTests
 			Clear(game, 0, 3, 3, 3, 3, 3, 3, 3, 3, 3);
 			ToMap(game);
 			// the next district is closed: swipe and the greyed button stay here
-			game.Run("swipe left", "frames 5", "click MapCanvas/NextDistrictButton.onClick", "frames 5");
+			game.Run("swipe left", "frames 5", "click MapCanvas/NextDistrictButton", "frames 5");
 			Assert.Equal("Le Fort", game.Text("MapCanvas/DistrictName"));
 
 			game.Run("tap Map/District1/AccessBloc/PereFouras", "frames 10",
-				"type " + Riddle + "PanelAnswer/AnswerInput  Coffre ", "click " + Riddle + "PanelAnswer/ValidateButton.onClick", "frames 10");
+				"type " + Riddle + "PanelAnswer/AnswerInput  Coffre ", "click " + Riddle + "PanelAnswer/ValidateButton", "frames 10");
 			Assert.Equal("Bravo ! Le mot était COFFRE.", game.Text("MapCanvas/RiddleResultBox/Text"));
-			game.Run("click MapCanvas/RiddleResultBox/CloseButton.onClick", "frames 10");
+			game.Run("click MapCanvas/RiddleResultBox/CloseButton", "frames 10");
 			Assert.Equal("L'Armurerie", game.Text("MapCanvas/DistrictName"));
 			Assert.False(Engine.FindPath("Map/District1/AccessBloc").activeSelf);
 
@@ -139,17 +139,17 @@ public class MapTests
 			Clear(game, 0, 3, 3, 3, 3, 3, 3, 3, 3, 3);
 			ToMap(game);
 			game.Run("tap Map/District1/AccessBloc/PereFouras", "frames 10",
-				"type " + Riddle + "PanelAnswer/AnswerInput ARMURE", "click " + Riddle + "PanelAnswer/ValidateButton.onClick", "frames 10");
+				"type " + Riddle + "PanelAnswer/AnswerInput ARMURE", "click " + Riddle + "PanelAnswer/ValidateButton", "frames 10");
 			Assert.Equal("Ce n'est pas le bon mot.", game.Text("MapCanvas/RiddleResultBox/Text"));
 			Assert.False(game.Save.districts[0].foundRiddle);
-			game.Run("click MapCanvas/RiddleResultBox/CloseButton.onClick", "frames 10");
+			game.Run("click MapCanvas/RiddleResultBox/CloseButton", "frames 10");
 
 			// the wait: without gold the new try and the skip are greyed out
 			game.Run("tap Map/District1/AccessBloc/PereFouras", "frames 10");
 			Assert.True(Engine.FindPath(Riddle + "PanelNewChance").activeSelf);
 			Assert.Equal("23h59", game.Text(Riddle + "PanelNewChance/RemainingTime"));
 			Assert.Equal("144", game.Text(Riddle + "PanelNewChance/NewChanceButton/Price"));
-			game.Run("click " + Riddle + "PanelNewChance/NewChanceButton.onClick", "click " + Riddle + "PanelNewChance/SkipButton.onClick", "frames 5");
+			game.Run("click " + Riddle + "PanelNewChance/NewChanceButton", "click " + Riddle + "PanelNewChance/SkipButton", "frames 5");
 			Assert.Contains(game.Lines, l => l.Contains("NewChanceButton takes no click"));
 			Assert.Contains(game.Lines, l => l.Contains("PanelNewChance/SkipButton takes no click"));
 			Assert.True(Engine.FindPath(Riddle + "PanelNewChance").activeSelf);
@@ -159,13 +159,13 @@ public class MapTests
 			DataManager.GetInstance().getPlayerDataManager().SaveCheatValues(0, 160);
 			game.Start();
 			ToMap(game);
-			game.Run("tap Map/District1/AccessBloc/PereFouras", "frames 10", "click " + Riddle + "PanelNewChance/NewChanceButton.onClick", "frames 5");
+			game.Run("tap Map/District1/AccessBloc/PereFouras", "frames 10", "click " + Riddle + "PanelNewChance/NewChanceButton", "frames 5");
 			Assert.True(Engine.FindPath(Riddle + "PanelAnswer").activeSelf);
 			Assert.Equal(16, game.Save.currentMoney);
 			Assert.Equal(DateTime.MinValue, game.Save.districts[0].lastRiddleTry_DateTime);
 
 			// skip: pays the district's price and opens the next district
-			game.Run("click " + Riddle + "PanelAnswer/SkipButton.onClick", "frames 10");
+			game.Run("click " + Riddle + "PanelAnswer/SkipButton", "frames 10");
 			Assert.Equal(6, game.Save.currentMoney);
 			Assert.True(game.Save.districts[0].foundRiddle);
 			Assert.Equal("L'Armurerie", game.Text("MapCanvas/DistrictName"));
@@ -179,7 +179,7 @@ public class MapTests
 		using (Harness game = new Harness())
 		{
 			ToMap(game);
-			game.Run("click MapCanvas/Hud/ShopButton.onClick", "wait 4");
+			game.Run("click MapCanvas/Hud/ShopButton", "wait 4");
 			Assert.Equal("Home", Engine.ActiveSceneName);
 			Assert.Equal(-1, DataManager.GetInstance().ExternTabPanel);
 			// the pack shop on its boyards tab once its network check answers (offline, its box says so); not the upgrade shop
@@ -187,7 +187,7 @@ public class MapTests
 				Assert.True(Shown("MainMenu/ShopPacksPanel") && Engine.FindPath("MainMenu/ShopPacksPanel/GoldPanel").activeSelf);
 			Assert.False(Shown("MainMenu/ShopPanel"));
 			ToMap(game);
-			game.Run("click MapCanvas/Hud/HomeButton.onClick", "wait 4");
+			game.Run("click MapCanvas/Hud/HomeButton", "wait 4");
 			Assert.Equal("Home", Engine.ActiveSceneName);
 		}
 	}

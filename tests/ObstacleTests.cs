@@ -162,7 +162,7 @@ public class ObstacleTests
 		if (level == 1)
 			RunTests.PassTutorial(game);
 		else
-			game.Run("click HUD/TapToStart.onClick");
+			game.Run("click HUD/TapToStart");
 		RunTests.RunUpTo(game, Part("Straight_Obstacles(Clone)001/Barrier"), 3f);
 		game.Run("wait 1.5");
 		Assert.True(Runner().IsDead);
@@ -176,7 +176,7 @@ public class ObstacleTests
 			FallOnTheBarrier(game, 1);
 			Vector3 fell = RunTests.Avatar().transform.position;
 			Assert.Equal("Oui", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
-			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1");
+			game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1");
 			Assert.False(Runner().IsDead);
 			Assert.True(DataManager.GetInstance().chosen_CharacterData.playerCharacterData.playable);
 			Assert.Equal(0, game.Save.currentMoney);
@@ -184,7 +184,7 @@ public class ObstacleTests
 			Assert.False(RunnerController.Instance.startRun);
 			Assert.Equal(fell, RunTests.Avatar().transform.position);
 
-			game.Run("click HUD/TapToStart.onClick", "wait 1");
+			game.Run("click HUD/TapToStart", "wait 1");
 			Assert.True(Runner().isShielded);
 			Assert.False(Runner().IsDead);
 			Assert.True((RunTests.Avatar().transform.position - fell).magnitude > 15f);
@@ -201,10 +201,10 @@ public class ObstacleTests
 			// level 2, with the resistance character bought for 5 of the 500 boyards
 			game.Run("click MainMenu.OnAddMoney_Cheat");
 			game.Save.districts[0].lastLevelUnlockedId = 1;
-			FallOnTheBarrier(game, 2, "click MapCanvas/PlayerSelection/PlayerBoard/PanelBuy/GoldButton.onClick");
+			FallOnTheBarrier(game, 2, "click MapCanvas/PlayerSelection/PlayerBoard/PanelBuy/GoldButton");
 			Assert.Equal(495, game.Save.currentMoney);
 			Assert.Equal("Oui 5 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
-			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1", "click HUD/TapToStart.onClick");
+			game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1", "click HUD/TapToStart");
 			Assert.Equal(490, game.Save.currentMoney);
 			Assert.False(Runner().IsDead);
 
@@ -214,7 +214,7 @@ public class ObstacleTests
 			game.Run("swipe right", "wait 3.5");
 			Assert.True(Runner().IsDead);
 			Assert.Equal("Oui 10 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
-			game.Run("click HUD/GameOver/confirmBox/YesButton.onClick", "wait 1");
+			game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1");
 			Assert.Contains("(HUD/GameOver/confirmBox/YesButton takes no click)", game.Lines);
 			Assert.True(Runner().IsDead);
 			Assert.Equal(5, game.Save.currentMoney);
@@ -260,7 +260,7 @@ public class ObstacleTests
 		using (Harness game = new Harness())
 		{
 			RunTests.EnterLevel(game, 1, 4);
-			game.Run("click HUD/TapToStart.onClick", "wait 1");
+			game.Run("click HUD/TapToStart", "wait 1");
 			Assert.Equal(0.01f, Time.timeScale);
 			Assert.Contains("[panel] HUD/Tuto/SwipePanel", Game.Show());
 			Assert.Equal(SwipeDirection.LEFT, TutoGUIManager.GetInstance().CurrentTutoDirection);

@@ -110,10 +110,10 @@ public class PowerUpTests
 	{
 		game.Run("click MainMenu.OnAddMoney_Cheat", "click MainMenu.OnPlayButtonPressed", "wait 1",
 			"click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
-			"click MainMenu/EndlessModePanel/Districts/District_1.onClick", "wait 1",
-			"click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot.onClick", "wait 1",
-			"click MainMenu/QuickSelect/FreeRunBox/YesButton.onClick", "wait 1",
-			"click MainMenu/QuickSelect/QuickSelectBox/PlayButton.onClick", "wait 7");
+			"click MainMenu/EndlessModePanel/Districts/District_1", "wait 1",
+			"click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot", "wait 1",
+			"click MainMenu/QuickSelect/FreeRunBox/YesButton", "wait 1",
+			"click MainMenu/QuickSelect/QuickSelectBox/PlayButton", "wait 7");
 		Assert.Equal("Runner-Endless", Engine.ActiveSceneName);
 	}
 
@@ -131,7 +131,7 @@ public class PowerUpTests
 			Assert.Equal("x1", game.Text("HUD/Objectives/SuperStartButton/superStartTextQty"));
 			Assert.True(Engine.FindPath("HUD/Objectives/SuperStartButton").GetComponent<Button>().interactable);
 
-			game.Run("click HUD/Objectives/SuperStartButton.onClick", "wait 1");
+			game.Run("click HUD/Objectives/SuperStartButton", "wait 1");
 			Assert.Equal(0, game.Save.nbSuperStarts);
 			Assert.False(game.Active("HUD/Objectives/SuperStartButton"));
 

@@ -11,16 +11,16 @@ public class RunTests
 	internal static void EnterLevel(Harness game, int level, int seed, params string[] onTheBoard)
 	{
 		game.Run("click MainMenu.OnPlayStoryMode", "wait 4", "tap Map/District1/Level" + level, "wait 2",
-			"click MapCanvas/LevelBox/PlayButton.onClick", "wait 2");
+			"click MapCanvas/LevelBox/PlayButton", "wait 2");
 		game.Run(onTheBoard);
 		Random.InitState(seed);
-		game.Run("click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton.onClick", "wait 7");
+		game.Run("click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 7");
 	}
 
 	// Starts the first level's run and answers the tutorial's four prompts.
 	internal static void PassTutorial(Harness game)
 	{
-		game.Run("click HUD/TapToStart.onClick", "wait 1", "swipe left", "wait 1.5", "swipe right", "wait 1.5", "swipe up", "wait 1.5",
+		game.Run("click HUD/TapToStart", "wait 1", "swipe left", "wait 1.5", "swipe right", "wait 1.5", "swipe up", "wait 1.5",
 			"swipe down", "wait 1");
 	}
 
@@ -65,7 +65,7 @@ public class RunTests
 			Assert.False(runner.startRun);
 			Assert.Equal(0f, Avatar().transform.position.z);
 
-			game.Run("click HUD/TapToStart.onClick", "wait 0.5");
+			game.Run("click HUD/TapToStart", "wait 0.5");
 			Assert.True(runner.startRun);
 			Assert.InRange(Avatar().transform.position.z, 8f, 12f);
 
@@ -141,7 +141,7 @@ public class RunTests
 			Assert.Equal((int)DistanceManager.GetInstance().GetCurrentDistance() + " M", game.Text("HUD/Score/distanceText"));
 			Assert.NotEqual("00 : 00", game.Text("HUD/Score/timerText"));
 
-			game.Run("click HUD/Score/PauseButton.onClick");
+			game.Run("click HUD/Score/PauseButton");
 			string time = game.Text("HUD/Score/timerText");
 			Vector3 paused = Avatar().transform.position;
 			string distance = game.Text("HUD/Score/distanceText");
@@ -151,13 +151,13 @@ public class RunTests
 			Assert.Equal(distance, game.Text("HUD/Score/distanceText"));
 			Assert.Equal(time, game.Text("HUD/Score/timerText"));
 
-			game.Run("click HUD/Score/pausePanel/ResumeButton.onClick", "wait 1");
+			game.Run("click HUD/Score/pausePanel/ResumeButton", "wait 1");
 			Assert.False(game.Active("HUD/Score/pausePanel"));
 			Assert.NotEqual(paused, Avatar().transform.position);
 
-			game.Run("click HUD/Score/PauseButton.onClick", "click HUD/Score/pausePanel/QuitButton.onClick", "frames 10");
+			game.Run("click HUD/Score/PauseButton", "click HUD/Score/pausePanel/QuitButton", "frames 10");
 			Assert.Contains("[panel] HUD/Score/confirmQuitBox", Game.Show());
-			game.Run("click HUD/Score/confirmQuitBox/ConfirmQuitButton.onClick", "wait 4");
+			game.Run("click HUD/Score/confirmQuitBox/ConfirmQuitButton", "wait 4");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 		}
 	}

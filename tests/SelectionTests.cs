@@ -42,14 +42,14 @@ public class SelectionTests
 		using (Harness game = new Harness())
 		{
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15");
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton", "frames 15");
 			Assert.Equal("Force", game.Text(Board + "TypeTitle"));
 			Assert.Equal("Hugo Bastien", game.Text(Board + "PlayerName"));
 			Assert.Equal(438.063f, PreviewHeight(), 3);
 			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
 
 			// the level asks for strength: no other tab, by button or by swipe
-			game.Run("click " + Board + "NextTypeButton.onClick", "swipe left", "frames 15");
+			game.Run("click " + Board + "NextTypeButton", "swipe left", "frames 15");
 			Assert.Equal("Force", game.Text(Board + "TypeTitle"));
 			game.Run("swipe up", "frames 15");
 			Assert.Equal("Max Colosse", game.Text(Board + "PlayerName"));
@@ -66,10 +66,10 @@ public class SelectionTests
 		{
 			MapTests.Clear(game, 0, 1, 1);
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15");
+			game.Run("tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton", "frames 15");
 			Assert.Equal("Résistance", game.Text(Board + "TypeTitle"));
 			Assert.Equal("Clara Roche", game.Text(Board + "PlayerName"));
-			game.Run("click " + Board + "PanelBuy/BallsButton.onClick", "click " + Board + "PanelBuy/GoldButton.onClick", "frames 15");
+			game.Run("click " + Board + "PanelBuy/BallsButton", "click " + Board + "PanelBuy/GoldButton", "frames 15");
 			Assert.Contains(game.Lines, l => l.Contains("BallsButton takes no click"));
 			Assert.True(MapTests.Shown("MapCanvas/PlayerSelection/SingleConfirmBox"));
 			Assert.Equal("Tu n'as pas assez de boyards.", game.Text("MapCanvas/PlayerSelection/SingleConfirmBox/Text"));
@@ -77,12 +77,12 @@ public class SelectionTests
 
 			Money(game, 500, 10);
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15",
-				"click " + Board + "PanelBuy/BallsButton.onClick", "frames 5");
+			game.Run("tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton", "frames 15",
+				"click " + Board + "PanelBuy/BallsButton", "frames 5");
 			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
 			Assert.Equal("0", game.Text("MapCanvas/Hud/BallsText"));
 			game.Run("key Escape", "frames 15", "key Escape", "frames 15", "tap Map/District1/Level3", "frames 10",
-				"click MapCanvas/LevelBox/ChooseCharacterButton.onClick", "frames 15", "click " + Board + "PanelBuy/GoldButton.onClick", "frames 5");
+				"click MapCanvas/LevelBox/ChooseCharacterButton", "frames 15", "click " + Board + "PanelBuy/GoldButton", "frames 5");
 			Assert.Equal("Ines Aimant", game.Text(Board + "PlayerName"));
 			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
 
@@ -102,20 +102,20 @@ public class SelectionTests
 			Hurt("Hugo", 10);
 			Money(game, 0, 20);
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15");
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton", "frames 15");
 			Assert.Equal("Hugo Bastien", game.Text(Board + "PlayerName"));
 			Assert.StartsWith("00h 49m", game.Text(Board + "PanelRecup/TimeLeft"));
 			Assert.StartsWith("00:49:", game.Text(Board + "Players/Player1/Clock"));
 			Assert.Equal("25", game.Text(Board + "PanelRecup/GoldPanel/Price"));
-			game.Run("click " + Board + "PanelSelect/SelectButton.onClick", "click " + Board + "PanelRecup/GoldPanel.onClick", "frames 15");
+			game.Run("click " + Board + "PanelSelect/SelectButton", "click " + Board + "PanelRecup/GoldPanel", "frames 15");
 			Assert.Contains(game.Lines, l => l.Contains("SelectButton takes no click"));
 			Assert.Equal("Tu n'as pas assez de boyards.", game.Text("MapCanvas/PlayerSelection/SingleConfirmBox/Text"));
 			Assert.Equal("Map", Engine.ActiveSceneName);
 
 			Money(game, 0, 10);
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15",
-				"click " + Board + "PanelRecup/GoldPanel.onClick", "frames 5");
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton", "frames 15",
+				"click " + Board + "PanelRecup/GoldPanel", "frames 5");
 			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
 			Assert.Equal(5, game.Save.currentMoney);
 			game.Start();
@@ -125,7 +125,7 @@ public class SelectionTests
 			Hurt("Hugo", 61);
 			game.Start();
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15");
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton", "frames 15");
 			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
 			Assert.Equal(5, game.Save.currentMoney);
 		}
@@ -138,8 +138,8 @@ public class SelectionTests
 		{
 			MapTests.Clear(game, 0, 1);
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15",
-				"click " + Board + "PanelSelect/SelectButton.onClick", "wait 5");
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton", "frames 15",
+				"click " + Board + "PanelSelect/SelectButton", "wait 5");
 			Assert.Equal("Runner-Aventure", Engine.ActiveSceneName);
 			DataManager data = DataManager.GetInstance();
 			Assert.Same(data.districts[0].levels[0], data.GetCurrentLevelData());
@@ -147,7 +147,7 @@ public class SelectionTests
 			Assert.Same(Character("Hugo"), data.usedCharacterForStory);
 
 			// back on the map, Hugo does not fit the shield level: the board opens on its type instead of the run
-			game.Run("click HUD/GameOver.BackToMap", "wait 5", "tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "wait 2");
+			game.Run("click HUD/GameOver.BackToMap", "wait 5", "tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/PlayButton", "wait 2");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.Equal("Résistance", game.Text(Board + "TypeTitle"));
 		}
@@ -163,17 +163,17 @@ public class SelectionTests
 			game.Start();
 			CharacterData max = Character("Max");
 			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton.onClick", "frames 15",
-				"click " + Board + "PanelSelect/SelectButton.onClick", "wait 5");
+			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton", "frames 15",
+				"click " + Board + "PanelSelect/SelectButton", "wait 5");
 			Hurt("Hugo", 0);
-			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button.onClick",
-				"click HUD/QuickSelect/QuickSelectBoard/PlayButton.onClick", "wait 5");
+			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button",
+				"click HUD/QuickSelect/QuickSelectBoard/PlayButton", "wait 5");
 			Assert.Equal("Runner-Aventure", Engine.ActiveSceneName);
 			Assert.Same(max, DataManager.GetInstance().usedCharacterForStory);
 
 			// Max hurt too: no playable strength character, the map opens on the level and the board
 			Hurt("Max", 0);
-			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button.onClick", "wait 5");
+			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button", "wait 5");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.True(MapTests.Shown("MapCanvas/LevelBox"));
 			Assert.Equal("Max Colosse", game.Text(Board + "PlayerName"));
@@ -186,8 +186,8 @@ public class SelectionTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/EndlessButton.onClick", "wait 2",
-				"click MainMenu/EndlessModePanel/Districts/District_1.onClick", "frames 10", "click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot.onClick", "frames 20");
+			game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
+				"click MainMenu/EndlessModePanel/Districts/District_1", "frames 10", "click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot", "frames 20");
 			Assert.True(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));
 			game.Run("key Escape", "frames 20");
 			Assert.False(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));

@@ -21,7 +21,7 @@ public class ShopTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run(Cheat, Cheat, Cheat, "click MainMenu/Hud/ShopButton.onClick", "frames 15", "click " + Skills + "Skill_1/BuyButton.onClick");
+			game.Run(Cheat, Cheat, Cheat, "click MainMenu/Hud/ShopButton", "frames 15", "click " + Skills + "Skill_1/BuyButton");
 			Assert.Equal(0, game.Save.currentBalls);
 			Assert.Equal("300", game.Text(Skills + "Skill_1/Price"));
 			Assert.Equal("Bonus actuel : +10 %", game.Text(Skills + "Skill_1/Value"));
@@ -29,13 +29,13 @@ public class ShopTests
 			// 150 balls: the other skills (150) can be bought, the magnet's next level (300) can't (G1_menu.md 5.5)
 			game.Run(Cheat, Cheat, Cheat);
 			Assert.Equal("4", game.Text("MainMenu/ShopPanel/Tab_1/CapsuleSkills/NbSkillsToBuy"));
-			game.Run("click " + Skills + "Skill_1/BuyButton.onClick", "frames 15");
+			game.Run("click " + Skills + "Skill_1/BuyButton", "frames 15");
 			Assert.True(Shown("MainMenu/SingleConfirmBox"));
 			Assert.Equal("Tu n'as pas assez de balles.", game.Text("MainMenu/SingleConfirmBox/Text"));
 			Assert.Equal(150, game.Save.currentBalls);
 
-			game.Run("click MainMenu/SingleConfirmBox/OkButton.onClick", "frames 15", "click MainMenu/ShopPanel/Tab_2.onClick",
-				"click " + Items + "Item_1/BuyButton.onClick");
+			game.Run("click MainMenu/SingleConfirmBox/OkButton", "frames 15", "click MainMenu/ShopPanel/Tab_2",
+				"click " + Items + "Item_1/BuyButton");
 			Assert.False(game.Active("MainMenu/ShopPanel/SkillsPanel"));
 			Assert.Equal("1", game.Text(Items + "Item_1/Quantity"));
 
@@ -53,18 +53,18 @@ public class ShopTests
 		{
 			for (int i = 0; i < 15; i++)
 				game.Run(Cheat);
-			game.Run("click MainMenu/Hud/ShopButton.onClick", "frames 15",
-				"click " + Skills + "Skill_1/BuyButton.onClick", "click " + Skills + "Skill_1/BuyButton.onClick", "frames 2");
+			game.Run("click MainMenu/Hud/ShopButton", "frames 15",
+				"click " + Skills + "Skill_1/BuyButton", "click " + Skills + "Skill_1/BuyButton", "frames 2");
 			Assert.False(game.Active(Skills + "Skill_1/BuyButton"));
 			Assert.StartsWith("00:01:5", game.Text(Skills + "Skill_1/CompleteButton/TimeLeft"));
-			game.Run("click " + Skills + "Skill_1/CompleteButton.onClick");
+			game.Run("click " + Skills + "Skill_1/CompleteButton");
 			Assert.Equal(7500 - 1, game.Save.currentMoney);
 			Assert.True(game.Active(Skills + "Skill_1/BuyButton"));
 			Assert.Equal("600", game.Text(Skills + "Skill_1/Price"));
 
 			// 5 s on the device's clock
-			game.Run("click MainMenu/ShopPanel/Tab_2.onClick", "click " + Items + "ItemSkill_3/BuyButton.onClick",
-				"click " + Items + "ItemSkill_3/BuyButton.onClick", "frames 2");
+			game.Run("click MainMenu/ShopPanel/Tab_2", "click " + Items + "ItemSkill_3/BuyButton",
+				"click " + Items + "ItemSkill_3/BuyButton", "frames 2");
 			Assert.True(game.Active(Items + "ItemSkill_3/CompleteButton"));
 			Thread.Sleep(5200);
 			game.Run("wait 2.5");
@@ -79,19 +79,19 @@ public class ShopTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run(Cheat, "click MainMenu/Hud/ShopButton.onClick", "frames 15", "click MainMenu/ShopPanel/Tab_3.onClick",
-				"click MainMenu/ShopPanel/LocalPacksPanel/Pack_2/BuyButton.onClick");
+			game.Run(Cheat, "click MainMenu/Hud/ShopButton", "frames 15", "click MainMenu/ShopPanel/Tab_3",
+				"click MainMenu/ShopPanel/LocalPacksPanel/Pack_2/BuyButton");
 			Assert.Equal(490, game.Save.currentMoney);
 			Assert.Equal(550, game.Save.currentBalls);
 			Assert.Equal(3, game.Save.nbSuperStarts);
 			Assert.False(Engine.FindPath("MainMenu/ShopPanel/LocalPacksPanel/Pack_2/BuyButton").GetComponent<Button>().interactable);
 
 			// billing answers unpaid; restore finds nothing
-			game.Run("click MainMenu/ShopPanel/CloseButton.onClick", "frames 15", "click MainMenu/Hud/ShopPacksButton.onClick", "frames 15");
+			game.Run("click MainMenu/ShopPanel/CloseButton", "frames 15", "click MainMenu/Hud/ShopPacksButton", "frames 15");
 			Assert.Equal("0.99 €", game.Text("MainMenu/ShopPacksPanel/GoldPanel/GoldPack_1/RealPrice"));
-			game.Run("click MainMenu/ShopPacksPanel/GoldPanel/GoldPack_3/BuyButton.onClick", "frames 5", "click MainMenu/ShopPacksPanel/Tab_1.onClick",
-				"click MainMenu/ShopPacksPanel/PacksPanel/Premium/BuyButton.onClick", "frames 5",
-				"click MainMenu/ShopPacksPanel/PacksPanel/RestorePremiumButton.onClick", "frames 5");
+			game.Run("click MainMenu/ShopPacksPanel/GoldPanel/GoldPack_3/BuyButton", "frames 5", "click MainMenu/ShopPacksPanel/Tab_1",
+				"click MainMenu/ShopPacksPanel/PacksPanel/Premium/BuyButton", "frames 5",
+				"click MainMenu/ShopPacksPanel/PacksPanel/RestorePremiumButton", "frames 5");
 			Assert.Equal(490, game.Save.currentMoney);
 			Assert.Equal(550, game.Save.currentBalls);
 			Assert.False(DataManager.GetInstance().getPlayerDataManager().HasPremium());
@@ -100,8 +100,8 @@ public class ShopTests
 			Billing.SellForTest = true;
 			try
 			{
-				game.Run("click MainMenu/ShopPacksPanel/PacksPanel/Premium/BuyButton.onClick", "frames 5", "click MainMenu/ShopPacksPanel/Tab_2.onClick",
-					"click MainMenu/ShopPacksPanel/GoldPanel/GoldPack_3/BuyButton.onClick", "wait 3");
+				game.Run("click MainMenu/ShopPacksPanel/PacksPanel/Premium/BuyButton", "frames 5", "click MainMenu/ShopPacksPanel/Tab_2",
+					"click MainMenu/ShopPacksPanel/GoldPanel/GoldPack_3/BuyButton", "wait 3");
 			}
 			finally
 			{
@@ -128,7 +128,7 @@ public class ShopTests
 			game.Run("wait 2");
 			Assert.True(Shown("MainMenu/PotentialItemBox"));
 			Assert.StartsWith("Tu peux maintenant acheter", game.Text("MainMenu/PotentialItemBox/Text"));
-			game.Run("click MainMenu/PotentialItemBox/YesButton.onClick", "frames 15");
+			game.Run("click MainMenu/PotentialItemBox/YesButton", "frames 15");
 			Assert.False(Shown("MainMenu/PotentialItemBox"));
 			Assert.True(game.Save.currentMoney < 500);
 			Assert.Equal(game.Save.currentMoney.ToString(), game.Text("MainMenu/Hud/MoneyText"));
@@ -142,7 +142,7 @@ public class ShopTests
 		{
 			Button video = Engine.FindPath("MainMenu/Hud/FreeBallsVideoButton").GetComponent<Button>();
 			Assert.False(video.interactable);
-			game.Run("click MainMenu/Hud/FreeBallsVideoButton.onClick", "click MainMenu/Hud/ShopPacksButton.onClick", "frames 15");
+			game.Run("click MainMenu/Hud/FreeBallsVideoButton", "click MainMenu/Hud/ShopPacksButton", "frames 15");
 			Assert.False(game.Active("MainMenu/ShopPacksPanel/GoldPanel/FreeBallsVideoButton"));
 			Assert.Equal(0, game.Save.currentBalls);
 		}

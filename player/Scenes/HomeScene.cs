@@ -384,6 +384,7 @@ public static class HomeScene
 		entry.qty_text = Widgets.Label("Quantity", go.transform);
 		entry.buyButton = Widgets.MakeButton("BuyButton", go.transform, onBuy);
 		entry.restoreButton = Widgets.MakeButton("RestoreButton", go.transform, null);
+		entry.restoreButton.gameObject.SetActive(false);	// the packs' own restore buttons do it (RestorePremiumButton...)
 
 		ShopSkillData skill = data as ShopSkillData;
 		if (skill != null)

@@ -159,7 +159,7 @@ public static class MapScene
 		for (int i = 0; i < node.levels.Length; i++)
 			node.levels[i] = BuildLevelNode(i, districtObject.transform);
 
-		node.accessBloc = Widgets.Child("AccessBloc", districtObject.transform, new Vector3(8f, 0f, 0f));
+		node.accessBloc = Widgets.Child("AccessBloc", districtObject.transform, new Vector3(0f, -4.5f, 0f));
 		GameObject fouras = Widgets.Child("PereFouras", node.accessBloc.transform);
 		SpriteRenderer fourasSprite = fouras.AddComponent<SpriteRenderer>();
 		fouras.AddComponent<BoxCollider>().size = new Vector3(1.5f, 1.5f, 0.2f);
@@ -181,7 +181,8 @@ public static class MapScene
 	// A level node: world-space sprite with a collider (OnMouseUpAsButton), number, stars, key, perfect, halo.
 	static LevelNodeGUI BuildLevelNode(int index, Transform district)
 	{
-		GameObject levelObject = Widgets.Child("Level" + (index + 1), district, new Vector3(-4f + (index % 3) * 4f, 3f - (index / 3) * 3f, 0f));
+		// three a row, inside the portrait screen of the map camera (orthographic size 5)
+		GameObject levelObject = Widgets.Child("Level" + (index + 1), district, new Vector3(-2f + (index % 3) * 2f, 3f - (index / 3) * 3f, 0f));
 		SpriteRenderer sprite = levelObject.AddComponent<SpriteRenderer>();
 		levelObject.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.2f);
 		AudioSource audio = levelObject.AddComponent<AudioSource>();
@@ -323,8 +324,8 @@ public static class MapScene
 		selection.skillDesc = Widgets.Label("SkillDesc", board.transform);
 		selection.specialName = Widgets.Label("SpecialName", board.transform);
 		selection.specialDesc = Widgets.Label("SpecialDesc", board.transform);
-		selection.RotateLeftButton = Widgets.MakeButton("RotateLeftButton", board.transform, null).gameObject;
-		selection.RotateRightButton = Widgets.MakeButton("RotateRightButton", board.transform, null).gameObject;
+		selection.RotateLeftButton = Widgets.HeldButton("RotateLeftButton", board.transform, () => selection.OnStartRotateCharacterBody(-1), selection.OnStopRotateCharacterBody);
+		selection.RotateRightButton = Widgets.HeldButton("RotateRightButton", board.transform, () => selection.OnStartRotateCharacterBody(1), selection.OnStopRotateCharacterBody);
 		selection.Jail = Widgets.Picture("Jail", board.transform).gameObject;
 		selection.Jail.SetActive(false);
 		selection.cooldownBloc = Widgets.UI("CooldownBloc", board.transform);

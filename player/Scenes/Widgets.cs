@@ -1,6 +1,7 @@
 // The small scene-building helpers the scene builders and the content share: plain objects, UI objects and widgets.
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Widgets
@@ -64,6 +65,17 @@ public static class Widgets
 		if (onClick != null)
 			button.onClick.AddListener(onClick);
 		return button;
+	}
+
+	// a button held down: its EventTrigger calls onPress when a finger is put down on it, onRelease when it is lifted
+	public static GameObject HeldButton(string name, Transform parent, UnityAction onPress, UnityAction onRelease)
+	{
+		EventTrigger trigger = MakeButton(name, parent, null).gameObject.AddComponent<EventTrigger>();
+		trigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerDown });
+		trigger.triggers[0].callback.AddListener(onPress);
+		trigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerUp });
+		trigger.triggers[1].callback.AddListener(onRelease);
+		return trigger.gameObject;
 	}
 
 	// the key a screen's RefreshTexts puts in a Text

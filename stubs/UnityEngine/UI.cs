@@ -28,6 +28,25 @@ namespace UnityEngine.EventSystems
 	public class UIBehaviour : MonoBehaviour
 	{
 	}
+
+	public enum EventTriggerType
+	{
+		PointerDown = 2,
+		PointerUp = 3
+	}
+
+	// The event entries a scene sets on a UI object: what a finger put down on it, or lifted, calls.
+	public class EventTrigger : MonoBehaviour
+	{
+		[Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID;
+			public UnityEvent callback = new UnityEvent();
+		}
+
+		public List<Entry> triggers = new List<Entry>();
+	}
 }
 
 // Imported by the game but unused: one real type each so that the namespaces exist.
