@@ -51,7 +51,7 @@ public class AchievementTests
 			game.Start();
 			Assert.Equal(6, Saved(AchievementType.ACH_POWER_UP));
 			PowerUpTests.EnterEndless(game);
-			game.Run("click Runner.OnClickOnStart true", "wait 5");
+			game.Run("click HUD/TapToStart", "wait 5");
 			DieAndDeclineTheRetry(game);
 			Assert.Equal(2, Saved(AchievementType.ACH_RUN_START));
 			Assert.Equal(2, Saved(AchievementType.ACH_RUN_DISTRICT_1));
@@ -69,7 +69,7 @@ public class AchievementTests
 		{
 			PowerUpTests.EnterEndless(game);
 			Assert.Equal("Record à battre : 0 M, encore 0 M", game.Text("HUD/Score/ladderHighScoreToBeat"));
-			game.Run("click Runner.OnClickOnStart true", "wait 5");
+			game.Run("click HUD/TapToStart", "wait 5");
 			int signIns = game.Lines.Count(l => l.StartsWith("Sign-In Failed"));
 			DieAndDeclineTheRetry(game);
 			int best = (int)DistanceManager.GetInstance().GetCurrentDistance();

@@ -51,7 +51,7 @@ public class BootTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnChangeFlag");
+			game.Run("click MainMenu/Hud/OptionsButton", "frames 15", "click MainMenu/OptionsPanel/LanguageButton");
 			Assert.Equal("Play", game.Text("MainMenu/Hud/PlayButton/Label"));
 			game.Start();
 			Assert.Equal("Play", game.Text("MainMenu/Hud/PlayButton/Label"));
@@ -64,7 +64,7 @@ public class BootTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnAddMoney_Cheat");
+			game.Cheat();
 			game.Start();
 			Assert.Equal(50, game.Save.currentBalls);
 			Assert.Equal(500, game.Save.currentMoney);

@@ -12,8 +12,8 @@ public class EndlessTests
 	// From the menu: endless mode, the first district, the new-run slot.
 	static void OpenSlot(Harness game)
 	{
-		game.Run("click MainMenu.OnPlayButtonPressed", "frames 20", "click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
-			"click MainMenu/EndlessMode.ChooseDistrictByIndex 0", "click " + Slot, "frames 30");
+		game.Run("click MainMenu/Hud/PlayButton", "frames 20", "click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
+			"click MainMenu/EndlessModePanel/Districts/District_1", "click " + Slot, "frames 30");
 	}
 
 	// The character chosen (the first one), the runner scene loads; waits for the objective message, taps to start.
@@ -55,7 +55,7 @@ public class EndlessTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnPlayButtonPressed", "frames 20", "click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2");
+			game.Run("click MainMenu/Hud/PlayButton", "frames 20", "click MainMenu/ModeChoiceBox/EndlessButton", "wait 2");
 			Assert.True(game.Active("MainMenu/EndlessModePanel"));
 			Assert.True(Engine.FindPath(Panel + "Districts/District_1").GetComponent<Button>().interactable);
 			Assert.False(Engine.FindPath(Panel + "Districts/District_2").GetComponent<Button>().interactable);
@@ -83,7 +83,8 @@ public class EndlessTests
 			Assert.Equal("Tu n'as pas assez de boyards.", game.Text("MainMenu/QuickSelect/SingleConfirmBox/Text"));
 			Assert.Equal(0, game.Save.dailyEndlessRun_occurency);
 
-			game.Run("click MainMenu.OnAddMoney_Cheat", "click " + Slot, "frames 30",
+			game.Cheat();
+			game.Run("click " + Slot, "frames 30",
 				"click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Assert.Equal(495, game.Save.currentMoney);
 			Assert.Equal("Hugo Bastien", game.Text("MainMenu/QuickSelect/QuickSelectBox/Players/Player_1/Name"));
@@ -95,7 +96,7 @@ public class EndlessTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnAddMoney_Cheat");
+			game.Cheat();
 			OpenSlot(game);
 			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);
@@ -125,7 +126,7 @@ public class EndlessTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnAddMoney_Cheat");
+			game.Cheat();
 			OpenSlot(game);
 			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);
@@ -173,7 +174,7 @@ public class EndlessTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnAddMoney_Cheat");
+			game.Cheat();
 			OpenSlot(game);
 			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);
@@ -214,7 +215,7 @@ public class EndlessTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnAddMoney_Cheat");
+			game.Cheat();
 			OpenSlot(game);
 			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
 			Play(game);

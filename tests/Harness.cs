@@ -34,10 +34,11 @@ public class Harness : IDisposable
 		Assert.DoesNotContain(Lines, l => l.StartsWith("Exception") || l.StartsWith("Error:"));
 	}
 
-	// the game's debug method (no button calls it): +50 balls, +500 gold
-	public void Cheat()
+	// the game's debug method (no button calls it): +50 balls, +500 gold each time
+	public void Cheat(int times = 1)
 	{
-		UnityEngine.Object.FindObjectOfType<MainMenuManager>().OnAddMoney_Cheat();
+		for (int i = 0; i < times; i++)
+			UnityEngine.Object.FindObjectOfType<MainMenuManager>().OnAddMoney_Cheat();
 	}
 
 	public string Text(string path)

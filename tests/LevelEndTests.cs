@@ -9,19 +9,22 @@ public class LevelEndTests
 	const string Cells = Riddle + "/Cells/";
 	const string Results = "HUD/GameOver/popup/";
 
-	// From Home (or from the level box of the map): the first level, its character, the runner scene.
+	// From Home: the first level, its character chosen on the board, the runner scene; from the level box of the map,
+	// the character already chosen: the runner scene.
 	static void ToLevelOne(Harness game, bool fromHome)
 	{
 		if (fromHome)
-			game.Run("click MainMenu.OnPlayStoryMode", "wait 4", "tap Map/District1/Level1", "wait 1");
-		game.Run("click MapCanvas/PlayerSelection.OnSelectPlayerForRun", "wait 6");
+			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "tap Map/District1/Level1", "wait 1",
+				"click MapCanvas/LevelBox/PlayButton", "wait 2", "click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 6");
+		else
+			game.Run("click MapCanvas/LevelBox/PlayButton", "wait 6");
 	}
 
 	// The run, the first level's tutorial (a swipe at each slow-motion prompt), then invincibility (key I, the power-up
 	// the objectives count) until the riddle opens.
 	static void RunToTheRiddle(Harness game)
 	{
-		game.Run("click Runner.OnClickOnStart true");
+		game.Run("click HUD/TapToStart");
 		foreach (string direction in new[] { "left", "right", "up", "down" })
 		{
 			for (int i = 0; i < 600 && Time.timeScale > 0.1f; i++)
@@ -167,8 +170,8 @@ public class LevelEndTests
 			// the armoury's second level, whose track ends after a few sections
 			game.Save.districts[0].foundRiddle = true;
 			game.Save.districts[1].lastLevelUnlockedId = 1;
-			game.Run("click MainMenu.OnPlayStoryMode", "wait 4", "tap Map/District2/Level2", "wait 1",
-				"click MapCanvas/PlayerSelection.OnSelectPlayerForRun", "wait 6", "click Runner.OnClickOnStart true", "frames 1", "key I");
+			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "tap Map/District2/Level2", "wait 1",
+				"click MapCanvas/LevelBox/PlayButton", "wait 2", "click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 6", "click HUD/TapToStart", "frames 1", "key I");
 			AvatarController avatar = Object.FindObjectOfType<AvatarController>();
 			AvatarObjectivesManager objectives = Object.FindObjectOfType<AvatarObjectivesManager>();
 			// invincible until a star is won, then fast forward (no objective) to the end

@@ -23,7 +23,7 @@ public class MapTests
 
 	internal static void ToMap(Harness game)
 	{
-		game.Run("click MainMenu.OnPlayButtonPressed", "wait 1", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4");
+		game.Run("click MainMenu/Hud/PlayButton", "wait 1", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4");
 		Assert.Equal("Map", Engine.ActiveSceneName);
 	}
 

@@ -28,7 +28,8 @@ public class MenuTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnAddMoney_Cheat", "click MainMenu/Hud/OptionsButton", "frames 15",
+			game.Cheat();
+			game.Run("click MainMenu/Hud/OptionsButton", "frames 15",
 				"click MainMenu/OptionsPanel/SoundButton", "click MainMenu/OptionsPanel/SoundFXButton",
 				"click MainMenu/OptionsPanel/NotificationsButton", "click MainMenu/OptionsPanel/SupportButton",
 				"click MainMenu/OptionsPanel/CreditsButton");

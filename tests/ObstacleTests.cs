@@ -199,7 +199,7 @@ public class ObstacleTests
 		using (Harness game = new Harness())
 		{
 			// level 2, with the resistance character bought for 5 of the 500 boyards
-			game.Run("click MainMenu.OnAddMoney_Cheat");
+			game.Cheat();
 			game.Save.districts[0].lastLevelUnlockedId = 1;
 			FallOnTheBarrier(game, 2, "click MapCanvas/PlayerSelection/PlayerBoard/PanelBuy/GoldButton");
 			Assert.Equal(495, game.Save.currentMoney);

@@ -8,8 +8,8 @@ public class PowerUpTests
 	// Level 1 with its first character, started, past the tutorial's four swipes.
 	internal static void PlayLevel1(Harness game)
 	{
-		game.Run("click MainMenu.OnPlayStoryMode", "wait 4", "tap Map/District1/Level1", "wait 1",
-			"click MapCanvas/PlayerSelection.OnSelectPlayerForRun", "wait 7", "click Runner.OnClickOnStart true",
+		game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "tap Map/District1/Level1", "wait 1",
+			"click MapCanvas/LevelBox/PlayButton", "wait 2", "click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 7", "click HUD/TapToStart",
 			"wait 3", "swipe left", "wait 3", "swipe right", "wait 3", "swipe up", "wait 3", "swipe down", "wait 2");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(AvatarController.GetInstance().IsDead);
@@ -79,8 +79,8 @@ public class PowerUpTests
 		using (Harness game = new Harness())
 		{
 			// invincibility skill, level 1 (+10 %), bought with balls; the character gives +20 %
-			game.Run("click MainMenu.OnAddMoney_Cheat", "click MainMenu.OnAddMoney_Cheat", "click MainMenu.OnAddMoney_Cheat",
-				"click MainMenu.OnShopButtonPressed", "frames 20", "click MainMenu.OnUpgradeSkill_3_Pressed", "frames 20");
+			game.Cheat(3);
+			game.Run("click MainMenu/Hud/ShopButton", "frames 20", "click MainMenu/ShopPanel/SkillsPanel/Skill_3/BuyButton", "frames 20");
 			Assert.Equal(0, game.Save.currentBalls);
 			GameContent.Characters[0].timeBonusPowerUp = 20f;
 			PlayLevel1(game);
@@ -108,8 +108,9 @@ public class PowerUpTests
 	// Endless mode, district 1, the first character's try paid with the cheat's boyards: in the runner, before the start tap.
 	internal static void EnterEndless(Harness game)
 	{
-		game.Run("click MainMenu.OnAddMoney_Cheat", "click MainMenu.OnPlayButtonPressed", "wait 1",
-			"click MainMenu.OnConfirmDialogBox_modeChoice_Endless", "wait 2",
+		game.Cheat();
+		game.Run("click MainMenu/Hud/PlayButton", "wait 1",
+			"click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
 			"click MainMenu/EndlessModePanel/Districts/District_1", "wait 1",
 			"click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot", "wait 1",
 			"click MainMenu/QuickSelect/FreeRunBox/YesButton", "wait 1",
@@ -122,8 +123,9 @@ public class PowerUpTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu.OnAddMoney_Cheat", "click MainMenu.OnShopButtonPressed", "frames 20", "click MainMenu.OnPressTab_2", "frames 10",
-				"click MainMenu.OnBuyItem_1_Pressed", "frames 20", "click MainMenu.OnCloseShop", "frames 10");
+			game.Cheat();
+			game.Run("click MainMenu/Hud/ShopButton", "frames 20", "click MainMenu/ShopPanel/Tab_2", "frames 10",
+				"click MainMenu/ShopPanel/ItemsPanel/Item_1/BuyButton", "frames 20", "click MainMenu/ShopPanel/CloseButton", "frames 10");
 			Assert.Equal(1, game.Save.nbSuperStarts);
 			Random.InitState(3);
 			NoSpecialSections();
@@ -138,7 +140,7 @@ public class PowerUpTests
 			AvatarController avatar = AvatarController.GetInstance();
 			AvatarPowerUpManager powerUps = AvatarPowerUpManager.GetInstance();
 			float runSpeed = DataManager.GetInstance().runnerData.Speed;
-			game.Run("click Runner.OnClickOnStart true", "wait 4");
+			game.Run("click HUD/TapToStart", "wait 4");
 			Assert.Equal(BonusType.SUPER_START, powerUps.CurrentPowerUp.type);
 			Assert.True(avatar.isShielded);
 			Assert.True(avatar.runnerController.Speed > runSpeed);
@@ -203,7 +205,7 @@ public class PowerUpTests
 			Assert.False(avatar.IsDead);
 			Assert.False(runBonus.HasContinue);
 			Assert.Equal(0f, Engine.FindPath("HUD/GameOver/confirmBox").transform.localScale.x);
-			game.Run("click Runner.OnClickOnStart true", "wait 1");
+			game.Run("click HUD/TapToStart", "wait 1");
 			Assert.True(avatar.runnerController.Speed > 0f);
 		}
 	}

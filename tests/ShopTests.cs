@@ -7,7 +7,6 @@ using Xunit;
 
 public class ShopTests
 {
-	const string Cheat = "click MainMenu.OnAddMoney_Cheat"; // +50 balls, +500 gold
 	const string Skills = "MainMenu/ShopPanel/SkillsPanel/";
 	const string Items = "MainMenu/ShopPanel/ItemsPanel/";
 
@@ -21,13 +20,14 @@ public class ShopTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run(Cheat, Cheat, Cheat, "click MainMenu/Hud/ShopButton", "frames 15", "click " + Skills + "Skill_1/BuyButton");
+			game.Cheat(3);
+			game.Run("click MainMenu/Hud/ShopButton", "frames 15", "click " + Skills + "Skill_1/BuyButton");
 			Assert.Equal(0, game.Save.currentBalls);
 			Assert.Equal("300", game.Text(Skills + "Skill_1/Price"));
 			Assert.Equal("Bonus actuel : +10 %", game.Text(Skills + "Skill_1/Value"));
 
 			// 150 balls: the other skills (150) can be bought, the magnet's next level (300) can't (G1_menu.md 5.5)
-			game.Run(Cheat, Cheat, Cheat);
+			game.Cheat(3);
 			Assert.Equal("4", game.Text("MainMenu/ShopPanel/Tab_1/CapsuleSkills/NbSkillsToBuy"));
 			game.Run("click " + Skills + "Skill_1/BuyButton", "frames 15");
 			Assert.True(Shown("MainMenu/SingleConfirmBox"));
@@ -51,8 +51,7 @@ public class ShopTests
 	{
 		using (Harness game = new Harness())
 		{
-			for (int i = 0; i < 15; i++)
-				game.Run(Cheat);
+			game.Cheat(15);
 			game.Run("click MainMenu/Hud/ShopButton", "frames 15",
 				"click " + Skills + "Skill_1/BuyButton", "click " + Skills + "Skill_1/BuyButton", "frames 2");
 			Assert.False(game.Active(Skills + "Skill_1/BuyButton"));
@@ -79,7 +78,8 @@ public class ShopTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run(Cheat, "click MainMenu/Hud/ShopButton", "frames 15", "click MainMenu/ShopPanel/Tab_3",
+			game.Cheat();
+			game.Run("click MainMenu/Hud/ShopButton", "frames 15", "click MainMenu/ShopPanel/Tab_3",
 				"click MainMenu/ShopPanel/LocalPacksPanel/Pack_2/BuyButton");
 			Assert.Equal(490, game.Save.currentMoney);
 			Assert.Equal(550, game.Save.currentBalls);
@@ -123,7 +123,7 @@ public class ShopTests
 			game.Run("wait 2");
 			Assert.False(Shown("MainMenu/PotentialItemBox"));
 			game.Save.districts[0].lastLevelUnlockedId = 1;
-			game.Run(Cheat);
+			game.Cheat();
 			game.Start();
 			game.Run("wait 2");
 			Assert.True(Shown("MainMenu/PotentialItemBox"));
