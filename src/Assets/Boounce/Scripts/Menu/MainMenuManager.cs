@@ -656,6 +656,9 @@ public class MainMenuManager : MonoBehaviour {
 		FlagGraphicalUpdate();
 		
 		RefreshTexts();
+		SoundGraphicalUpdate( IsSoundOn );
+		SoundFX_GraphicalUpdate( IsSoundFX_On );
+		NotifGraphicalUpdate( NotifEnabled );
 		
 		if( pressShop )
 			SelectTab( currentSelectedTabIndex );
@@ -1342,6 +1345,7 @@ public class MainMenuManager : MonoBehaviour {
 		{
 			playerDataManager.ResetProgression();
 			playerDataManager.LoadPlayerData();
+			RefreshCurrentPlayerData();
 			OnCloseConfirmBox();
 		}
 

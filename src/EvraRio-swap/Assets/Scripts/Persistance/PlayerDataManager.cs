@@ -914,12 +914,7 @@ public class PlayerDataManager : MonoBehaviour {
 			return district != null && levelIndex >= 0 && levelIndex < district.levels.Length;
 		}
 
-		if(!HasAccessToLevel_NoFreeAccess(levelIndex, districtId))
-			return false;
-
-		// a district past the first one opens with the previous district's world riddle
-		int position = GetDistrictPosition(districtId);
-		return position <= 0 || playerData.districts[position - 1].foundRiddle;
+		return HasAccessToLevel_NoFreeAccess(levelIndex, districtId);
 	}
 
 	public bool CanLoadNextDistrictLevel(int levelIndex, int districtId)
