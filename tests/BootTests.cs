@@ -27,8 +27,7 @@ public class BootTests
 		using (Harness game = new Harness())
 		{
 			LevelLoader loader = DataManager.GetInstance().GetLevelLoader();
-			loader.LoadScene("Map");
-			game.Run("wait 0.5");
+			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 0.5");
 			Assert.True(loader.IsLoading());
 			Assert.Equal("Home", Engine.ActiveSceneName);
 			Assert.InRange(loader.whiteBackground.color.a, 0.2f, 0.9f);
@@ -38,8 +37,7 @@ public class BootTests
 			Assert.False(loader.IsLoading());
 			Assert.Equal(0f, loader.whiteBackground.color.a, 2);
 
-			loader.LoadScene("Home");
-			game.Run("wait 4");
+			game.Run("click MapCanvas/Hud/HomeButton", "wait 4");
 			Assert.Equal("Home", Engine.ActiveSceneName);
 			Assert.Single(Engine.RootObjects(), o => o.GetComponent<DataManager>() != null);
 			Assert.Same(loader, DataManager.GetInstance().GetLevelLoader());
@@ -53,6 +51,7 @@ public class BootTests
 		{
 			game.Run("click MainMenu/Hud/OptionsButton", "frames 15", "click MainMenu/OptionsPanel/LanguageButton");
 			Assert.Equal("Play", game.Text("MainMenu/Hud/PlayButton/Label"));
+			Assert.Equal("Yes", game.Text("MainMenu/OptionsPanel/SoundButton/State"));
 			game.Start();
 			Assert.Equal("Play", game.Text("MainMenu/Hud/PlayButton/Label"));
 			Assert.Equal("[NO-SUCH-KEY]", DataManager.GetInstance().getLocalizationManager().GetText("[NO-SUCH-KEY]"));

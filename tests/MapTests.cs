@@ -1,4 +1,4 @@
-// 4/11: the map: progress from the save, districts, levels, hints, the world riddle, back to Home.
+// 4/11: the map: progress from the save, districts, levels, hints, the world riddle, the pack shop (back to Home: BootTests).
 using System;
 using UnityEngine;
 using Xunit;
@@ -119,15 +119,16 @@ public class MapTests
 			game.Run("click MapCanvas/RiddleResultBox/CloseButton", "frames 10");
 			Assert.Equal("L'Armurerie", game.Text("MapCanvas/DistrictName"));
 			Assert.False(Engine.FindPath("Map/District1/AccessBloc").activeSelf);
+			game.Run("tap Map/District2/Level1", "frames 10");
+			Assert.True(Shown("MapCanvas/LevelBox"));
 
 			game.Start();
 			Assert.True(game.Save.districts[0].foundRiddle);
 			ToMap(game);
-			game.Run("swipe left", "frames 5");
-			Assert.Equal("L'Armurerie", game.Text("MapCanvas/DistrictName"));
-			Assert.Equal("openedTexture", Engine.FindPath("Map/District2/Level1").GetComponent<SpriteRenderer>().sprite.name);
 			game.Run("swipe right", "frames 5");
 			Assert.Equal("Le Fort", game.Text("MapCanvas/DistrictName"));
+			game.Run("swipe left", "frames 5");
+			Assert.Equal("L'Armurerie", game.Text("MapCanvas/DistrictName"));
 		}
 	}
 
@@ -174,7 +175,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void HomeAndBuyGoldenBallsLeaveTheMap()
+	public void BuyGoldenBallsOpensThePackShopOnItsBoyardsTab()
 	{
 		using (Harness game = new Harness())
 		{
@@ -182,13 +183,10 @@ public class MapTests
 			game.Run("click MapCanvas/Hud/ShopButton", "wait 4");
 			Assert.Equal("Home", Engine.ActiveSceneName);
 			Assert.Equal(-1, DataManager.GetInstance().ExternTabPanel);
-			// the pack shop on its boyards tab once its network check answers (offline, its box says so); not the upgrade shop
-			if (!Shown("MainMenu/NoConnectionBox"))
-				Assert.True(Shown("MainMenu/ShopPacksPanel") && Engine.FindPath("MainMenu/ShopPacksPanel/GoldPanel").activeSelf);
+			// the pack shop on its boyards tab, not the upgrade shop
+			Assert.True(Shown("MainMenu/ShopPacksPanel"));
+			Assert.True(Engine.FindPath("MainMenu/ShopPacksPanel/GoldPanel").activeSelf);
 			Assert.False(Shown("MainMenu/ShopPanel"));
-			ToMap(game);
-			game.Run("click MapCanvas/Hud/HomeButton", "wait 4");
-			Assert.Equal("Home", Engine.ActiveSceneName);
 		}
 	}
 }

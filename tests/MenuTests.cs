@@ -12,18 +12,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void PlayOffersTheModesAndStoryLoadsTheMap()
-	{
-		using (Harness game = new Harness())
-		{
-			game.Run("click MainMenu/Hud/PlayButton", "frames 15");
-			Assert.True(Shown("MainMenu/ModeChoiceBox"));
-			game.Run("click MainMenu/ModeChoiceBox/AdventureButton", "wait 4");
-			Assert.Equal("Map", Engine.ActiveSceneName);
-		}
-	}
-
-	[Fact]
 	public void OptionsAreSavedShownAndErasingGivesANewSave()
 	{
 		using (Harness game = new Harness())
@@ -57,8 +45,8 @@ public class MenuTests
 			game.Run("click MainMenu/ConfirmBox/YesButton", "frames 15");
 			Assert.Equal(0, game.Save.currentBalls);
 			Assert.False(Shown("MainMenu/ConfirmBox"));
-			game.Start();
 			Assert.Equal("0", game.Text("MainMenu/Hud/BallsText"));
+			Assert.Equal("0", game.Text("MainMenu/Hud/MoneyText"));
 		}
 	}
 

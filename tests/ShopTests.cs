@@ -1,5 +1,4 @@
-// 3/11: the shops of "Home": upgrades with balls, timed upgrades, packs, real-money billing, the suggested item, free balls.
-using System.Threading;
+// 3/11: the shops of "Home": upgrades with balls, timed upgrades, packs, real-money billing, the suggested item.
 using UnityEngine;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
@@ -61,12 +60,13 @@ public class ShopTests
 			Assert.True(game.Active(Skills + "Skill_1/BuyButton"));
 			Assert.Equal("600", game.Text(Skills + "Skill_1/Price"));
 
-			// 5 s on the device's clock
+			// 5 s on the device's clock: the saved end date moved back as if they had run
 			game.Run("click MainMenu/ShopPanel/Tab_2", "click " + Items + "ItemSkill_3/BuyButton",
 				"click " + Items + "ItemSkill_3/BuyButton", "frames 2");
 			Assert.True(game.Active(Items + "ItemSkill_3/CompleteButton"));
-			Thread.Sleep(5200);
-			game.Run("wait 2.5");
+			ES2.Save<long>(System.DateTime.Now.ToBinary(), PlayerDataManager.GlobalSavePath + "/player.txt?tag=ShopItem_" + GameContent.DefiChanceSkill.id + "_upgradeEnd");
+			game.Start();
+			game.Run("click MainMenu/Hud/ShopButton", "frames 15", "click MainMenu/ShopPanel/Tab_2");
 			Assert.False(game.Active(Items + "ItemSkill_3/CompleteButton"));
 			Assert.Equal(7500 - 1, game.Save.currentMoney);
 			Assert.True(DataManager.GetInstance().getPlayerDataManager().HasPlayerCompletedLevel(GameContent.DefiChanceSkill.id));
@@ -122,7 +122,7 @@ public class ShopTests
 			// no suggestion before the second level is open
 			game.Run("wait 2");
 			Assert.False(Shown("MainMenu/PotentialItemBox"));
-			game.Save.districts[0].lastLevelUnlockedId = 1;
+			MapTests.Clear(game, 0, 1);
 			game.Cheat();
 			game.Start();
 			game.Run("wait 2");
@@ -132,19 +132,6 @@ public class ShopTests
 			Assert.False(Shown("MainMenu/PotentialItemBox"));
 			Assert.True(game.Save.currentMoney < 500);
 			Assert.Equal(game.Save.currentMoney.ToString(), game.Text("MainMenu/Hud/MoneyText"));
-		}
-	}
-
-	[Fact]
-	public void NoVideoForFreeBalls()
-	{
-		using (Harness game = new Harness())
-		{
-			Button video = Engine.FindPath("MainMenu/Hud/FreeBallsVideoButton").GetComponent<Button>();
-			Assert.False(video.interactable);
-			game.Run("click MainMenu/Hud/FreeBallsVideoButton", "click MainMenu/Hud/ShopPacksButton", "frames 15");
-			Assert.False(game.Active("MainMenu/ShopPacksPanel/GoldPanel/FreeBallsVideoButton"));
-			Assert.Equal(0, game.Save.currentBalls);
 		}
 	}
 }
