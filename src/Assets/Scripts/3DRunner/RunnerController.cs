@@ -363,6 +363,9 @@ public class RunnerController : SplineController
         powerUpManager.EnableHalfSuperStartEffect(false);
         yield return new WaitForSeconds(0.1f);
         powerUpManager.PicksUp(superStartBonus);
+        AvatarRunBonusManager.GetInstance().IsFastForwardOrSuperStart = true;
+        yield return new WaitForSeconds(superStartBonus.duration);
+        AvatarRunBonusManager.GetInstance().IsFastForwardOrSuperStart = false;
     }
     
     IEnumerator FallFromObstacle()
