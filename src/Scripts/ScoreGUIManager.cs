@@ -301,6 +301,8 @@ public class ScoreGUIManager : MonoBehaviour {
 
         rouletteBloc_follow.SetActive(true);
 
+        bonusRunManager.OnNewKilometerReached();
+
         nbKilometers++;
 
         distanceStepText.text = nbKilometers + " Km !";

@@ -54,7 +54,20 @@ public class BonusRunGUIManager : MonoBehaviour {
 	}
 	
 	private System.Collections.IEnumerator LaunchRoulette(RunBonusStruct runBonusStruct){
-		yield break;		
+		currentRunBonusData=runBonusStruct.runBonusData;
+		Shuffle(randomList);
+		for(timer=0;timer<rouletteTotalDuration;timer+=0.1f){
+			currentIndex=(currentIndex+1)%randomList.Count;
+			bonusIcon.sprite=randomList[currentIndex].icon;
+			yield return new WaitForSeconds(0.1f);
+		}
+		bonusIcon.sprite=currentRunBonusData.icon;
+		resultBonus.text=localizationManager.GetText(currentRunBonusData.localeIdentifier);
+		resultBonus.transform.position=intialPos;
+		resultBonus.gameObject.SetActive(true);
+		LeanTween.move(resultBonus.gameObject, finalPos.transform.position, 0.5f);
+		scoreGUIManager.OnResultRoulette(currentRunBonusData);
+		yield return StartCoroutine("PopGUI", runBonusStruct.isRandom);
 	}
 	
 	private IEnumerator StopCurrentRunBonus(){
@@ -79,7 +92,15 @@ public class BonusRunGUIManager : MonoBehaviour {
 	}
 	
 	private IEnumerator PopGUI(bool isRandom){		
-		yield break;
+		bonusBg_floating.transform.position=initalTransformPos_BG_Floating.transform.position;
+		bonusBg_floating.color=whiteOpaque;
+		bonusBg_floating.gameObject.SetActive(true);
+		LeanTween.move(bonusBg_floating.gameObject, bonus_floatingBG_destPos, 0.5f);
+		yield return new WaitForSeconds(0.5f);
+		bonusIcon_floating.sprite=currentRunBonusData.icon;
+		bonusIcon_floating.enabled=true;
+		LeanTween.scale(bonusIcon_floating.GetComponent<RectTransform>(), new Vector3(1f, 1f, 1f), 0.2f).setFrom(new Vector3(0, 0, 0));
+		yield return new WaitForSeconds(0.2f);
 	}
 	
 	private void Shuffle(List<RunBonusData> a){
