@@ -16,18 +16,21 @@ public class EndlessTests
 			"click MainMenu/EndlessModePanel/Districts/District_1", "click " + Slot, "frames 30");
 	}
 
-	// The character chosen (the first one), the runner scene loads; waits for the objective message, taps to start.
-	static void Play(Harness game)
+	// The character chosen (the first one), the runner scene loads (its track from the seed); waits for the objective message,
+	// taps to start.
+	static void Play(Harness game, int seed)
 	{
+		UnityEngine.Random.InitState(seed);
 		game.Run("click MainMenu/QuickSelect/QuickSelectBox/PlayButton", "wait 6");
 		Assert.Equal("Runner-Endless", Engine.ActiveSceneName);
 		game.Run("wait 3", "click HUD/TapToStart", "frames 5");
 	}
 
-	// The fault obstacle's call (the avatar's collider on an obstacle of the fault layer).
-	static void Fault()
+	// Runs on in the center lane into the next animals (a fault), jumping the barriers on the way.
+	static void Fault(Harness game)
 	{
-		AvatarController.GetInstance().SetRunningFault("Animal");
+		PowerUpTests.RunOn(game, 30f, PowerUpTests.Ahead(game, "Animals"));
+		game.Run("frames 4");
 	}
 
 	static float Distance()
@@ -92,54 +95,23 @@ public class EndlessTests
 	}
 
 	[Fact]
-	public void TheRunStartsAfterMrBoosIntroAndGoldenBallsAppear()
+	public void MrBooComesOnAFaultCatchesOnTheSecondTheRunContinuesOrEndsWithItsResultsThenTheDaysBonusRunThenNoMore()
 	{
 		using (Harness game = new Harness())
 		{
 			game.Cheat();
 			OpenSlot(game);
 			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
-			Play(game);
-			Assert.True(game.Active("Runner/MrBooIntro"));
-			Assert.Equal(0f, Distance());
-			game.Run("wait 2.5");
-			Assert.False(game.Active("Runner/MrBooIntro"));
-			Assert.True(Distance() > 0f);
-
-			// a golden ball shows on a section now and then (more likely after each miss): run on, continuing after a fall
-			bool seen = false;
-			for (int i = 0; i < 400 && !seen; i++)
-			{
-				game.Run("wait 0.25");
-				foreach (GameObject root in Engine.RootObjects())
-					foreach (PickUpBall ball in root.GetComponentsInChildren<PickUpBall>())
-						seen |= ball.IsGoldBall && ball.GetComponent<Renderer>().enabled;
-				if (!seen && game.Active("HUD/GameOver/confirmBox") && Engine.FindPath("HUD/GameOver/confirmBox").transform.localScale.x > 0.9f)
-					game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1", "click HUD/TapToStart");
-			}
-			Assert.True(seen);
-		}
-	}
-
-	[Fact]
-	public void MrBooComesOnAFaultCatchesOnTheSecondAndTheRunContinuesOrEndsWithItsResults()
-	{
-		using (Harness game = new Harness())
-		{
-			game.Cheat();
-			OpenSlot(game);
-			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
-			Play(game);
-			game.Run("wait 2.2");
+			Play(game, 1);
 			MrBoo boo = UnityEngine.Object.FindObjectOfType<MrBoo>();
 			AvatarController avatar = AvatarController.GetInstance();
 
-			Fault();
+			Fault(game);
 			game.Run("wait 0.6");
 			Assert.True(boo.MrBoo_Object.activeInHierarchy);
 			Assert.Equal(-2.125f, boo.transform.localPosition.z, 2);
 			Assert.False(avatar.IsDead);
-			Fault();
+			Fault(game);
 			game.Run("wait 5");
 			Assert.True(avatar.IsDead);
 			Assert.Equal("Oui 5 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
@@ -152,9 +124,9 @@ public class EndlessTests
 			Assert.False(boo.MrBoo_Object.activeSelf);
 
 			// caught again, no: the results
-			Fault();
+			Fault(game);
 			game.Run("wait 0.6");
-			Fault();
+			Fault(game);
 			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton", "wait 5");
 			int distance = (int)Distance();
 			int balls = ScoreManager.GetInstance().GetCurrentScore();
@@ -166,40 +138,29 @@ public class EndlessTests
 			Assert.Equal(0, run.characterId);
 			Assert.Equal(50 + balls, game.Save.currentBalls);
 			Assert.Equal(distance, GameCenterLocalManager.GetInstance().GetBestScoreForWorld(0));
-		}
-	}
 
-	[Fact]
-	public void HomeReopensEndlessWithTheTryThenTheBonusRunThenNoMoreRunsToday()
-	{
-		using (Harness game = new Harness())
-		{
-			game.Cheat();
-			OpenSlot(game);
-			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
-			Play(game);
-			game.Run("wait 3.5");
-			Fault();
-			game.Run("wait 0.6");
-			Fault();
-			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton", "wait 5", "click HUD/GameOver/popup/MapButton", "wait 6");
-
+			// home, on the endless panel: the try is counted with its character
+			game.Run("click HUD/GameOver/popup/MapButton", "wait 6");
 			Assert.Equal("Home", Engine.ActiveSceneName);
 			Assert.True(game.Active("MainMenu/EndlessModePanel"));
 			Assert.Equal("Essais du jour : 1/2", game.Text(Panel + "RunStatus/RemainingTries"));
 			Assert.Equal("Hugo Bastien", game.Text(Panel + "RunStatus/Tries/Slot(Clone)/NewRunSlot/CharacterName"));
 
 			// every character has run: the slot is the day's bonus run, free, with any character; a shorter run is no record
+			// and is not pushed
+			int money = game.Save.currentMoney;
 			game.Run("click " + Slot, "frames 30");
 			Assert.True(game.Active("MainMenu/QuickSelect/QuickSelectBox"));
-			Play(game);
-			game.Run("wait 2.2");
-			Fault();
+			Play(game, 1);
+			int signIns = AchievementTests.SignIns(game);
+			Fault(game);
 			game.Run("wait 0.6");
-			Fault();
+			Fault(game);
 			game.Run("wait 5", "click HUD/GameOver/confirmBox/NoButton", "wait 5");
+			Assert.True(Distance() < distance);
 			Assert.False(Engine.FindPath("HUD/GameOver/popup/newRecordTextForLadder").GetComponent<Text>().enabled);
-			Assert.Equal(495, game.Save.currentMoney);
+			Assert.Equal(signIns, AchievementTests.SignIns(game));
+			Assert.Equal(money + ScoreManager.GetInstance().GetCurrentGoldenBallsScore(), game.Save.currentMoney);
 			Assert.Equal(2, game.Save.dailyEndless_bonusRunStatus);
 
 			game.Run("click HUD/GameOver/popup/MapButton", "wait 6");
@@ -211,15 +172,19 @@ public class EndlessTests
 	}
 
 	[Fact]
-	public void EachGoldenBallPickedUpCountsOneMoreOnTheHudAndTheResultsSaveThemAsGold()
+	public void TheRunStartsAfterMrBoosIntroAndEachGoldenBallPickedUpCountsOnTheHudAndTheResultsSaveThemAsGold()
 	{
 		using (Harness game = new Harness())
 		{
 			game.Cheat();
 			OpenSlot(game);
 			game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "frames 30");
-			Play(game);
+			Play(game, 1);
+			Assert.True(game.Active("Runner/MrBooIntro"));
+			Assert.Equal(0f, Distance());
 			game.Run("wait 2.5");
+			Assert.False(game.Active("Runner/MrBooIntro"));
+			Assert.True(Distance() > 0f);
 			for (int gold = 1; gold <= 2; gold++)
 			{
 				// run on (continuing after a fall) until a golden ball shows; jump the section's barrier, swipe into the ball's lane

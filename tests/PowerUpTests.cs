@@ -5,28 +5,64 @@ using Xunit;
 
 public class PowerUpTests
 {
-	// Level 1 with its first character, started, past the tutorial's four swipes.
-	internal static void PlayLevel1(Harness game)
+	// Level 1 with the board's first character (or the one its swipes choose), started, past the tutorial.
+	internal static void PlayLevel1(Harness game, int seed, params string[] onTheBoard)
 	{
-		game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "tap Map/District1/Level1", "wait 1",
-			"click MapCanvas/LevelBox/PlayButton", "wait 2", "click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 7", "click HUD/TapToStart",
-			"wait 3", "swipe left", "wait 3", "swipe right", "wait 3", "swipe up", "wait 3", "swipe down", "wait 2");
-		Assert.Equal(1f, Time.timeScale);
+		RunTests.EnterLevel(game, 1, seed, onTheBoard);
+		RunTests.PassTutorial(game);
 		Assert.False(AvatarController.GetInstance().IsDead);
 	}
 
-	// An obstacle where the avatar stands: it meets it at the next physics step.
-	internal static void ObstacleOnTheAvatar()
+	// The nearest part of that name (a section's "Barrier", "Animals") ahead of the avatar on the track; with a game, the run
+	// goes on until one is.
+	internal static GameObject Ahead(Harness game, string part)
 	{
-		GameObject wall = new GameObject("TestWall");
-		wall.transform.position = AvatarController.GetInstance().GetCurrentAvatarObject().transform.position;
-		BoxCollider box = wall.AddComponent<BoxCollider>();
-		box.center = new Vector3(0f, 1f, 0f);
-		box.size = new Vector3(3f, 3f, 3f);
-		wall.layer = RunnerContent.ObstacleLayer;
-		wall.tag = "ObstacleFallForward";
-		Engine.RunFrames(2);
-		Object.Destroy(wall);
+		Transform avatar = RunTests.Avatar().transform;
+		for (int i = 0; i < 100; i++, game.Run("wait 0.2"))
+		{
+			GameObject next = null;
+			foreach (GameObject root in Engine.RootObjects())
+			{
+				Transform t = root.activeInHierarchy ? root.transform.Find(part) : null;
+				if (t != null && avatar.InverseTransformPoint(t.position).z > 0f
+					&& (next == null || (t.position - avatar.position).magnitude < (next.transform.position - avatar.position).magnitude))
+					next = t.gameObject;
+			}
+			if (next != null || game == null)
+				return next;
+		}
+		return null;
+	}
+
+	// Runs on for that many seconds in the center lane (or up to the target), jumping the barriers (the center of the
+	// obstacles sections).
+	internal static void RunOn(Harness game, float seconds, GameObject target = null)
+	{
+		GameObject jumped = null;
+		for (float t = 0f; t < seconds && (target == null || Near(target) > 2f); t += 0.1f)
+		{
+			GameObject barrier = Ahead(null, "Barrier");
+			if (barrier != null && barrier != jumped && Near(barrier) < 4f)
+			{
+				game.Run("swipe up");
+				jumped = barrier;
+			}
+			game.Run("wait 0.1");
+		}
+	}
+
+	static float Near(GameObject target)
+	{
+		return (target.transform.position - RunTests.Avatar().transform.position).magnitude;
+	}
+
+	// Runs on, in the center lane, into the next barrier (the center of an obstacles section) or what stops the runner before.
+	internal static void RunIntoTheNextBarrier(Harness game)
+	{
+		GameObject barrier = Ahead(game, "Barrier");
+		for (int i = 0; i < 600 && Near(barrier) > 3f && !AvatarController.GetInstance().IsDead; i++)
+			game.Run("frames 1");
+		game.Run("wait 0.5");
 	}
 
 	// No special section on the track: entering one (ladder, zip line, pillars) ends a fast run at once.
@@ -49,26 +85,25 @@ public class PowerUpTests
 	{
 		using (Harness game = new Harness())
 		{
-			PlayLevel1(game);
+			PlayLevel1(game, 3);
 			AvatarController avatar = AvatarController.GetInstance();
 			AvatarPowerUpManager powerUps = AvatarPowerUpManager.GetInstance();
 
+			RunTests.RunUpTo(game, Ahead(game, "Barrier"), 12f);
 			game.Run("key S", "frames 3");
 			Assert.Equal(BonusType.SHIELD, powerUps.CurrentPowerUp.type);
 			Assert.True(avatar.isShielded);
 			Assert.True(BonusTimer.enabled);
 			Assert.Equal("00 : 08", BonusTimer.text);
 
-			ObstacleOnTheAvatar();
-			game.Run("wait 0.3");
+			RunIntoTheNextBarrier(game);
 			Assert.False(avatar.IsDead);
 			Assert.Null(powerUps.CurrentPowerUp);
 			Assert.False(avatar.isShielded);
 			Assert.False(BonusTimer.enabled);
 
 			// without the shield the next obstacle ends the run
-			ObstacleOnTheAvatar();
-			game.Run("frames 2");
+			RunIntoTheNextBarrier(game);
 			Assert.True(avatar.IsDead);
 		}
 	}
@@ -78,12 +113,15 @@ public class PowerUpTests
 	{
 		using (Harness game = new Harness())
 		{
-			// invincibility skill, level 1 (+10 %), bought with balls; the character gives +20 %
+			// invincibility skill, level 1 (+10 %), bought with balls; Max Colosse, bought, gives +10 %: his endless run
 			game.Cheat(3);
-			game.Run("click MainMenu/Hud/ShopButton", "frames 20", "click MainMenu/ShopPanel/SkillsPanel/Skill_3/BuyButton", "frames 20");
+			game.Run("click MainMenu/Hud/ShopButton", "frames 20", "click MainMenu/ShopPanel/SkillsPanel/Skill_3/BuyButton", "frames 20",
+				"click MainMenu/ShopPanel/CloseButton", "frames 10");
 			Assert.Equal(0, game.Save.currentBalls);
-			GameContent.Characters[0].timeBonusPowerUp = 20f;
-			PlayLevel1(game);
+			DataManager.GetInstance().getPlayerDataManager().BuyPlayer(GameContent.Characters[4], MoneyType.GOLD, null);
+			EnterEndless(game, "click MainMenu/QuickSelect/QuickSelectBox/Players/Player_2");
+			Assert.Equal("Max", DataManager.GetInstance().chosen_CharacterData.firstname);
+			game.Run("click HUD/TapToStart", "wait 3");
 			AvatarPowerUpManager powerUps = AvatarPowerUpManager.GetInstance();
 
 			float start = Time.time;
@@ -92,7 +130,7 @@ public class PowerUpTests
 			Assert.Equal(BonusType.INVULNERABILITY, powerUps.CurrentPowerUp.type);
 			Assert.True(AvatarController.GetInstance().isShielded);
 			float fill = Engine.FindPath("HUD/Bonus/PowerUpProgressBar").GetComponent<Image>().fillAmount;
-			Assert.InRange((Time.time - Time.deltaTime - start) / (1f - fill), 6.4f, 6.6f);
+			Assert.InRange((Time.time - Time.deltaTime - start) / (1f - fill), 5.9f, 6.1f);
 
 			// time slow: the game runs four times slower, then comes back
 			game.Run("key Z", "frames 2");
@@ -105,16 +143,18 @@ public class PowerUpTests
 		}
 	}
 
-	// Endless mode, district 1, the first character's try paid with the cheat's boyards: in the runner, before the start tap.
-	internal static void EnterEndless(Harness game)
+	// Endless mode, district 1, the first character's try paid with the cheat's boyards (or the character the board's clicks
+	// choose): in the runner, before the start tap.
+	internal static void EnterEndless(Harness game, params string[] onTheBoard)
 	{
 		game.Cheat();
 		game.Run("click MainMenu/Hud/PlayButton", "wait 1",
 			"click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
 			"click MainMenu/EndlessModePanel/Districts/District_1", "wait 1",
 			"click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot", "wait 1",
-			"click MainMenu/QuickSelect/FreeRunBox/YesButton", "wait 1",
-			"click MainMenu/QuickSelect/QuickSelectBox/PlayButton", "wait 7");
+			"click MainMenu/QuickSelect/FreeRunBox/YesButton", "wait 1");
+		game.Run(onTheBoard);
+		game.Run("click MainMenu/QuickSelect/QuickSelectBox/PlayButton", "wait 7");
 		Assert.Equal("Runner-Endless", Engine.ActiveSceneName);
 	}
 
@@ -142,6 +182,9 @@ public class PowerUpTests
 			float runSpeed = DataManager.GetInstance().runnerData.Speed;
 			game.Run("click HUD/TapToStart", "wait 4");
 			Assert.Equal(BonusType.SUPER_START, powerUps.CurrentPowerUp.type);
+			// a power-up taken during the super start neither ends it nor starts
+			game.Run("key I", "frames 2");
+			Assert.Equal(BonusType.SUPER_START, powerUps.CurrentPowerUp.type);
 			Assert.True(avatar.isShielded);
 			Assert.True(avatar.runnerController.Speed > runSpeed);
 			Assert.True(BonusTimer.enabled);
@@ -159,12 +202,14 @@ public class PowerUpTests
 		}
 	}
 
-	// Every kilometre (key X in the code) a run bonus is drawn by its chance: here each in turn is given all the chance.
-	static RunBonusData Draw(Harness game, RunBonusType type)
+	// Every kilometre (key X in the code) a run bonus is drawn by its chance: here each in turn is given all the chance;
+	// it is applied once the HUD's roulette has stopped on it.
+	internal static RunBonusData Draw(Harness game, RunBonusType type)
 	{
 		foreach (RunBonusData bonus in DataManager.GetInstance().runBonuses)
 			bonus.dropChance = bonus.bonusType == type ? 100 : 0;
-		game.Run("key X", "frames 2");
+		game.Run("key X");
+		RunOn(game, 3.5f);
 		return DataManager.GetInstance().GetRunBonusData(type);
 	}
 
@@ -173,9 +218,8 @@ public class PowerUpTests
 	{
 		using (Harness game = new Harness())
 		{
-			Random.InitState(7);
 			NoSpecialSections();
-			PlayLevel1(game);
+			PlayLevel1(game, 4);
 			AvatarController avatar = AvatarController.GetInstance();
 			AvatarRunBonusManager runBonus = AvatarRunBonusManager.GetInstance();
 			float runSpeed = DataManager.GetInstance().runnerData.Speed;
@@ -198,8 +242,7 @@ public class PowerUpTests
 			// a continue: the obstacle met is forgiven, the run waits for a tap to go on
 			Draw(game, RunBonusType.CONTINUE);
 			Assert.True(runBonus.HasContinue);
-			game.Run("wait 3");
-			ObstacleOnTheAvatar();
+			RunIntoTheNextBarrier(game);
 			Assert.Equal(0f, avatar.runnerController.Speed);
 			game.Run("wait 5");
 			Assert.False(avatar.IsDead);
@@ -207,6 +250,27 @@ public class PowerUpTests
 			Assert.Equal(0f, Engine.FindPath("HUD/GameOver/confirmBox").transform.localScale.x);
 			game.Run("click HUD/TapToStart", "wait 1");
 			Assert.True(avatar.runnerController.Speed > 0f);
+		}
+	}
+
+	[Fact]
+	public void EachKilometreDrawsARunBonusWhoseNameAndIconTheHudShows()
+	{
+		using (Harness game = new Harness())
+		{
+			EnterEndless(game);
+			// in the left lane, no animals: kept invulnerable (key I), the runner passes the obstacles up to the first kilometre
+			game.Run("click HUD/TapToStart", "wait 3", "swipe left");
+			Text result = Engine.FindPath("HUD/BonusRun/resultBonus").GetComponent<Text>();
+			for (int i = 0; i < 600 && result.text == ""; i++)
+				game.Run(i % 16 == 0 ? "key I" : "frames 1", "wait 0.25");
+			Assert.Equal("1 Km !", game.Text("HUD/Score/distanceStepText"));
+			Sprite icon = Engine.FindPath("HUD/Score/floatingRunBonus_Image").GetComponent<Image>().sprite;
+			RunBonusData drawn = System.Array.Find(DataManager.GetInstance().runBonuses, b => b.icon == icon);
+			Assert.Equal(DataManager.GetInstance().getLocalizationManager().GetText(drawn.localeIdentifier), result.text);
+			Assert.Same(icon, Engine.FindPath("HUD/BonusRun/bonusIcon").GetComponent<Image>().sprite);
+			game.Run("wait 1");
+			Assert.Same(icon, Engine.FindPath("HUD/BonusRun/bonusIcon_floating").GetComponent<Image>().sprite);
 		}
 	}
 }
