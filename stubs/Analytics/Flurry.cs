@@ -56,11 +56,8 @@ namespace Analytics
 
 	public static class FlurryAndroid
 	{
-		public static bool LogEnabled;
-
 		public static void SetLogEnabled(bool enabled)
 		{
-			LogEnabled = enabled;
 		}
 	}
 }

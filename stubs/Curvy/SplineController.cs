@@ -70,11 +70,6 @@ namespace FluffyUnderware.Curvy.Controllers
 			mIsPlaying = true;
 		}
 
-		public virtual void Stop()
-		{
-			mIsPlaying = false;
-		}
-
 		// places the transform at the current position
 		public virtual void Prepare()
 		{
@@ -122,17 +117,8 @@ namespace FluffyUnderware.DevTools
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SectionAttribute : Attribute
 	{
-		public string Label;
-		public bool Expanded;
-		public bool Sort;
-		public int SortOrder;
-
 		public SectionAttribute(string label, bool expanded = false, bool sort = false, int order = 100)
 		{
-			Label = label;
-			Expanded = expanded;
-			Sort = sort;
-			SortOrder = order;
 		}
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class EasyTouch : MonoBehaviour
 {
-	public enum SwipeType { None, Left, Right, Up, Down, Other }
+	public enum SwipeType { Left, Right, Up, Down }
 
 	public delegate void SwipeStartHandler(Gesture gesture);
 	public delegate void SwipeHandler(Gesture gesture);
@@ -14,11 +14,8 @@ public class EasyTouch : MonoBehaviour
 	public static event SwipeHandler On_Swipe;
 	public static event SwipeEndHandler On_SwipeEnd;
 
-	public static bool enableAutoSelect = true;
-
 	public static void SetEnableAutoSelect(bool enable)
 	{
-		enableAutoSelect = enable;
 	}
 
 	// Host call (not EasyTouch's): a finger swipes in that direction; On_SwipeStart, On_Swipe and On_SwipeEnd are raised at once.
@@ -35,7 +32,6 @@ public class EasyTouch : MonoBehaviour
 		Gesture gesture = new Gesture();
 		gesture.swipe = dir;
 		gesture.swipeVector = vector;
-		gesture.swipeLength = 200f;
 
 		if (On_SwipeStart != null)
 			foreach (SwipeStartHandler h in On_SwipeStart.GetInvocationList()) if (alive(h)) h(gesture);
@@ -57,7 +53,6 @@ public class Gesture
 {
 	public EasyTouch.SwipeType swipe;
 	public Vector2 swipeVector;
-	public float swipeLength;
 
 	// degrees, counter-clockwise from the right: right 0, up 90, left 180, down -90
 	public float GetSwipeOrDragAngle()

@@ -5,12 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public enum LeanTweenType {
-	notUsed, linear, easeOutQuad, easeInQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-	easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint,
-	easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-	easeInCirc, easeOutCirc, easeInOutCirc, easeInBounce, easeOutBounce, easeInOutBounce,
-	easeInBack, easeOutBack, easeInOutBack, easeInElastic, easeOutElastic, easeInOutElastic,
-	easeSpring, easeShake, punch, once, clamp, pingPong, animationCurve
+	linear, easeOutQuad, easeInOutQuad, easeOutQuart, easeInOutQuart, easeOutQuint,
+	easeInSine, easeOutSine, easeInOutSine, easeOutExpo, easeOutBounce, easeInBack, easeOutBack, easeOutElastic
 }
 
 // The tweens live on a hidden "~LeanTween" object whose Update advances them every frame.

@@ -24,12 +24,6 @@ namespace PathologicalGames
 			}
 		}
 
-		public bool ContainsKey(string key)
-		{
-			SpawnPool pool;
-			return pools.TryGetValue(key, out pool) && pool != null;
-		}
-
 		internal void Add(SpawnPool spawnPool)
 		{
 			pools[spawnPool.poolName] = spawnPool;
@@ -75,7 +69,6 @@ namespace PathologicalGames
 		{
 			if (GetPrefabPool(prefabPool.prefab) != null)
 				return prefabPool;
-			prefabPool.spawnPool = this;
 			prefabPools.Add(prefabPool);
 			prefabs[prefabPool.prefab.name] = prefabPool.prefab;
 			return prefabPool;
@@ -139,11 +132,8 @@ namespace PathologicalGames
 		public bool limitInstances = false;
 		public int limitAmount = 100;
 
-		internal SpawnPool spawnPool;
 		internal List<Transform> spawned = new List<Transform>();
 		internal List<Transform> despawned = new List<Transform>();
-
-		public PrefabPool() { }
 
 		public PrefabPool(Transform prefab)
 		{

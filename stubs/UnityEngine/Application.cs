@@ -12,7 +12,6 @@ namespace UnityEngine
 
 		public static void LoadLevel(int index) { UnityEngine.SceneManagement.SceneManager.LoadScene(index); }
 		public static void LoadLevel(string name) { UnityEngine.SceneManagement.SceneManager.LoadScene(name); }
-		public static AsyncOperation LoadLevelAsync(int index) { return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(index); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(levelName); }
 
 		public static void OpenURL(string url) { Engine.Log("OpenURL: " + url); }
@@ -40,7 +39,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 
 		public static float timeScale
 		{

@@ -29,9 +29,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_EnabledState;	// OnEnable called, OnDisable not yet
 		[NonSerialized] internal bool m_Started;
 
-
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -43,32 +40,17 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine, methodName);
 		}
 
-
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine, null, null); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, null, null, routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, null, methodName, null); }
+		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine, null); }
+		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, null, methodName); }
 		public void StopAllCoroutines() { Engine.StopAllCoroutines(this); }
 
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 	}
 
 	public class ScriptableObject : Object
 	{
 		public static ScriptableObject CreateInstance(Type type) { return Engine.NewScriptableObject(type, null); }
-		public static ScriptableObject CreateInstance(string className)
-		{
-			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(className);
-				if (t != null) return CreateInstance(t);
-			}
-			return null;
-		}
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 }

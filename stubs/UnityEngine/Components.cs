@@ -8,9 +8,7 @@ namespace UnityEngine
 {
 	public enum AnimatorCullingMode
 	{
-		AlwaysAnimate = 0,
-		CullUpdateTransforms = 1,
-		CullCompletely = 2
+		AlwaysAnimate = 0
 	}
 
 	public class Animator : Behaviour
@@ -33,7 +31,6 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { m_Parameters[name] = value; }
 		public int GetInteger(string name) { return Get<int>(name); }
 		public void SetFloat(string name, float value) { m_Parameters[name] = value; }
-		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetTrigger(string name) { m_Parameters[name] = true; }
 		public void ResetTrigger(string name) { m_Parameters[name] = false; }
 
@@ -80,15 +77,12 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		internal float m_StartLifetime = 5f;
-		[NonSerialized] internal bool m_Playing;
-		[NonSerialized] internal int m_Emitted;
 
 		public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
-		public bool isPlaying { get { return m_Playing; } }
 
-		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
-		public void Emit(int count) { m_Emitted += count; }
+		public void Play() { }
+		public void Stop() { }
+		public void Emit(int count) { }
 	}
 }
 

@@ -34,25 +34,16 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
-
-		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
 	}
 
 	// The device is online (the store lists its products), but nothing is fetched here: every request is answered at once
 	// with an empty page (a coroutine yielding it goes on next frame).
 	public class WWW
 	{
-		string m_Url;
+		public WWW(string url) { }
 
-		public WWW(string url) { m_Url = url; }
-
-		public string url { get { return m_Url; } }
-		public bool isDone { get { return true; } }
 		public string error { get { return null; } }
-		public string text { get { return ""; } }
 		public string data { get { return ""; } }
-		public byte[] bytes { get { return new byte[0]; } }
 	}
 
 	public static partial class Engine
@@ -156,12 +147,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, string methodName, Coroutine which)
+		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
 				if (co.m_Owner != owner) continue;
-				if ((routine != null && co.m_Routine == routine) || (methodName != null && co.m_MethodName == methodName) || (which != null && co == which))
+				if ((routine != null && co.m_Routine == routine) || (methodName != null && co.m_MethodName == methodName))
 					FinishCoroutine(co);
 			}
 		}
@@ -198,14 +189,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour owner, string methodName)
 		{
-			invokes.RemoveAll(e => e.owner == (object)owner && (methodName == null || e.method == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			foreach (InvokeEntry e in invokes)
-				if (e.owner == (object)owner && (methodName == null || e.method == methodName)) return true;
-			return false;
+			invokes.RemoveAll(e => e.owner == (object)owner && e.method == methodName);
 		}
 
 		static void RunInvokes()

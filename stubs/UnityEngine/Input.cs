@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input, KeyCode, Touch and TouchScreenKeyboard (Unity engine), written from the game's calls.
-// The player feeds it (PressKey, Tap), one frame at a time.
+// The player feeds it (PressKey, Drag), one frame at a time.
 using System;
 using System.Collections.Generic;
 
@@ -9,9 +9,7 @@ namespace UnityEngine
 	{
 		Began = 0,
 		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
+		Ended = 3
 	}
 
 	public struct Touch
@@ -25,29 +23,9 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
-		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
-		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
-		N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-		Delete = 127,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
-		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
-		RightShift = 303,
-		LeftShift = 304,
-		RightControl = 305,
-		LeftControl = 306,
-		Menu = 319,
-		Mouse0 = 323,
-		Mouse1 = 324,
-		Mouse2 = 325
+		F = 102, I = 105, M = 109, S = 115, T = 116, X = 120, Z = 122,
+		Mouse0 = 323
 	}
 
 	public static class Input
@@ -65,9 +43,6 @@ namespace UnityEngine
 
 		// GetKeyDown(k) during the next frame, GetKeyUp the frame after.
 		public static void PressKey(KeyCode k) { queuedKeys.Add(k); }
-
-		// Next frame: one touch Began at pos and mouse button 0 down; the frame after: touch Ended and mouse button 0 up.
-		public static void Tap(Vector2 screenPos) { Drag(screenPos); }
 
 		// A finger put down at the first point, moved through the others a frame each, lifted the frame after the last.
 		public static void Drag(params Vector2[] points) { queuedGestures.Add(points); }

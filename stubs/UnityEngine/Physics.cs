@@ -14,19 +14,14 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
 		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
 		internal Collider m_Collider;
-		internal Vector3 m_Point;
 		internal float m_Distance;
 
 		public Collider collider { get { return m_Collider; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 	}
 
 	public struct Bounds
@@ -36,8 +31,6 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
 		public Vector3 min { get { return m_Center - m_Extents; } }
 		public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -165,7 +158,6 @@ namespace UnityEngine
 			if (!bounds.IntersectRay(ray, out d) || d > maxDistance) return false;
 			hitInfo.m_Collider = this;
 			hitInfo.m_Distance = d;
-			hitInfo.m_Point = ray.GetPoint(d);
 			return true;
 		}
 	}
@@ -187,7 +179,6 @@ namespace UnityEngine
 		internal Vector3 m_Center = Vector3.zero;
 		internal float m_Radius = 0.5f;
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 
 		internal override Vector3 LocalCenter() { return m_Center; }
@@ -227,7 +218,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
 		public const int AllLayers = ~0;
 
 		static bool InMask(Collider c, int layerMask) { return (layerMask & (1 << c.m_GameObject.m_Layer)) != 0; }
@@ -244,9 +234,6 @@ namespace UnityEngine
 			}
 			return r.ToArray();
 		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{

@@ -97,9 +97,6 @@ namespace UnityEngine
 
 	public enum SkinQuality
 	{
-		Auto = 0,
-		Bone1 = 1,
-		Bone2 = 2,
 		Bone4 = 4
 	}
 
@@ -132,19 +129,16 @@ namespace UnityEngine
 
 	public enum FogMode
 	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3
+		Linear = 1
 	}
 
 	public static class RenderSettings
 	{
 		public static bool fog;
-		public static Color fogColor = Color.gray;
-		public static float fogDensity = 0.01f;
+		public static Color fogColor;
+		public static float fogDensity;
 		public static float fogStartDistance;
-		public static float fogEndDistance = 300f;
-		public static FogMode fogMode = FogMode.ExponentialSquared;
+		public static float fogEndDistance;
 	}
 
 	public class GUI

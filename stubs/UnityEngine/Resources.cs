@@ -13,9 +13,6 @@ namespace UnityEngine
 	{
 		internal byte[] m_Bytes = new byte[0];
 
-		public TextAsset() { }
-		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
-
 		public string text
 		{
 			get
@@ -25,7 +22,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return text; }
 	}
 

@@ -10,7 +10,6 @@ namespace UnityEngine.SceneManagement
 		internal int m_Index;
 
 		public int buildIndex { get { return m_Index; } }
-		public string name { get { return Engine.SceneName(m_Index); } }
 	}
 
 	public static class SceneManager
@@ -30,15 +29,7 @@ namespace UnityEngine.SceneManagement
 			AsyncOperation op = new AsyncOperation();
 			Engine.RequestLoad(Engine.SceneIndex(sceneName), sceneName, op);
 			return op;
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			AsyncOperation op = new AsyncOperation();
-			Engine.RequestLoad(sceneBuildIndex, "#" + sceneBuildIndex, op);
-			return op;
-		}
-	}
+		}	}
 }
 
 namespace UnityEngine
@@ -72,7 +63,6 @@ namespace UnityEngine
 			pendingOp = null;
 		}
 
-		internal static string SceneName(int index) { return index >= 0 && index < sceneNames.Count ? sceneNames[index] : ""; }
 		internal static int SceneIndex(string name) { return sceneNames.IndexOf(name); }
 
 		// The load happens at the start of the next frame.

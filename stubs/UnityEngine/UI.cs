@@ -49,17 +49,7 @@ namespace UnityEngine.EventSystems
 	}
 }
 
-// Imported by the game but unused: one real type each so that the namespaces exist.
-namespace UnityEngine.SocialPlatforms
-{
-	public enum TimeScope
-	{
-		Today = 0,
-		Week = 1,
-		AllTime = 2
-	}
-}
-
+// Imported by the game but unused: one real type so that the namespace exists.
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
 	public class GameCenterPlatform
@@ -115,23 +105,13 @@ namespace UnityEngine.UI
 	public struct ColorBlock
 	{
 		public Color normalColor;
-		public Color highlightedColor;
-		public Color pressedColor;
-		public Color disabledColor;
-		public float colorMultiplier;
-		public float fadeDuration;
 
 		public static ColorBlock defaultColorBlock
 		{
 			get
 			{
 				ColorBlock b = new ColorBlock();
-				b.normalColor = new Color(1f, 1f, 1f, 1f);
-				b.highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f);
-				b.pressedColor = new Color(0.784313738f, 0.784313738f, 0.784313738f, 1f);
-				b.disabledColor = new Color(0.784313738f, 0.784313738f, 0.784313738f, 0.5019608f);
-				b.colorMultiplier = 1f;
-				b.fadeDuration = 0.1f;
+				b.normalColor = Color.white;
 				return b;
 			}
 		}
@@ -140,7 +120,7 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		internal bool m_Interactable = true;
-		internal ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+		internal ColorBlock m_Colors;
 		internal Graphic m_TargetGraphic;
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }

@@ -6,23 +6,19 @@ using System.Globalization;
 
 namespace VoxelBusters.NativePlugins
 {
-	public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED, REFUNDED }
+	public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED }
 
-	public enum eBillingTransactionVerificationState { NOTCHECKED, SUCCESS, FAILED }
+	public enum eBillingTransactionVerificationState { SUCCESS, FAILED }
 
 	public class BillingProduct
 	{
-		public string Name { get; private set; }
 		public string ProductIdentifier { get; private set; }
 		public bool IsConsumable { get; private set; }
-		public float Price { get; private set; }
 		public string LocalizedPrice { get; private set; }
 
 		public BillingProduct(string _name, string _productIdentifier, float _price, bool _isConsumable = true)
 		{
-			Name = _name;
 			ProductIdentifier = _productIdentifier;
-			Price = _price;
 			IsConsumable = _isConsumable;
 			LocalizedPrice = _price.ToString("0.00", CultureInfo.InvariantCulture) + " €";
 		}
@@ -33,15 +29,13 @@ namespace VoxelBusters.NativePlugins
 		public string ProductIdentifier { get; private set; }
 		public eBillingTransactionState TransactionState { get; private set; }
 		public eBillingTransactionVerificationState VerificationState { get; private set; }
-		public string Error { get; private set; }
 
 		internal BillingTransaction(string _productIdentifier, eBillingTransactionState _state,
-			eBillingTransactionVerificationState _verification, string _error)
+			eBillingTransactionVerificationState _verification)
 		{
 			ProductIdentifier = _productIdentifier;
 			TransactionState = _state;
 			VerificationState = _verification;
-			Error = _error;
 		}
 	}
 
@@ -93,12 +87,12 @@ namespace VoxelBusters.NativePlugins
 				if (!_product.IsConsumable && !purchasedNonConsumables.Contains(_product.ProductIdentifier))
 					purchasedNonConsumables.Add(_product.ProductIdentifier);
 				transaction = new BillingTransaction(_product.ProductIdentifier, eBillingTransactionState.PURCHASED,
-					eBillingTransactionVerificationState.SUCCESS, null);
+					eBillingTransactionVerificationState.SUCCESS);
 			}
 			else
 			{
 				transaction = new BillingTransaction(_product.ProductIdentifier, eBillingTransactionState.FAILED,
-					eBillingTransactionVerificationState.FAILED, "Payment not available.");
+					eBillingTransactionVerificationState.FAILED);
 			}
 			NPBinding.Later(() => {
 				if (DidFinishProductPurchaseEvent != null)
@@ -114,7 +108,7 @@ namespace VoxelBusters.NativePlugins
 			{
 				foreach (string id in purchasedNonConsumables)
 					restored.Add(new BillingTransaction(id, eBillingTransactionState.RESTORED,
-						eBillingTransactionVerificationState.SUCCESS, null));
+						eBillingTransactionVerificationState.SUCCESS));
 			}
 			BillingTransaction[] transactions = restored.ToArray();
 			NPBinding.Later(() => {

@@ -2,7 +2,7 @@
 // The service is there but nobody is signed in: authentication fails, reports and views fail.
 namespace VoxelBusters.NativePlugins
 {
-	public enum eLeaderboardTimeScope { TODAY, WEEK, ALL_TIME }
+	public enum eLeaderboardTimeScope { ALL_TIME }
 
 	public delegate void ReportProgressCompletion(bool _success, string _error);
 	public delegate void GameServicesViewClosed(string _error);
@@ -22,7 +22,7 @@ namespace VoxelBusters.NativePlugins
 
 		public Leaderboard CreateLeaderboardWithGlobalID(string _leaderboardGID)
 		{
-			return new Leaderboard(_leaderboardGID);
+			return new Leaderboard();
 		}
 
 		public void LoadAchievements(Achievement.LoadAchievementsCompletion _onCompletion)
@@ -55,8 +55,6 @@ namespace VoxelBusters.NativePlugins
 	{
 		public delegate void AuthenticationCompletion(bool _success, string _error);
 
-		public bool IsAuthenticated { get { return false; } }
-
 		public void Authenticate(AuthenticationCompletion _onCompletion)
 		{
 			NPBinding.Later(() => { if (_onCompletion != null) _onCompletion(false, "Sign-in is not available."); });
@@ -71,13 +69,6 @@ namespace VoxelBusters.NativePlugins
 	public class Leaderboard
 	{
 		public delegate void LoadScoreCompletion(Score[] _scores, Score _localUserScore, string _error);
-
-		public string GlobalIdentifier { get; private set; }
-
-		internal Leaderboard(string _globalIdentifier)
-		{
-			GlobalIdentifier = _globalIdentifier;
-		}
 
 		public void LoadPlayerCenteredScores(LoadScoreCompletion _onCompletion)
 		{
@@ -94,11 +85,5 @@ namespace VoxelBusters.NativePlugins
 	{
 		public string LeaderboardGlobalID { get; private set; }
 		public long Value { get; private set; }
-
-		internal Score(string _leaderboardGlobalID, long _value)
-		{
-			LeaderboardGlobalID = _leaderboardGlobalID;
-			Value = _value;
-		}
 	}
 }

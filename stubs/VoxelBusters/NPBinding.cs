@@ -55,5 +55,5 @@ namespace VoxelBusters.NativePlugins
 
 namespace VoxelBusters.DebugPRO
 {
-	public enum eConsoleLogType { INFO, WARNING, ERROR }
+	public enum eConsoleLogType { }
 }
