@@ -1,14 +1,11 @@
 // The game's own social/ads helper (missing from the sources), written from its callers: a component on the DataManager object.
-// No ad network here: a rewarded video is never available, so no video reward ever comes and no ad is shown;
-// sharing opens the game's page; the Defi de Blanche reminder is a local notification, scheduled once per Defi.
+// It answers for the ad network, which is not rebuilt here: a rewarded video is never available, so no video reward ever comes
+// and no ad is shown; no local notification is scheduled. Sharing opens the game's page.
 using UnityEngine;
-using System;
 
 public class SocialManager : MonoBehaviour
 {
 	public string shareURL = "http://www.facebook.com/examplestudio";
-
-	private DateTime defiNotificationDate = DateTime.MinValue;
 
 	public bool IsVideoAvailable()
 	{
@@ -57,19 +54,6 @@ public class SocialManager : MonoBehaviour
 
 	public void SendLocalNotification_Defi()
 	{
-		PlayerDataManager playerDataManager = PlayerDataManager.GetInstance();
-		if (playerDataManager == null || playerDataManager.playerData == null)
-			return;
-
-		// the next Defi opens 24 hours after the last daily reward
-		DateTime date = playerDataManager.playerData.lastDailyReward.AddHours(24);
-		if (date == defiNotificationDate)
-			return;
-		defiNotificationDate = date;
-
-		if (date > DateTime.Now)
-			Debug.Log("Local notification scheduled: Defi de Blanche, " + date);
-		else
-			Debug.Log("Local notification: Defi de Blanche");
+		// no local notifications here
 	}
 }
