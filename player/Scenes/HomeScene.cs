@@ -84,7 +84,9 @@ public static class HomeScene
 		BuildPopups(menu, menuRoot.transform);
 		BuildCode(menu, menuRoot.transform);
 		BuildDailyReward(menu, menuRoot.transform, android);
-		QuickPlayersSelectionManager quickSelect = BuildQuickSelect(menu, menuRoot.transform, android, inApp, achievementManager);
+		QuickPlayersSelectionManager quickSelect = Widgets.QuickSelect(menuRoot.transform, true, BlackBgColor, menuLocaleTexts);
+		quickSelect.androidMenuListener = android;
+		quickSelect.mainMenu = menu;
 		BuildEndless(menu, menuRoot.transform, quickSelect);
 		android.quickSelectManager = quickSelect;
 
@@ -275,19 +277,9 @@ public static class HomeScene
 		menu.shopPanel = panel;
 
 		Widgets.MakeButton("CloseButton", panel.transform, menu.OnCloseShop);
-		string[] tabKeys = { "[MENU-SHOP-SKILLS]", "[MENU-SHOP-ITEMS]", "[MENU-SHOP-LOCAL-PACKS]" };
-		UnityAction[] tabActions = { menu.OnPressTab_1, menu.OnPressTab_2, menu.OnPressTab_3 };
-		string[] panelNames = { "SkillsPanel", "ItemsPanel", "LocalPacksPanel" };
-		menu.tabs_texts = new Button[3];
-		menu.tabs_images = new Image[3];
-		menu.tabs_panels = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-		{
-			menu.tabs_texts[i] = Widgets.MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
-			menu.tabs_images[i] = menu.tabs_texts[i].GetComponent<Image>();
-			Localized("Label", menu.tabs_texts[i].transform, tabKeys[i]);
-			menu.tabs_panels[i] = Widgets.UI(panelNames[i], panel.transform);
-		}
+		menu.tabs_panels = Tabs(panel.transform, new string[] { "SkillsPanel", "ItemsPanel", "LocalPacksPanel" },
+			new string[] { "[MENU-SHOP-SKILLS]", "[MENU-SHOP-ITEMS]", "[MENU-SHOP-LOCAL-PACKS]" },
+			new UnityAction[] { menu.OnPressTab_1, menu.OnPressTab_2, menu.OnPressTab_3 }, out menu.tabs_texts, out menu.tabs_images);
 
 		menu.capsuleSkillsItems = Widgets.Picture("CapsuleSkills", menu.tabs_texts[0].transform);
 		menu.nbSkillsToBuy = Widgets.Label("NbSkillsToBuy", menu.capsuleSkillsItems.transform);
@@ -330,19 +322,8 @@ public static class HomeScene
 		menu.shopPanel_packs = panel;
 
 		Widgets.MakeButton("CloseButton", panel.transform, menu.OnCloseShop_Packs);
-		string[] tabKeys = { "[MENU-SHOP-PACKS]", "[MENU-SHOP-GOLD]" };
-		UnityAction[] tabActions = { menu.OnPressTab_4, menu.OnPressTab_5 };
-		string[] panelNames = { "PacksPanel", "GoldPanel" };
-		menu.tabs_texts_packs = new Button[2];
-		menu.tabs_images_packs = new Image[2];
-		menu.tabs_panels_packs = new GameObject[2];
-		for (int i = 0; i < 2; i++)
-		{
-			menu.tabs_texts_packs[i] = Widgets.MakeButton("Tab_" + (i + 1), panel.transform, tabActions[i]);
-			menu.tabs_images_packs[i] = menu.tabs_texts_packs[i].GetComponent<Image>();
-			Localized("Label", menu.tabs_texts_packs[i].transform, tabKeys[i]);
-			menu.tabs_panels_packs[i] = Widgets.UI(panelNames[i], panel.transform);
-		}
+		menu.tabs_panels_packs = Tabs(panel.transform, new string[] { "PacksPanel", "GoldPanel" }, new string[] { "[MENU-SHOP-PACKS]", "[MENU-SHOP-GOLD]" },
+			new UnityAction[] { menu.OnPressTab_4, menu.OnPressTab_5 }, out menu.tabs_texts_packs, out menu.tabs_images_packs);
 
 		// shopPacksData_divers[2] and [3], real money (OnBuyPack_Divers_Pressed 2 / 3); the menu's own restore buttons
 		// (OnRestorePremiumPack_Pressed), ShopItemGUI hides the entries' restore button
@@ -364,6 +345,22 @@ public static class HomeScene
 		menu.freeBallsVideoButton[1] = Widgets.MakeButton("FreeBallsVideoButton", menu.tabs_panels_packs[1].transform, menu.OnGetFreeBall);
 
 		menu.tabs_panels_packs[0].SetActive(false);
+	}
+
+	// A shop's tabs: Tab_1.. (the button, its image and label) and the panel each shows.
+	static GameObject[] Tabs(Transform panel, string[] panelNames, string[] keys, UnityAction[] actions, out Button[] buttons, out Image[] images)
+	{
+		buttons = new Button[keys.Length];
+		images = new Image[keys.Length];
+		GameObject[] panels = new GameObject[keys.Length];
+		for (int i = 0; i < keys.Length; i++)
+		{
+			buttons[i] = Widgets.MakeButton("Tab_" + (i + 1), panel, actions[i]);
+			images[i] = buttons[i].GetComponent<Image>();
+			Localized("Label", buttons[i].transform, keys[i]);
+			panels[i] = Widgets.UI(panelNames[i], panel);
+		}
+		return panels;
 	}
 
 	// One shop entry (ShopItemGUI) wired to its item. localeTexts: [0] name, [1] description, [2] a skill's current value ("%X%");
@@ -582,92 +579,6 @@ public static class HomeScene
 		panel.SetActive(false);
 	}
 
-	// The quick character selection of the endless mode: QuickPlayersSelectionManager and the PlayerSelectionManager (quick select,
-	// endless) it drives, with one tile per character of a type.
-	static QuickPlayersSelectionManager BuildQuickSelect(MainMenuManager menu, Transform parent, MainMenuAndroid android,
-		InAppManager inApp, AchievementManager achievementManager)
-	{
-		GameObject root = Widgets.UI("QuickSelect", parent);
-		QuickPlayersSelectionManager quick = root.AddComponent<QuickPlayersSelectionManager>();
-		quick.androidMenuListener = android;
-		quick.mainMenu = menu;
-		quick.AppearsOnLadderScene = false;
-		quick.IsFromMainMenu = true;
-		quick.plainColorForBlackBg = BlackBgColor;
-		quick.transparentColorForBlackBg = TransparentColor;
-
-		Image bg = Widgets.Shade("QuickSelectBlackBg", root.transform);
-		quick.quickSelect_BlackBGImage = bg;
-		quick.quickSelect_BlackBGRect = bg.rectTransform;
-		GameObject box = Widgets.Popup("QuickSelectBox", root.transform);
-		quick.quickSelect_GameObject = box;
-		quick.localeTexts = new LocaleTextGUI[] { Widgets.Locale(Widgets.Label("Title", box.transform), "[QUICK-SELECT-TITLE]") };
-		Widgets.MakeButton("CloseButton", box.transform, quick.OnClose_QuickSelect);
-
-		GameObject selectionObject = Widgets.UI("PlayerSelection", box.transform);
-		PlayerSelectionManager selection = selectionObject.AddComponent<PlayerSelectionManager>();
-		quick.selectionManager = selection;
-		selection.QuickSelect = true;
-		selection.EndlessMode = true;
-		selection.CheckAtStart = true;
-		selection.androidMenuListener = android;
-		selection.inAppManager = inApp;
-		selection.achievementManager = achievementManager;
-		selection.plainColorForBlackBg = BlackBgColor;
-		selection.transparentColorForBlackBg = TransparentColor;
-		selection.characterSelectedColor = Color.white;
-		selection.noCharacterSelectedColor = Color.grey;
-		selection.playerBoardPanel = box;
-		selection.playerTypes = new PlayerType[] { PlayerType.STRENGTH, PlayerType.PERCEPTION, PlayerType.RESISTANCE, PlayerType.ATTRACTION };
-		selection.shopPacksData = GameContent.BallPacks;
-		selection.currentTabText = Widgets.Label("PlayerType", box.transform);
-		selection.prevButton = Widgets.MakeButton("PrevButton", box.transform, selection.OnPrevPressed);
-		selection.nextButton = Widgets.MakeButton("NextButton", box.transform, selection.OnNextPressed);
-		selection.playButton = Widgets.MakeButton("PlayButton", box.transform, quick.OnChoosePLayerComplete_QuickSelect);
-		HideMapBoard(selection);
-		Localized("Label", selection.playButton.transform, "[MENU-PLAY]");
-
-		// as many tiles as the longest list of one type
-		int nbTiles = GameContent.MostOfOneType(selection.playerTypes);
-		GameObject players = Widgets.UI("Players", box.transform);
-		PlayerSelectChoiceGUI[] tiles = new PlayerSelectChoiceGUI[nbTiles];
-		for (int i = 0; i < nbTiles; i++)
-		{
-			GameObject tile = Widgets.UI("Player_" + (i + 1), players.transform);
-			tiles[i] = tile.AddComponent<PlayerSelectChoiceGUI>();
-			tiles[i].selectionManager = selection;
-			tiles[i].selectedColor = Color.white;
-			tiles[i].normalColor = Color.grey;
-			tile.AddComponent<Image>();
-			tiles[i].button = tile.AddComponent<Button>();
-			tiles[i].button.onClick.AddListener(tiles[i].OnPressOnPlayer);
-			tiles[i].playerIcon = Widgets.Picture("Icon", tile.transform);
-			tiles[i].statusIcon = Widgets.Picture("Status", tile.transform);
-			tiles[i].clockValues = Widgets.Label("Clock", tile.transform);
-			tiles[i].playerName = Widgets.Label("Name", tile.transform);
-		}
-		selection.playersGUI = tiles;
-		quick.playersGUI = tiles;
-
-		bg = Widgets.Shade("FreeRunBlackBg", root.transform);
-		quick.confirmBoxBlackBGImage_freeRun = bg;
-		quick.confirmBoxBlackBGRect__freeRun = bg.rectTransform;
-		quick.confirmBoxGameObject_freeRun = Widgets.Popup("FreeRunBox", root.transform);
-		quick.confirmBoxText_freeRun = Widgets.Label("Text", quick.confirmBoxGameObject_freeRun.transform);
-		Localized("Label", Widgets.MakeButton("YesButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnConfirmDialogBox_freeRun).transform, "[YES]");
-		Localized("Label", Widgets.MakeButton("NoButton", quick.confirmBoxGameObject_freeRun.transform, quick.OnCloseConfirmBox_freeRun).transform, "[NO]");
-
-		bg = Widgets.Shade("SingleConfirmBlackBg", root.transform);
-		quick.singleConfirmBoxBlackBGImage = bg;
-		quick.singleConfirmBoxBlackBGRect = bg.rectTransform;
-		quick.singleConfirmBoxGameObject = Widgets.Popup("SingleConfirmBox", root.transform);
-		quick.singleConfirmBox_TitleText = Widgets.Label("Title", quick.singleConfirmBoxGameObject.transform);
-		quick.singleConfirmBoxText = Widgets.Label("Text", quick.singleConfirmBoxGameObject.transform);
-		Widgets.MakeButton("OkButton", quick.singleConfirmBoxGameObject.transform, quick.OnCloseSingleConfirmBox);
-
-		return quick;
-	}
-
 	// The endless mode: EndlessModeGUIManager (always there, MainMenuManager calls its Init before showing the panel)
 	// and the panel it drives (districts to choose, the new-run slot, the day's tries).
 	static void BuildEndless(MainMenuManager menu, Transform parent, QuickPlayersSelectionManager quickSelect)
@@ -736,41 +647,6 @@ public static class HomeScene
 		Text t = Widgets.Label(name, parent);
 		menuLocaleTexts.Add(Widgets.Locale(t, key));
 		return t;
-	}
-
-	// The quick selection doesn't use PlayerSelectionManager's Map board (buy / retrieve panels, confirm boxes, shop):
-	// its widgets sit in a hidden board.
-	static void HideMapBoard(PlayerSelectionManager selection)
-	{
-		GameObject board = Widgets.UI("MapBoard", selection.transform);
-		Transform t = board.transform;
-		selection.blackBg_playerBoard_image = Widgets.Picture("BlackBg", t);
-		selection.blackBg_playerBoard_rect = selection.blackBg_playerBoard_image.rectTransform;
-		selection.panelBuy = Widgets.UI("Buy", t);
-		selection.panelSelect = Widgets.UI("Select", t);
-		selection.panelRecup = Widgets.UI("Retrieve", t);
-		selection.cooldownBloc = Widgets.UI("Cooldown", t);
-		selection.recupVideoPanel = Widgets.UI("RetrieveVideo", t);
-		selection.recupGoldPanel = Widgets.UI("RetrieveGold", t);
-		selection.recupBallsPanel = Widgets.UI("RetrieveBalls", t);
-		selection.recupGoldPanelText = Widgets.Label("RetrieveGoldPrice", t);
-		selection.recupBallsPanelText = Widgets.Label("RetrieveBallsPrice", t);
-		selection.recupVideoPanelTimeLeftText = Widgets.Label("RetrieveVideoTimeLeft", t);
-		selection.singleConfirmBoxBlackBGImage = Widgets.Picture("SingleConfirmBlackBg", t);
-		selection.singleConfirmBoxBlackBGRect = selection.singleConfirmBoxBlackBGImage.rectTransform;
-		selection.singleConfirmBoxGameObject = Widgets.UI("SingleConfirm", t);
-		selection.singleConfirmBoxText = Widgets.Label("SingleConfirmText", t);
-		selection.confirmBoxBlackBGImage = Widgets.Picture("ConfirmBlackBg", t);
-		selection.confirmBoxBlackBGRect = selection.confirmBoxBlackBGImage.rectTransform;
-		selection.confirmBoxGameObject = Widgets.UI("Confirm", t);
-		selection.confirmBoxText = Widgets.Label("ConfirmText", t);
-		selection.ConnectionStatus_SingleConfirmBoxBlackBGImage = Widgets.Picture("NoConnectionBlackBg", t);
-		selection.ConnectionStatus_SingleConfirmBoxBlackBGRect = selection.ConnectionStatus_SingleConfirmBoxBlackBGImage.rectTransform;
-		selection.ConnectionStatus_SingleConfirmBoxGameObject = Widgets.UI("NoConnection", t);
-		selection.shopPanelBlackBGImage = Widgets.Picture("ShopBlackBg", t);
-		selection.shopPanelBlackBGRect = selection.shopPanelBlackBGImage.rectTransform;
-		selection.shopPanelBoxGameObject = Widgets.UI("Shop", t);
-		board.SetActive(false);
 	}
 
 	static TestCallXiti Xiti(string name, Transform parent, string screenName)

@@ -105,10 +105,7 @@ public static class MapScene
 		mapManager.hintPrefab = BuildHintPrefab();
 
 		// world riddle: shade, board (RiddleWorldGUIManager), answer result box
-		Image riddleShade = Widgets.Picture("RiddleShade", canvas.transform);
-		riddleShade.color = new Color(0f, 0f, 0f, 0f);
-		riddleShade.enabled = false;
-		mapManager.blackBg_Transform = riddleShade;
+		mapManager.blackBg_Transform = Widgets.Shade("RiddleShade", canvas.transform);
 		RiddleWorldGUIManager riddle = BuildRiddleBoard(canvas.transform, mapManager, mapGUI);
 		GameObject resultBox = Widgets.Popup("RiddleResultBox", canvas.transform);
 		resultBox.SetActive(false);
@@ -298,24 +295,7 @@ public static class MapScene
 		Widgets.MakeButton("CloseButton", board.transform, () => selection.OnClosePlayerBoard(false));
 		Widgets.MakeButton("ShopButton", board.transform, selection.OnBuyGoldenBallsPressed);
 
-		GameObject tiles = Widgets.UI("Players", board.transform);
-		int tileCount = Mathf.Max(4, GameContent.MostOfOneType(selection.playerTypes));
-		selection.playersGUI = new PlayerSelectChoiceGUI[tileCount];
-		for (int i = 0; i < tileCount; i++)
-		{
-			Button tileButton = Widgets.MakeButton("Player" + (i + 1), tiles.transform, null);
-			PlayerSelectChoiceGUI tile = tileButton.gameObject.AddComponent<PlayerSelectChoiceGUI>();
-			tileButton.onClick.AddListener(tile.OnPressOnPlayer);
-			tile.selectionManager = selection;
-			tile.button = tileButton;
-			tile.playerIcon = Widgets.Picture("Icon", tileButton.transform);
-			tile.statusIcon = Widgets.Picture("Status", tileButton.transform);
-			tile.clockValues = Widgets.Label("Clock", tileButton.transform);
-			tile.playerName = Widgets.Label("Name", tileButton.transform);
-			tile.selectedColor = Color.white;
-			tile.normalColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-			selection.playersGUI[i] = tile;
-		}
+		selection.playersGUI = Widgets.PlayerTiles(Widgets.UI("Players", board.transform).transform, "Player", Mathf.Max(4, GameContent.MostOfOneType(selection.playerTypes)), selection);
 
 		// selected character: name, skill, special, preview rotation, jail
 		selection.playerNameText = Widgets.Label("PlayerName", board.transform);

@@ -2,7 +2,6 @@
 // which mode runs): track generator, runner and lanes, avatar, camera, in-run HUD, results, quick character selection
 // and the end-of-level riddle, built as the scene holds them.
 using System.Collections.Generic;
-using System.Reflection;
 using FluffyUnderware.Curvy;
 using LostPolygon.SwiftShadows;
 using PathologicalGames;
@@ -168,8 +167,11 @@ public static class RunnerScene
 		awaiting.touchEffect = Widgets.Picture("TouchEffect", awaiting.transform).gameObject;
 
 		GameOverGUIManager gameOver = BuildGameOver(hud, xiti, achievements, objectives);
-		QuickPlayersSelectionManager quickSelect = endless ? null : BuildQuickSelect(hud, achievements);
-		gameOver.quickSelectManager = quickSelect;
+		// "Retry" after a lost level: another character of the level's type, then the level again. Closed in the results, which
+		// are shown at the end of the run: its PlayerSelectionManager does not take the run's character before.
+		if (!endless)
+			gameOver.quickSelectManager = Widgets.QuickSelect(gameOver.popup, false, new Color(0f, 0f, 0f, 0.7f), hudTexts);
+		gameOver.localeTexts = hudTexts.ToArray();
 
 		// ---- the end-of-level riddle, in front of the camera (its letter buttons are touched through it)
 		GameObject miniGame = Widgets.UI("MiniGame_EndOfLevel", cameraObject.transform);
@@ -469,10 +471,8 @@ public static class RunnerScene
 		Widgets.MakeButton("ShareButton", popup.transform, gameOver.ShareOnFacebook);
 
 		// the retry (continue) dialog
-		Image confirmBlack = Widgets.Picture("confirmShade", gameOverObject.transform);
-		confirmBlack.enabled = false;
-		gameOver.confirmBoxBlackBGImage = confirmBlack;
-		gameOver.confirmBoxBlackBGRect = confirmBlack.rectTransform;
+		gameOver.confirmBoxBlackBGImage = Widgets.Shade("confirmShade", gameOverObject.transform);
+		gameOver.confirmBoxBlackBGRect = gameOver.confirmBoxBlackBGImage.rectTransform;
 		GameObject confirm = Widgets.Popup("confirmBox", gameOverObject.transform);
 		gameOver.confirmBoxGameObject = confirm;
 		LocaleTextGUI confirmTitle = Widgets.Locale(Widgets.Label("Title", confirm.transform), "[CONFIRM-RETRY-TITLE]");
@@ -493,13 +493,10 @@ public static class RunnerScene
 		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", gameOver.retryCurrentLevelButton.transform), "[RESULTS-RETRY]"));
 		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", gameOver.nextLevelButton.transform), "[RESULTS-NEXT]"));
 		hudTexts.Add(Widgets.Locale(Widgets.Label("Text", mapButton.transform), "[RESULTS-MAP]"));
-		gameOver.localeTexts = hudTexts.ToArray();
 
 		// the jail explanation, the first time a character is hurt
-		Image singleBlack = Widgets.Picture("jailShade", gameOverObject.transform);
-		singleBlack.enabled = false;
-		gameOver.singleConfirmBoxBlackBGImage = singleBlack;
-		gameOver.singleConfirmBoxBlackBGRect = singleBlack.rectTransform;
+		gameOver.singleConfirmBoxBlackBGImage = Widgets.Shade("jailShade", gameOverObject.transform);
+		gameOver.singleConfirmBoxBlackBGRect = gameOver.singleConfirmBoxBlackBGImage.rectTransform;
 		GameObject single = Widgets.Popup("jailTutoBox", gameOverObject.transform);
 		gameOver.singleConfirmBoxGameObject = single;
 		Widgets.MakeButton("OkButton", single.transform, gameOver.OnCloseSingleConfirmBox);
@@ -510,101 +507,13 @@ public static class RunnerScene
 		gameOver.KeyOnThreeStars_Dummy_From = Widgets.UI("KeyOnThreeStars_Dummy_From", popup.transform).GetComponent<RectTransform>();
 
 		// sharing an endless result
-		Image facebookBlack = Widgets.Picture("facebookShade", gameOverObject.transform);
-		facebookBlack.enabled = false;
-		gameOver.confirmBoxFacebookBlackBGImage = facebookBlack;
-		gameOver.confirmBoxFacebookBlackBGRect = facebookBlack.rectTransform;
+		gameOver.confirmBoxFacebookBlackBGImage = Widgets.Shade("facebookShade", gameOverObject.transform);
+		gameOver.confirmBoxFacebookBlackBGRect = gameOver.confirmBoxFacebookBlackBGImage.rectTransform;
 		GameObject facebook = Widgets.Popup("facebookBox", gameOverObject.transform);
 		gameOver.confirmBoxFacebookGameObject = facebook;
 		Widgets.MakeButton("PostButton", facebook.transform, gameOver.OnConfirmFacebookPost);
 		Widgets.MakeButton("CloseButton", facebook.transform, gameOver.OnCloseConfirmBoxFacebook);
 		return gameOver;
-	}
-
-	// "Retry" after a lost level: another character of the level's type, then the level again.
-	static QuickPlayersSelectionManager BuildQuickSelect(GameObject hud, AchievementManager achievements)
-	{
-		GameObject quickObject = Widgets.UI("QuickSelect", hud.transform);
-		QuickPlayersSelectionManager quick = quickObject.AddComponent<QuickPlayersSelectionManager>();
-		PlayerSelectionManager selection = quickObject.AddComponent<PlayerSelectionManager>();
-		quick.selectionManager = selection;
-		quick.AppearsOnLadderScene = false;
-		quick.IsFromMainMenu = false;
-		quick.plainColorForBlackBg = new Color(0f, 0f, 0f, 0.7f);
-		quick.transparentColorForBlackBg = new Color(0f, 0f, 0f, 0f);
-
-		Image black = Widgets.Picture("quickSelectShade", quickObject.transform);
-		black.enabled = false;
-		quick.quickSelect_BlackBGImage = black;
-		quick.quickSelect_BlackBGRect = black.rectTransform;
-		GameObject board = Widgets.Popup("QuickSelectBoard", quickObject.transform);
-		quick.quickSelect_GameObject = board;
-
-		selection.QuickSelect = true;
-		selection.EndlessMode = false;
-		selection.CheckAtStart = false;
-		selection.achievementManager = achievements;
-		selection.plainColorForBlackBg = quick.plainColorForBlackBg;
-		selection.transparentColorForBlackBg = quick.transparentColorForBlackBg;
-		selection.noCharacterSelectedColor = Color.grey;
-		selection.characterSelectedColor = Color.white;
-		selection.localeTexts = new LocaleTextGUI[0];
-		selection.playerTypes = new PlayerType[] { PlayerType.STRENGTH, PlayerType.PERCEPTION, PlayerType.RESISTANCE, PlayerType.ATTRACTION };
-		selection.skillIcons = new Sprite[4];
-		selection.gpsIcons = new Sprite[4];
-		selection.shopPacksData = GameContent.BallPacks;
-		// its own board stays closed in the runner (PlayerSelectionManager.Update reads swipes only while it is open)
-		GameObject playerBoard = Widgets.Popup("PlayerSheet", quickObject.transform);
-		selection.playerBoardPanel = playerBoard;
-		selection.currentTabText = Widgets.Label("currentTabText", board.transform);
-		selection.prevButton = Widgets.MakeButton("PrevButton", board.transform, selection.OnPrevPressed);
-		selection.nextButton = Widgets.MakeButton("NextButton", board.transform, selection.OnNextPressed);
-		selection.playButton = Widgets.MakeButton("PlayButton", board.transform, quick.OnChoosePLayerComplete_QuickSelect);
-		quick.localeTexts = new LocaleTextGUI[] {
-			Widgets.Locale(Widgets.Label("Title", board.transform), "[QUICK-SELECT-TITLE]"),
-			Widgets.Locale(Widgets.Label("Text", selection.playButton.transform), "[MENU-PLAY]")
-		};
-		Widgets.MakeButton("CloseButton", board.transform, quick.OnClose_QuickSelect);
-
-		int slots = Mathf.Max(1, GameContent.MostOfOneType(selection.playerTypes));
-		PlayerSelectChoiceGUI[] tiles = new PlayerSelectChoiceGUI[slots];
-		for (int i = 0; i < slots; i++)
-		{
-			GameObject tileObject = Widgets.UI("Player" + i, board.transform);
-			PlayerSelectChoiceGUI tile = tileObject.AddComponent<PlayerSelectChoiceGUI>();
-			tile.selectionManager = selection;
-			tile.button = Widgets.MakeButton("button", tileObject.transform, tile.OnPressOnPlayer);
-			tile.button.onClick.AddListener(tile.OnPressOnPlayer_TryRedirection);	// no playable character of the type: to the map
-			tile.playerIcon = Widgets.Picture("playerIcon", tileObject.transform);
-			tile.statusIcon = Widgets.Picture("statusIcon", tileObject.transform);
-			tile.clockValues = Widgets.Label("clockValues", tileObject.transform);
-			tile.playerName = Widgets.Label("playerName", tileObject.transform);
-			tile.selectedColor = Color.white;
-			tile.normalColor = Color.grey;
-			tiles[i] = tile;
-		}
-		quick.playersGUI = tiles;
-		selection.playersGUI = tiles;
-
-		// the boxes of the endless branch
-		Image freeRunBlack = Widgets.Picture("freeRunShade", quickObject.transform);
-		freeRunBlack.enabled = false;
-		quick.confirmBoxBlackBGImage_freeRun = freeRunBlack;
-		quick.confirmBoxBlackBGRect__freeRun = freeRunBlack.rectTransform;
-		GameObject freeRun = Widgets.Popup("freeRunBox", quickObject.transform);
-		quick.confirmBoxGameObject_freeRun = freeRun;
-		Image singleBlack = Widgets.Picture("noMoreRunsShade", quickObject.transform);
-		singleBlack.enabled = false;
-		quick.singleConfirmBoxBlackBGImage = singleBlack;
-		quick.singleConfirmBoxBlackBGRect = singleBlack.rectTransform;
-		GameObject single = Widgets.Popup("noMoreRunsBox", quickObject.transform);
-		quick.singleConfirmBoxGameObject = single;
-
-		// the map's board parts the quick selection does not use: hidden
-		GameObject unused = Hidden(quickObject, "Unused");
-		HideUnset(quick, unused);
-		HideUnset(selection, unused);
-		return quick;
 	}
 
 	// The letter grid: PanelGrid / Line0..3 / 4 buttons each (GameManager reads them in that order and names them
@@ -686,10 +595,8 @@ public static class RunnerScene
 		riddle.RiddleResultStatus.gameObject.SetActive(false);
 
 		// the age question, asked once
-		Image ageBlack = Widgets.Picture("ageShade", miniGame.transform);
-		ageBlack.enabled = false;
-		riddle.confirmBoxBlackBGImage_AgeRequest = ageBlack;
-		riddle.confirmBoxBlackBGRect_AgeRequest = ageBlack.rectTransform;
+		riddle.confirmBoxBlackBGImage_AgeRequest = Widgets.Shade("ageShade", miniGame.transform);
+		riddle.confirmBoxBlackBGRect_AgeRequest = riddle.confirmBoxBlackBGImage_AgeRequest.rectTransform;
 		GameObject ageBox = Widgets.UI("AgeBox", miniGame.transform);
 		LocaleTextGUI questionLocale = Widgets.Locale(Widgets.Label("Question", ageBox.transform), "[RIDDLE-AGE-QUESTION]");
 		Button underTwelve = Widgets.MakeButton("UnderTwelveButton", ageBox.transform, delegate { riddle.OnChooseAgeInterval(0); });
@@ -720,20 +627,6 @@ public static class RunnerScene
 		GameObject go = parent.transform is RectTransform ? Widgets.UI(name, parent.transform) : Widgets.Child(name, parent.transform);
 		go.SetActive(false);
 		return go;
-	}
-
-	// the empty widget fields of a component, under a hidden object (as parts of a closed panel)
-	static void HideUnset(Component owner, GameObject under)
-	{
-		foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-		{
-			if (field.GetValue(owner) != null)
-				continue;
-			if (field.FieldType == typeof(GameObject))
-				field.SetValue(owner, Widgets.UI(field.Name, under.transform));
-			else if (typeof(Component).IsAssignableFrom(field.FieldType) && field.FieldType.Namespace != null && field.FieldType.Namespace.StartsWith("UnityEngine") && !field.FieldType.IsAbstract)
-				field.SetValue(owner, Widgets.UI(field.Name, under.transform).AddComponent(field.FieldType));
-		}
 	}
 
 	static AudioClip[] Clips(string name, int count)
