@@ -747,11 +747,13 @@ public class GameManager : MonoBehaviour
     void OnInstructionsClosed_AndMiniGameComplete()
     {
         if (FoundRiddle)
-        Xiti.CallTrackerView("mode_aventure",
-                "monde_" + (currentLevelData.zoneData.parentZone.ladderWorldId + 1)
-                + "_niveau_" + (currentLevelData.index + 1)
-                ,
-                "mini-jeu_victoire");
+        {
+            Xiti.CallTrackerView("mode_aventure",
+                    "monde_" + (currentLevelData.zoneData.parentZone.ladderWorldId + 1)
+                    + "_niveau_" + (currentLevelData.index + 1)
+                    ,
+                    "mini-jeu_victoire");
+        }
         if (AvatarController != null)
         {
             AvatarController.OnMiniGameCompleted(FoundRiddle);
