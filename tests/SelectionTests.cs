@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class SelectionTests
@@ -13,7 +14,7 @@ public class SelectionTests
 		return GameContent.Characters.First(c => c.firstname == firstname);
 	}
 
-	// What the end of a lost run does to the character (AvatarController): hurt, saved.
+	// Set-up: hurt that many minutes ago, saved as the end of a lost run does (AvatarController), as if a previous run did it.
 	static void Hurt(string firstname, double minutesAgo)
 	{
 		CharacterData c = Character(firstname);
@@ -28,12 +29,21 @@ public class SelectionTests
 	}
 
 	// The 3D preview: the character's gabarit with its head put on, raised when locked.
-	static float PreviewHeight()
+	static Transform Preview()
 	{
 		GameObject avatar = Engine.RootObjects().Single(o => o.name.StartsWith("Gabarit_"));
 		Assert.NotNull(avatar.transform.Find("HeadMesh"));
 		Assert.Null(avatar.transform.Find("Head"));
-		return avatar.transform.position.y;
+		return avatar.transform;
+	}
+
+	// Runs into the barrier of the first obstacles section (RunTests.EnterLevel with seed 3), declines the continue: the results.
+	static void FallOnTheBarrier(Harness game)
+	{
+		RunTests.PassTutorial(game);
+		RunTests.RunUpTo(game, Engine.FindPath("Straight_Obstacles(Clone)001/Barrier"), 3f);
+		game.Run("wait 1.5", "click HUD/GameOver/confirmBox/NoButton", "wait 6");
+		Assert.True(MapTests.Shown("HUD/GameOver/popup"));
 	}
 
 	[Fact]
@@ -45,15 +55,23 @@ public class SelectionTests
 			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/ChooseCharacterButton", "frames 15");
 			Assert.Equal("Force", game.Text(Board + "TypeTitle"));
 			Assert.Equal("Hugo Bastien", game.Text(Board + "PlayerName"));
-			Assert.Equal(438.063f, PreviewHeight(), 3);
+			Assert.Equal(438.063f, Preview().position.y, 3);
 			Assert.True(Engine.FindPath(Board + "PanelSelect").activeSelf);
+
+			// the preview turns while a rotate button is held, and stops when it is released
+			float facing = Preview().eulerAngles.y;
+			game.Run("hold " + Board + "RotateLeftButton 0.5");
+			float turned = Preview().eulerAngles.y;
+			Assert.NotEqual(facing, turned, 1);
+			game.Run("wait 0.5");
+			Assert.Equal(turned, Preview().eulerAngles.y, 3);
 
 			// the level asks for strength: no other tab, by button or by swipe
 			game.Run("click " + Board + "NextTypeButton", "swipe left", "frames 15");
 			Assert.Equal("Force", game.Text(Board + "TypeTitle"));
 			game.Run("swipe up", "frames 15");
 			Assert.Equal("Max Colosse", game.Text(Board + "PlayerName"));
-			Assert.Equal(438.463f, PreviewHeight(), 3);
+			Assert.Equal(438.463f, Preview().position.y, 3);
 			Assert.True(Engine.FindPath(Board + "PanelBuy").activeSelf);
 			Assert.Equal("15", game.Text(Board + "PanelBuy/GoldButtonOnly/Price"));
 		}
@@ -147,33 +165,40 @@ public class SelectionTests
 			Assert.Same(Character("Hugo"), data.usedCharacterForStory);
 
 			// back on the map, Hugo does not fit the shield level: the board opens on its type instead of the run
-			game.Run("click HUD/GameOver.BackToMap", "wait 5", "tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/PlayButton", "wait 2");
+			game.Run("click HUD/Score/PauseButton", "click HUD/Score/pausePanel/QuitButton", "click HUD/Score/confirmQuitBox/ConfirmQuitButton",
+				"wait 5", "tap Map/District1/Level2", "frames 10", "click MapCanvas/LevelBox/PlayButton", "wait 2");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.Equal("Résistance", game.Text(Board + "TypeTitle"));
 		}
 	}
 
 	[Fact]
-	public void AfterALostRunTheQuickSelectionOffersTheOthersOrSendsToTheMap()
+	public void TheRunAndItsInjuryAreTheChosenCharactersAfterALostRunTheQuickSelectionOffersTheOthersOrSendsToTheMap()
 	{
 		using (Harness game = new Harness())
 		{
+			const string Quick = "HUD/GameOver/popup/QuickSelect/QuickSelectBox/";
 			Money(game, 0, 15);
 			DataManager.GetInstance().getPlayerDataManager().BuyPlayer(Character("Max"), MoneyType.GOLD, null);
 			game.Start();
-			CharacterData max = Character("Max");
-			MapTests.ToMap(game);
-			game.Run("tap Map/District1/Level1", "frames 10", "click MapCanvas/LevelBox/PlayButton", "frames 15",
-				"click " + Board + "PanelSelect/SelectButton", "wait 5");
-			Hurt("Hugo", 0);
-			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button",
-				"click HUD/QuickSelect/QuickSelectBoard/PlayButton", "wait 5");
-			Assert.Equal("Runner-Aventure", Engine.ActiveSceneName);
-			Assert.Same(max, DataManager.GetInstance().usedCharacterForStory);
+			DataManager data = DataManager.GetInstance();
+			RunTests.EnterLevel(game, 1, 3, "swipe up", "frames 15");
+			Assert.Same(Character("Max"), data.chosen_CharacterData);
+			FallOnTheBarrier(game);
+			Assert.Equal("Sprite_Max", Engine.FindPath("HUD/GameOver/popup/playerIcon").GetComponent<Image>().sprite.name);
+			Assert.False(Character("Max").playerCharacterData.playable);
+			Assert.True(Character("Hugo").playerCharacterData.playable);
 
-			// Max hurt too: no playable strength character, the map opens on the level and the board
-			Hurt("Max", 0);
-			game.Run("click HUD/GameOver.OnQuickSelect_Pressed", "frames 15", "click HUD/QuickSelect/QuickSelectBoard/Player1/button", "wait 5");
+			// Retry: the quick selection offers Hugo, the level again with him
+			UnityEngine.Random.InitState(3);
+			game.Run("click HUD/GameOver/jailTutoBox/OkButton", "click HUD/GameOver/popup/RetryButton", "frames 15",
+				"click " + Quick + "Players/Player_1", "click " + Quick + "PlayButton", "wait 7");
+			Assert.Equal("Runner-Aventure", Engine.ActiveSceneName);
+			Assert.Same(Character("Hugo"), data.usedCharacterForStory);
+
+			// Hugo hurt too: no playable strength character, the map opens on the level and the board
+			FallOnTheBarrier(game);
+			game.Run("click HUD/GameOver/popup/RetryButton", "frames 15", "click " + Quick + "Players/Player_2", "wait 5");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.True(MapTests.Shown("MapCanvas/LevelBox"));
 			Assert.Equal("Max Colosse", game.Text(Board + "PlayerName"));
