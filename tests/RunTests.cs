@@ -80,7 +80,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void SwipesSwitchLaneButNotPastTheOuterLanes()
+	public void SwipesSwitchLaneButNotPastTheOuterLanesNorInsideAZoneThatForbidsIt()
 	{
 		using (Harness game = new Harness())
 		{
@@ -98,6 +98,14 @@ public class RunTests
 			Assert.Equal(RunnerContent.LaneWidth, lanes.DummyTarget.localPosition.x, 3);
 			Vector3 fromRunner = Avatar().transform.position - RunnerController.Instance.transform.position;
 			Assert.Equal(RunnerContent.LaneWidth, fromRunner.magnitude, 1);
+
+			// the balls section's zone along its center row: no lane change inside, one again past it
+			RunUpTo(game, Engine.FindPath("Straight_Balls(Clone)001/NavForbidden"), 2.5f);
+			game.Run("swipe left", "wait 0.4");
+			Assert.Equal(FakeRunnerLaneStatus.RIGHT, lanes.CurrentRunLaneStatus);
+			RunUpTo(game, Engine.FindPath("Straight_Balls(Clone)001/Checker"), 2.5f);
+			game.Run("swipe left", "wait 0.4");
+			Assert.Equal(FakeRunnerLaneStatus.CENTER, lanes.CurrentRunLaneStatus);
 		}
 	}
 

@@ -388,6 +388,10 @@ public static class RunnerContent
 	{
 		GameObject s = NewStraight(StraightBalls, 40f);
 		BallRow(s, 0, -4f, 5, 2.5f);
+		// no lane change (nor jump, nor slide) along the center row
+		GameObject noSwitch = Widgets.Child("NavForbidden", s.transform, new Vector3(0f, 0f, -9f));
+		Box(noSwitch, new Vector3(0f, 1f, 0f), new Vector3(3f * LaneWidth + 2f, 2f, 12f), true);
+		noSwitch.AddComponent<NavForbidden>();
 		BallRow(s, -1, -18f, 4, 2.5f);
 		BallRow(s, 1, -18f, 4, 2.5f);
 		// AvatarBonusManager shows at most one of a section's three slots
@@ -447,7 +451,8 @@ public static class RunnerContent
 		return s;
 	}
 
-	// left: a door that slams shut; center: animals (a fault: balls lost); right: a cart rolling towards the runner
+	// left: a door that slams shut; center: a pen whose doors open and let the animals out (a fault: balls lost);
+	// right: a cart rolling towards the runner
 	static GameObject BuildStraightMoving()
 	{
 		GameObject s = NewStraight(StraightMoving, 40f);
@@ -457,7 +462,7 @@ public static class RunnerContent
 		// the panel goes from the hinge towards the center lane: closed across the left lane, open along it
 		GameObject hinge = Widgets.Child("Hinge", doorObject.transform);
 		hinge.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
-		Box(hinge, new Vector3(-LaneWidth * 0.5f, 1.25f, 0f), new Vector3(LaneWidth, 2.5f, 0.2f), false);
+		Box(hinge, new Vector3(-LaneWidth * 0.5f, 1.25f, 0f), new Vector3(LaneWidth, 2.5f, 0.5f), false);
 		hinge.AddComponent<MeshRenderer>();
 		hinge.AddComponent<Obstacle>();
 		hinge.layer = ObstacleLayer;
@@ -468,10 +473,23 @@ public static class RunnerContent
 		Trigger(s, "DoorTrigger", -4f, doorObject);
 
 		GameObject animals = Widgets.Child("Animals", s.transform, P(0, -24f, 0f));
-		Box(animals, new Vector3(0f, 0.5f, 0f), new Vector3(LaneWidth * 0.8f, 1f, 1f), false);
+		BoxCollider animalsCollider = Box(animals, new Vector3(0f, 0.5f, 0f), new Vector3(LaneWidth * 0.8f, 1f, 1f), false);
 		animals.AddComponent<MeshRenderer>();
 		animals.layer = FaultLayer;
 		animals.tag = "Animal";
+		GameObject pen = Widgets.Child("Pen", s.transform, P(0, -25.5f, 0f));
+		DoorsObstacleAnimals penDoors = pen.AddComponent<DoorsObstacleAnimals>();
+		penDoors.TranslationDuration = 0.4f;
+		penDoors.AnimalCollider = animalsCollider;
+		for (int i = 0; i < 2; i++)
+		{
+			// closed across the center lane, each opened a quarter turn towards its side
+			GameObject leaf = Widgets.Child("PenDoor" + i, pen.transform, new Vector3((i * 2 - 1) * LaneWidth * 0.5f, 0f, 0f));
+			leaf.AddComponent<MeshRenderer>();
+			penDoors.doorsToOpen[i] = leaf;
+			penDoors.rotationToReach[i] = new Vector3(0f, (1 - i * 2) * 90f, 0f);
+		}
+		Trigger(s, "PenTrigger", -6f, pen);
 
 		GameObject cart = Obstacle(s, "Cart", P(1, -36f, 0f), new Vector3(0f, 0.75f, 0f), new Vector3(LaneWidth * 0.8f, 1.5f, 2f), "ObstacleFallBackward");
 		GameObject dust = Widgets.Child("Dust", cart.transform, new Vector3(0f, 0.5f, 1.5f));
