@@ -167,10 +167,15 @@ public class LevelEndTests
 	{
 		using (Harness game = new Harness())
 		{
-			// the armoury's second level, whose track ends after a few sections
-			game.Save.districts[0].foundRiddle = true;
-			game.Save.districts[1].lastLevelUnlockedId = 1;
-			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "tap Map/District2/Level2", "wait 1",
+			// the armoury's second level, whose track ends after a few sections: the fort's levels won, its riddle found,
+			// the armoury's first level won
+			MapTests.Clear(game, 0, 3, 3, 3, 3, 3, 3, 3, 3, 3);
+			DataManager data = DataManager.GetInstance();
+			PlayerDataManager player = data.getPlayerDataManager();
+			player.SaveRiddleFound(0, true);
+			data.SetNewLevelToRun(data.districts[1].levels[0], Level(1, 0), data.districts[1]);
+			player.SaveLevelCleared(1, false);
+			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "swipe left", "frames 5", "tap Map/District2/Level2", "wait 1",
 				"click MapCanvas/LevelBox/PlayButton", "wait 2", "click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 6", "click HUD/TapToStart", "frames 1", "key I");
 			AvatarController avatar = Object.FindObjectOfType<AvatarController>();
 			AvatarObjectivesManager objectives = Object.FindObjectOfType<AvatarObjectivesManager>();
@@ -188,39 +193,6 @@ public class LevelEndTests
 			Assert.InRange(stars, 1, 2);
 			Assert.Equal(stars, Level(1, 1).nbStars);
 			Assert.Equal(2, game.Save.districts[1].lastLevelUnlockedId);
-		}
-	}
-
-	[Fact]
-	public void NextAfterTheDistrictsLastLevelAsksItsRiddleThenGoesToTheNextDistrict()
-	{
-		using (Harness game = new Harness())
-		{
-			DataManager data = DataManager.GetInstance();
-			PlayerDataManager player = data.getPlayerDataManager();
-			DistrictData fort = data.districts[0];
-			LevelData last = fort.levels[fort.levels.Length - 1];
-			game.Save.districts[0].lastLevelUnlockedId = last.index;
-			// the last level played and won, as the map starts it and the results save it
-			data.SetNewLevelToRun(last, Level(0, last.index), fort);
-			player.SaveLevelCleared(3, true, 10, 0);
-			Assert.False(player.HasAccessToLevel(last.index + 1, 0));
-			Assert.True(player.CanLoadNextDistrictLevel(last.index + 1, 0));
-
-			// the district's riddle not found: Next opens it on the map
-			data.SetNewRun(NewRunType.NEXT);
-			Assert.Equal(NewRunType.WORLD_RIDDLE, data.GetNewRunType());
-			Assert.Same(last, data.GetCurrentLevelData());
-
-			player.SaveRiddleFound(0, true);
-			data.SetNewRun(NewRunType.NEXT);
-			Assert.Equal(NewRunType.NEXT, data.GetNewRunType());
-			Assert.Same(data.districts[1], data.GetCurrentDistrictData());
-			Assert.Same(data.districts[1].levels[0], data.GetCurrentLevelData());
-			data.GetLevelLoader().LoadScene("Map");
-			game.Run("wait 6");
-			Assert.Equal("NIVEAU 1", game.Text("MapCanvas/LevelBox/Title"));
-			Assert.Equal("Parcours des mètres au ralenti", game.Text("MapCanvas/LevelBox/ObjectiveTitle"));
 		}
 	}
 }

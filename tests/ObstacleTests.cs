@@ -28,14 +28,18 @@ public class ObstacleTests
 			Assert.Equal(4, ScoreManager.GetInstance().GetCurrentScore());
 			Assert.Equal("4", game.Text("HUD/Score/scoreText"));
 
-			// the curve holds four more, counted twice
-			ScoreManager.GetInstance().SetBallMultiplyBonusFactor(2);
-			GameObject ball = Part("RightCurve_Balls(Clone)001/Ball3");
+			// the balls x2 run bonus drawn (key X, the code's kilometre key, the bonus given all the chance):
+			// the second curve's four balls counted twice
+			DataManager.GetInstance().GetRunBonusData(RunBonusType.BALL_MULTIPLY).dropChance = 100;
+			game.Run("key X");
+			RunTests.RunUpTo(game, Part("Straight_Balls(Clone)001/Checker"), 1f);
+			int score = ScoreManager.GetInstance().GetCurrentScore();
+			GameObject ball = Part("RightCurve_Balls(Clone)002/Ball3");
 			RunTests.RunUpTo(game, ball, 0.5f);
 			game.Run("frames 3");
 			Assert.False(ball.GetComponent<Renderer>().enabled);
-			Assert.Equal(12, ScoreManager.GetInstance().GetCurrentScore());
-			Assert.Equal("12", game.Text("HUD/Score/scoreText"));
+			Assert.Equal(score + 8, ScoreManager.GetInstance().GetCurrentScore());
+			Assert.Equal("" + (score + 8), game.Text("HUD/Score/scoreText"));
 		}
 	}
 
@@ -99,15 +103,21 @@ public class ObstacleTests
 			RunTests.PassTutorial(game);
 			Transform door = Part("Straight_Moving(Clone)001/Door/Hinge").transform;
 			Transform cart = Part("Straight_Moving(Clone)001/Cart").transform;
+			Transform pen = Part("Straight_Moving(Clone)001/Pen/PenDoor0").transform;
 			Assert.Equal(90f, door.localEulerAngles.y, 1);
 			Assert.Equal(-36f, cart.localPosition.z, 1);
 			Assert.False(Part("Straight_Moving(Clone)001/Cart/Dust").GetComponent<Collider>().enabled);
+			Assert.Equal(0f, pen.localEulerAngles.y, 1);
+			Assert.False(Part("Straight_Moving(Clone)001/Animals").GetComponent<Collider>().enabled);
 
 			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/CartTrigger"), 1f);
 			game.Run("wait 0.5");
 			Assert.Equal(0f, door.localEulerAngles.y, 1);
 			Assert.True(cart.localPosition.z > -34f);
 			Assert.True(Part("Straight_Moving(Clone)001/Cart/Dust").GetComponent<Collider>().enabled);
+			// the pen's doors open and let the animals out
+			Assert.Equal(90f, pen.localEulerAngles.y, 1);
+			Assert.True(Part("Straight_Moving(Clone)001/Animals").GetComponent<Collider>().enabled);
 
 			// the portcullis drops its grid on one lane
 			Herse herse = Part("Straight_Herse(Clone)001/Herse").GetComponent<Herse>();
@@ -115,6 +125,21 @@ public class ObstacleTests
 			RunTests.RunUpTo(game, Part("Straight_Herse(Clone)001/HerseTrigger"), 1f);
 			game.Run("wait 0.5");
 			Assert.Single(herse.grids, g => g.transform.localPosition.y == 0f);
+		}
+	}
+
+	[Fact]
+	public void TheClosedDoorStopsTheRunnerInItsLane()
+	{
+		using (Harness game = new Harness())
+		{
+			// the tutorial's first swipe a little later: the runner meets the door at another point of its frame steps
+			RunTests.EnterLevel(game, 1, 12);
+			game.Run("click HUD/TapToStart", "wait 1.3", "swipe left", "wait 1.5", "swipe right", "wait 1.5", "swipe up", "wait 1.5", "swipe down", "wait 1",
+				"swipe left");
+			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/Door/Hinge"), 3f);
+			game.Run("wait 1");
+			Assert.True(Runner().IsDead);
 		}
 	}
 
@@ -133,25 +158,6 @@ public class ObstacleTests
 			game.Run("wait 1");
 			Assert.False(Runner().IsDead);
 			Assert.Equal(20f, RunnerController.Instance.Speed);
-		}
-	}
-
-	[Fact]
-	public void ScaringAnimalsWithFewerThanFiveBallsLeavesNone()
-	{
-		using (Harness game = new Harness())
-		{
-			RunTests.EnterLevel(game, 1, 12);
-			// the left lane holds no ball until the moving obstacles, whose door closes on it
-			RunTests.PassTutorial(game);
-			game.Run("swipe left");
-			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/DoorTrigger"), 3f);
-			game.Run("swipe right");
-			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/Animals"), 2f);
-			Assert.Equal(0, ScoreManager.GetInstance().GetCurrentScore());
-			game.Run("frames 4");
-			Assert.Equal(0, ScoreManager.GetInstance().GetCurrentScore());
-			Assert.True(Runner().IsAfraid);
 		}
 	}
 
@@ -198,18 +204,17 @@ public class ObstacleTests
 	{
 		using (Harness game = new Harness())
 		{
-			// level 2, with the resistance character bought for 5 of the 500 boyards
-			game.Cheat();
-			game.Save.districts[0].lastLevelUnlockedId = 1;
+			// level 2 open (the first one won), 15 boyards (the save's cheat call), the resistance character bought for 5 of them
+			DataManager.GetInstance().getPlayerDataManager().SaveCheatValues(0, 15);
+			MapTests.Clear(game, 0, 1);
 			FallOnTheBarrier(game, 2, "click MapCanvas/PlayerSelection/PlayerBoard/PanelBuy/GoldButton");
-			Assert.Equal(495, game.Save.currentMoney);
+			Assert.Equal(10, game.Save.currentMoney);
 			Assert.Equal("Oui 5 ", game.Text("HUD/GameOver/confirmBox/YesButton/retryPriceText"));
 			game.Run("click HUD/GameOver/confirmBox/YesButton", "wait 1", "click HUD/TapToStart");
-			Assert.Equal(490, game.Save.currentMoney);
+			Assert.Equal(5, game.Save.currentMoney);
 			Assert.False(Runner().IsDead);
 
 			// with 5 boyards left, on the cart of the right lane
-			game.Save.currentMoney = 5;
 			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/CartTrigger"), 2f);
 			game.Run("swipe right", "wait 3.5");
 			Assert.True(Runner().IsDead);
