@@ -22,10 +22,10 @@ public class LevelEndTests
 
 	// The run, the first level's tutorial (a swipe at each slow-motion prompt), then invincibility (key I, the power-up
 	// the objectives count) until the riddle opens.
-	static void RunToTheRiddle(Harness game)
+	static void RunToTheRiddle(Harness game, bool tutorial = true)
 	{
 		game.Run("click HUD/TapToStart");
-		foreach (string direction in new[] { "left", "right", "up", "down" })
+		foreach (string direction in tutorial ? new[] { "left", "right", "up", "down" } : new string[0])
 		{
 			for (int i = 0; i < 600 && Time.timeScale > 0.1f; i++)
 				game.Run("frames 1");
@@ -123,6 +123,26 @@ public class LevelEndTests
 			game.Run("click " + Results + "NextButton", "wait 6");
 			Assert.Equal("Map", Engine.ActiveSceneName);
 			Assert.Equal("NIVEAU 2", game.Text("MapCanvas/LevelBox/Title"));
+		}
+	}
+
+	[Fact]
+	public void NextAfterTheDistrictsLastLevelOpensItsWorldRiddleOnTheMap()
+	{
+		using (Harness game = new Harness())
+		{
+			// the fort's other levels won; its last one played, its riddle given up
+			MapTests.Clear(game, 0, 3, 3, 3, 3, 3, 3, 3, 3);
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level9", "wait 1", "click MapCanvas/LevelBox/PlayButton", "wait 2",
+				"click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 6");
+			RunToTheRiddle(game, false);
+			game.Run("click " + Riddle + "/AgeBox/TwelveAndMoreButton", "wait 3");
+			CloseInstructions(game, true);
+			game.Run("click " + Riddle + "/GiveUpButton", "wait 2", "touch " + Riddle + "/BlocMid", "wait 10", "click " + Results + "NextButton", "wait 6");
+			Assert.Equal("Map", Engine.ActiveSceneName);
+			Assert.True(MapTests.Shown("MapCanvas/RiddleWorld/RiddleBoard"));
+			Assert.Equal("Le Fort", game.Text("MapCanvas/DistrictName"));
 		}
 	}
 
