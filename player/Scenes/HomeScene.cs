@@ -382,6 +382,9 @@ public static class HomeScene
 		entry.buyButton = Widgets.MakeButton("BuyButton", go.transform, onBuy);
 		entry.restoreButton = Widgets.MakeButton("RestoreButton", go.transform, null);
 		entry.restoreButton.gameObject.SetActive(false);	// the packs' own restore buttons do it (RestorePremiumButton...)
+		// the timed upgrade's "complete now", shown by a skill's entry while it upgrades
+		entry.completeButton = Widgets.MakeButton("CompleteButton", go.transform, onComplete);
+		entry.completeButton.gameObject.SetActive(false);
 
 		ShopSkillData skill = data as ShopSkillData;
 		if (skill != null)
@@ -394,11 +397,9 @@ public static class HomeScene
 				Widgets.Locale(value, "[SHOP-SKILLS-VALUE]")
 			};
 			entry.timeToUpgradeText = Widgets.Label("UpgradeDuration", go.transform);
-			entry.completeButton = Widgets.MakeButton("CompleteButton", go.transform, onComplete);
 			entry.priceText_ToRemain = Widgets.Label("PriceToComplete", entry.completeButton.transform);
 			entry.completeUpgradeText = Widgets.Label("Label", entry.completeButton.transform);
 			entry.timeLeft = Widgets.Label("TimeLeft", entry.completeButton.transform);
-			entry.completeButton.gameObject.SetActive(false);
 			GameObject levels = Widgets.UI("Levels", go.transform);
 			entry.levels = new Image[skill.prices.Length];
 			for (int i = 0; i < entry.levels.Length; i++)

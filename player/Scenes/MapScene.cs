@@ -379,6 +379,11 @@ public static class MapScene
 			item.timeToUpgradeText = Widgets.Label("RealPrice", pack.transform);
 			int packIndex = i;
 			item.buyButton = Widgets.MakeButton("BuyButton", pack.transform, () => selection.OnBuyPack_Pressed(packIndex));
+			// a ball pack has no timed upgrade to complete nor purchase to restore: those buttons stay hidden
+			item.completeButton = Widgets.MakeButton("CompleteButton", pack.transform, null);
+			item.completeButton.gameObject.SetActive(false);
+			item.restoreButton = Widgets.MakeButton("RestoreButton", pack.transform, null);
+			item.restoreButton.gameObject.SetActive(false);
 		}
 		Widgets.MakeButton("CloseButton", shop.transform, selection.OnCloseShopPanel);
 
