@@ -64,9 +64,10 @@ public static class Game
 			// hold PATH SECONDS: a finger put down on that control, kept there, lifted (its EventTrigger's PointerDown, PointerUp)
 			int last = rest.LastIndexOf(' ');
 			string control = rest.Substring(0, last);
-			EventTrigger trigger = Find(control).GetComponent<EventTrigger>();
-			if (!Pressable(control))
+			GameObject held = Find(control);
+			if (!Pressable(held, control))
 				break;
+			EventTrigger trigger = held.GetComponent<EventTrigger>();
 			Fire(trigger, EventTriggerType.PointerDown);
 			Engine.RunSeconds(float.Parse(rest.Substring(last + 1), CultureInfo.InvariantCulture));
 			Fire(trigger, EventTriggerType.PointerUp);
@@ -136,17 +137,18 @@ public static class Game
 	// click PATH: presses the Button at PATH as Unity's UI does: its OnClick listeners run.
 	static void Click(string path)
 	{
-		Button button = Find(path).GetComponent<Button>();
+		GameObject go = Find(path);
+		Button button = go.GetComponent<Button>();
 		if (button == null)
 			throw new ArgumentException("no button at " + path);
-		if (Pressable(path))
+		if (Pressable(go, path))
 			button.onClick.Invoke();
 	}
 
 	// as Unity's UI: a control that is not interactable or not shown (inactive, or in a popup scaled to zero) takes no touch
-	static bool Pressable(string path)
+	static bool Pressable(GameObject go, string path)
 	{
-		Selectable selectable = Find(path).GetComponent<Selectable>();
+		Selectable selectable = go.GetComponent<Selectable>();
 		if (selectable != null && selectable.interactable && selectable.isActiveAndEnabled && !Hidden(selectable.transform))
 			return true;
 		Engine.Log("(" + path + " takes no click)");
