@@ -10,7 +10,7 @@ public class EndlessTests
 	const string Slot = Panel + "RunStatus/Tries/Slot/NewRunSlot";
 
 	// From the menu: endless mode, the first district, the new-run slot.
-	static void OpenSlot(Harness game)
+	internal static void OpenSlot(Harness game)
 	{
 		game.Run("click MainMenu/Hud/PlayButton", "frames 20", "click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
 			"click MainMenu/EndlessModePanel/Districts/District_1", "click " + Slot, "frames 30");

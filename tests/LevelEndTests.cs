@@ -14,8 +14,11 @@ public class LevelEndTests
 	static void ToLevelOne(Harness game, bool fromHome)
 	{
 		if (fromHome)
-			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "tap Map/District1/Level1", "wait 1",
-				"click MapCanvas/LevelBox/PlayButton", "wait 2", "click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 6");
+		{
+			MapTests.ToMap(game);
+			game.Run("tap Map/District1/Level1", "wait 1", "click MapCanvas/LevelBox/PlayButton", "wait 2",
+				"click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 6");
+		}
 		else
 			game.Run("click MapCanvas/LevelBox/PlayButton", "wait 6");
 	}
@@ -195,7 +198,8 @@ public class LevelEndTests
 			player.SaveRiddleFound(0, true);
 			data.SetNewLevelToRun(data.districts[1].levels[0], Level(1, 0), data.districts[1]);
 			player.SaveLevelCleared(1, false);
-			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "swipe left", "frames 5", "tap Map/District2/Level2", "wait 1",
+			MapTests.ToMap(game);
+			game.Run("swipe left", "frames 5", "tap Map/District2/Level2", "wait 1",
 				"click MapCanvas/LevelBox/PlayButton", "wait 2", "click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 6", "click HUD/TapToStart", "frames 1", "key I");
 			AvatarController avatar = Object.FindObjectOfType<AvatarController>();
 			AvatarObjectivesManager objectives = Object.FindObjectOfType<AvatarObjectivesManager>();

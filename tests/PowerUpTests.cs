@@ -148,11 +148,8 @@ public class PowerUpTests
 	internal static void EnterEndless(Harness game, params string[] onTheBoard)
 	{
 		game.Cheat();
-		game.Run("click MainMenu/Hud/PlayButton", "wait 1",
-			"click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
-			"click MainMenu/EndlessModePanel/Districts/District_1", "wait 1",
-			"click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot", "wait 1",
-			"click MainMenu/QuickSelect/FreeRunBox/YesButton", "wait 1");
+		EndlessTests.OpenSlot(game);
+		game.Run("click MainMenu/QuickSelect/FreeRunBox/YesButton", "wait 1");
 		game.Run(onTheBoard);
 		game.Run("click MainMenu/QuickSelect/QuickSelectBox/PlayButton", "wait 7");
 		Assert.Equal("Runner-Endless", Engine.ActiveSceneName);

@@ -10,8 +10,8 @@ public class RunTests
 	// The track's sections follow from the seed.
 	internal static void EnterLevel(Harness game, int level, int seed, params string[] onTheBoard)
 	{
-		game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/AdventureButton", "wait 4", "tap Map/District1/Level" + level, "wait 2",
-			"click MapCanvas/LevelBox/PlayButton", "wait 2");
+		MapTests.ToMap(game);
+		game.Run("tap Map/District1/Level" + level, "wait 2", "click MapCanvas/LevelBox/PlayButton", "wait 2");
 		game.Run(onTheBoard);
 		Random.InitState(seed);
 		game.Run("click MapCanvas/PlayerSelection/PlayerBoard/PanelSelect/SelectButton", "wait 7");

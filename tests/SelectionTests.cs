@@ -211,8 +211,7 @@ public class SelectionTests
 	{
 		using (Harness game = new Harness())
 		{
-			game.Run("click MainMenu/Hud/PlayButton", "wait 1", "click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
-				"click MainMenu/EndlessModePanel/Districts/District_1", "frames 10", "click MainMenu/EndlessModePanel/RunStatus/Tries/Slot/NewRunSlot", "frames 20");
+			EndlessTests.OpenSlot(game);
 			Assert.True(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));
 			game.Run("key Escape", "frames 20");
 			Assert.False(MapTests.Shown("MainMenu/QuickSelect/FreeRunBox"));
