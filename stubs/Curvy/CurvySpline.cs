@@ -144,19 +144,6 @@ namespace FluffyUnderware.Curvy
 			return LookRotation(GetTangent(tf));
 		}
 
-		public float TFToDistance(float tf)
-		{
-			if (Count == 0)
-				return 0f;
-			int segment;
-			float f;
-			SegmentOf(tf, out segment, out f);
-			float distance = 0f;
-			for (int i = 0; i < segment; i++)
-				distance += Distance(ControlPoints[i].position, ControlPoints[i + 1].position);
-			return distance + f * Distance(ControlPoints[segment].position, ControlPoints[segment + 1].position);
-		}
-
 		public float DistanceToTF(float distance)
 		{
 			int count = Count;

@@ -2,19 +2,11 @@
 using System;
 using UnityEngine;
 
-namespace FluffyUnderware.Curvy
-{
-	public enum CurvyPositionMode { Relative, WorldUnits }
-}
-
 namespace FluffyUnderware.Curvy.Controllers
 {
 	// Moves its transform along the spline at Speed (world units per second), each frame while playing; stops at the end.
 	public abstract class CurvyController : MonoBehaviour
 	{
-		// WorldUnits here: the game reads Position as a distance (RunnerController.UpdateDistance)
-		public CurvyPositionMode PositionMode = CurvyPositionMode.WorldUnits;
-
 		private float mSpeed;
 		private float mAbsolutePosition;
 		private bool mIsPlaying;
@@ -39,30 +31,10 @@ namespace FluffyUnderware.Curvy.Controllers
 			set { mAbsolutePosition = Mathf.Clamp(value, 0f, Length); }
 		}
 
-		public float RelativePosition
-		{
-			get
-			{
-				CurvySpline spline = SplineBase as CurvySpline;
-				return spline != null ? spline.DistanceToTF(mAbsolutePosition) : 0f;
-			}
-			set
-			{
-				CurvySpline spline = SplineBase as CurvySpline;
-				mAbsolutePosition = spline != null ? spline.TFToDistance(value) : 0f;
-			}
-		}
-
+		// in world units: the game reads Position as a distance (RunnerController.UpdateDistance)
 		public float Position
 		{
-			get { return PositionMode == CurvyPositionMode.Relative ? RelativePosition : AbsolutePosition; }
-			set
-			{
-				if (PositionMode == CurvyPositionMode.Relative)
-					RelativePosition = value;
-				else
-					AbsolutePosition = value;
-			}
+			get { return AbsolutePosition; }
 		}
 
 		public virtual void Play()
