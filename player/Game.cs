@@ -157,6 +157,8 @@ public static class Game
 
 	static void Fire(EventTrigger trigger, EventTriggerType type)
 	{
+		if (trigger == null)
+			return;
 		foreach (EventTrigger.Entry entry in trigger.triggers)
 			if (entry.eventID == type)
 				entry.callback.Invoke();

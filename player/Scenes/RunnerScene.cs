@@ -575,9 +575,9 @@ public static class RunnerScene
 		riddle.Tuto_Hand = Widgets.Picture("Tuto_Hand", miniGame.transform);
 		riddle.Tuto_Hand.gameObject.SetActive(false);
 		// the tutorial hand goes over the buttons it clicks (10, 9, 13)
-		riddle.TutoPos_1 = Widgets.UI("TutoPos_1", miniGame.transform);
-		riddle.TutoPos_2 = Widgets.UI("TutoPos_2", miniGame.transform);
-		riddle.TutoPos_3 = Widgets.UI("TutoPos_3", miniGame.transform);
+		riddle.TutoPos_1 = Widgets.UI("TutoPos_1", cells.transform.Find("Cell22"));
+		riddle.TutoPos_2 = Widgets.UI("TutoPos_2", cells.transform.Find("Cell21"));
+		riddle.TutoPos_3 = Widgets.UI("TutoPos_3", cells.transform.Find("Cell31"));
 
 		Image blackBg = Widgets.Picture("BlackBlackingBG", miniGame.transform);
 		riddle.BlackBlackingBG = blackBg.rectTransform;
