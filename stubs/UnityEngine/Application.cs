@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application, Screen, Time and Debug (Unity engine), written from the game's calls.
+// Stand-in for UnityEngine.Application, RuntimePlatform, Screen, Time and Debug (Unity engine), written from the game's calls.
 using System;
 using System.IO;
 
@@ -10,12 +10,20 @@ namespace UnityEngine
 
 		public static string persistentDataPath { get { return s_PersistentDataPath; } }
 
+		// the player stands in for the Android device (AndroidJavaObject answers, Escape is the back key)
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+
 		public static void LoadLevel(int index) { UnityEngine.SceneManagement.SceneManager.LoadScene(index); }
 		public static void LoadLevel(string name) { UnityEngine.SceneManagement.SceneManager.LoadScene(name); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(levelName); }
 
 		public static void OpenURL(string url) { Engine.Log("OpenURL: " + url); }
 		public static void Quit() { Engine.QuitRequested = true; }
+	}
+
+	public enum RuntimePlatform
+	{
+		Android = 11
 	}
 
 	public static class Screen

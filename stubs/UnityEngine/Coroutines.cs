@@ -38,12 +38,13 @@ namespace UnityEngine
 
 	// The device is online (the store lists its products), but nothing is fetched here: every request is answered at once
 	// with an empty page (a coroutine yielding it goes on next frame).
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public WWW(string url) { }
 
 		public string error { get { return null; } }
 		public string data { get { return ""; } }
+		public void Dispose() { }
 	}
 
 	public static partial class Engine

@@ -39,6 +39,12 @@ public class AchievementManager : MonoBehaviour {
             avatarController.OnFearObstacle -= new AvatarController.FearUpdate(OnFearObstacle);
     }
 
+    void OnDestroy()
+    {
+        if (avatarController != null)
+            avatarController.fakeRunnerController.OnDodgeNewObstacle -= new FakeRunnerController.ObstacleDodgingUpdate(OnDodgeObstacle);
+    }
+
 	void Start () 
     {
         playerDataManager = dataManager.getPlayerDataManager();

@@ -61,7 +61,7 @@ public class CharacterCollectionManager : MonoBehaviour
 		float totalWeight = GetTotalWeight(listOfPossibleCharacters);
 		Debug.Log (totalWeight);
 		CharacterData characterChosen = GetWeightedRandomCharacter(listOfPossibleCharacters, Random.Range(1, totalWeight));
-		if(characterChosen.playerCharacterData.currentWeightForSelection>1)
+		if(characterChosen!=null && characterChosen.playerCharacterData.currentWeightForSelection>1)
 			characterChosen.playerCharacterData.currentWeightForSelection--;
 		CheckForResetWeights(listOfPossibleCharacters);
 		return characterChosen;

@@ -164,14 +164,15 @@ public class DataManager : MonoBehaviour {
 				service.StartSession(Flurry_iosApiKey, Flurry_androidApiKey);
 			FlurryAndroid.SetLogEnabled(true);
 
-			if( DataManager.GetInstance().GetDeviceDefaultOrientation () == DataManager.LANDSCAPE)
+			if( Application.platform == RuntimePlatform.Android && DataManager.GetInstance().GetDeviceDefaultOrientation () == DataManager.LANDSCAPE)
 				IsAndroid_Tablet =true;
 
 			else
 				IsAndroid_Tablet = false;
 
 
-			InitXiti();
+			if(Application.platform == RuntimePlatform.Android)
+				InitXiti();
 
 			availableLanguages = Resources.Load<LanguageData>("Languages/AvailableLanguages");
 
@@ -180,12 +181,14 @@ public class DataManager : MonoBehaviour {
 			gameCenterManager = GetComponent<GameCenterLocalManager>();
 			localizationManager = gameObject.GetComponent<LocalizationManager>();
 
-			if(FindObjectOfType(typeof( LevelLoader))==null && splashScreenPrefab!=null)
+			loadingScreen = (LevelLoader)FindObjectOfType(typeof( LevelLoader));
+			if(loadingScreen==null && splashScreenPrefab!=null)
 			{
 				GameObject splash = (GameObject)Instantiate(splashScreenPrefab,Vector3.zero,Quaternion.identity);
 				loadingScreen = splash.GetComponent<LevelLoader>();
-				loadingScreen.transform.parent = transform;
 			}
+			if(loadingScreen!=null)
+				loadingScreen.transform.parent = transform;
 
 			initDataDone=true;
 
@@ -666,6 +669,7 @@ public class DataManager : MonoBehaviour {
 		} else {
 			action(true);
 		}
+		www.Dispose();
 	}
 		
 }

@@ -530,7 +530,8 @@ public class PlayerSelectionManager : MonoBehaviour {
 	{
 		int newTabIndex = 0;
 
-		ObjectiveType type = (mapManager != null) ? mapManager.GetCurrentChosenLevelData ().objectives [0].assetRef.type : dataManager.GetCurrentLevelData ().objectives [0].assetRef.type;
+		LevelData level = (mapManager != null) ? mapManager.GetCurrentChosenLevelData () : dataManager.GetCurrentLevelData ();
+		ObjectiveType type = (level != null) ? level.objectives [0].assetRef.type : (ObjectiveType)(-1);
         
 
 		switch (type) {
@@ -789,7 +790,7 @@ public class PlayerSelectionManager : MonoBehaviour {
 					break;
 				}
 			} else {
-				if (characters [i].playerType == _char.playerType) {
+				if (_char != null && characters [i].playerType == _char.playerType) {
 					if (characters [i].playerCharacterData.possessed && characters [i].playerCharacterData.playable) {
 						oneFoundPossessedAndRepairable = true;
 						break;

@@ -48,15 +48,15 @@ public class GameCenterLocalManager : MonoBehaviour {
 			}else{
 				Debug.Log ("Sign-In Failed with error "+_error);
 			}
+			if(UserSignedIn){
+				NPBinding.GameServices.LoadAchievements((VoxelBusters.NativePlugins.Achievement[] _achievements, string _loadError)=>{
+					if(_achievements == null){
+						Debug.Log ("Couldn't load achievement list with error = "+_loadError);
+						return;
+					}
+				});
+			}
 		});
-		if(UserSignedIn){
-			NPBinding.GameServices.LoadAchievements((VoxelBusters.NativePlugins.Achievement[] _achievements, string _error)=>{
-				if(_achievements == null){
-					Debug.Log ("Couldn't load achievement list with error = "+_error);
-					return;
-				}
-			});
-		}
 	}
 	
 	void RetrieveUserInfo ()
