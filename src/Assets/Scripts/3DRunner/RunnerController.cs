@@ -307,10 +307,11 @@ public class RunnerController : SplineController
 
     private IEnumerator WaitForDataLoading()
     {
-        while (dataManager == null)
+        while ((dataManager = DataManager.GetInstance()) == null)
         {
             yield return 0;
         }
+        levelLoader = dataManager.GetLevelLoader();
 
         while (!dataManager.initDataDone)
         {

@@ -178,6 +178,7 @@ public class AvatarController : MonoBehaviour
 		avatarPowerUpManager = AvatarPowerUpManager.GetInstance();
 
 		scoreManager = ScoreManager.GetInstance();
+		playerDataManager = dataManager.getPlayerDataManager();
 
         if(AnnoyingSounds != null)
             if (playerDataManager.IsSoundFX_On())
@@ -208,6 +209,7 @@ public class AvatarController : MonoBehaviour
     ParticleSystem fx_right_MonkeyBar;
 
     ParticleSystem spark_FX;
+    ParticleSystem spark_FX_Terrasse;
 
     GameObject newHeadMesh;
 
@@ -260,7 +262,7 @@ public class AvatarController : MonoBehaviour
                 {
                     TyrolienneRenderer_Terrasse.enabled = true;
                     currentTyroRenderer = TyrolienneRenderer_Terrasse;
-                    spark_FX.Play();
+                    spark_FX_Terrasse.Play();
                 }
                     
             }
@@ -276,7 +278,7 @@ public class AvatarController : MonoBehaviour
             if (currentTyroRenderer != null)
             {
                 currentTyroRenderer.enabled = false;
-				spark_FX.Stop();
+				(currentTyroRenderer == TyrolienneRenderer ? spark_FX : spark_FX_Terrasse).Stop();
             }
         }
     }
@@ -353,7 +355,8 @@ public class AvatarController : MonoBehaviour
             currentCharacter = dataManager.chosen_CharacterData;
 
             currentPlayerMaterial = Resources.Load("DynamicData/Players/Players/Characters/Materials/" + currentCharacter.playerMaterialName) as Material;
-            currentPlayerbodyMat = Resources.Load("DynamicData/Players/Players/Shared/" + currentCharacter.gabarit.bodyMaterialName) as Material;
+            if (currentCharacter.gabarit != null)
+                currentPlayerbodyMat = Resources.Load("DynamicData/Players/Players/Shared/" + currentCharacter.gabarit.bodyMaterialName) as Material;
 
             avatarJumps.CurrentCharacter = currentCharacter;
             avatarSlides.CurrentCharacter = currentCharacter;
@@ -477,9 +480,9 @@ public class AvatarController : MonoBehaviour
                             Tyrolienne_Terrasse.localPosition += new Vector3(0, 0, -0.01f);
 						
 							GameObject spark = Instantiate(Tyrolienne_FX_Prefab);
-							spark_FX = spark.GetComponent<ParticleSystem>();
-							spark_FX.transform.SetParent(Tyrolienne_Terrasse,false);
-							spark_FX.transform.localPosition = new Vector3(0,0.314f,0);
+							spark_FX_Terrasse = spark.GetComponent<ParticleSystem>();
+							spark_FX_Terrasse.transform.SetParent(Tyrolienne_Terrasse,false);
+							spark_FX_Terrasse.transform.localPosition = new Vector3(0,0.314f,0);
                         }
 
                         Transform leftHand = avatar.transform.FindDeepChild("Player_bn_L_hand002");
@@ -809,6 +812,7 @@ public class AvatarController : MonoBehaviour
         yield return new WaitForSeconds(1);
 
         IsAfraid = false;
+        canHaveFault = true;
 
         animPool.SetBool("IsAfraid", false);
     }
@@ -890,6 +894,7 @@ public class AvatarController : MonoBehaviour
         if (!IsDead && canHaveFault && !IsJumping())
         { 
 			nbFault += 1; 
+			canHaveFault = false;
 
 			if (OnFearObstacle != null) {
 				OnFearObstacle(nbFault);

@@ -120,15 +120,15 @@ public class LDChecker : MonoBehaviour {
 			currentRun_ForTestOnly = (dataManager.PreviousScene == -1);
 		}
 
+		if (dataManager.GetCurrentLevelData() != null)
+			currentZone = dataManager.GetCurrentLevelData().zoneData;
+		if(IsLadderOn)
+		{
+			currentZone = dataManager.GetCurrentLadderZone();
+		}
+
 		if(waitFor_dynamicLoading)
 		{
-			if (dataManager.GetCurrentLevelData() != null)
-				currentZone = dataManager.GetCurrentLevelData().zoneData;
-			if(IsLadderOn)
-			{
-				currentZone = dataManager.GetCurrentLadderZone();
-			}
-
 			if(levelLoader.IsLoading())
 				levelLoader.AddLoadingLdListener(this);
 		
@@ -261,13 +261,18 @@ public class LDChecker : MonoBehaviour {
 	int GetRandomSectionPos(int randomIndex)
 	{
 		int pos = Random.Range(0, zoneLanesData[randomIndex].Length);
-		if ((!AllowSamePatternTwice && zoneLanesData[randomIndex][pos].laneName.Equals(lastSectionName)) || zoneLanesData[randomIndex][pos].laneName.StartsWith("[SPE]"))
+		if ((!AllowSamePatternTwice && NbUsableSections(randomIndex) > 1 && zoneLanesData[randomIndex][pos].laneName.Equals(lastSectionName)) || zoneLanesData[randomIndex][pos].laneName.StartsWith("[SPE]"))
 		{
 			return GetRandomSectionPos(randomIndex);
 		}
 
 		lastSectionName = zoneLanesData[randomIndex][pos].laneName;
 		return pos;
+	}
+
+	int NbUsableSections(int laneType)
+	{
+		return System.Array.FindAll(zoneLanesData[laneType], lane => !lane.laneName.StartsWith("[SPE]")).Length;
 	}
 
 
@@ -441,7 +446,7 @@ public class LDChecker : MonoBehaviour {
 		bool currentSectionIsCurve = currentSplineLDData.laneData.laneType == LaneType.RIGHT_CURVE ||
 		                             currentSplineLDData.laneData.laneType == LaneType.LEFT_CURVE;
 
-		if (startWithCurve)
+		if (startWithCurve && NbUsableSections(1) + NbUsableSections(2) > 0)
 		{
 			value = Random.Range(1, System.Enum.GetValues(typeof(LaneType)).Length);
 		} else
@@ -455,7 +460,7 @@ public class LDChecker : MonoBehaviour {
 			}
 		}
 
-		if (zoneLanesData[value].Length == 0)
+		if (NbUsableSections(value) == 0)
 		{
 			return GetRandomLDPart(startWithCurve);
 		}

@@ -72,7 +72,7 @@ public class AvatarBonusManager : MonoBehaviour
                 isGolden = true;
                 currentAdditionStep_GoldBalls = 0.0f;
             }
-            else
+            else if (dataManager.GetCurrentLevelData() != null)
             {
                 currentAdditionStep_GoldBalls += dataManager.GetCurrentLevelData().Incremental_Gold_Chance;
             }
@@ -95,7 +95,7 @@ public class AvatarBonusManager : MonoBehaviour
                 generateBonusesForCurrentSection = true;
                 randomValue = Random.value;
             }
-            else
+            else if (dataManager.GetCurrentLevelData() != null)
             {
                 // Bonus chance wasn't successful so we add incremental bonus chance for the next section
                 generateBonusesForCurrentSection = false;
@@ -115,7 +115,7 @@ public class AvatarBonusManager : MonoBehaviour
             }
             else
             {
-                currentWeight += currentWeight;
+                currentWeight += 1.0f / nbBonusesMax;
                 return null;
             }
         }
