@@ -76,6 +76,25 @@ public class EndlessTests
 	}
 
 	[Fact]
+	public void WhenTheSeriesEndsWithThePanelOpenTheDaysTriesShownGo()
+	{
+		using (Harness game = new Harness())
+		{
+			PlayerDataManager player = DataManager.GetInstance().getPlayerDataManager();
+			player.LoadNewDailyRun(0, CharacterCollectionManager.GetInstance().GetCharacterDataById(0));
+			game.Run("click MainMenu/Hud/PlayButton", "frames 20", "click MainMenu/ModeChoiceBox/EndlessButton", "wait 2");
+			Assert.Equal("Essais du jour : 1/2", game.Text(Panel + "RunStatus/RemainingTries"));
+			Assert.Equal("Hugo Bastien", game.Text(Panel + "RunStatus/Tries/Slot(Clone)/NewRunSlot/CharacterName"));
+
+			// the series' day moved back: the panel's timer starts the next series
+			player.SetNewDay_RunSeries(DateTime.Now.AddDays(-1));
+			game.Run("wait 2");
+			Assert.Equal("Essais du jour : 0/2", game.Text(Panel + "RunStatus/RemainingTries"));
+			Assert.Equal(1, Engine.FindPath(Panel + "RunStatus/Tries").transform.childCount);
+		}
+	}
+
+	[Fact]
 	public void TheLastCharacterTryCostsGoldAndNotEnoughGoldSaysSo()
 	{
 		using (Harness game = new Harness())

@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviour
                 currentTime -= Time.deltaTime % 60;
                 BarTimer.fillAmount = 1f - (currentTime / timer);
                 BarTimer_Top.fillAmount = currentTime / timer;
-                timerText.text = string.Format("{0:00}:{1:00}", (int)(currentTime / 60), (currentTime % 60));
+                timerText.text = string.Format("{0:00}:{1:00}", (int)(currentTime / 60), (int)(currentTime % 60));
             }
             else
             {
@@ -478,7 +478,6 @@ public class GameManager : MonoBehaviour
 
     void OnInstructionsClosed_DisplayTuto()
     {
-        readyForClick_Tuto = true;
         TutoDisplayed = true;
         StartCoroutine(ShowInstructions_Dwarf("[RIDDLE-INSTRUCTION-TUTO]"));
     }

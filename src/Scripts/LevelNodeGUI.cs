@@ -81,6 +81,9 @@ public class LevelNodeGUI : MonoBehaviour
 		if (playerLevelData == null)
 			return;
 		
+		if (tweenScale != null)
+			tweenScale.cancel();
+
         if (b)
         {
             mSpriteRenderer.sprite = currentTexture;

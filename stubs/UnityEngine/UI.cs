@@ -15,6 +15,8 @@ namespace UnityEngine.Events
 		[NonSerialized] List<UnityAction> m_Listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
+		// Unity keeps the listeners set in the scene's inspector; here the scene builders add theirs by AddListener, so they go too
+		public void RemoveAllListeners() { m_Listeners.Clear(); }
 
 		public void Invoke()
 		{

@@ -33,6 +33,7 @@ public class PereFourasAccessWorldGUI : MonoBehaviour
     {
         if (b)
         {
+            Init(false);
             tweenAlpha = LeanTween.alpha(halloTexture, 1f, 2f).setLoopPingPong().setEase(LeanTweenType.easeInOutSine).setFrom(0);
             tweenRotate = LeanTween.rotateAround(halloTexture, new Vector3(0, 0, 1), 360, 1.5f).setLoopPingPong(-1);
         }
@@ -41,6 +42,7 @@ public class PereFourasAccessWorldGUI : MonoBehaviour
             if (tweenAlpha != null)
             {
                 tweenAlpha.cancel();
+                tweenRotate.cancel();
             }
         }
     }

@@ -166,6 +166,7 @@ public class MainMenuManager : MonoBehaviour {
 
 	List<CharacterData> playersToBeRefunded = new List<CharacterData>();
 	int Last_currentSelectedTabIndex_packs = -1;
+	int Last_currentSelectedTabIndex = -1;
 
 	void Awake()
 	{
@@ -214,7 +215,7 @@ public class MainMenuManager : MonoBehaviour {
 		TransitionKit.onTransitionComplete -= TransitionKit_onTransitionComplete_comeBackToGame;
 		
 		TransitionKit.onScreenObscured -= TransitionKit_onScreenObscured_Endless;
-		TransitionKit.onTransitionComplete -= TransitionKit_onTransitionComplete;
+		TransitionKit.onTransitionComplete -= TransitionKit_onTransitionComplete_Endless;
 		
 		TransitionKit.onScreenObscured -= TransitionKit_onScreenObscured_Endless_ComeBack;
 		TransitionKit.onTransitionComplete -= TransitionKit_onTransitionComplete_Endless_ComeBack;
@@ -807,12 +808,13 @@ public class MainMenuManager : MonoBehaviour {
 	
 	public void SelectTab( int index )
 	{
-		if( currentSelectedTabIndex != index )
+		if( Last_currentSelectedTabIndex != index )
 		{
 			if( index == 0 )
 				ShopSkills_Skills_Xiti.CallTrackerView();
 			else
 				ShopSkills_Items_Xiti.CallTrackerView();
+			Last_currentSelectedTabIndex = index;
 		}
 
 		for( int i = 0; i < tabs_texts.Length; i++ )
@@ -1771,7 +1773,7 @@ public class MainMenuManager : MonoBehaviour {
 	{
 		currentDefiWon = hasWon;
 		currentReward = playerDataManager.GetDailyReward( hasWon );
-		StartCoroutine( DisplayCurrentReward() );
+		StartCoroutine( "DisplayCurrentReward" );
 		currentDayWhenDailyRewardDisplayed = timeManager.GetUnbiasedTime();
 		playerDataManager.SaveDailyReward( currentReward, currentDayWhenDailyRewardDisplayed );
 		RefreshCurrentPlayerData();
@@ -1898,6 +1900,8 @@ public class MainMenuManager : MonoBehaviour {
 		if( globalNbShopItemsToBuy > 0 )
 		{
 			capsuleShopButton.gameObject.SetActive( true );
+			if(shopButtonScaleTween != null)
+				shopButtonScaleTween.cancel();
 			shopButtonScaleTween = LeanTween.scale( shopButton.rectTransform, new Vector3( 0.75f, 0.75f, 0.75f ), 0.4f ) .setLoopPingPong().setEase(LeanTweenType.easeOutQuint);
 		}
 		else

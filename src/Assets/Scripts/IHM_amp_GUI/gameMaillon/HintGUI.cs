@@ -26,7 +26,7 @@ public class HintGUI : MonoBehaviour
 	{
 		Hint_Icon.color=knownHint?IconKnown_Color:IconUnKnown_Color;
 		Hint_Icon_Index.color=knownHint?Color.white:IconUnKnown_Color;
-		Hint_Text.color=knownHint?IconKnown_Color:IconKnown_Color;
+		Hint_Text.color=knownHint?IconKnown_Color:IconUnKnown_Color;
 		Index_Text.color=knownHint?IndexKnown_Color:IndexUnKnown_Color;
 		Index_Text.text=""+(index+1);
 		if (knownHint)

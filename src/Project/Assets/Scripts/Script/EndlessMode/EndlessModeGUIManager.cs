@@ -79,18 +79,15 @@ public class EndlessModeGUIManager : MonoBehaviour
     {
         astuceChooseDistrictText.enabled = true;
 
-        if(totalReset)
+        if (this.endlessModeTries != null)
         {
-            if (this.endlessModeTries != null)
+            for (int i = 0; i < this.endlessModeTries.Count; i++)
             {
-                for (int i = 0; i < this.endlessModeTries.Count; i++)
-                {
-                    DestroyImmediate(this.endlessModeTries[i].gameObject.transform.parent.gameObject);
-                }
-
-
-                this.endlessModeTries.Clear();
+                DestroyImmediate(this.endlessModeTries[i].gameObject.transform.parent.gameObject);
             }
+
+
+            this.endlessModeTries.Clear();
         }
 
         
@@ -133,6 +130,7 @@ public class EndlessModeGUIManager : MonoBehaviour
         bool lastSlotIsSelected = displayedTriesCount + 1 == this.playerCharacters.Count + 1; //+1 for the last slot
 
         Button_NewRun.StaticRefresh(gameAlreadyStarted, lastSlotIsSelected);
+        Button_NewRun.mButton.onClick.RemoveAllListeners();
         Button_NewRun.mButton.onClick.AddListener(() => ChooseSlot(Button_NewRun));
 
         if(gameAlreadyStarted)
@@ -143,6 +141,7 @@ public class EndlessModeGUIManager : MonoBehaviour
             Button_NewRun_2.interactable = true;
         }
 
+        Button_NewRun_2.onClick.RemoveAllListeners();
         Button_NewRun_2.onClick.AddListener(() => ChooseSlot(Button_NewRun));
 
 

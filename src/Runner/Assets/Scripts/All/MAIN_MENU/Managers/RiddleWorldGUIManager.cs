@@ -133,6 +133,9 @@ public class RiddleWorldGUIManager : MonoBehaviour {
 		else 
 		{
 			RemainingTime_Text.text = string.Empty;
+			CancelInvoke ("CheckIsWaitingForNextTry");
+			RefrehsControls (WorldRiddle_Status.CURRENT_TRY);
+			Current_SkipButton.interactable = currentDistrict.skipRiddlelValue <= playerCurrentMoney;
 		}
 
 		int nbPriceUnits = (int) Math.Ceiling ((timeRemaining.TotalMinutes/10f));
