@@ -109,6 +109,47 @@ public class PowerUpTests
 	}
 
 	[Fact]
+	public void TheHudsPowerUpIconStopsPulsingAndShrinksAwayWhenThePowerUpEnds()
+	{
+		using (Harness game = new Harness())
+		{
+			PlayLevel1(game, 3);
+			RectTransform icon = Object.FindObjectOfType<BonusGUIManager>().floatingImage.rectTransform;
+			game.Run("key I");
+			RunOn(game, 3f);
+			Assert.Equal(BonusType.INVULNERABILITY, AvatarPowerUpManager.GetInstance().CurrentPowerUp.type);
+			Assert.InRange(icon.localScale.x, 1f, 1.15f);
+
+			// its 5 s over: the icon's pulse ends, the icon shrinks to nothing
+			RunOn(game, 3.5f);
+			Assert.Null(AvatarPowerUpManager.GetInstance().CurrentPowerUp);
+			Assert.Equal(Vector3.zero, icon.localScale);
+		}
+	}
+
+	// Every power-up slot of the track that shows a power-up can be picked up: a section back from the pool without a bonus
+	// shows none.
+	[Fact]
+	public void APowerUpSlotShowsAPowerUpOnlyWhileItHoldsOne()
+	{
+		using (Harness game = new Harness())
+		{
+			Random.InitState(1);
+			EnterEndless(game);
+			// in the left lane, kept invulnerable (key I): the runner passes the sections, which come back from the pool
+			game.Run("click HUD/TapToStart", "wait 3", "swipe left");
+			for (int i = 0; i < 320; i++)
+			{
+				game.Run(i % 16 == 0 ? "key I" : "frames 1", "wait 0.25");
+				foreach (GameObject root in Engine.RootObjects())
+					foreach (PickUpBonus slot in root.GetComponentsInChildren<PickUpBonus>())
+						Assert.True(slot.mCollider.enabled || !slot.powerUpFx.activeSelf, root.name + "/" + slot.name + " shows a power-up it does not hold");
+			}
+			Assert.False(AvatarController.GetInstance().IsDead);
+		}
+	}
+
+	[Fact]
 	public void PowerUpLastsLongerWithTheBoughtSkillAndTheCharacterBonusAndTimeSlowComesBack()
 	{
 		using (Harness game = new Harness())

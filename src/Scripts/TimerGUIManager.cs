@@ -14,6 +14,8 @@ public class TimerGUIManager : MonoBehaviour {
 
     bool isStopping = false;
 
+    LTDescr quickScaleFloatingImageLoop;
+
     public static TimerGUIManager GetInstance() {
 
         return instance;
@@ -40,14 +42,14 @@ public class TimerGUIManager : MonoBehaviour {
 
         floatingImage.rectTransform.anchoredPosition = fillBackground.rectTransform.anchoredPosition;
 
-        quickScaleFloatingImage = LeanTween.scale(floatingImage.rectTransform, new Vector3(1.15f, 1.15f, 1.15f), 0.75f).setFrom(new Vector3(1f, 1f, 1f)).setLoopPingPong();
+        quickScaleFloatingImageLoop = LeanTween.scale(floatingImage.rectTransform, new Vector3(1.15f, 1.15f, 1.15f), 0.75f).setFrom(new Vector3(1f, 1f, 1f)).setLoopPingPong();
     }
 
 
     public IEnumerator ProcessStopEffects(Image background, Image fillBackground, Image floatingImage, LTDescr quickScaleFloatingImage, LTDescr quickScaleBGImage) {
 
-        if (quickScaleFloatingImage != null)
-            quickScaleFloatingImage.cancel();
+        if (quickScaleFloatingImageLoop != null)
+            quickScaleFloatingImageLoop.cancel();
 
         LeanTween.scale(floatingImage.rectTransform, new Vector3(0f, 0f, 0f), 0.75f);
 

@@ -197,9 +197,9 @@ public class TutoGUIManager : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        LeanTween.moveX(LeftArrow.gameObject, LeftArrow.transform.position.x - 50f, 0.75f).setEase(LeanTweenType.easeInBack).setLoopPingPong();
+        LTDescr leftArrowLoop = LeanTween.moveX(LeftArrow.gameObject, LeftArrow.transform.position.x - 50f, 0.75f).setEase(LeanTweenType.easeInBack).setLoopPingPong();
 
-        LeanTween.moveX(RightArrow.gameObject, RightArrow.transform.position.x + 50f, 0.75f).setEase(LeanTweenType.easeInBack).setLoopPingPong();
+        LTDescr rightArrowLoop = LeanTween.moveX(RightArrow.gameObject, RightArrow.transform.position.x + 50f, 0.75f).setEase(LeanTweenType.easeInBack).setLoopPingPong();
 
         yield return new WaitForSeconds(5f);
 
@@ -210,6 +210,10 @@ public class TutoGUIManager : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         TutoArrowsBlock.SetActive(false);
+
+        leftArrowLoop.cancel();
+
+        rightArrowLoop.cancel();
     }
        
 

@@ -538,7 +538,7 @@ public class AvatarPowerUpManager : MonoBehaviour {
 
 	IEnumerator StopShield(){
 		yield return new WaitForSeconds(0.1f);
-		if (currentPowerUp == null || (currentPowerUp.type != BonusType.SHIELD && currentPowerUp.type != BonusType.INVULNERABILITY && currentPowerUp.type != BonusType.FAST_FORWARD)) {
+		if (currentPowerUp == null || (currentPowerUp.type != BonusType.SHIELD && currentPowerUp.type != BonusType.INVULNERABILITY && currentPowerUp.type != BonusType.FAST_FORWARD && currentPowerUp.type != BonusType.SUPER_START)) {
 			avatarController.isShielded = false;
 		}
 	}

@@ -431,7 +431,7 @@ public class FakeRunnerController : MonoBehaviour
 				{
 					foamWaterPipes.Stop();
 					waterPipesLoopSound.Stop();
-					AvatarController.FakeProjector.enabled = true;
+					AvatarController.FakeProjector.gameObject.SetActive(true);
 					
 					SetNavForbidden(false);
 					

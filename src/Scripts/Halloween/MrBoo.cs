@@ -23,8 +23,8 @@ public class MrBoo : MonoBehaviour {
 
         IsActive = b;
 
-        StopCoroutine(MrBooAppears(b));
-        StartCoroutine(MrBooAppears(b));
+        StopCoroutine("MrBooAppears");
+        StartCoroutine("MrBooAppears", b);
     }
 
     IEnumerator MrBooAppears(bool b)

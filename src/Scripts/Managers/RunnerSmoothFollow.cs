@@ -305,7 +305,7 @@ public class RunnerSmoothFollow : MonoBehaviour
 			heightDamping = heightDampingOnEndOfLevel;
 			rotationSnapTime = rotationSnapTimeOnEndOfLevel;
 			distanceSnapTime = distanceSnapTimeOnEndOfLevel;
-			distanceMultiplier = distanceMultiplierOnDeath;
+			distanceMultiplier = distanceMultiplierEndOfLevel;
 			endingView.RunEndingSceneView();
 		}
 	}

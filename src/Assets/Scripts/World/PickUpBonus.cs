@@ -34,13 +34,14 @@ public class PickUpBonus : MonoBehaviour {
 
 		if (Bonus_AlwaysActive && BonusData_AlwaysActive != null) {
 			mCollider.enabled = true;
-			currentBonusData = dataManager.GetPowerUpDataForCurrentPlayer ();
+			currentBonusData = BonusData_AlwaysActive;
 			SetPowerUpFx ();
 			mCollider.enabled = true;
 		}
 	}
 
 	void ResetEverything() {
+		powerUpFx.SetActive (false);
 		shieldFx.SetActive (false);
 		invincibleFx.SetActive (false);
 		magnetFx.SetActive (false);

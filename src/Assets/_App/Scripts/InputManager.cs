@@ -101,7 +101,7 @@ public class InputManager : MonoBehaviour
             swipeTop = true;
         }
         // SwipeLeftTop
-        else if (angle > 110 && angle < 160)
+        else if (angle >= 110 && angle < 160)
         {
             swipeLeftTop = true;
         }

@@ -105,7 +105,7 @@ public class BonusRunGUIManager : MonoBehaviour {
 	
 	private void Shuffle(List<RunBonusData> a){
 		for( int i = a.Count - 1; i > 0; i-- ){
-			int r = UnityEngine.Random.Range(0, i);
+			int r = UnityEngine.Random.Range(0, i + 1);
 			RunBonusData tmp = a[i];
 			a[i]=a[r];
 			a[r]=tmp;

@@ -28,6 +28,7 @@ public class SplineLDData : MonoBehaviour {
 				Lightmapping_Renderers[i].Lightmapping_Renderer.materials[j].SetTexture(Lightmapping_Renderers[i].LightmappedTexture_Property,Lightmapping_Renderers[i].Lightmapping_Texture);
 			}
 		}
+		LightmappingInitialized = true;
 
 		if(!_debugLD)
 			checker.MCollider.enabled = false;
