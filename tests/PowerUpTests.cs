@@ -124,6 +124,10 @@ public class PowerUpTests
 			RunOn(game, 3.5f);
 			Assert.Null(AvatarPowerUpManager.GetInstance().CurrentPowerUp);
 			Assert.Equal(Vector3.zero, icon.localScale);
+
+			// the magnet (key M), taken by a character of another type than its own
+			game.Run("key M", "wait 1");
+			Assert.Equal(BonusType.MAGNET, AvatarPowerUpManager.GetInstance().CurrentPowerUp.type);
 		}
 	}
 

@@ -113,6 +113,7 @@ public class AvatarPowerUpManager : MonoBehaviour {
 		//Add to the avatar model the powerup effects:
 		currentAvatarObject = avatarController.GetCurrentAvatarObject();
 		if (currentAvatarObject!= null) {
+			currentAvatarCollider = currentAvatarObject.GetComponent<CapsuleCollider> ();
 			currentMeshes = new List<SkinnedMeshRenderer> (currentAvatarObject.GetComponentsInChildren<SkinnedMeshRenderer> ());
 			currentMeshes.Add(avatarController.GetCurrentHead().GetComponent<SkinnedMeshRenderer>());
 
