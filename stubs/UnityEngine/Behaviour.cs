@@ -46,6 +46,7 @@ namespace UnityEngine
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 	}
 
 	public class ScriptableObject : Object

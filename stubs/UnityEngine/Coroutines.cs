@@ -193,6 +193,11 @@ namespace UnityEngine
 			invokes.RemoveAll(e => e.owner == (object)owner && e.method == methodName);
 		}
 
+		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
+		{
+			return invokes.Exists(e => e.owner == (object)owner && e.method == methodName);
+		}
+
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry e in invokes.ToArray())

@@ -133,9 +133,8 @@ public class RiddleWorldGUIManager : MonoBehaviour {
 		else 
 		{
 			RemainingTime_Text.text = string.Empty;
-			CancelInvoke ("CheckIsWaitingForNextTry");
-			RefrehsControls (WorldRiddle_Status.CURRENT_TRY);
-			Current_SkipButton.interactable = currentDistrict.skipRiddlelValue <= playerCurrentMoney;
+			if (IsInvoking ("CheckIsWaitingForNextTry"))
+				Init (currentDistrict);
 		}
 
 		int nbPriceUnits = (int) Math.Ceiling ((timeRemaining.TotalMinutes/10f));
