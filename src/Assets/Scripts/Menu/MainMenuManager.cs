@@ -603,9 +603,9 @@ public class MainMenuManager : MonoBehaviour {
 		blackBg_image.enabled = true;
 	}
 	
-	void SoundGraphicalUpdate( bool b )
+	void SoundGraphicalUpdate( bool isOn )
 	{
-		if( b )
+		if( isOn )
 		{
 			soundButton_Image.color = Option_GreenColor;
 			soundButton_Text.text = localizationManager.GetText( "[YES]" );
@@ -617,9 +617,9 @@ public class MainMenuManager : MonoBehaviour {
 		}
 	}
 	
-	void SoundFX_GraphicalUpdate( bool b )
+	void SoundFX_GraphicalUpdate( bool isOn )
 	{
-		if( b )
+		if( isOn )
 		{
 			soundFX_Button_Image.color = Option_GreenColor;
 			soundFX_Button_Text.text = localizationManager.GetText( "[YES]" );
@@ -631,9 +631,9 @@ public class MainMenuManager : MonoBehaviour {
 		}
 	}
 	
-	void NotifGraphicalUpdate( bool b )
+	void NotifGraphicalUpdate( bool isOn )
 	{
-		if( b )
+		if( isOn )
 		{
 			notifButton_Image.color = Option_GreenColor;
 			notifButton_Text.text = localizationManager.GetText( "[OPT-ENABLED]" );
@@ -1715,9 +1715,9 @@ public class MainMenuManager : MonoBehaviour {
 		
 	}
 	
-	public void OnUpdateAlphaDailyReward( float f )
+	public void OnUpdateAlphaDailyReward( float alpha )
 	{
-		dailyRewardCanvasGroup.alpha = f;
+		dailyRewardCanvasGroup.alpha = alpha;
 	}
 	
 	IEnumerator DisplayCurrentReward()
@@ -2206,9 +2206,9 @@ public class MainMenuManager : MonoBehaviour {
 		else androidMenuListener.AddNewMenuEvent( MenuWindowType.MAIN_MENU_BACK );
 	}
 	
-	public void OnCancelEndlessMode( bool b )
+	public void OnCancelEndlessMode( bool backToShop )
 	{
-		StartCoroutine( "HideEndlessModePanel", b );
+		StartCoroutine( "HideEndlessModePanel", backToShop );
 	}
 
 	public GameObject ConfirmBox_CloudOverwrite_GameObject;

@@ -129,9 +129,7 @@ public class DefiDeBlanche : MonoBehaviour {
 				}
 			}
 		}
-		float chanceAdd=presetSkilladdValue;
-		
-		float addchance=currentPlayerChance*chanceAdd/100f;
+		float addchance=currentPlayerChance*presetSkilladdValue/100f;
 		
 		currentPlayerChance+= addchance;
 		
