@@ -16,11 +16,11 @@ public class RunnerData : ScriptableObject
 
     public float Gravity = 12.0f;
 
-    public float JumpTime = 0.30000001192092896f;
+    public float JumpTime = 0.3f;
 
     public float JumpForce = 20.0f;
 
-    public float FallTime = 0.15000000596046448f;
+    public float FallTime = 0.15f;
 
     public float SlideMinimumDuration = 0.5f;
 
