@@ -10,11 +10,11 @@ public class AchievementInstanceData
 
 	public string gameCenterIdentifier;
 
-	public AchievementInstanceData(AchievementType _type, int value, int _currentValue, string _gameCenterIdentifier)
+	public AchievementInstanceData(AchievementType _type, int _nextValue, int _currentValue, string _gameCenterIdentifier)
 	{
 		currentValue = _currentValue;
 		type = _type;
-		nextValue = value;
+		nextValue = _nextValue;
 		gameCenterIdentifier = _gameCenterIdentifier;
 	}
 

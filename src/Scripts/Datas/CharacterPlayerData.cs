@@ -50,41 +50,40 @@ public class CharacterPlayerData
 
 	public TimeSpan GetRemainingHurtTime(DateTime now)
 	{
-		TimeSpan timeSpan = now.Subtract(hurtDate);
-		if (timeSpan.CompareTo(TimeSpan.Zero) <= 0)
+		TimeSpan timeSinceHurt = now.Subtract(hurtDate);
+		if (timeSinceHurt.CompareTo(TimeSpan.Zero) <= 0)
 		{
 			hurtDate = now;
 		}
-		TimeSpan timeSpan2 = GetCooldownDurationWithBonus(hurtDuration).Subtract(timeSpan);
-		if (timeSpan2.CompareTo(TimeSpan.Zero) <= 0)
+		TimeSpan remaining = GetCooldownDurationWithBonus(hurtDuration).Subtract(timeSinceHurt);
+		if (remaining.CompareTo(TimeSpan.Zero) <= 0)
 		{
 			StopHurt();
 			return TimeSpan.Zero;
 		}
-		if (timeSpan2.CompareTo(GetCooldownDurationWithBonus(hurtDuration)) > 0)
+		if (remaining.CompareTo(GetCooldownDurationWithBonus(hurtDuration)) > 0)
 		{
-			timeSpan2 = GetCooldownDurationWithBonus(hurtDuration);
+			remaining = GetCooldownDurationWithBonus(hurtDuration);
 		}
-		return timeSpan2;
+		return remaining;
 	}
 
 	public TimeSpan GetCooldownDurationWithBonus(TimeSpan duration)
 	{
-        float num = 0f;
+        float bonusPercent = 0f;
 		if (cooldownTimeBonuses != null)
 		{
-			ShopSkillData[] array = cooldownTimeBonuses;
-			foreach (ShopSkillData shopSkillData in array)
+			foreach (ShopSkillData shopSkillData in cooldownTimeBonuses)
 			{
 				int playerShopItemLevel = playerDataManager.GetPlayerShopItemLevel(shopSkillData.id);
 				if (playerShopItemLevel > -1)
 				{
-					num += shopSkillData.values[playerShopItemLevel];
+					bonusPercent += shopSkillData.values[playerShopItemLevel];
 				}
 			}
 		}
-		float num2 = (float)duration.TotalSeconds * num / 100f;
-		return TimeSpan.FromSeconds(duration.TotalSeconds - (double)num2);
+		float reductionSeconds = (float)duration.TotalSeconds * bonusPercent / 100f;
+		return TimeSpan.FromSeconds(duration.TotalSeconds - reductionSeconds);
 	}
 
 	public bool CheckIfHurt(DateTime now)

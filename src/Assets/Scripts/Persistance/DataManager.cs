@@ -222,8 +222,8 @@ public class DataManager : MonoBehaviour {
 		CurrentScene = level;
 	}
 
-	public void SetBackToLadder(bool b){
-		GoBackToLadder = b;
+	public void SetBackToLadder(bool goBackToLadder){
+		GoBackToLadder = goBackToLadder;
 	}
 	public bool GoBackToLadder{get;set;}
 	private void OnHideUnity(bool isGameShown)
@@ -635,9 +635,9 @@ public class DataManager : MonoBehaviour {
 
 	#endregion
 
-	public void LogFlurryEvent(string s){
+	public void LogFlurryEvent(string eventName){
 		if(service!=null)
-			service.LogEvent(s);
+			service.LogEvent(eventName);
 	}
 
 	public bool m_gameInPause;

@@ -303,15 +303,15 @@ public class PlayerDataManager : MonoBehaviour {
 			for(int i=0; i<playerData.districts.Length; i++)
 			{
 				PlayerDistrictData district = playerData.districts[i];
-				string d = "District_" + district.id;
-				district.lastLevelUnlockedId = LoadOr<int>(PlayerFile(d + "_lastLevelUnlockedId"), -1);
-				district.foundRiddle = LoadOr<bool>(PlayerFile(d + "_foundRiddle"), false);
-				district.lastRiddleTry_DateTime = LoadDateOr(PlayerFile(d + "_lastRiddleTry"), DateTime.MinValue);
+				string districtKey = "District_" + district.id;
+				district.lastLevelUnlockedId = LoadOr<int>(PlayerFile(districtKey + "_lastLevelUnlockedId"), -1);
+				district.foundRiddle = LoadOr<bool>(PlayerFile(districtKey + "_foundRiddle"), false);
+				district.lastRiddleTry_DateTime = LoadDateOr(PlayerFile(districtKey + "_lastRiddleTry"), DateTime.MinValue);
 				for(int j=0; j<district.levels.Length; j++)
 				{
-					string l = d + "_Level_" + district.levels[j].levelIndex;
-					district.levels[j].nbStars = LoadOr<int>(PlayerFile(l + "_nbStars"), 0);
-					district.levels[j].hasPerfect = LoadOr<bool>(PlayerFile(l + "_hasPerfect"), false);
+					string levelKey = districtKey + "_Level_" + district.levels[j].levelIndex;
+					district.levels[j].nbStars = LoadOr<int>(PlayerFile(levelKey + "_nbStars"), 0);
+					district.levels[j].hasPerfect = LoadOr<bool>(PlayerFile(levelKey + "_hasPerfect"), false);
 				}
 			}
 
@@ -358,11 +358,11 @@ public class PlayerDataManager : MonoBehaviour {
 			int nbTries = LoadOr<int>(DailyRunsFile("Tries"), 0);
 			for(int i=0; i<nbTries; i++)
 			{
-				PlayerEndlessModeTry t = new PlayerEndlessModeTry();
-				t.characterId = LoadOr<int>(DailyRunsFile("Try_" + i + "_characterId"), -1);
-				t.districtId = LoadOr<int>(DailyRunsFile("Try_" + i + "_districtId"), 0);
-				t.distance = LoadOr<int>(DailyRunsFile("Try_" + i + "_distance"), 0);
-				tries.Add(t);
+				PlayerEndlessModeTry savedTry = new PlayerEndlessModeTry();
+				savedTry.characterId = LoadOr<int>(DailyRunsFile("Try_" + i + "_characterId"), -1);
+				savedTry.districtId = LoadOr<int>(DailyRunsFile("Try_" + i + "_districtId"), 0);
+				savedTry.distance = LoadOr<int>(DailyRunsFile("Try_" + i + "_distance"), 0);
+				tries.Add(savedTry);
 			}
 		}
 		if(!ES2.Exists(DailyRunsFile("RunSeries_Day")) || GetRemainingTimeToNext_RunSeries().CompareTo(TimeSpan.Zero) <= 0)
@@ -389,15 +389,15 @@ public class PlayerDataManager : MonoBehaviour {
 		for(int i=0; i<playerData.districts.Length; i++)
 		{
 			PlayerDistrictData district = playerData.districts[i];
-			string d = "District_" + district.id;
-			ES2.Save<int>(district.lastLevelUnlockedId, PlayerFile(d + "_lastLevelUnlockedId"));
-			ES2.Save<bool>(district.foundRiddle, PlayerFile(d + "_foundRiddle"));
-			ES2.Save<long>(district.lastRiddleTry_DateTime.ToBinary(), PlayerFile(d + "_lastRiddleTry"));
+			string districtKey = "District_" + district.id;
+			ES2.Save<int>(district.lastLevelUnlockedId, PlayerFile(districtKey + "_lastLevelUnlockedId"));
+			ES2.Save<bool>(district.foundRiddle, PlayerFile(districtKey + "_foundRiddle"));
+			ES2.Save<long>(district.lastRiddleTry_DateTime.ToBinary(), PlayerFile(districtKey + "_lastRiddleTry"));
 			for(int j=0; j<district.levels.Length; j++)
 			{
-				string l = d + "_Level_" + district.levels[j].levelIndex;
-				ES2.Save<int>(district.levels[j].nbStars, PlayerFile(l + "_nbStars"));
-				ES2.Save<bool>(district.levels[j].hasPerfect, PlayerFile(l + "_hasPerfect"));
+				string levelKey = districtKey + "_Level_" + district.levels[j].levelIndex;
+				ES2.Save<int>(district.levels[j].nbStars, PlayerFile(levelKey + "_nbStars"));
+				ES2.Save<bool>(district.levels[j].hasPerfect, PlayerFile(levelKey + "_hasPerfect"));
 			}
 		}
 
@@ -497,12 +497,12 @@ public class PlayerDataManager : MonoBehaviour {
 
 		RememberDefault(character);
 
-		string c = "Character_" + character.id;
-		if(ES2.Exists(PlayerFile(c + "_possessed")))
+		string characterKey = "Character_" + character.id;
+		if(ES2.Exists(PlayerFile(characterKey + "_possessed")))
 		{
-			character.playerCharacterData.possessed = ES2.Load<bool>(PlayerFile(c + "_possessed"));
-			character.playerCharacterData.playable = LoadOr<bool>(PlayerFile(c + "_playable"), true);
-			character.playerCharacterData.SetHurtDateFromBinary(LoadOr<long>(PlayerFile(c + "_hurtDate"), DateTime.MinValue.ToBinary()));
+			character.playerCharacterData.possessed = ES2.Load<bool>(PlayerFile(characterKey + "_possessed"));
+			character.playerCharacterData.playable = LoadOr<bool>(PlayerFile(characterKey + "_playable"), true);
+			character.playerCharacterData.SetHurtDateFromBinary(LoadOr<long>(PlayerFile(characterKey + "_hurtDate"), DateTime.MinValue.ToBinary()));
 			character.playerCharacterData.SetHurtCoolDown(character.cooldownDuration);
 		}
 		else
@@ -522,10 +522,10 @@ public class PlayerDataManager : MonoBehaviour {
 	{
 		RememberDefault(character);
 
-		string c = "Character_" + character.id;
-		ES2.Save<bool>(character.playerCharacterData.possessed, PlayerFile(c + "_possessed"));
-		ES2.Save<bool>(character.playerCharacterData.playable, PlayerFile(c + "_playable"));
-		ES2.Save<long>(character.playerCharacterData.GetHurtDate().ToBinary(), PlayerFile(c + "_hurtDate"));
+		string characterKey = "Character_" + character.id;
+		ES2.Save<bool>(character.playerCharacterData.possessed, PlayerFile(characterKey + "_possessed"));
+		ES2.Save<bool>(character.playerCharacterData.playable, PlayerFile(characterKey + "_playable"));
+		ES2.Save<long>(character.playerCharacterData.GetHurtDate().ToBinary(), PlayerFile(characterKey + "_hurtDate"));
 	}
 
 	public void SavePlayerHurt(CharacterData character)
@@ -1114,9 +1114,9 @@ public class PlayerDataManager : MonoBehaviour {
 		}
 		SaveDailyRuns();
 
-		string bestScore = DailyRunsFile("BestScore_" + districtId + "_score");
-		if(distance > LoadOr<int>(bestScore, 0))
-			ES2.Save<int>(distance, bestScore);
+		string bestScoreFile = DailyRunsFile("BestScore_" + districtId + "_score");
+		if(distance > LoadOr<int>(bestScoreFile, 0))
+			ES2.Save<int>(distance, bestScoreFile);
 	}
 
 	public void SaveEndlessResults(int nbBalls, int nbGoldenBalls)
