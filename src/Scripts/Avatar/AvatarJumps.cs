@@ -253,9 +253,9 @@ public class AvatarJumps : MonoBehaviour {
 		return inAir && !jumping && !falling && currentHeight <= 0f;
 	}
 
-	public void SetInAir(bool b)
+	public void SetInAir(bool isInAir)
 	{
-		inAir = b;
+		inAir = isInAir;
 	}
 
 	public void Land()

@@ -29,9 +29,9 @@ public class BodyPartCollides : MonoBehaviour
 		
 	}
 	
-	public void SetEnabled(bool b)
+	public void SetEnabled(bool enabled)
 	{
-		mCollider.enabled = b;
+		mCollider.enabled = enabled;
 	}
 	
 	private void OnTriggerEnter(Collider collision)

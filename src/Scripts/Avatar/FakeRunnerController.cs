@@ -83,12 +83,12 @@ public class FakeRunnerController : MonoBehaviour
         {
             if(tutoSwitchLaneValue > 0 && currentTarget.RightDirection != null)
             {
-                mSwitchingProgression = 1;
+                mSwitchingDirection = 1;
                 SwitchTo(currentTarget.RightDirection);
             }
             else if(tutoSwitchLaneValue < 0 && currentTarget.LeftDirection != null)
             {
-                mSwitchingProgression = -1;
+                mSwitchingDirection = -1;
                 SwitchTo(currentTarget.LeftDirection);
             }
         }
@@ -110,18 +110,18 @@ public class FakeRunnerController : MonoBehaviour
 
     public void ForceSwitchLane_OnAutoChangeLane(LaneChangeDirection direction)
     {
-        if (mSwitchingProgression != 0 || !canAutoChange)
+        if (mSwitchingDirection != 0 || !canAutoChange)
             return;
         StartCoroutine(AutoChangeLane_Cooldown());
 
         if (direction == LaneChangeDirection.LEFT)
         {
-            mSwitchingProgression = -1;
+            mSwitchingDirection = -1;
             SwitchTo(currentTarget.LeftDirection);
         }
         else
         {
-            mSwitchingProgression = 1;
+            mSwitchingDirection = 1;
             SwitchTo(currentTarget.RightDirection);
         }
     }
@@ -179,7 +179,7 @@ public class FakeRunnerController : MonoBehaviour
 
                 if(DodgeParticles != null)
                 {
-                    if (mSwitchingProgression > 0)
+                    if (mSwitchingDirection > 0)
                     {
                         DodgeParticles.transform.localEulerAngles = new Vector3(0, 90, 90);
                     }
@@ -191,29 +191,29 @@ public class FakeRunnerController : MonoBehaviour
                     DodgeParticles.Play();
                 }
 
-                AvatarController.ChangeAnimStateTrigger(mSwitchingProgression > 0 ? "R-switch-just" : "L-switch-just");
+                AvatarController.ChangeAnimStateTrigger(mSwitchingDirection > 0 ? "R-switch-just" : "L-switch-just");
             }
             else
             {
-                AvatarController.ChangeAnimStateTrigger(mSwitchingProgression > 0 ? "R-switch" : "L-switch");
+                AvatarController.ChangeAnimStateTrigger(mSwitchingDirection > 0 ? "R-switch" : "L-switch");
             }
 
             if (AvatarController.mrBoo != null)
             {
-                AvatarController.mrBoo.SwitchLane(mSwitchingProgression);
+                AvatarController.mrBoo.SwitchLane(mSwitchingDirection);
             }
         }
 
         actionAudioSource.PlayOneShot(switchLaneSounds[Random.Range(0, switchLaneSounds.Length)]);
     }
 
-    int mSwitchingProgression;
+    int mSwitchingDirection;
 
     Target_RunnerMetaData newTarget;
 
     void OnSwitchingComplete()
     {
-        mSwitchingProgression = 0;
+        mSwitchingDirection = 0;
         currentTarget = newTarget;
 
         DummyTarget.localPosition = currentTarget.mTransform.localPosition;
@@ -236,9 +236,9 @@ public class FakeRunnerController : MonoBehaviour
     Target_RunnerMetaData currentTarget;
 
     bool IsNavForbidden = false;
-    public void SetNavForbidden(bool b)
+    public void SetNavForbidden(bool forbidden)
     {
-        IsNavForbidden = b;
+        IsNavForbidden = forbidden;
     }
 
     void Try_SwitchLane()
@@ -271,17 +271,17 @@ public class FakeRunnerController : MonoBehaviour
         if (!AvatarController.CanSwitchLane() || IsNavForbidden)
             return;
         
-        if(mSwitchingProgression == 0)
+        if(mSwitchingDirection == 0)
         {
             if(inputManager.HorizontalRawDir > 0 && currentTarget.RightDirection != null)
             {
-                mSwitchingProgression = 1;
+                mSwitchingDirection = 1;
                 SwitchTo(currentTarget.RightDirection);
             }
 
             else if(inputManager.HorizontalRawDir < 0 && currentTarget.LeftDirection != null)
             {
-                mSwitchingProgression = -1;
+                mSwitchingDirection = -1;
                 SwitchTo(currentTarget.LeftDirection);
             }
         }

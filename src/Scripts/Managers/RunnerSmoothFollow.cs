@@ -217,8 +217,8 @@ public class RunnerSmoothFollow : MonoBehaviour
 
 	private void Awake()
 	{
-		DataManager instance = DataManager.GetInstance();
-		if (instance.LadderMode && instance.CurrentDistrictIndex_ForLadder == 3)
+		DataManager dataManager = DataManager.GetInstance();
+		if (dataManager.LadderMode && dataManager.CurrentDistrictIndex_ForLadder == 3)
 		{
 			CamBooBeginning.position = CamBooBeginning_World4.position;
 			CamBooBeginning.rotation = CamBooBeginning_World4.rotation;
@@ -399,19 +399,19 @@ public class RunnerSmoothFollow : MonoBehaviour
 		distanceMultiplier = distanceMultiplierOnEnterSpecialSection_Halloween;
 	}
 
-	private void OnUpdateDistanceRun(float f)
+	private void OnUpdateDistanceRun(float newDistance)
 	{
-		distance = f;
+		distance = newDistance;
 	}
 
-	private void OnUpdateRotationSnap(float f)
+	private void OnUpdateRotationSnap(float newRotationSnapTime)
 	{
-		rotationSnapTime = f;
+		rotationSnapTime = newRotationSnapTime;
 	}
 
-	private void OnUpdateHeightOnRun(float f)
+	private void OnUpdateHeightOnRun(float newHeight)
 	{
-		height = f;
+		height = newHeight;
 	}
 
 	public void OnPlayerRunAgain(bool overTime, float overTimeDuration = 1f)

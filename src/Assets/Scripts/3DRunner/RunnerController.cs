@@ -346,12 +346,12 @@ public class RunnerController : SplineController
         startRun = false;
     }
 
-    public void OnClickOnStart(bool b)
+    public void OnClickOnStart(bool clicked)
     {
         if (!objectivesManager.hud.CanRunAfterObjectivesDisplayed())
             return;
         
-        clickedOnStart = b;
+        clickedOnStart = clicked;
     }
 
     public void ReactivateStarter()

@@ -18,9 +18,9 @@ public class DistanceManager : MonoBehaviour
         return currentDistance;
     }
 
-    public void UpdateDistance(int newDistance)
+    public void UpdateDistance(int distanceToAdd)
     {
-        currentDistance += newDistance;
+        currentDistance += distanceToAdd;
 
         if (OnDistanceUpdate != null)
         {

@@ -72,15 +72,15 @@ public class LDChecker : MonoBehaviour {
     }
 
 
-	public void DeactivateMovingObjects(bool b)
+	public void DeactivateMovingObjects(bool deactivate)
 	{
 		if (oldSplineLDData != null)
 		{
-			oldSplineLDData.BroadcastMessage("DeactivateMovingObjects", b, SendMessageOptions.DontRequireReceiver);
+			oldSplineLDData.BroadcastMessage("DeactivateMovingObjects", deactivate, SendMessageOptions.DontRequireReceiver);
 		}
 		if (currentSplineLDData != null)
 		{
-			currentSplineLDData.BroadcastMessage("DeactivateMovingObjects", b, SendMessageOptions.DontRequireReceiver);
+			currentSplineLDData.BroadcastMessage("DeactivateMovingObjects", deactivate, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -258,15 +258,15 @@ public class LDChecker : MonoBehaviour {
 		runnerController.AbsolutePosition = oldPosition;
 	}
 
-	int GetRandomSectionPos(int randomIndex)
+	int GetRandomSectionPos(int laneType)
 	{
-		int pos = Random.Range(0, zoneLanesData[randomIndex].Length);
-		if ((!AllowSamePatternTwice && NbUsableSections(randomIndex) > 1 && zoneLanesData[randomIndex][pos].laneName.Equals(lastSectionName)) || zoneLanesData[randomIndex][pos].laneName.StartsWith("[SPE]"))
+		int pos = Random.Range(0, zoneLanesData[laneType].Length);
+		if ((!AllowSamePatternTwice && NbUsableSections(laneType) > 1 && zoneLanesData[laneType][pos].laneName.Equals(lastSectionName)) || zoneLanesData[laneType][pos].laneName.StartsWith("[SPE]"))
 		{
-			return GetRandomSectionPos(randomIndex);
+			return GetRandomSectionPos(laneType);
 		}
 
-		lastSectionName = zoneLanesData[randomIndex][pos].laneName;
+		lastSectionName = zoneLanesData[laneType][pos].laneName;
 		return pos;
 	}
 
@@ -441,39 +441,39 @@ public class LDChecker : MonoBehaviour {
 	}
 
 	int GetRandomLDPart(bool startWithCurve){
-		int value = 0;
+		int laneType = 0;
 
 		bool currentSectionIsCurve = currentSplineLDData.laneData.laneType == LaneType.RIGHT_CURVE ||
 		                             currentSplineLDData.laneData.laneType == LaneType.LEFT_CURVE;
 
 		if (startWithCurve && NbUsableSections(1) + NbUsableSections(2) > 0)
 		{
-			value = Random.Range(1, System.Enum.GetValues(typeof(LaneType)).Length);
+			laneType = Random.Range(1, System.Enum.GetValues(typeof(LaneType)).Length);
 		} else
 		{
 			if (Random.value > 0.6f)
 			{
-				value = Random.Range(0, System.Enum.GetValues(typeof(LaneType)).Length);	
+				laneType = Random.Range(0, System.Enum.GetValues(typeof(LaneType)).Length);	
 			} else
 			{
-				value = 0;
+				laneType = 0;
 			}
 		}
 
-		if (NbUsableSections(value) == 0)
+		if (NbUsableSections(laneType) == 0)
 		{
 			return GetRandomLDPart(startWithCurve);
 		}
 
 		if (currentSectionIsCurve)
 		{
-			if (value == 2 || value == 1)
+			if (laneType == 2 || laneType == 1)
 			{
 				return GetRandomLDPart(startWithCurve);	
 			}
 		}
 		
-		return value;
+		return laneType;
 	}
 	
 	SplineLDData GetNextLDPart()
