@@ -16,28 +16,28 @@ public class MrBoo : MonoBehaviour {
 
     public AudioSource audioSource;
 	
-	public void OnEnable_MrBoo (bool b) 
+	public void OnEnable_MrBoo (bool enable) 
     {
-        if ((b && IsActive) || (!b && !IsActive))
+        if ((enable && IsActive) || (!enable && !IsActive))
             return;
 
-        IsActive = b;
+        IsActive = enable;
 
         StopCoroutine("MrBooAppears");
-        StartCoroutine("MrBooAppears", b);
+        StartCoroutine("MrBooAppears", enable);
     }
 
-    IEnumerator MrBooAppears(bool b)
+    IEnumerator MrBooAppears(bool enable)
     {
-        if (b)
+        if (enable)
         {
-            MrBoo_Object.SetActive(b);
+            MrBoo_Object.SetActive(enable);
         }
 
-        LeanTween.moveLocalZ(gameObject, b ? -2.125f : -5f, 0.5f).setEase(LeanTweenType.easeInOutQuart);
+        LeanTween.moveLocalZ(gameObject, enable ? -2.125f : -5f, 0.5f).setEase(LeanTweenType.easeInOutQuart);
         yield return new WaitForSeconds(0.5f);
 
-        if(b && IsActive && !IsPlayerDead)
+        if(enable && IsActive && !IsPlayerDead)
         {
             if (audioSource != null)
             {
@@ -46,15 +46,15 @@ public class MrBoo : MonoBehaviour {
 
             yield return new WaitForSeconds(5f);
 
-            if (b && IsActive && !IsPlayerDead)
+            if (enable && IsActive && !IsPlayerDead)
             {
                 LeanTween.moveLocalZ(gameObject, -3, 2f).setEase(LeanTweenType.linear);
             }
         }
 
-        if (!b)
+        if (!enable)
         {
-            MrBoo_Object.SetActive(b);
+            MrBoo_Object.SetActive(enable);
         }
     }
 
@@ -87,16 +87,16 @@ public class MrBoo : MonoBehaviour {
         }
     }
 
-    public void OnPlayerMeetsMrBoo(bool b)
+    public void OnPlayerMeetsMrBoo(bool playerIsDead)
     {
-        IsPlayerDead = b;
-        mAnim.SetBool("PlayerIsDead", b);
+        IsPlayerDead = playerIsDead;
+        mAnim.SetBool("PlayerIsDead", playerIsDead);
 
-        if (b)
+        if (playerIsDead)
         {
             LeanTween.moveLocalZ(gameObject, -1, 0.5f).setEase(LeanTweenType.easeInOutQuart);
         }
-        if (!b)
+        if (!playerIsDead)
         {
             ResetMrBoo();
         }

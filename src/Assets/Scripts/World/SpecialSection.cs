@@ -76,11 +76,11 @@ public class SpecialSection : MonoBehaviour
 	}
 
 
-    public void EnableObjects(bool b)
+    public void EnableObjects(bool enable)
     {
         for (int i = 0; i < ObjectsToEnable.Length; i++)
         {
-            ObjectsToEnable[i].SetActive(b);
+            ObjectsToEnable[i].SetActive(enable);
         }
     }
 }

@@ -93,14 +93,14 @@ public class TutoTrigger : MonoBehaviour {
 		}
 	}
 
-	IEnumerator SetMoveStop(bool b) {
+	IEnumerator SetMoveStop(bool moveStop) {
 		yield return new WaitForSeconds(0f);
 		if(type == TutoType.SWIPE) {
 			tutoGUIManager.CurrentTutoDirection = swipeDirection;
 		} else {
 			tutoGUIManager.CurrentTutoDirection = SwipeDirection.NONE;
 		}
-		avatarController.MoveStop = b;
+		avatarController.MoveStop = moveStop;
 		tutoGUIManager.CanSkipTuto = true;
 	}
 }

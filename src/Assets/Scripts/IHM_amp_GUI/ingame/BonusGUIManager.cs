@@ -109,9 +109,9 @@ public class BonusGUIManager : MonoBehaviour {
 	
 	public Image[] VeilImage;
 	
-	public void EnablesColoredVeil(Color newColor, bool b){
-		lastVeilActivation=b;
-		if(b){
+	public void EnablesColoredVeil(Color newColor, bool enable){
+		lastVeilActivation=enable;
+		if(enable){
 			StartCoroutine(FadeColoredVeil(0, 0.75f, newColor));
 		}
 		else{

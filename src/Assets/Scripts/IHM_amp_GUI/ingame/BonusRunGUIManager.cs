@@ -103,12 +103,12 @@ public class BonusRunGUIManager : MonoBehaviour {
 		yield return new WaitForSeconds(0.2f);
 	}
 	
-	private void Shuffle(List<RunBonusData> a){
-		for( int i = a.Count - 1; i > 0; i-- ){
+	private void Shuffle(List<RunBonusData> list){
+		for( int i = list.Count - 1; i > 0; i-- ){
 			int r = UnityEngine.Random.Range(0, i + 1);
-			RunBonusData tmp = a[i];
-			a[i]=a[r];
-			a[r]=tmp;
+			RunBonusData tmp = list[i];
+			list[i]=list[r];
+			list[r]=tmp;
 		}
 	} 
 }
