@@ -280,8 +280,7 @@ public class GameManager : MonoBehaviour
 
     private void GetAllButtons()
     {
-        Transform mytransform = PanelGrid.GetComponentInChildren<Transform>();
-        foreach (Transform line in mytransform)
+        foreach (Transform line in PanelGrid.GetComponentInChildren<Transform>())
         {
             foreach (Transform button in line)
             {
@@ -313,20 +312,20 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void LoadLevelData(LevelData LoadLevelData)
+    public void LoadLevelData(LevelData levelToLoad)
     {
-        currentLevelData = LoadLevelData;
+        currentLevelData = levelToLoad;
 
         Xiti.CallTrackerView("mode_aventure",
-                "monde_" + (LoadLevelData.zoneData.parentZone.ladderWorldId + 1)
-                + "_niveau_" + (LoadLevelData.index + 1)
+                "monde_" + (levelToLoad.zoneData.parentZone.ladderWorldId + 1)
+                + "_niveau_" + (levelToLoad.index + 1)
                 ,
                 "mini-jeu");
 
         playerDataManager = dataManager.getPlayerDataManager();
         IsUnderTwelve = playerDataManager.playerData.AgeInterval == 0;
 
-        char[] LetterGrid = LoadLevelData.Riddle_Sequence_Data.LetterGrid.ToCharArray();
+        char[] LetterGrid = levelToLoad.Riddle_Sequence_Data.LetterGrid.ToCharArray();
         if (LetterGrid == null || LetterGrid.Length == 0)
         {
             Debug.LogError("Riddle_Sequence_Data.LetterGrid == null or Riddle_Sequence_Data.LetterGrid.Length == 0");
@@ -337,8 +336,8 @@ public class GameManager : MonoBehaviour
             LetterTab[i] = LetterGrid[i] + "";
         }
 
-        this.Answer = LoadLevelData.Riddle_Sequence_Data.Answer;
-        timer = LoadLevelData.Riddle_Sequence_Data.Duration;
+        this.Answer = levelToLoad.Riddle_Sequence_Data.Answer;
+        timer = levelToLoad.Riddle_Sequence_Data.Duration;
 
 
         float totalTimePercentageBonus = 0f;
@@ -370,7 +369,7 @@ public class GameManager : MonoBehaviour
             TextAnswer.text += "-";
         }
 
-        LevelData = LoadLevelData;
+        LevelData = levelToLoad;
 
         localizationManager = dataManager.getLocalizationManager();
         for (int i = 0; i < localizeTexts.Length; i++)
@@ -671,24 +670,24 @@ public class GameManager : MonoBehaviour
         AnswerTab.Add(currentPressed);
         for (int i = 1; i < AnswerTab.Count; i++)
         {
-            ButtonScript ScriptTampon = ButtonTab[AnswerTab[i]].GetComponent<ButtonScript>();
-            ScriptTampon.Line.SetActive(true);
+            ButtonScript letterButton = ButtonTab[AnswerTab[i]].GetComponent<ButtonScript>();
+            letterButton.Line.SetActive(true);
 
             if (AnswerTab[i-1] == AnswerTab[i]-1)
             {
-                ScriptTampon.Line.transform.eulerAngles = new Vector3(0, 0, -180);
+                letterButton.Line.transform.eulerAngles = new Vector3(0, 0, -180);
             }
             else if (AnswerTab[i-1] == AnswerTab[i]+1)
             {
-                ScriptTampon.Line.transform.eulerAngles = new Vector3(0, 0, 0);
+                letterButton.Line.transform.eulerAngles = new Vector3(0, 0, 0);
             }
             else if (AnswerTab[i-1] > AnswerTab[i])
             {
-                ScriptTampon.Line.transform.eulerAngles = new Vector3(0, 0, -90);
+                letterButton.Line.transform.eulerAngles = new Vector3(0, 0, -90);
             }
             else if (AnswerTab[i-1] < AnswerTab[i])
             {
-                ScriptTampon.Line.transform.eulerAngles = new Vector3(0, 0, 90);
+                letterButton.Line.transform.eulerAngles = new Vector3(0, 0, 90);
             }
         }
 
@@ -791,16 +790,16 @@ public class GameManager : MonoBehaviour
 
     public string GetAnswerText()
     {
-        string tmp = string.Empty;
+        string answerText = string.Empty;
         foreach (int i in EndTab)
         {
-            tmp += LetterTab[i];
+            answerText += LetterTab[i];
         }
-        while (tmp.Length < Answer.Length)
+        while (answerText.Length < Answer.Length)
         {
-            tmp += "-";
+            answerText += "-";
         }
-        return tmp.ToUpper();
+        return answerText.ToUpper();
     }
 
     public void GiveUp_Riddle()

@@ -76,7 +76,7 @@ public class LevelNodeGUI : MonoBehaviour
 
 	private LTDescr tweenScale;
 
-    public void SetSelected(bool b)
+    public void SetSelected(bool selected)
     {
 		if (playerLevelData == null)
 			return;
@@ -84,7 +84,7 @@ public class LevelNodeGUI : MonoBehaviour
 		if (tweenScale != null)
 			tweenScale.cancel();
 
-        if (b)
+        if (selected)
         {
             mSpriteRenderer.sprite = currentTexture;
 
@@ -121,7 +121,7 @@ public class LevelNodeGUI : MonoBehaviour
         }
     }
 
-    public void InitLevelNode(PlayerLevelData _data, LevelData _levelData, int mapIndex, int _lastLevelUnlocked, MapManager _map, DistrictData _districtData)
+    public void InitLevelNode(PlayerLevelData _playerLevelData, LevelData _levelData, int mapIndex, int _lastLevelUnlocked, MapManager _map, DistrictData _districtData)
     {
         lastLevelUnlocked = _lastLevelUnlocked;
 
@@ -129,7 +129,7 @@ public class LevelNodeGUI : MonoBehaviour
 
         districtData = _districtData;
 
-        playerLevelData = _data;
+        playerLevelData = _playerLevelData;
 		
         levelIndex = levelData.index;
 

@@ -29,9 +29,9 @@ public class PereFourasAccessWorldGUI : MonoBehaviour
     #region Halo
     LTDescr tweenAlpha;
     LTDescr tweenRotate;
-    public void Init(bool b)
+    public void Init(bool showHalo)
     {
-        if (b)
+        if (showHalo)
         {
             Init(false);
             tweenAlpha = LeanTween.alpha(halloTexture, 1f, 2f).setLoopPingPong().setEase(LeanTweenType.easeInOutSine).setFrom(0);

@@ -122,8 +122,8 @@ public class RiddleWorldGUIManager : MonoBehaviour {
 		PlayerDistrictData _playerDistrictData = playerDataManager.GetPlayerDistrictData (currentDistrict.id);
 		DateTime triedAt = _playerDistrictData.lastRiddleTry_DateTime;
 
-		TimeSpan till = currentTime.Subtract(triedAt);
-		TimeSpan timeRemaining = new TimeSpan(24, 0, 0).Subtract (till);
+		TimeSpan sinceLastTry = currentTime.Subtract(triedAt);
+		TimeSpan timeRemaining = new TimeSpan(24, 0, 0).Subtract (sinceLastTry);
 
 		IsWaitingForAnswerCooldown = timeRemaining.CompareTo (new TimeSpan (0, 0, 0)) > 0;
 		if (IsWaitingForAnswerCooldown) 
