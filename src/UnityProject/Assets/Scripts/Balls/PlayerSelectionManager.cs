@@ -782,24 +782,24 @@ public class PlayerSelectionManager : MonoBehaviour {
 			}                
 		}
         
-		bool oneFoundPossessedAndRepairable = false;
+		bool oneFoundPossessedAndPlayable = false;
 		for (int i = 0; i < characters.Count; i++) {
 			if (!useTypeFilter) {
 				if (characters [i].playerCharacterData.possessed && characters [i].playerCharacterData.playable) {
-					oneFoundPossessedAndRepairable = true;
+					oneFoundPossessedAndPlayable = true;
 					break;
 				}
 			} else {
 				if (_char != null && characters [i].playerType == _char.playerType) {
 					if (characters [i].playerCharacterData.possessed && characters [i].playerCharacterData.playable) {
-						oneFoundPossessedAndRepairable = true;
+						oneFoundPossessedAndPlayable = true;
 						break;
 					}                        
 				}
 			}
 		}
         
-		if (_char == null || oneFoundPossessedAndRepairable) {
+		if (_char == null || oneFoundPossessedAndPlayable) {
 			return;
 		} else {
 			dataManager.SetPlayerSelection_Redirection ("Map", _char);
@@ -1557,7 +1557,7 @@ public class PlayerSelectionManager : MonoBehaviour {
 			return ThisGObj.transform;
         
 		foreach (Transform childT in ThisGObj) {
-			Transform found = FindChildByName (ThisName, childT) as Transform;
+			Transform found = FindChildByName (ThisName, childT);
 			if (found != null) {
 				return found;
 			}

@@ -42,8 +42,8 @@ public class PlayerSelectChoiceGUI : MonoBehaviour
 		sprites = Resources.LoadAll<Sprite>("DynamicData/Players/Players/Characters/Sprites/");
 	}
 
-	public void SetBonus(bool b){
-		isBonus = b;
+	public void SetBonus(bool _isBonus){
+		isBonus = _isBonus;
 		if (isBonus && characterData != null) {
 			Activate (characterData, IsEndless,IsQuickSelect);
 		}

@@ -118,7 +118,7 @@ public class EndlessModeGUIManager : MonoBehaviour
             {
                 character = this.collectionManager.GetCharacterDataById(tryResult.characterId);
                 displayedTriesCount++;
-                foundElement = ((GameObject)Instantiate(Button_NewRun.transform.parent.gameObject)).GetComponentInChildren<EndlessModeGUIRunElement>();
+                foundElement = Instantiate(Button_NewRun.transform.parent.gameObject).GetComponentInChildren<EndlessModeGUIRunElement>();
                 foundElement.transform.parent.SetParent(Button_NewRun.transform.parent.parent, false);
                 foundElement.ShowTry(character, GetSpriteByName(character.spriteName));
                 this.endlessModeTries.Add(foundElement);
