@@ -125,23 +125,23 @@ public class AvatarPowerUpManager : MonoBehaviour {
 
 		if (dataManager.chosen_CharacterData.playerType ==  PlayerType.ATTRACTION){
 			currentAvatarCollider = currentAvatarObject.GetComponent<CapsuleCollider> ();
-			Transform temp_fxPlayer = currentAvatarObject.transform.Find ("Player_bn_pelvis002");
+			Transform pelvis = currentAvatarObject.transform.Find ("Player_bn_pelvis002");
 			
-			if (temp_fxPlayer != null){
-				magnetFx_OnAvatar.transform.SetParent (temp_fxPlayer, true) ;
+			if (pelvis != null){
+				magnetFx_OnAvatar.transform.SetParent (pelvis, true) ;
 			}
 		}
 		else if (dataManager.chosen_CharacterData.playerType ==  PlayerType.RESISTANCE){
 			currentAvatarObject = avatarController.GetCurrentAvatarObject();
 			currentAvatarCollider = currentAvatarObject.GetComponent<CapsuleCollider> ();
-			Transform temp_fxPlayer = currentAvatarObject.transform.Find ("Player_bn_pelvis002");
-			if (temp_fxPlayer != null){
-				shieldFx.transform.SetParent (temp_fxPlayer, true) ;
+			Transform pelvis = currentAvatarObject.transform.Find ("Player_bn_pelvis002");
+			if (pelvis != null){
+				shieldFx.transform.SetParent (pelvis, true) ;
 			}
 		}
 	}
 
-	void EnablePowerUpFx (bool b){
+	void EnablePowerUpFx (bool enable){
 		if (CurrentPowerUp == null) {
 			return;
 		}
@@ -150,8 +150,8 @@ public class AvatarPowerUpManager : MonoBehaviour {
 
 		switch (CurrentPowerUp.type){
 		case BonusType.TIME_SLOW :
-			slowTimeFx.SetActive(b);
-			bonusGUIManager.EnablesColoredVeil(TimeVeilColor, b);
+			slowTimeFx.SetActive(enable);
+			bonusGUIManager.EnablesColoredVeil(TimeVeilColor, enable);
 			break;
 		case BonusType.INVULNERABILITY :
 		case BonusType.FAST_FORWARD :
@@ -160,7 +160,7 @@ public class AvatarPowerUpManager : MonoBehaviour {
 			bool isSS = CurrentPowerUp.type == BonusType.SUPER_START;
 
 			if (isSS ){
-				if (b){	//ss
+				if (enable){	//ss
 					for (int i = 0; i < currentMeshes.Count; i++) {
 						currentMeshes [i].material = SSAvatarMaterial;
 						currentMeshes [i].material.SetTexture ("_MainTex", basisMaterials[i].mainTexture) ;
@@ -175,34 +175,34 @@ public class AvatarPowerUpManager : MonoBehaviour {
 			}
 
 			if (isInvu){
-				invisibilityFX.SetActive (b);
+				invisibilityFX.SetActive (enable);
 			}
 
 			//veil
 			if (isSS){
-				bonusGUIManager.EnablesColoredVeil(SSVeilColor,  b);
+				bonusGUIManager.EnablesColoredVeil(SSVeilColor,  enable);
 			}
 			else{
-				bonusGUIManager.EnablesColoredVeil(InvisibilityVeilColor,  b);
+				bonusGUIManager.EnablesColoredVeil(InvisibilityVeilColor,  enable);
 			}
 
-			if (b && isInvu) {
+			if (enable && isInvu) {
 				avatarBonusRunManager.StopFastForward ();
 			}
 
 			//Ss, fastforward
-			if (b && !isInvu && !isSS){
+			if (enable && !isInvu && !isSS){
 				fastForwardFX.SetActive (true);
 			}
-			else if (b && !isInvu && isSS){
+			else if (enable && !isInvu && isSS){
 				superStartFX.SetActive (true);
 			}
-			else if (!b) {
+			else if (!enable) {
 				fastForwardFX.SetActive (false);
 				superStartFX.SetActive (false);
 			}
 			//Strass
-			if (b){
+			if (enable){
 				if (isInvu) {
 					avatarController.ChangeAvatarAppearance(invincibleMaterial, invincibleMaterial);
 				}
@@ -212,15 +212,15 @@ public class AvatarPowerUpManager : MonoBehaviour {
 			}
 			break;
 		case BonusType.SHIELD :
-			shieldFx.SetActive(b);
-			bonusGUIManager.EnablesColoredVeil(ShieldVeilColor, b);
+			shieldFx.SetActive(enable);
+			bonusGUIManager.EnablesColoredVeil(ShieldVeilColor, enable);
 			break;
 		case BonusType.MAGNET :
-			magnetFx.SetActive(b);
-			magnetFx_OnAvatar.SetActive (b);
-			bonusGUIManager.EnablesColoredVeil(MagnetVeilColor, b);
+			magnetFx.SetActive(enable);
+			magnetFx_OnAvatar.SetActive (enable);
+			bonusGUIManager.EnablesColoredVeil(MagnetVeilColor, enable);
 
-			if (b){
+			if (enable){
 				for (int i = 0; i < currentMeshes.Count; i++) {
 					currentMeshes [i].material = magnetAvatarMaterial;
 					currentMeshes [i].material.SetTexture ("_MainTex", basisMaterials[i].mainTexture);
@@ -620,7 +620,7 @@ public class AvatarPowerUpManager : MonoBehaviour {
 		return scoreManager.GetCurrentScore ();
 	}
 
-	public void EnableHalfSuperStartEffect(bool b){
-		superStartFX_Half.SetActive (b);
+	public void EnableHalfSuperStartEffect(bool enable){
+		superStartFX_Half.SetActive (enable);
 	}
 }

@@ -48,8 +48,8 @@ public class AvatarRunBonusManager : MonoBehaviour {
 	PlayerDataManager playerDataManager;
 
 	bool bonusToComeCanceled;
-	public void CancelBonus(bool b){
-		bonusToComeCanceled = b;
+	public void CancelBonus(bool canceled){
+		bonusToComeCanceled = canceled;
 	}
 
 	public void OnNewKilometerReached()  {
@@ -172,14 +172,14 @@ public class AvatarRunBonusManager : MonoBehaviour {
 		}
 	}
 
-	private void EnableBonus(bool b){
+	private void EnableBonus(bool enable){
 		if (currentRunBonus == null) {
 			return;
 		}
 
 		switch (currentRunBonus.bonusType) {
 		case RunBonusType.BALL_MULTIPLY :
-			if (b) {
+			if (enable) {
 				scoreManager.SetBallMultiplyBonusFactor (2);
 			} else {
 				scoreManager.SetBallMultiplyBonusFactor (1);
@@ -187,26 +187,26 @@ public class AvatarRunBonusManager : MonoBehaviour {
 
 			break;
 		case RunBonusType.BALLS_PACK :
-			if (b) {
+			if (enable) {
 				scoreManager.AddScore (currentRunBonus.qty);
 				scoreGUIManager.AddScore (currentRunBonus.qty, transform);
 			}
 
 			break;
 		case RunBonusType.GOLDEN_BALL :
-			if (b) {
+			if (enable) {
 				scoreManager.AddGoldBall (transform.position);
 			}
 
 			break;
 		case RunBonusType.ARBITRE :
-			IsImmuneToJudge = b;
+			IsImmuneToJudge = enable;
 			break;
 		case RunBonusType.CONTINUE :
-			HasContinue = b;
+			HasContinue = enable;
 			break;
 		case RunBonusType.FAST_FORWARD :
-			if (b) {
+			if (enable) {
 				powerUpManager.OnGetFastForward ();
 			}
 			else {

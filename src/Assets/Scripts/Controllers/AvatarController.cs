@@ -241,9 +241,9 @@ public class AvatarController : MonoBehaviour
 
     public AudioMixerGroup Master;
 
-    public void EnableTyrolienne(bool b)
+    public void EnableTyrolienne(bool enable)
     {
-        if (b)
+        if (enable)
         {
             if (TyrolienneRenderer != null)
             {
@@ -368,7 +368,7 @@ public class AvatarController : MonoBehaviour
 
                 if (prefab != null)
                 {
-                    GameObject avatar = Instantiate(prefab) as GameObject;
+                    GameObject avatar = Instantiate(prefab);
 
                     if (avatar != null)
                     {
@@ -611,9 +611,9 @@ public class AvatarController : MonoBehaviour
         SetNewParams();
     }
 
-    public void SetFastForwardSpeed(bool b)
+    public void SetFastForwardSpeed(bool fastForward)
 	{
-		if (!b)
+		if (!fastForward)
 		{
 			LeanTween.value(gameObject, Speed, dataManager.runnerData.Speed, 2f).setOnUpdate( (float val) =>
 			{
@@ -735,9 +735,9 @@ public class AvatarController : MonoBehaviour
 		}
 	}
 
-	public void EnableBallMesh(bool b)
+	public void EnableBallMesh(bool enable)
 	{
-		ballMeshRenderer.enabled = b;
+		ballMeshRenderer.enabled = enable;
 	}
 
 	public static void SetLayerRecursive(Transform tr, int layer,int whereLayer)
@@ -795,9 +795,9 @@ public class AvatarController : MonoBehaviour
         animPoolBall.SetInteger(state, value);
     }
 
-    public void ChangeAnimStateBool(string state, bool b)
+    public void ChangeAnimStateBool(string state, bool value)
     {
-        animPool.SetBool(state, b);
+        animPool.SetBool(state, value);
     }
 
     public void PlayAnimOverride( string state)
@@ -836,7 +836,7 @@ public class AvatarController : MonoBehaviour
         MoveStop = true;
         timeManager.PauseRun();
         animPool.SetBool("Run-Fault-Stop", true);
-        RetryOldSpeed = (float)dataManager.runnerData.Speed;
+        RetryOldSpeed = dataManager.runnerData.Speed;
         runnerController.ldChecker.DeactivateMovingObjects(true);
 
         LandAndWait(false);
@@ -1097,7 +1097,7 @@ public class AvatarController : MonoBehaviour
 		if(MoveStop)
 		{
 			IsDead = true;
-			RetryOldSpeed = (float)dataManager.runnerData.Speed;
+			RetryOldSpeed = dataManager.runnerData.Speed;
 			runnerController.Speed = 0;
 			cameraRun.OnPlayerDies(false);
             avatarSlides.StopAllCoroutines();
@@ -1483,9 +1483,9 @@ public class AvatarController : MonoBehaviour
         IsRunnerInPause = false;
     }
 
-    public void SetInAir(bool b)
+    public void SetInAir(bool isInAir)
     {
-        avatarJumps.SetInAir(b);
+        avatarJumps.SetInAir(isInAir);
     }
 
     public bool IsFalling()
