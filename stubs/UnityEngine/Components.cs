@@ -22,8 +22,6 @@ namespace UnityEngine
 		public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
 		public AnimatorCullingMode cullingMode { get { return m_CullingMode; } set { m_CullingMode = value; } }
 
-		// Not Unity's: the last state given to Play (for the player and tests).
-
 		T Get<T>(string name) { object v; return m_Parameters.TryGetValue(name, out v) && v is T ? (T)v : default(T); }
 
 		public void SetBool(string name, bool value) { m_Parameters[name] = value; }

@@ -442,8 +442,8 @@ namespace UnityEngine
 			ScriptableObject so = obj as ScriptableObject;
 			if (so != null)
 			{
-				CallMessage2(so, "OnDisable");
-				CallMessage2(so, "OnDestroy");
+				CallScriptableObjectMessage(so, "OnDisable");
+				CallScriptableObjectMessage(so, "OnDestroy");
 				scriptableObjects.Remove(so);
 			}
 			obj.m_Destroyed = true;
@@ -487,7 +487,7 @@ namespace UnityEngine
 		}
 
 		// Awake/OnEnable/OnDisable/OnDestroy of a ScriptableObject.
-		internal static void CallMessage2(ScriptableObject so, string name)
+		internal static void CallScriptableObjectMessage(ScriptableObject so, string name)
 		{
 			MethodInfo m = FindMethod(so.GetType(), name, 0);
 			if (m == null) return;

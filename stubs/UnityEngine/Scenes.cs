@@ -116,7 +116,7 @@ namespace UnityEngine
 			{
 				build();
 				foreach (GameObject go in createdWhileBuilding.ToArray())
-					if (!go.m_Destroyed) FillTree1(go);
+					if (!go.m_Destroyed) FillComponents(go);
 			}
 			finally
 			{
@@ -130,7 +130,7 @@ namespace UnityEngine
 					if (root.activeInHierarchy) Activate(root);
 		}
 
-		static void FillTree1(GameObject go)
+		static void FillComponents(GameObject go)
 		{
 			foreach (Component c in go.m_Components.ToArray())
 				if (!IsEngineType(c.GetType())) FillFields(c, go, 0);

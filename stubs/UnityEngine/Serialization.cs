@@ -103,7 +103,7 @@ namespace UnityEngine
 				rt.rotation = rotation;
 			}
 			if (!root.m_IsAsset && buildDepth == 0 && root.activeInHierarchy) Activate(root);
-			return original is GameObject ? (Object)root : (Object)map[original];
+			return original is GameObject ? root : (Object)map[original];
 		}
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map)
@@ -212,8 +212,8 @@ namespace UnityEngine
 			if (fill != null) fill(so);
 			FillFields(so, null, 0);
 			scriptableObjects.Add(so);
-			CallMessage2(so, "Awake");
-			CallMessage2(so, "OnEnable");
+			CallScriptableObjectMessage(so, "Awake");
+			CallScriptableObjectMessage(so, "OnEnable");
 			return so;
 		}
 
