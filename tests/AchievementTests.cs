@@ -1,4 +1,4 @@
-// 11/11: achievements, best scores and game services (not signed in here).
+// Achievements, best scores and game services (not signed in here).
 using System.Linq;
 using UnityEngine;
 using Xunit;

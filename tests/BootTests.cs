@@ -1,4 +1,4 @@
-// 1/11: boot, scene change behind the loading screen, language, save game.
+// Boot, scene change behind the loading screen, language, save game.
 using System.Linq;
 using UnityEngine;
 using Xunit;

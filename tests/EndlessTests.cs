@@ -1,4 +1,4 @@
-// 10/11: endless mode: districts, daily tries, Mr Boo's chase, results.
+// Endless mode: districts, daily tries, Mr Boo's chase, results.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// 9/11: the end of a level: objectives, Passe-Partout's letter-grid riddle, results and what comes next.
+// The end of a level: objectives, Passe-Partout's letter-grid riddle, results and what comes next.
 using System.Linq;
 using UnityEngine;
 using Xunit;

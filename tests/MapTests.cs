@@ -1,4 +1,4 @@
-// 4/11: the map: progress from the save, districts, levels, hints, the world riddle, the pack shop (back to Home: BootTests).
+// The map: progress from the save, districts, levels, hints, the world riddle, the pack shop (back to Home: BootTests).
 using System;
 using UnityEngine;
 using Xunit;

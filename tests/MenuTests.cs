@@ -1,4 +1,4 @@
-// 2/11: the main menu ("Home"): modes, options, daily challenge, promo codes, back key, deep links.
+// The main menu ("Home"): modes, options, daily challenge, promo codes, back key, deep links.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -55,7 +55,7 @@ public class MenuTests
 	{
 		using (Harness game = new Harness())
 		{
-			// the endless panel opened and closed once (G1_menu.md 5.7)
+			// the endless panel opened and closed once
 			game.Run("click MainMenu/Hud/PlayButton", "frames 15", "click MainMenu/ModeChoiceBox/EndlessButton", "wait 2",
 				"click MainMenu/EndlessModePanel/BackButton", "wait 1");
 			game.Run("click MainMenu/Hud/DailyRewardButton", "wait 3");

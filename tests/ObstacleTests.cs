@@ -1,4 +1,4 @@
-// 7/11: in the run: balls, obstacles, moving obstacles, animals, continuing after a fall, special sections, tutorial.
+// In the run: balls, obstacles, moving obstacles, animals, continuing after a fall, special sections, tutorial.
 using UnityEngine;
 using Xunit;
 
@@ -103,11 +103,11 @@ public class ObstacleTests
 			RunTests.PassTutorial(game);
 			Transform door = Part("Straight_Moving(Clone)001/Door/Hinge").transform;
 			Transform cart = Part("Straight_Moving(Clone)001/Cart").transform;
-			Transform pen = Part("Straight_Moving(Clone)001/Pen/PenDoor0").transform;
+			Transform penDoor = Part("Straight_Moving(Clone)001/Pen/PenDoor0").transform;
 			Assert.Equal(90f, door.localEulerAngles.y, 1);
 			Assert.Equal(-36f, cart.localPosition.z, 1);
 			Assert.False(Part("Straight_Moving(Clone)001/Cart/Dust").GetComponent<Collider>().enabled);
-			Assert.Equal(0f, pen.localEulerAngles.y, 1);
+			Assert.Equal(0f, penDoor.localEulerAngles.y, 1);
 			Assert.False(Part("Straight_Moving(Clone)001/Animals").GetComponent<Collider>().enabled);
 
 			RunTests.RunUpTo(game, Part("Straight_Moving(Clone)001/CartTrigger"), 1f);
@@ -116,7 +116,7 @@ public class ObstacleTests
 			Assert.True(cart.localPosition.z > -34f);
 			Assert.True(Part("Straight_Moving(Clone)001/Cart/Dust").GetComponent<Collider>().enabled);
 			// the pen's doors open and let the animals out
-			Assert.Equal(90f, pen.localEulerAngles.y, 1);
+			Assert.Equal(90f, penDoor.localEulerAngles.y, 1);
 			Assert.True(Part("Straight_Moving(Clone)001/Animals").GetComponent<Collider>().enabled);
 
 			// the portcullis drops its grid on one lane

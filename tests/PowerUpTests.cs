@@ -1,4 +1,4 @@
-// 8/11: power-ups, super start and run bonuses, played in the run.
+// Power-ups, super start and run bonuses, played in the run.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -39,10 +39,10 @@ public class PowerUpTests
 	internal static void RunOn(Harness game, float seconds, GameObject target = null)
 	{
 		GameObject jumped = null;
-		for (float t = 0f; t < seconds && (target == null || Near(target) > 2f); t += 0.1f)
+		for (float t = 0f; t < seconds && (target == null || DistanceTo(target) > 2f); t += 0.1f)
 		{
 			GameObject barrier = Ahead(null, "Barrier");
-			if (barrier != null && barrier != jumped && Near(barrier) < 4f)
+			if (barrier != null && barrier != jumped && DistanceTo(barrier) < 4f)
 			{
 				game.Run("swipe up");
 				jumped = barrier;
@@ -51,7 +51,7 @@ public class PowerUpTests
 		}
 	}
 
-	static float Near(GameObject target)
+	static float DistanceTo(GameObject target)
 	{
 		return (target.transform.position - RunTests.Avatar().transform.position).magnitude;
 	}
@@ -60,7 +60,7 @@ public class PowerUpTests
 	internal static void RunIntoTheNextBarrier(Harness game)
 	{
 		GameObject barrier = Ahead(game, "Barrier");
-		for (int i = 0; i < 600 && Near(barrier) > 3f && !AvatarController.GetInstance().IsDead; i++)
+		for (int i = 0; i < 600 && DistanceTo(barrier) > 3f && !AvatarController.GetInstance().IsDead; i++)
 			game.Run("frames 1");
 		game.Run("wait 0.5");
 	}

@@ -1,4 +1,4 @@
-// 6/11: the run: entering a level from the map, the start, the track, lanes, jump, slide, the HUD, pause and quit.
+// The run: entering a level from the map, the start, the track, lanes, jump, slide, the HUD, pause and quit.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -39,8 +39,8 @@ public class RunTests
 	{
 		for (int i = 0; i < 600; i++)
 		{
-			Vector3 d = target.transform.position - Avatar().transform.position;
-			if (Mathf.Sqrt(d.x * d.x + d.z * d.z) <= distance)
+			Vector3 offset = target.transform.position - Avatar().transform.position;
+			if (Mathf.Sqrt(offset.x * offset.x + offset.z * offset.z) <= distance)
 				return;
 			game.Run("frames 1");
 		}

@@ -1,4 +1,4 @@
-// 5/11: choosing a character on the map (board, preview, buying, freeing), starting a level, the quick selection.
+// Choosing a character on the map (board, preview, buying, freeing), starting a level, the quick selection.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// 3/11: the shops of "Home": upgrades with balls, timed upgrades, packs, real-money billing, the suggested item.
+// The shops of "Home": upgrades with balls, timed upgrades, packs, real-money billing, the suggested item.
 using UnityEngine;
 using UnityEngine.UI;
 using VoxelBusters.NativePlugins;
@@ -25,7 +25,7 @@ public class ShopTests
 			Assert.Equal("300", game.Text(Skills + "Skill_1/Price"));
 			Assert.Equal("Bonus actuel : +10 %", game.Text(Skills + "Skill_1/Value"));
 
-			// 150 balls: the other skills (150) can be bought, the magnet's next level (300) can't (G1_menu.md 5.5)
+			// 150 balls: the other skills (150) can be bought, the magnet's next level (300) can't
 			game.Cheat(3);
 			Assert.Equal("4", game.Text("MainMenu/ShopPanel/Tab_1/CapsuleSkills/NbSkillsToBuy"));
 			game.Run("click " + Skills + "Skill_1/BuyButton", "frames 15");
