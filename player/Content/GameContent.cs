@@ -53,7 +53,7 @@ public static class GameContent
 	static T Asset<T>(string assetName) where T : ScriptableObject
 	{
 		T asset = ScriptableObject.CreateInstance<T>();
-		((UnityEngine.Object)asset).name = assetName;
+		asset.name = assetName;
 		return asset;
 	}
 
@@ -399,7 +399,7 @@ public static class GameContent
 		return most;
 	}
 
-	static CharacterData Character(int id, int index, string firstname, string lastname, PlayerType type, int gabarit,
+	static CharacterData Character(int id, int index, string firstname, string lastname, PlayerType type, int gabaritIndex,
 		float balls, float gold, float timeBonusEnigma, float timeBonusPowerUp)
 	{
 		CharacterData c = Asset<CharacterData>("Character_" + firstname);
@@ -411,7 +411,7 @@ public static class GameContent
 		c.spriteName = "Sprite_" + firstname;
 		c.nationalityName = "France";
 		c.playerType = type;
-		c.gabarit = Gabarit(gabarit);
+		c.gabarit = Gabarit(gabaritIndex);
 		c.headObjectName = "Head_" + firstname;
 		RunnerContent.RegisterHead(c.headObjectName);
 		c.playerMaterialName = "Material_" + firstname;
@@ -548,7 +548,7 @@ public static class GameContent
 		{
 			// endless: no end, the objective thresholds are never reached
 			LevelData l = Level(d, 0, Objectives(ObjectiveType.INVULNERABILITY_DISTANCE, 99999, 199999, 299999), GenericBonus, new Riddle_Sequence_Data { Answer = string.Empty, LetterGrid = string.Empty });
-			((UnityEngine.Object)l).name = "Ladder_" + (d + 1);
+			l.name = "Ladder_" + (d + 1);
 			l.levelName = "Ladder_" + (d + 1);
 			l.path = "Ladder/Ladder_" + (d + 1);
 			l.zoneData = Zone(RunnerContent.EndlessZones, d);

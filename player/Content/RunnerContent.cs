@@ -522,8 +522,8 @@ public static class RunnerContent
 
 	static Vector3 ArcPoint(float radius, float side, float degrees, float y)
 	{
-		float a = degrees * Mathf.Deg2Rad;
-		return new Vector3(side * (radius - radius * Mathf.Cos(a)), y, -radius * Mathf.Sin(a));
+		float radians = degrees * Mathf.Deg2Rad;
+		return new Vector3(side * (radius - radius * Mathf.Cos(radians)), y, -radius * Mathf.Sin(radians));
 	}
 
 	// A special section: its start trigger and its exit trigger, balls at hip height in every lane.

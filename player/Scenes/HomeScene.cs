@@ -21,7 +21,7 @@ public static class HomeScene
 
 		BuildDataManager();
 
-		CharacterCollectionManager collection = GameContent.CharacterCollection("CharacterCollection");
+		GameContent.CharacterCollection("CharacterCollection");
 
 		AchievementManager achievementManager = new GameObject("AchievementManager").AddComponent<AchievementManager>();
 
@@ -599,15 +599,15 @@ public static class HomeScene
 		endless.endlessDistricts = new EndlessModeDistrictGUIElement[GameContent.Districts.Length];
 		for (int i = 0; i < GameContent.Districts.Length; i++)
 		{
-			GameObject d = Widgets.UI("District_" + (i + 1), districts.transform);
-			EndlessModeDistrictGUIElement element = d.AddComponent<EndlessModeDistrictGUIElement>();
+			GameObject districtObject = Widgets.UI("District_" + (i + 1), districts.transform);
+			EndlessModeDistrictGUIElement element = districtObject.AddComponent<EndlessModeDistrictGUIElement>();
 			element.data = GameContent.Districts[i];
-			d.AddComponent<Image>();
-			element.mButton = d.AddComponent<Button>();
+			districtObject.AddComponent<Image>();
+			element.mButton = districtObject.AddComponent<Button>();
 			element.mButton.onClick.AddListener(() => endless.ChooseDistrict(element));
-			Localized("Name", d.transform, GameContent.Districts[i].districtName);
-			element.lockedBloc = Widgets.UI("Locked", d.transform);
-			element.selectedBloc = Widgets.UI("Selected", d.transform);
+			Localized("Name", districtObject.transform, GameContent.Districts[i].districtName);
+			element.lockedBloc = Widgets.UI("Locked", districtObject.transform);
+			element.selectedBloc = Widgets.UI("Selected", districtObject.transform);
 			element.selectedBloc.SetActive(false);
 			endless.endlessDistricts[i] = element;
 		}

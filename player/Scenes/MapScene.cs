@@ -11,7 +11,7 @@ public static class MapScene
 	public static void Build()
 	{
 		// --- character collection (its Awake sets the instance that PlayerSelectionManager.Awake reads)
-		CharacterCollectionManager collection = GameContent.CharacterCollection("CharacterCollectionManager");
+		GameContent.CharacterCollection("CharacterCollectionManager");
 
 		// --- camera: MapManager.AutoFocus moves MapMovementManager.target, the camera rides on it
 		GameObject movementObject = new GameObject("MapMovement");

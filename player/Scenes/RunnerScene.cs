@@ -141,7 +141,7 @@ public static class RunnerScene
 		AchievementManager achievements = achievementsObject.AddComponent<AchievementManager>();
 
 		// the characters of the quick selection (its PlayerSelectionManager takes this in its Awake)
-		CharacterCollectionManager collection = GameContent.CharacterCollection("CharacterCollection");
+		GameContent.CharacterCollection("CharacterCollection");
 
 		// ---- the in-run HUD (AvatarController.HudCanvas)
 		GameObject hud = new GameObject("HUD", typeof(RectTransform));
